@@ -1,0 +1,436 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SellaVia.Math;
+using RalroTia.Contracts;
+
+
+namespace RalroTia.Arrangement
+{
+    /// <summary>
+    /// Places rail points around a circular column at an inward slab corner, building one corner
+    /// orientation and mirroring it to the other three.
+    /// </summary>
+    internal class PositionDirectionStrategy_CircularReentrantCorner_Matrix_Radial : PositionDirectionStrategy_Circular_Base_Matrix
+    {
+        private double m_sr0;
+
+        public PositionDirectionStrategy_CircularReentrantCorner_Matrix_Radial(IArrangementModel model, double angle, int secondaryRailCount) : base(model, angle, secondaryRailCount)
+        {
+        }
+
+        /// <summary>
+        /// Returns null when the model is missing, is not a reentrant corner, or has an edge pair
+        /// that matches none of the four direction combinations.
+        /// </summary>
+        public override List<IPositionAndDirection> CreatePositionAndDirection()
+        {
+            if (m_model == null || m_model.EdgeType != EColumnLocation.ReentrantCorner)
+            {
+                return null;
+            }
+            else
+            {
+                if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.PlusX && m_model.EdgeY.Direction == EMathDirection.PlusY)
+                {
+                    return CreatePositionAndDirection_CornerTopLeft(true);
+                }
+                else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.PlusX && m_model.EdgeY.Direction == EMathDirection.MinusY)
+                {
+                    return this.CreatePositionAndDirection_CornerTopRight();
+                }
+                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.MinusX && m_model.EdgeY.Direction == EMathDirection.PlusY)
+                {
+                    return CreatePositionAndDirection_CornerBottomLeft();
+                }
+                else 
+                {
+                    if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.MinusX && m_model.EdgeY.Direction == EMathDirection.MinusY)
+                      return CreatePositionAndDirection_CornerBottomRight();
+
+                    return null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds the top-left layout. Main rails span 270 degrees starting at 180, so the quarter
+        /// from 90 to 180 that faces the corner gets only one NotSupported point at 135 degrees.
+        /// Returns null when either edge lies more than the column radius inside the column.
+        /// </summary>
+        private List<IPositionAndDirection> CreatePositionAndDirection_CornerTopLeft(bool withGrapPointsForOpenings)
+        {
+           
+            List<IPositionAndDirection> list = new List<IPositionAndDirection>();
+            IColumnCircleModel m = this.m_model as IColumnCircleModel;
+            // Tolerance of 0.00001, so an edge that touches the column surface exactly still
+            // passes the check.
+            double num2 = 0.00001;
+            if ((m_model.EdgeX.r + m.Radius) + num2 < 0.0 || (m_model.EdgeY.r + m.Radius) + num2 < 0.0)
+            {
+                return null;
+            }
+            // sr0 is sr0_Factor times dm, rounded down to a multiple of 10. For example, 0.5 * 230
+            // = 115 becomes 110.
+            this.m_sr0 = SellaVia.Math.MathPlus.RoundDownCommonFactor(m_model.sr0_Factor * m_model.dm, 10);
+            double num3 = m.d / 2.0;
+            int num4 = this.arrangementMatrix[1, 1];
+            // The 270 degrees are split into num4 - 1 gaps so that the first and last rails land
+            // on both ends. With num4 = 4 the step is 90, giving rails at 180, 270, 360 and 450
+            // (which is 90). A matrix entry of 1 makes the divisor zero.
+            double num5 = 270.0 / ((double)(num4 - 1));
+            for (int i = 0; i < num4; i++)
+            {
+                double num7 = 180.0 + (num5 * i);
+                Vector2D vectord = new Vector2D(num3, 0.0);
+                vectord.Rotate(num7);
+                list.Add(new PositionAndDirection(vectord, num7) { IsTypeOf = EPositionAndDirection.MainRail }
+                    );
+            }
+            IPositionAndDirection item = new PositionAndDirection(new Vector2D((-m.Radius / Math.Sqrt(2)), m.Radius / Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.NotSupported };
+            list.Add(item);
+            // Sorting puts the points in angular order, which the neighbour pairing below relies
+            // on.
+            list.Sort();
+            List<IPositionAndDirection> collection = new List<IPositionAndDirection>();
+            Vector2D zero = new Vector2D(0.0, 0.0);
+            Vector2D position;
+            Vector2D direction;
+            for (int j = 0; j < list.Count; j++)
+            {
+                // Pairs each point with the one before it, wrapping around, so the gap between the
+                // last and first point is covered too.
+                IPositionAndDirection direction2 = list[(j - 1 + list.Count) % list.Count];
+                IPositionAndDirection direction3 = list[j];
+                // Points with the same direction have no gap between them, so no secondary rails
+                // are added there.
+                if (Math.Abs((double)(((Vector2D)direction2.Direction).AngleMod360 - ((Vector2D)direction3.Direction).AngleMod360)) >= 0.001)
+                {
+                    int connectionCount = PositionDirectionStrategy_Utility_Matrix.SecondaryRailsCount(this.matrixArrangementModel, direction2, direction3);
+                    if (connectionCount > 0)
+                    {
+                        // The ends of the secondary rails are spread between the two neighbours'
+                        // anchors at the first anchor distance that carries secondary rails. Their
+                        // starts are spread along the neighbours' own positions.
+                        position = (Vector2D)((Vector2D)direction2.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]) + direction2.Position;
+                        direction = (Vector2D)((Vector2D)direction3.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]);
+                        direction += (Vector2D)direction3.Position;
+                        List<Vector2D> list3 = VectorGeo.EvenDistributionBetWeenVectors(position, direction, connectionCount);
+                        List<Vector2D> list4 = VectorGeo.EvenDistributionBetWeenVectors(direction2.Position, direction3.Position, connectionCount);
+                        for (int k = 0; k < list3.Count; k++)
+                        {
+                            Vector2D p = list3[k];
+                            double angleMod = (p - list4[k]).AngleMod360;
+                            // Rails pointing between 91 and 179 degrees would aim into the corner,
+                            // so they are dropped.
+                            if (!(angleMod > 91.0) || !(angleMod < 179.0))
+                            {
+                                // The rail line is first intersected with the half of the circle
+                                // from -90 to 90 degrees, then with the other half if that fails.
+                                // Rails that hit neither are dropped.
+                                Vector2D item2 = VectorGeo.IntersectionLineCircle(zero, num3, list4[k], p, -90.0, 90.0, true);
+                                if (item2 != null)
+                                {
+                                    collection.Add(new PositionAndDirection(item2, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail });
+                                }
+                                else
+                                {
+                                    item2 = VectorGeo.IntersectionLineCircle(zero, num3, list4[k], p, 90.0, 270.0, true);
+                                    if (item2 != null)
+                                    {
+                                        collection.Add(new PositionAndDirection(item2, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail }
+                                        );
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            if (collection.Count > 0)
+            {
+                list.AddRange(collection);
+            }
+            // The edge with the smaller or equal distance r decides which side carries the main
+            // rails that run along it. A tie goes to the Y variant.
+            if (m.EdgeX.r <= m.EdgeY.r)
+            {
+                this.CreatePositionAndDirection_MainRailY_SecondaryRailX(m, list);
+            }
+            else
+            {
+                this.CreatePositionAndDirection_MainRailX_SecondaryRailY(m, list);
+            }
+            // Only the direct top-left call adds opening points here. The mirrored callers pass
+            // false and add them after transforming, so that opening points are never mirrored.
+            if (withGrapPointsForOpenings)
+                CreateGrapPointForOpenings(list);
+
+            list.Sort();
+            return list;
+        }
+
+
+        private List<IPositionAndDirection> CreatePositionAndDirection_CornerTopRight()
+        {
+            // The edge angles are negated while the top-left layout is computed and then restored,
+            // so the shared model is left as it was found.
+            m_model.EdgeX.Angle = m_model.EdgeX.Angle * -1.0;
+            m_model.EdgeY.Angle = m_model.EdgeY.Angle * -1.0;
+            var rs = this.CreatePositionAndDirection_CornerTopLeft(false);
+            m_model.EdgeX.Angle = m_model.EdgeX.Angle * -1;
+            m_model.EdgeY.Angle = m_model.EdgeY.Angle * -1;
+            // Mirrors across the Y axis (x becomes -x). Position and direction are transformed in
+            // place.
+            System.Windows.Media.Matrix mirrorMatrix = new System.Windows.Media.Matrix(-1, 0, 0, 1, 0, 0);
+
+            if (rs == null)
+                return null;
+            foreach (var item in rs)
+            {
+                mirrorMatrix.TransformVector2D(item.Position);
+                mirrorMatrix.TransformVector2D((Vector2D)item.Direction);
+            }
+            CreateGrapPointForOpenings(rs);
+            rs.Sort();
+            return rs;
+        }
+
+        private List<IPositionAndDirection> CreatePositionAndDirection_CornerBottomLeft()
+        {
+            m_model.EdgeX.Angle = m_model.EdgeX.Angle * -1;
+            m_model.EdgeY.Angle = m_model.EdgeY.Angle * -1;
+            var rs = this.CreatePositionAndDirection_CornerTopLeft(false);
+            m_model.EdgeX.Angle = m_model.EdgeX.Angle * -1;
+            m_model.EdgeY.Angle = m_model.EdgeY.Angle * -1;
+            // Mirrors across the X axis (y becomes -y).
+            System.Windows.Media.Matrix mirrorMatrix = new System.Windows.Media.Matrix(1, 0, 0, -1, 0, 0);
+            if (rs == null)
+                return null;
+            foreach (var item in rs)
+            {
+                mirrorMatrix.TransformVector2D(item.Position);
+                mirrorMatrix.TransformVector2D((Vector2D)item.Direction);
+            }
+            CreateGrapPointForOpenings(rs);
+            rs.Sort();
+            return rs;
+        }
+
+        /// <summary>
+        /// Needs no angle flip, because negating x and y together is a 180 degree rotation.
+        /// </summary>
+        private List<IPositionAndDirection> CreatePositionAndDirection_CornerBottomRight()
+        {
+
+            var rs = this.CreatePositionAndDirection_CornerTopLeft(false);
+            System.Windows.Media.Matrix mirrorMatrix = new System.Windows.Media.Matrix(-1, 0, 0, -1, 0, 0);
+            if (rs == null)
+                return null;
+            foreach (var item in rs)
+            {
+                mirrorMatrix.TransformVector2D(item.Position);
+                mirrorMatrix.TransformVector2D((Vector2D)item.Direction);
+            }
+            CreateGrapPointForOpenings(rs);
+            rs.Sort();
+            return rs;
+        }
+
+
+
+        /// <summary>
+        /// Adds rails parallel to the Y edge. The top-most main rail on the left (x &lt; -Radius +
+        /// 1) must exist, or the line after the query throws.
+        /// </summary>
+        private void CreatePositionAndDirection_MainRailY_SecondaryRailX(IColumnCircleModel m, List<IPositionAndDirection> list)
+        {
+       
+            IPositionAndDirection item = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < ((-m.Radius) + 1)).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+             // An extra NotSupported point sits 10 units above that left rail.
+             item = new PositionAndDirection(new Vector2D(item.Position.X, item.Position.Y + (10)) , 180) { IsTypeOf = EPositionAndDirection.NotSupported };
+            list.Add(item);
+            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            // Falls back to a rail at the top of the column when no main rail lies above y =
+            // Radius - 1.
+            if (item == null)
+            {
+                item = new PositionAndDirection(new Vector2D(0, m.Radius), 90)
+                {
+                    IsTypeOf = EPositionAndDirection.MainRail
+                };
+            }
+
+            // The distance runs leftward from that rail to whichever stop is nearer the column:
+            // the column face minus sr0, or the Y edge plus 0.75 dm.
+            double num = item.Position.X - Math.Max((double)(-m.Radius - m_sr0), (double)((-m.Radius - m.EdgeY.r) + (((0.75 * m.dm)))));
+            // Both widths are zero, so flag and flag2 are always false and every position passes
+            // the filters below.
+            double num2 = 0.0;
+            double num3 = 0.0;
+
+            bool flag = num2 > 0.0001;
+            bool flag2 = num3 > 0.0001;
+            Vector2D position = null;
+            // The distance is split into equal steps of at most 1.5 dm. For example, 500 with dm =
+            // 200 gives ceil(500 / 300) = 2 steps of 250.
+            if (num > (0.75 * m.dm))
+            {
+                int a = MathPlus.RoundUp<int>(num / (1.5 * m.dm));
+                double num5 = num / ((double)a);
+                for (int i = 1; i <= a; i++)
+                {
+                    position = new Vector2D( item.Position);
+                    position.X -= (num5 * i);
+                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    {
+                        list.Add(new PositionAndDirection(position, 90.0){});
+                    }
+                }
+            }
+            // The room between the edge offset and sr0 is filled with fixed steps of 0.75 dm,
+            // rounded down to a multiple of 10, continuing from the last point placed. If the
+            // first loop did not run, position is still null here.
+            num = (m.EdgeY.r - (0.75 * m.dm)) - m_sr0;
+            if (num >= ((0.75 * m.dm) - 0.0001))
+            {
+                int num7 = MathPlus.RoundDown<int>((num / (0.75 * m.dm)));
+                double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm), 10);
+                for (int j = 1; j <= num7; j++)
+                {
+                    position = new Vector2D(position);
+                    position.X -= num8;
+                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    {
+                        list.Add(new PositionAndDirection(position, 90.0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
+                    }
+                }
+            }
+
+
+            // Takes the highest main rail on the left side that lies below the top band. It is
+            // assumed to exist.
+            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X < ((-m.Radius) + 1)) && (n.Position.Y < (m.Radius - 1)))))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+            IPositionAndDirection direction2 = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X <= ((-m.Radius) + 1)) && (n.Position.Y > (m.Radius - 1)))))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+          
+            // Extends upward to the nearer of two stops: the column top plus sr0, or the X edge
+            // minus 0.75 dm.
+            num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeX.r) - (0.75 * m.dm))) - item.Position.Y;
+            if (num > (0.75 * m.dm))
+            {
+                int num9 = MathPlus.RoundUp<int>((num / (1.5 * m.dm)));
+                double num10 = num / ((double)num9);
+                for (int i = 1; i <= num9; i++)
+                {
+                    position = new Vector2D( item.Position);
+                    position.Y += (i * num10);
+                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    {   
+                        // Points up to the column's top bound are main rails. Points beyond it
+                        // become secondary when a main rail already stands in the upper-left band,
+                        // and main otherwise. A point exactly on the bound falls into the second
+                        // check.
+                        EPositionAndDirection positionAndDirectionType = (position.Y <= m.ColumnBounds.Y + m.ColumnBounds.Height) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
+                        if (position.Y >= m.ColumnBounds.Y + m.ColumnBounds.Height)
+                        {
+                            positionAndDirectionType = (direction2 != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
+                        }
+                        list.Add(new PositionAndDirection(position, 180.0) { IsTypeOf = positionAndDirectionType, SubCategory = 1 });
+                    }
+                }
+            }
+     
+        }
+
+        /// <summary>
+        /// Adds rails parallel to the X edge. It mirrors the Y routine with the axes swapped, and
+        /// needs a main rail above y = Radius - 1.
+        /// </summary>
+        private void CreatePositionAndDirection_MainRailX_SecondaryRailY(IColumnCircleModel m, List<IPositionAndDirection> list)
+        {
+ 
+            IPositionAndDirection item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            
+            // An extra NotSupported point sits 10 units to the left of that top rail.
+            item = new PositionAndDirection(new Vector2D(item.Position.X - 10, item.Position.Y), 90) { IsTypeOf = EPositionAndDirection.NotSupported };
+            list.Add(item);
+            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.X < ((-m.Radius) + 1)))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+            if (item == null)
+            {
+                item = new PositionAndDirection(new Vector2D(-m.Radius, 0), (double)180)
+                {
+                    IsTypeOf = EPositionAndDirection.MainRail
+                };
+            }
+           
+            double num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeX.r) - (0.75 * m.dm))) - item.Position.Y;
+            double num2 = 0.0;
+            double num3 = 0.0;
+
+            bool flag = num2 > 0.0001;
+            bool flag2 = num3 > 0.0001;
+            Vector2D position = null;
+            if (num > (0.75 * m.dm))
+            {
+                int count = MathPlus.RoundUp<int>(num / (1.5 * m.dm));
+                double num5 = num / ((double)count);
+                for (int i = 1; i <= count; i++)
+                {
+                    position = new Vector2D(item.Position);
+                    position.Y += (i * num5);
+                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    {
+                        list.Add(new PositionAndDirection(position, 180.0){});
+                    }
+                }
+            }
+            // If the first loop did not run, position is still null here.
+            num = (m.EdgeX.r - (0.75 * m.dm)) - m_sr0;
+            if (num >= ((0.75 * m.dm) - 0.0001))
+            {
+                int num7 = MathPlus.RoundDown<int>((num / (0.75 * m.dm)));
+                double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm),10);
+                for (int j = 1; j <= num7; j++)
+                {
+                    position = new Vector2D(position);
+                    position.Y += num8;
+                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    {   
+                        list.Add(new PositionAndDirection(position, 180.0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
+                    }
+                }
+            }
+            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y > (m.Radius - 1)) && (n.Position.X > ((-m.Radius) + 1)))))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            IPositionAndDirection direction2 = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y >= (m.Radius - 1)) && (n.Position.X < ((-m.Radius) + 1)))))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+           
+            // Adding X works because item lies at x > -Radius + 1 and the rails go in the -X
+            // direction.
+            num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeY.r) - (0.75 * m.dm))) + item.Position.X;
+            if (num > (0.75 * m.dm))
+            {
+                int num9 = MathPlus.RoundUp<int>((num / (1.5 * m.dm)));
+                double num10 = num / ((double)num9);
+                for (int j = 1; j <= num9; j++)
+                {
+                    position = new Vector2D(item.Position);
+                    position.X -= (num10 * j);
+                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    {
+                       
+                        // Points at or right of the column's left bound are main rails. Points
+                        // beyond it become secondary when a main rail already stands in the
+                        // upper-left band.
+                        EPositionAndDirection positionAndDirectionType = (m.ColumnBounds.X <= position.X) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
+                        if (position.X <= m.ColumnBounds.X)
+                        {
+                            positionAndDirectionType = (direction2 != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
+                        }
+                        list.Add(new PositionAndDirection(position, (double)90) { IsTypeOf = positionAndDirectionType, SubCategory = 1 });
+                    }
+                }
+            }
+        }
+
+
+    }
+}

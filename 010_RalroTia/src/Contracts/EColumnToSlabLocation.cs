@@ -1,0 +1,12 @@
+namespace RalroTia.Contracts
+{
+    /// <summary>
+    /// Where a column sits relative to the slab outline.
+    /// </summary>
+    public enum EColumnToSlabLocation
+    {
+        Inside,
+        Outside,
+        PartlyOutside
+    }
+}

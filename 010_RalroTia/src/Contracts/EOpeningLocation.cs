@@ -1,0 +1,12 @@
+namespace RalroTia.Contracts
+{
+    /// <summary>
+    /// Where an opening sits relative to the slab outline.
+    /// </summary>
+    public enum EOpeningLocation
+    {
+        Inside,
+        Outside,
+        PartlyOutside
+    }
+}

@@ -1,0 +1,12 @@
+namespace RalroTia.Contracts
+{
+    /// <summary>
+    /// Kind of opening, as stored on an opening model.
+    /// </summary>
+    public enum EOpeningType
+    {
+        Default,
+        Contructive,
+        Virtual
+    }
+}

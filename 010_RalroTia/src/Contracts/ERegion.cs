@@ -1,0 +1,11 @@
+namespace RalroTia.Contracts
+{
+    /// <summary>
+    /// Regions supported by the tool.
+    /// </summary>
+    public enum ERegion
+    {
+        Australia,
+        UnitedKingdom
+    }
+}

@@ -1,0 +1,19 @@
+namespace RalroTia.Contracts
+{
+    /// <summary>
+    /// Extra rules governing whether more rails may be added.
+    /// </summary>
+    public interface IArrangementAdditionalProperties
+    {   
+        bool IsFutherRailsAllowed
+        {
+            get;           
+        }
+
+        bool IsRailsToEdgeAllowed
+        {
+            get;
+            set;
+        }
+    }
+}

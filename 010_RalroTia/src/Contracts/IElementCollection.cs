@@ -1,0 +1,24 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+
+namespace RalroTia.Contracts
+{
+	/// <summary>
+	/// Collection that notifies changes and can create its own new elements.
+	/// </summary>
+	public interface IElementCollection<T> : ICollection<T>, IList, INotifyCollectionChanged
+    {
+        void Clear();
+
+        /// <summary>
+        /// Creates an element, appends it and returns it.
+        /// </summary>
+        T AddNew();
+
+        /// <summary>
+        /// Creates an element at the given index and returns it.
+        /// </summary>
+        T InsertNew(int index);
+    }
+}

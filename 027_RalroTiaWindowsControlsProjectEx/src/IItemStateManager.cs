@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using RalroTia.Windows.Controls.ProjectExplorer.ImportWizard;
+
+namespace RalroTia.Windows.Controls.ProjectExplorer
+{
+    internal interface IItemStateManager
+    {
+        /// <summary>
+        /// Exposes the currently checked tree items to the owner of the tree.
+        /// </summary>
+        IList<TreeViewItemViewModel> CheckedItems { get; }
+
+        void RefreshItemStates(TreeViewItemViewModel item);
+    }
+}
