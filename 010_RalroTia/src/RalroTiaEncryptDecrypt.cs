@@ -442,6 +442,39 @@ namespace RalroTia
             }
             return iNumber;
         }
+
+        /// <summary>
+        /// Writes x in base 30 using the alphabet column n % 10, most significant digit first.
+        /// Example: x = 45 gives 45 % 30 = 15, then 1. That yields row 15 then row 1, which is
+        /// reversed to row 1 then row 15. x = 0 gives one character, row 0. The i &lt; 100 guard
+        /// caps the loop at 100 characters.
+        /// </summary>
+        protected string SetCode(int n, int x)
+        {
+            int digit;
+            var result = string.Empty;
+            digit = n % 10;
+
+            int h, l;
+            int l0 = x;
+            result = "";
+
+            int i = 1;
+            // Integer division by 30, rounded down.
+            l = MathPlus.RoundDown<int>(l0 / (double)30, 0);
+            while ((l > 0) & (i < 100))
+            {
+                h = l0 % 30;
+                result += this.CodeKey[h, digit].ToString();
+                l0 = l;
+                l = MathPlus.RoundDown<int>(l0 / (double)30, 0);
+                i += 1;
+            }
+            h = l0 % 30;
+            result += this.CodeKey[h, digit].ToString();
+
+            return new string(result.Reverse().ToArray());
+        }
     }
 
     /// <summary>
@@ -492,38 +525,42 @@ namespace RalroTia
             Reference += "-" + this.SetCode(this.Quersumme(this.dSF), this.s0SF);
             Reference += this.SetCode(this.ntSF, this.s1SF);
         }
+    }
+
+    /// <summary>
+    /// Builds the older four-part reference from the stud diameter, the stud count, the stud
+    /// height and the rail length, which the caller pads to fixed widths, and a code such as
+    /// EC03d or EC05d that names the first-stud factor. Every part is written in base 30 with an
+    /// alphabet column chosen by the code's number, so the same rail gives another reference
+    /// under the other code. The fourth part is a check over the other three.
+    /// </summary>
+    class RalroTiaEncrypt_Old : RalroTiaDecryptEncryptBase
+    {
+        private readonly string[] m_parts;
+
+        public RalroTiaEncrypt_Old(string studDia, string studNr, string studHeight, string rail, string code)
+        {
+            this.dSF = Convert.ToInt32(studDia);
+            this.ntSF = Convert.ToInt32(studNr);
+            this.hSF = Convert.ToInt32(studHeight);
+            int railLength = Convert.ToInt32(rail);
+            int codeNumber = Convert.ToInt32(new string(code.Where(char.IsDigit).ToArray()));
+
+            m_parts = new string[]
+            {
+                this.SetCode(codeNumber, this.DurchmesserRed(this.dSF) * 100 + this.ntSF),
+                this.SetCode(codeNumber + this.Quersumme(this.dSF), this.hSF),
+                this.SetCode(codeNumber + this.ntSF, railLength),
+                this.SetCode(codeNumber, this.Quersumme(this.dSF) + this.Quersumme(this.ntSF) + this.Quersumme(this.hSF) + this.Quersumme(railLength))
+            };
+        }
 
         /// <summary>
-        /// Writes x in base 30 using the alphabet column n % 10, most significant digit first.
-        /// Example: x = 45 gives 45 % 30 = 15, then 1. That yields row 15 then row 1, which is
-        /// reversed to row 1 then row 15. x = 0 gives one character, row 0. The i &lt; 100 guard
-        /// caps the loop at 100 characters.
+        /// One of the four parts, counted from 1.
         /// </summary>
-        private string SetCode(int n, int x)
+        public string CodeEncrypted(int part)
         {
-            int digit;
-            var result = string.Empty;
-            digit = n % 10;
-
-            int h, l;
-            int l0 = x;
-            result = "";
-
-            int i = 1;
-            // Integer division by 30, rounded down.
-            l = MathPlus.RoundDown<int>(l0 / (double)30, 0);
-            while ((l > 0) & (i < 100))
-            {
-                h = l0 % 30;
-                result += this.CodeKey[h, digit].ToString();
-                l0 = l;
-                l = MathPlus.RoundDown<int>(l0 / (double)30, 0);
-                i += 1;
-            }
-            h = l0 % 30;
-            result += this.CodeKey[h, digit].ToString();
-
-            return new string(result.Reverse().ToArray());
+            return m_parts[part - 1];
         }
     }
 

@@ -1,11 +1,12 @@
 namespace RalroTia.Contracts
 {
     /// <summary>
-    /// Whether effective height is typed directly or derived from layers.
+    /// Whether effective height is typed directly with the reinforcement ratio or derived from
+    /// layers. The values index Reinforcement's array of inputs, so their order is fixed.
     /// </summary>
     public enum EReinforcementInput
     {
-        EffectiveHeight,
-        DirectionLayers
+        RatioHeight = 0,
+        Layers = 1
     }
 }

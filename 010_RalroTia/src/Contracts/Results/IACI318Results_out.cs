@@ -33,17 +33,17 @@ namespace RalroTia.Contracts.Results
         /// </summary>
         double verundungsfaktor { get; }
 
-        Perimeter Anchor_X_UTrack0 { get; }
+        IPerimeter Anchor_X_UTrack0 { get; }
 
-        Perimeter Anchor_X_UTrack1 { get; }
+        IPerimeter Anchor_X_UTrack1 { get; }
         /// <summary>
         /// Perimeters from the anchors and from the column used for the outer check.
         /// </summary>
-        Perimeter Anchor_X_UTrack2 { get; } //u0
+        IPerimeter Anchor_X_UTrack2 { get; } //u0
 
-        Perimeter Anchor_Y_UTrack12_Diff { get; }
+        IPerimeter Anchor_Y_UTrack12_Diff { get; }
         Points Anchor_Y_Points { get; }
 
-        Perimeter Column_X_UTrack0 { get; }
+        IPerimeter Column_X_UTrack0 { get; }
     }
 }
