@@ -14,7 +14,7 @@ namespace RalroTia
     public class PositionProvider : AbstractModelProvider<IPosition>
     {
         private readonly FentaVan.Bindings.Nodes.LambdaBindingNode<IModel, IPosition> m_modelBinding;
-        public PositionProvider(IViewController viewController, bool initSync = true)
+        public PositionProvider(RalroTia.Services.IViewController viewController, bool initSync = true)
         {
             // Checked first because the binding lambdas capture viewController and would fail only
             // later, when they are evaluated.
@@ -51,7 +51,7 @@ namespace RalroTia
     public class ComponentProvider : AbstractModelProvider<StructureComponent>
     {
         private readonly FentaVan.Bindings.Nodes.LambdaBindingNode<IModel, StructureComponent> m_modelBinding;
-        public ComponentProvider(IViewController viewController, bool initSync = true)
+        public ComponentProvider(RalroTia.Services.IViewController viewController, bool initSync = true)
         {
             GuardExtensions.ThrowIfNull(() => viewController);
 

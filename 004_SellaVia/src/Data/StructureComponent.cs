@@ -100,7 +100,7 @@ namespace SellaVia.Data
                 oldParent.m_list.Remove(element);
             }
 
-            index = Math.Max(0, Math.Min(index, this.m_list.Count));
+            index = System.Math.Max(0, System.Math.Min(index, this.m_list.Count));
             this.m_list.Insert(index, element);
             element.Parent = this;
 

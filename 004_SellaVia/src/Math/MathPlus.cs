@@ -18,7 +18,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds down (floor) to the given number of decimals and converts to T.
         /// </summary>
-        public static T RoundDown<T>(double value, int decimals = 0)
+        public static T RoundDown<T>(this double value, int decimals = 0)
         {
             double scale = System.Math.Pow(10, decimals);
             return ConvertTo<T>(Floor(value * scale) / scale);
@@ -27,7 +27,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds up (ceiling) and converts to T.
         /// </summary>
-        public static T RoundUp<T>(double value)
+        public static T RoundUp<T>(this double value)
         {
             return ConvertTo<T>(Ceiling(value));
         }
@@ -35,7 +35,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds to the nearest whole number (halves away from zero) and converts to T.
         /// </summary>
-        public static T Round<T>(double value)
+        public static T Round<T>(this double value)
         {
             return ConvertTo<T>(Round(value));
         }
@@ -43,7 +43,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds to the nearest whole number; halves go away from zero (2.5 gives 3).
         /// </summary>
-        public static double Round(double value)
+        public static double Round(this double value)
         {
             return System.Math.Round(value, MidpointRounding.AwayFromZero);
         }
@@ -51,7 +51,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds down to a multiple of factor: floor(value / factor) * factor.
         /// </summary>
-        public static double RoundDownCommonFactor(double value, double factor)
+        public static double RoundDownCommonFactor(this double value, double factor)
         {
             if (factor == 0)
             {
@@ -63,7 +63,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds down to a multiple of factor and converts to T.
         /// </summary>
-        public static T RoundDownCommonFactor<T>(double value, double factor)
+        public static T RoundDownCommonFactor<T>(this double value, double factor)
         {
             return ConvertTo<T>(RoundDownCommonFactor(value, factor));
         }
@@ -71,7 +71,7 @@ namespace SellaVia.Math
         /// <summary>
         /// Rounds up to a multiple of factor: ceiling(value / factor) * factor, converted to T.
         /// </summary>
-        public static T RoundUpCommonFactor<T>(double value, double factor)
+        public static T RoundUpCommonFactor<T>(this double value, double factor)
         {
             if (factor == 0)
             {

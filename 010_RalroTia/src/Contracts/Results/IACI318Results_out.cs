@@ -1,5 +1,6 @@
 using SellaVia.Math;
 using SellaVia.Measurement;
+using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace RalroTia.Contracts.Results
@@ -42,7 +43,7 @@ namespace RalroTia.Contracts.Results
         IPerimeter Anchor_X_UTrack2 { get; } //u0
 
         IPerimeter Anchor_Y_UTrack12_Diff { get; }
-        Points Anchor_Y_Points { get; }
+        List<Vector2D> Anchor_Y_Points { get; }
 
         IPerimeter Column_X_UTrack0 { get; }
     }
