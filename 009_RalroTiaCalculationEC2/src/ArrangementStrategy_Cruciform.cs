@@ -1,6 +1,5 @@
 using FentaVan.Extensions;
 using SellaVia.Math;
-using RalroTia.Calculation.EC2.Services;
 using RalroTia.Contracts;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using RalroTia.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static RalroTia.Calculation.EC2.SystemReference;
+using static RalroTia.SystemReference;
 using static RalroTia.Contracts.EArrangementType;
 using static RalroTia.Services.IPerimeterService;
 

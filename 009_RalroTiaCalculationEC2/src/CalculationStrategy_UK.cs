@@ -3,8 +3,6 @@ using System.Linq;
 using FentaVan.Extentions.System;
 using SellaVia.Math;
 using RalroTia.Contracts;
-using RalroTia.Contracts.Constructions;
-using RalroTia.Contracts.DeflectionHoles;
 using RalroTia.Validation;
 
 namespace RalroTia.Calculation.EC2

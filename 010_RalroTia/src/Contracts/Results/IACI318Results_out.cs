@@ -7,7 +7,7 @@ namespace RalroTia.Contracts.Results
 {
     
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public interface IACI318Results_out
+    public interface IACI318Results_out : IACI318Results_crit
     {
         /// <summary>
         /// Values at the outer perimeter, used like those of the critical section.
