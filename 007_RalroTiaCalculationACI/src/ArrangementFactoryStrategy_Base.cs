@@ -128,7 +128,7 @@ namespace RalroTia.Calculation.ACI
 					// Label format is dA-count-height-length/overhang/span/overhang; the first
 					// rail's span is used for every rail.
 					rail.ConstructionCode = $"{dA:0}-{rail.AnchorPositions.Count}-{railheight:0}-{rail.Length:0}/{rail.Overhang_A:0}/{spanlength:0}/{rail.Overhang_A:0}";
-					rail.SystemReference = SystemReference.GetSystemReference_Old(dA.ToString(), rail.AnchorPositions.Count.ToString(), railheight.ToString(), rail.Length.ToString(), ERegion.Interior, m_GeometryModel.sr0_Factor, (rail.AnchorPositions[1] - rail.AnchorPositions[0]).Length).Reference;
+					rail.SystemReference = SystemReference.GetSystemReference_Old(dA.ToString(), rail.AnchorPositions.Count.ToString(), railheight.ToString(), rail.Length.ToString(), ERegion.Australia, m_GeometryModel.sr0_Factor, (rail.AnchorPositions[1] - rail.AnchorPositions[0]).Length).Reference;
 				}
 			}
 		}
@@ -141,31 +141,31 @@ namespace RalroTia.Calculation.ACI
 		{
 			switch (m_GeometryModel.ColumnType)
 			{
-				case EColumnShape.Rectangle:
+				case EColumnShape.Rectangular:
 					switch (m_GeometryModel.EdgeTypeForArrangement)
 					{
-						case EColumnLocation.Interior:
+						case EColumnLocation.Internal:
 							return 0;
 						case EColumnLocation.Edge:
 						case EColumnLocation.Corner:
 							if (m_GeometryModel.EdgeY != null)
 								return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeY.r);
 							break;
-						case EColumnLocation.None:
+						case EColumnLocation.ReentrantCorner:
 							return 0;
 					}
 					break;
-				case EColumnShape.Circle:
+				case EColumnShape.Circular:
 					switch (m_GeometryModel.EdgeTypeForArrangement)
 					{
-						case EColumnLocation.Interior:
+						case EColumnLocation.Internal:
 							return 0;
 						case EColumnLocation.Edge:
 						case EColumnLocation.Corner:
 							if (m_GeometryModel.EdgeY != null)
 								return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeY.r - 0.4 * (m_GeometryModel as IColumnCircleModel).Radius);
 							break;
-						case EColumnLocation.None:
+						case EColumnLocation.ReentrantCorner:
 							return 0;
 					}
 					break;
@@ -181,31 +181,31 @@ namespace RalroTia.Calculation.ACI
 		{
 			switch (m_GeometryModel.ColumnType)
 			{
-				case EColumnShape.Rectangle:
+				case EColumnShape.Rectangular:
 					switch (m_GeometryModel.EdgeTypeForArrangement)
 					{
-						case EColumnLocation.Interior:
+						case EColumnLocation.Internal:
 							return 0;
 						case EColumnLocation.Edge:
 						case EColumnLocation.Corner:
 							if (m_GeometryModel.EdgeX != null)
 								return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeX.r);
 							break;
-						case EColumnLocation.None:
+						case EColumnLocation.ReentrantCorner:
 							return 0;
 					}
 					break;
-				case EColumnShape.Circle:
+				case EColumnShape.Circular:
 					switch (m_GeometryModel.EdgeTypeForArrangement)
 					{
-						case EColumnLocation.Interior:
+						case EColumnLocation.Internal:
 							return 0;
 						case EColumnLocation.Edge:
 						case EColumnLocation.Corner:
 							if (m_GeometryModel.EdgeX != null)
 								return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeX.r - 0.4 * (m_GeometryModel as IColumnCircleModel).Radius);
 							break;
-						case EColumnLocation.None:
+						case EColumnLocation.ReentrantCorner:
 							return 0;
 					}
 					break;

@@ -17,7 +17,7 @@ namespace RalroTia.Calculation.ACI
 		public IArrangement CreateArrangement(int nx, int ny, double sr0, double sr, double srX, double srY, double dA, int studCount)
 		{
 			double deltaMin = 20;
-			var model = new ACIArrangementModel(m_GeometryModel, EArrangementType.Main);
+			var model = new ACIArrangementModel(m_GeometryModel, EArrangementType.Cruciform);
 			model.nx = nx;
 			model.ny = ny;
 			model.sr0 = sr0;

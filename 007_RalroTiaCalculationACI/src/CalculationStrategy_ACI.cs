@@ -40,7 +40,7 @@ namespace RalroTia.Calculation.ACI
 			// Above phi*vmax no stud layout can help, so the search is skipped.
 			if (vu > phi * vmax)
 			{
-				ErrorID = EErrorID.vumax_ueberschritten;
+				ErrorID = EErrorID.ACI318_vu_GT_vmax;
 				return;
 			}
 
@@ -52,7 +52,7 @@ namespace RalroTia.Calculation.ACI
 			// The outer perimeter beyond the studs must carry the load on concrete alone.
 			if (vu_out > phi * vc_out)
 			{
-				ErrorID = EErrorID.vuout_ueberschritten; 
+				ErrorID = EErrorID.ACI318_vu_out_GT_Phi_x_vc_out; 
 				return;
 			}
 

@@ -40,7 +40,7 @@ namespace RalroTia.Calculation.ACI
 			// tried.
 			if (!Check_Maximum_Arrangement_sufficient(maxsize))
 			{
-				ErrorID = EErrorID.schienensteg_zu_hoch;
+				ErrorID = EErrorID.ACI318_Arrangement_not_found;
 				return;
 			}
 
@@ -51,7 +51,7 @@ namespace RalroTia.Calculation.ACI
 			Arrangement = arrangement;
 			if (Arrangement == null)
 			{
-				ErrorID = EErrorID.schienensteg_zu_hoch;
+				ErrorID = EErrorID.ACI318_Arrangement_not_found;
 				return;
 			}
 

@@ -38,7 +38,7 @@ namespace RalroTia.Calculation.ACI
         protected PerimeterFactoryPerGeometryModel m_PerimeterFactory_Corner = null;
         protected PerimeterFactoryPerGeometryModel m_PerimeterFactory_ReentrantCorner = null;
 
-        protected EErrorID ErrorID = EErrorID.Nothing;
+        protected EErrorID ErrorID = EErrorID.None;
 
         protected double h;
         protected double d;
@@ -179,7 +179,7 @@ namespace RalroTia.Calculation.ACI
         }
 
         /// <summary>
-        /// Only rectangular or rounded-rectangle columns at an internal, EdgeX, corner or
+        /// Only rectangular or circular columns at an internal, edge, corner or
         /// re-entrant corner location are calculated. For any other case Results stays null,
         /// because Init has already called Clear.
         /// </summary>
@@ -187,10 +187,10 @@ namespace RalroTia.Calculation.ACI
         {
             Init(position);
             if ((m_GeometryModel.ColumnType == EColumnShape.Rectangular) ||
-                (m_GeometryModel.ColumnType == EColumnShape.RoundedRectangle))
+                (m_GeometryModel.ColumnType == EColumnShape.Circular))
             {
                 if ((m_GeometryModel.EdgeType == EColumnLocation.Internal) ||
-                    (m_GeometryModel.EdgeType == EColumnLocation.EdgeX) ||
+                    (m_GeometryModel.EdgeType == EColumnLocation.Edge) ||
                     (m_GeometryModel.EdgeType == EColumnLocation.Corner) ||
                     (m_GeometryModel.EdgeType == EColumnLocation.ReentrantCorner))
                 {
@@ -329,7 +329,7 @@ namespace RalroTia.Calculation.ACI
             // so the rest of the calculation still has a diameter to work with.
             if (anchorDiameters.Count == 0)
             {
-                ErrorID = EErrorID.SlabHeight;
+                ErrorID = EErrorID.ACI318_NoAnchordiameterAvailable;
                 anchorDiameters.Add(12);
             };
 
@@ -375,7 +375,7 @@ namespace RalroTia.Calculation.ACI
                 case EColumnLocation.Internal:
                     SetGeometryModel_Internal();
                     break;
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                 case EColumnLocation.Corner:
                     SetGeometryModel_Internal();
                     SetGeometryModel_EdgeX();
@@ -412,9 +412,9 @@ namespace RalroTia.Calculation.ACI
             }
             m_GeometryModel_EdgeX = (IGeometryModel)m_GeometryModel.Clone();
 
-            m_GeometryModel_EdgeX.EdgeType = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeX.EdgeTypeForArrangement = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.EdgeX;
+            m_GeometryModel_EdgeX.EdgeType = EColumnLocation.Edge;
+            m_GeometryModel_EdgeX.EdgeTypeForArrangement = EColumnLocation.Edge;
+            m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.Edge;
 
             m_GeometryModel_EdgeX.EdgeY = null;
             m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeX = m_GeometryModel_EdgeX.EdgeX;
@@ -422,9 +422,7 @@ namespace RalroTia.Calculation.ACI
         }
 
         /// <summary>
-        /// The Y-edge variant is labelled EdgeX but keeps only its EdgeY. The gamma and
-        /// shear-stress switches throw for EdgeY, so this label keeps the variant inside the
-        /// supported cases.
+        /// The Y-edge variant is labelled Edge like the X-edge variant but keeps only its EdgeY.
         /// </summary>
         private void SetGeometryModel_EdgeY()
         {
@@ -435,9 +433,9 @@ namespace RalroTia.Calculation.ACI
             }
             m_GeometryModel_EdgeY = (IGeometryModel)m_GeometryModel.Clone();
 
-            m_GeometryModel_EdgeY.EdgeType = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeY.EdgeTypeForArrangement = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.EdgeX;
+            m_GeometryModel_EdgeY.EdgeType = EColumnLocation.Edge;
+            m_GeometryModel_EdgeY.EdgeTypeForArrangement = EColumnLocation.Edge;
+            m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.Edge;
 
             m_GeometryModel_EdgeY.EdgeX = null;
             m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeX = null;
@@ -513,7 +511,7 @@ namespace RalroTia.Calculation.ACI
         }
 
         /// <summary>
-        /// The starting strategy follows the actual column location. For EdgeX with no EdgeX edge,
+        /// The starting strategy follows the actual column location. For Edge with no EdgeX edge,
         /// the EdgeY factory is used instead, which requires SetGeometryModel_EdgeY to have
         /// produced a model.
         /// </summary>
@@ -524,7 +522,7 @@ namespace RalroTia.Calculation.ACI
                 case EColumnLocation.Internal:
                     arrangementFactoryStrategy = m_PerimeterFactory_Internal.ArrangementFactoryStrategy;
                     break;
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                     if (m_GeometryModel.EdgeX != null)
                     {
                         arrangementFactoryStrategy = m_PerimeterFactory_EdgeX.ArrangementFactoryStrategy;
@@ -572,11 +570,9 @@ namespace RalroTia.Calculation.ACI
             {
                 case EColumnLocation.Internal:
                     return 40;
-                case EColumnLocation.EdgeX:
-                case EColumnLocation.EdgeY:
+                case EColumnLocation.Edge:
                     return 30;
                 case EColumnLocation.Corner:
-                case EColumnLocation.Opening:
                     return 20;
                 case EColumnLocation.ReentrantCorner:
                     return 40;
@@ -632,7 +628,7 @@ namespace RalroTia.Calculation.ACI
         /// </summary>
         private void Calculate_aX()
         {
-            if (m_GeometryModel.EdgeType == EColumnLocation.EdgeX || m_GeometryModel.EdgeType == EColumnLocation.Corner)
+            if (m_GeometryModel.EdgeType == EColumnLocation.Edge || m_GeometryModel.EdgeType == EColumnLocation.Corner)
             {
                 if (m_GeometryModel.EdgeY != null)
                 {
@@ -651,7 +647,7 @@ namespace RalroTia.Calculation.ACI
 
         private void Calculate_aY()
         {
-            if (m_GeometryModel.EdgeType == EColumnLocation.EdgeX || m_GeometryModel.EdgeType == EColumnLocation.Corner)
+            if (m_GeometryModel.EdgeType == EColumnLocation.Edge || m_GeometryModel.EdgeType == EColumnLocation.Corner)
             {
                 if (m_GeometryModel.EdgeX != null)
                 {
@@ -787,7 +783,7 @@ namespace RalroTia.Calculation.ACI
                 }
                 else
                 {
-                    ErrorID = EErrorID.Calculation_U_out;
+                    ErrorID = EErrorID.EC2_uOut_Angular_not_found;
                     return;
                 }
 
@@ -798,7 +794,7 @@ namespace RalroTia.Calculation.ACI
 
             if (iteration > 200)
             {
-                ErrorID = EErrorID.GoTo200Iterations;
+                ErrorID = EErrorID.ACI318_vu_out_GT_Phi_x_vc_out;
             }
 
             // Removing the 0.5d offset leaves ls as the distance to the last stud line rather than
@@ -833,7 +829,7 @@ namespace RalroTia.Calculation.ACI
             }
             else
             {
-                ErrorID = EErrorID.Calculation_U_out;
+                ErrorID = EErrorID.EC2_uOut_Angular_not_found;
                 return;
             }
 
@@ -844,7 +840,7 @@ namespace RalroTia.Calculation.ACI
             // phi·vc_out. This reuses the iteration error id.
             if (vu_out > (phi * vc_out))
             {
-                ErrorID = EErrorID.GoTo200Iterations;
+                ErrorID = EErrorID.ACI318_vu_out_GT_Phi_x_vc_out;
             }
 
             ls -= 0.5 * d;
@@ -870,12 +866,12 @@ namespace RalroTia.Calculation.ACI
             // zero in the gamma formulas.
             if (lx_crit < 0.001)
             {
-                ErrorID = EErrorID.Calculation_lx;
+                ErrorID = EErrorID.ACI318_NoLength_lx1;
                 return double.NaN;
             }
             if (ly_crit < 0.001)
             {
-                ErrorID = EErrorID.Calculation_ly;
+                ErrorID = EErrorID.ACI318_NoLength_ly1;
                 return double.NaN;
             }
 
@@ -888,7 +884,7 @@ namespace RalroTia.Calculation.ACI
                     gamma_vx_LaTeXFormula_crit = "\\gamma_{vx} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{y1}/l_{x1}}}";
                     gamma_vy_LaTeXFormula_crit = "\\gamma_{vy} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{x1}/l_{y1}}}";
                     break;
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                     gamma_vx_crit = 1 - 1 / (1 + 2.0 / 3.0 * Math.Sqrt(ly_crit / lx_crit));
                     gamma_vx_LaTeXFormula_crit = "\\gamma_{vx} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{y1}/l_{x1}}}";
                     // At an edge, gamma_vy is 0 when lx/ly < 0.2, and the 0.2 is subtracted inside
@@ -903,7 +899,6 @@ namespace RalroTia.Calculation.ACI
                     gamma_vy_crit = lx_crit / ly_crit < 0.2 ? 0.0 : 1 - 1 / (1 + 2.0 / 3.0 * Math.Sqrt(lx_crit / ly_crit - 0.2));
                     gamma_vy_LaTeXFormula_crit = lx_crit / ly_crit < 0.2 ? "\\gamma_{vy} = " : "\\gamma_{vy} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{x1}/l_{y1} - 0.2}}";
                     break;
-                case EColumnLocation.EdgeY:
                 default:
                     throw new NotImplementedException($"The EdgeType \"{m_GeometryModel.EdgeType}\" is not supported.");
             }
@@ -962,7 +957,7 @@ namespace RalroTia.Calculation.ACI
                     gamma_vx_LaTeXFormula_out = "\\gamma_{vx} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{y2}/l_{x2}}}";
                     gamma_vy_LaTeXFormula_out = "\\gamma_{vy} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{x2}/l_{y2}}}";
                     break;
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                     gamma_vx_out = 1 - 1 / (1 + 2.0 / 3.0 * Math.Sqrt(ly_out / lx_out));
                     gamma_vx_LaTeXFormula_out = "\\gamma_{vx} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{y2}/l_{x2}}}";
                     gamma_vy_out = lx_out / ly_out < 0.2 ? 0.0 : 1 - 1 / (1 + 2.0 / 3.0 * Math.Sqrt(lx_out / ly_out - 0.2));
@@ -974,8 +969,6 @@ namespace RalroTia.Calculation.ACI
                     gamma_vy_out = lx_out / ly_out < 0.2 ? 0.0 : 1 - 1 / (1 + 2.0 / 3.0 * Math.Sqrt(lx_out / ly_out - 0.2));
                     gamma_vy_LaTeXFormula_out = lx_out / ly_out < 0.2 ? "\\gamma_{vy} = " : "\\gamma_{vy} = 1-\\frac{1}{1+\\frac{2}{3}\\sqrt{l_{x2}/l_{y2} - 0.2}}";
                     break;
-                case EColumnLocation.EdgeY:
-                case EColumnLocation.Opening:
                 default:
                     throw new NotImplementedException($"The EdgeType \"{m_GeometryModel.EdgeType}\" is not supported.");
             }
@@ -1178,7 +1171,7 @@ namespace RalroTia.Calculation.ACI
         {
             var results = new ACI318Results();
             results.DesignCode = "ACI 318-19";
-            results.IsSuccessful = ErrorID == EErrorID.Nothing;
+            results.IsSuccessful = ErrorID == EErrorID.None;
             results.ErrorID = ErrorID;
             results.Arrangement = Arrangement;
 
@@ -1250,7 +1243,7 @@ namespace RalroTia.Calculation.ACI
             // This block reads shearstressResults_out, which only Calculation_vu_out(true) fills.
             if (Arrangement != null)
             {
-                results.MainRails = CreateRailResults(results.Arrangement.Rails, EPositionAndDirection.MainDirection);
+                results.MainRails = CreateRailResults(results.Arrangement.Rails, EPositionAndDirection.MainRail);
 
                 results.vcs_025[Distributedload.MPa] = vcs_025;
                 results.vcs_017[Distributedload.MPa] = vcs_017;

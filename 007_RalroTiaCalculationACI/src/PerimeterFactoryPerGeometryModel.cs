@@ -111,10 +111,10 @@ namespace RalroTia.Calculation.ACI
                 case Contracts.EColumnShape.Rectangular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case Contracts.EColumnLocation.Inner:
-                        case Contracts.EColumnLocation.Peripheral:
+                        case Contracts.EColumnLocation.Internal:
+                        case Contracts.EColumnLocation.Edge:
                         case Contracts.EColumnLocation.Corner:
-                        case Contracts.EColumnLocation.None:
+                        case Contracts.EColumnLocation.ReentrantCorner:
                             ArrangementFactoryStrategy = new ArrangementFactoryStrategy_Rectangular(m_ServiceProvider, m_GeometryModel);
                             break;
                     }
@@ -122,10 +122,10 @@ namespace RalroTia.Calculation.ACI
                 case Contracts.EColumnShape.Circular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case Contracts.EColumnLocation.Inner:
-                        case Contracts.EColumnLocation.Peripheral:
+                        case Contracts.EColumnLocation.Internal:
+                        case Contracts.EColumnLocation.Edge:
                         case Contracts.EColumnLocation.Corner:
-                        case Contracts.EColumnLocation.None:
+                        case Contracts.EColumnLocation.ReentrantCorner:
                             ArrangementFactoryStrategy = new ArrangementFactoryStrategy_Circular(m_ServiceProvider, m_GeometryModel);
                             break;
                     }

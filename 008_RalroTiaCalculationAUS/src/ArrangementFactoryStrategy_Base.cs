@@ -101,7 +101,7 @@ namespace RalroTia.Calculation.AUS
                                     item.AnchorPositions.Count.ToString(),
                                     railHeight.ToString(),
                                     item.Length.ToString(),
-                                    ERegion.Asia,
+                                    ERegion.Australia,
                                     m_GeometryModel.sr0_Factor,
                                     (item.AnchorPositions[1] - item.AnchorPositions[0]).Length
                                     ).Reference;
@@ -120,7 +120,7 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Rectangular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                             return 0;
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
@@ -129,7 +129,7 @@ namespace RalroTia.Calculation.AUS
                                 return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeY.r);
                             }
                             break;
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                         default:
                             break;
                     }
@@ -137,7 +137,7 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Circular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                             return 0;
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
@@ -148,7 +148,7 @@ namespace RalroTia.Calculation.AUS
                                 return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeY.r - 0.4 * (m_GeometryModel as IColumnCircleModel).Radius);
                             }
                             break;
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                         default:
                             break;
                     }
@@ -166,7 +166,7 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Rectangular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                             return 0;
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
@@ -175,7 +175,7 @@ namespace RalroTia.Calculation.AUS
                                 return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeX.r);
                             }
                             break;
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                         default:
                             break;
                     }
@@ -183,7 +183,7 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Circular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                             return 0;
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
@@ -192,7 +192,7 @@ namespace RalroTia.Calculation.AUS
                                 return Math.Max(0, MinRaildistanceToEdge(studSize) - m_GeometryModel.EdgeX.r - 0.4 * (m_GeometryModel as IColumnCircleModel).Radius);
                             }
                             break;
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                         default:
                             break;
                     }

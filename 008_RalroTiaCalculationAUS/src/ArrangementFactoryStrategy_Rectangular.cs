@@ -28,7 +28,7 @@ namespace RalroTia.Calculation.AUS
             // below.
             var a = 20;
 
-            var arrangementModel = new AUSArrangementModel(m_GeometryModel, EArrangementType.RECTANGULAR);
+            var arrangementModel = new AUSArrangementModel(m_GeometryModel, EArrangementType.Cruciform);
             arrangementModel.nx = nx;
             arrangementModel.ny = ny;
             arrangementModel.sr0 = sr0;

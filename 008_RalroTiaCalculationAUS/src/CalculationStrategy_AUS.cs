@@ -25,11 +25,11 @@ namespace RalroTia.Calculation.AUS
             Phi_x_Vu0 = Phi * Vu0;
 
             Check_IsShearreinforcement_necessary_X();
-            if (ErrorID != EErrorID.NO_ERROR && ErrorID != EErrorID.NO_SHEARREINFORCEMENT_NECESSARY)
+            if (ErrorID != EErrorID.None && ErrorID != EErrorID.NoMinimumShearReinforcementRequired)
                 return;
 
             Check_IsShearreinforcement_necessary_Y();
-            if (ErrorID != EErrorID.NO_ERROR && ErrorID != EErrorID.NO_SHEARREINFORCEMENT_NECESSARY)
+            if (ErrorID != EErrorID.None && ErrorID != EErrorID.NoMinimumShearReinforcementRequired)
                 return;
 
             // When neither direction needs reinforcement, ErrorID is left as set by the checks.
@@ -43,17 +43,17 @@ namespace RalroTia.Calculation.AUS
             // A load above the maximum crushing capacity cannot be fixed by any stud layout.
             if (VEd > Phi_x_Vu_max)
             {
-                ErrorID = EErrorID.CONCRETE_NOT_FAILURE_PROOF;
+                ErrorID = EErrorID.AS3600_V_GT_PhiVu_max;
                 return;
             }
 
             Calculation_u_out();
-            if (ErrorID != EErrorID.NO_ERROR)
+            if (ErrorID != EErrorID.None)
                 return;
 
             if ((VEd > Phi_x_Vu_outx) || (VEd > Phi_x_Vu_outy))
             {
-                ErrorID = EErrorID.STEEL_ANCHOR_FAILURE;
+                ErrorID = EErrorID.AS3600_VEd_GT_Phi_x_Vu0_out;
                 return;
             }
 

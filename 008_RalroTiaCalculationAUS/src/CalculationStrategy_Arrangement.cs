@@ -38,7 +38,7 @@ namespace RalroTia.Calculation.AUS
             // size can pass.
             if (Check_Maximum_Arrangement_sufficient(maxMinStudHeight) == false)
             {
-                ErrorID = EErrorID.NO_ANCHOR_AVAILABLE;
+                ErrorID = EErrorID.AS3600_Arrangement_not_found;
                 return;
             }
 
@@ -55,7 +55,7 @@ namespace RalroTia.Calculation.AUS
 
             if (Arrangement == null)
             {
-                ErrorID = EErrorID.NO_ANCHOR_AVAILABLE;
+                ErrorID = EErrorID.AS3600_Arrangement_not_found;
                 return;
             }
 

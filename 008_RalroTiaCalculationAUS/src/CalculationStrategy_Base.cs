@@ -102,15 +102,14 @@ namespace RalroTia.Calculation.AUS
         {
             Init(position);
 
-            // Both operands test ColumnType, so only ColumnType is checked here; an unknown shape
-            // ends the run without calling Calculation or ApplyResults, and Results stays as
-            // cleared.
-            if (m_GeometryModel.ColumnType == EColumnShape.Unknown || m_GeometryModel.ColumnType == EColumnShape.Unknown)
+            // A shape without an arrangement strategy here (oval or L) ends the run without
+            // calling Calculation or ApplyResults, and Results stays as cleared.
+            if (m_GeometryModel.ColumnType == EColumnShape.Oval || m_GeometryModel.ColumnType == EColumnShape.L)
             {
                 return;
             }
 
-            if (m_GeometryModel.EdgeType == EColumnLocation.SpecialEdge || m_GeometryModel.EdgeType == EColumnLocation.Unknow)
+            if (m_GeometryModel.EdgeType == EColumnLocation.WallEnd || m_GeometryModel.EdgeType == EColumnLocation.WallCorner)
             {
                 return;
             }
@@ -217,7 +216,7 @@ namespace RalroTia.Calculation.AUS
             // ID makes IsSuccessful false in the results.
             if (anchorDiameters.Count == 0)
             {
-                ErrorID = EErrorID.FactoryReported_Information_Stud_too_thin_for_plate;
+                ErrorID = EErrorID.AS3600_NoAnchordiameterAvailable;
                 anchorDiameters.Add (12);
             }
             
@@ -265,7 +264,7 @@ namespace RalroTia.Calculation.AUS
                     SetGeometryModel_Internal();
                     break;
 
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                 case EColumnLocation.Corner:
                     SetGeometryModel_Internal();
                     SetGeometryModel_EdgeX();
@@ -304,9 +303,9 @@ namespace RalroTia.Calculation.AUS
             }
 
             m_GeometryModel_EdgeX = (IGeometryModel)m_GeometryModel.Clone();
-            m_GeometryModel_EdgeX.EdgeType = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeX.EdgeTypeForArrangement = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.EdgeX;
+            m_GeometryModel_EdgeX.EdgeType = EColumnLocation.Edge;
+            m_GeometryModel_EdgeX.EdgeTypeForArrangement = EColumnLocation.Edge;
+            m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.Edge;
             m_GeometryModel_EdgeX.EdgeY = null;
             m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeX = m_GeometryModel_EdgeX.EdgeX;
             m_GeometryModel_EdgeX.InnerPerimeterAdditionalProperties.EdgeY = null;
@@ -323,9 +322,9 @@ namespace RalroTia.Calculation.AUS
             m_GeometryModel_EdgeY = (IGeometryModel)m_GeometryModel.Clone();
             // The Y-edge variant is tagged EdgeX as well; what tells it apart is that EdgeX is
             // cleared and EdgeY kept.
-            m_GeometryModel_EdgeY.EdgeType = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeY.EdgeTypeForArrangement = EColumnLocation.EdgeX;
-            m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.EdgeX;
+            m_GeometryModel_EdgeY.EdgeType = EColumnLocation.Edge;
+            m_GeometryModel_EdgeY.EdgeTypeForArrangement = EColumnLocation.Edge;
+            m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.Edge;
             m_GeometryModel_EdgeY.EdgeX = null;
             m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeX = null;
             m_GeometryModel_EdgeY.InnerPerimeterAdditionalProperties.EdgeY = m_GeometryModel_EdgeY.EdgeY;
@@ -423,7 +422,7 @@ namespace RalroTia.Calculation.AUS
                     arrangementFactoryStrategy = m_PerimeterFactory_Internal.ArrangementFactoryStrategy;
                     break;
 
-                case EColumnLocation.EdgeX:
+                case EColumnLocation.Edge:
                     if (m_GeometryModel.EdgeX is not null)
                     {
                         arrangementFactoryStrategy = m_PerimeterFactory_EdgeX.ArrangementFactoryStrategy;
@@ -485,7 +484,7 @@ namespace RalroTia.Calculation.AUS
             AS3600Results results = new()
             {
                 DesignCode = "AS 3600:2018 + Lim & Rangan Method",
-                IsSuccessful = ErrorID == EErrorID.NULL,
+                IsSuccessful = ErrorID == EErrorID.None,
                 ErrorID = ErrorID,
                 Arrangement = Arrangement ?? default,
 
@@ -531,7 +530,7 @@ namespace RalroTia.Calculation.AUS
             if (Arrangement is not null)
             {
                 //Hauptebene
-                results.MainRails = CreateRailResults(results.Arrangement.Rails, EPositionAndDirection.MainRails);
+                results.MainRails = CreateRailResults(results.Arrangement.Rails, EPositionAndDirection.MainRail);
                 results.u_out = u_out;
 
                 results.u_out_prov[Linear.mm] = u_out_prov;
@@ -627,7 +626,7 @@ namespace RalroTia.Calculation.AUS
 
         private void Calculate_aX()
         {
-            if (m_GeometryModel.EdgeType is EColumnLocation.EdgeX or EColumnLocation.Corner)
+            if (m_GeometryModel.EdgeType is EColumnLocation.Edge or EColumnLocation.Corner)
             {
                 if (m_GeometryModel.EdgeY is not null)
                 {
@@ -646,7 +645,7 @@ namespace RalroTia.Calculation.AUS
         }
         private void Calculate_aY()
         {
-            if (m_GeometryModel.EdgeType is EColumnLocation.EdgeX or EColumnLocation.Corner)
+            if (m_GeometryModel.EdgeType is EColumnLocation.Edge or EColumnLocation.Corner)
             {
                 if (m_GeometryModel.EdgeX is not null)
                 {
@@ -873,7 +872,7 @@ namespace RalroTia.Calculation.AUS
                 }
                 else
                 {
-                    ErrorID = EErrorID.PerimeterIsInvalid;
+                    ErrorID = EErrorID.EC2_uOut_Angular_not_found;
                     return;
                 }
 
@@ -929,7 +928,7 @@ namespace RalroTia.Calculation.AUS
             } 
             else
             {
-                ErrorID = EErrorID.PerimeterIsInvalid;
+                ErrorID = EErrorID.EC2_uOut_Angular_not_found;
                 return;
             }
 
@@ -950,7 +949,7 @@ namespace RalroTia.Calculation.AUS
             //=========================================================================
             if (VEd > Phi_x_Vu_outx || VEd > Phi_x_Vu_outy)
             {
-                ErrorID = EErrorID.ShearCheckFailed;
+                ErrorID = EErrorID.AS3600_VEd_GT_Phi_x_Vu0_out;
             }
             
             ls -= 0.5 * d;
@@ -1153,7 +1152,7 @@ namespace RalroTia.Calculation.AUS
             {
                 return new ValidationState()
                 {
-                    ErrorId = (int)EValidationErrorId.PerimeterLine_Anchors_greater_than_12,
+                    ErrorId = (int)EErrorID.AS3600_NumberOfStud_Greater_12,
                     State = EValidationStatus.Warning
                 };
             }

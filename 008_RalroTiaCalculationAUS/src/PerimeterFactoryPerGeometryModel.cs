@@ -67,10 +67,10 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Rectangular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                             ArrangementFactoryStrategy = new ArrangementFactoryStrategy_Rectangular(m_ServiceProvider, m_GeometryModel);
                             break;
                         default:
@@ -80,10 +80,10 @@ namespace RalroTia.Calculation.AUS
                 case EColumnShape.Circular:
                     switch (m_GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.Column:
+                        case EColumnLocation.Internal:
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
-                        case EColumnLocation.Slab:
+                        case EColumnLocation.ReentrantCorner:
                             ArrangementFactoryStrategy = new ArrangementFactoryStrategy_Circular(m_ServiceProvider, m_GeometryModel);
                             break;
                         default:

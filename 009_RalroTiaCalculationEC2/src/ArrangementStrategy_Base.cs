@@ -85,7 +85,7 @@ namespace RalroTia.Calculation.EC2
             var u_out_Vorher = m_model.PerimeterService.Get_uOut_Angular(m_model.GeometryModel, ls0 + kd, positionAndDirection);
             if (u_out_Vorher == null)
             {
-                ErrorID = EErrorID.NoOutlineFound;
+                ErrorID = EErrorID.EC2_uOut_Angular_not_found;
                 // Large sentinel with ErrorID set, so callers must check ErrorID rather than trust
                 // the value.
                 return 9999999;

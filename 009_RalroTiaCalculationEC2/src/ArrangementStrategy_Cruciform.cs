@@ -144,7 +144,7 @@ namespace RalroTia.Calculation.EC2
                 // candidate.
                 if (u_out_prov < m_model.u_out_req)
                 {
-                    ErrorID = EErrorID.ArrangementNotFulfillingCriticalPerimeterRequirements;
+                    ErrorID = EErrorID.EC2_u_out_prov_LT_out_req;
                     Arrangement = null;
                     return;
                 }
@@ -213,7 +213,7 @@ namespace RalroTia.Calculation.EC2
 
                 // An error already set earlier is kept. Otherwise length undercut takes priority
                 // over length exceeded.
-                if (ErrorID == EErrorID.NoFlag)
+                if (ErrorID == EErrorID.None)
                 {
                     if(MinimumAnchorlengthUndercut)
                     {

@@ -47,12 +47,12 @@ namespace RalroTia.Calculation.EC2
             }
 
             // A variant counts as valid only if it has no error and at least one stud.
-            var fullFilledArrangements = ArrangementVariants.Where(n => n.ErrorID == EErrorID.NoFlag && n.AnchorCount > 0).ToList();
+            var fullFilledArrangements = ArrangementVariants.Where(n => n.ErrorID == EErrorID.None && n.AnchorCount > 0).ToList();
 
             if (fullFilledArrangements.Count == 0)
             {
                 //Get Combinations of all Errors
-                List<EErrorID> errorCodes = ArrangementVariants.Where(n => n.ErrorID != EErrorID.NoFlag).Select(n => n.ErrorID).Distinct().ToList();
+                List<EErrorID> errorCodes = ArrangementVariants.Where(n => n.ErrorID != EErrorID.None).Select(n => n.ErrorID).Distinct().ToList();
                 // When every variant fails, undercut is reported first, then exceeded, then a
                 // general error.
                 if(errorCodes.Any(n=>n==EErrorID.MinimumAnchorlengthUndercut))

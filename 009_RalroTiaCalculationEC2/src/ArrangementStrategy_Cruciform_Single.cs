@@ -42,7 +42,7 @@ namespace RalroTia.Calculation.EC2
             IsAlternateSecondaryRails = isAlternateSecondaryRails;
         }
 
-        public bool IsSuccess => ErrorID == EErrorID.NONE;
+        public bool IsSuccess => ErrorID == EErrorID.None;
         public double AnchorDistance { get; protected set; }
         public double AnchorDiameter { get; protected set; }
         public double AnchorAreaTotal { get; protected set; }
@@ -72,7 +72,7 @@ namespace RalroTia.Calculation.EC2
 
             // The check comes after ls_req and req_SlabSize are set, so both are still filled in
             // when the required-length step reports an error.
-            if (ErrorID != EErrorID.NONE) return;
+            if (ErrorID != EErrorID.None) return;
             //EC2 arrangement
             int n = Math.Max(m_model.minimumAnchorCount, MathPlus.RoundUp<int>((ls_req - sr0) / sr + 1));
             var anchorDistances = new List<double>();
@@ -248,19 +248,19 @@ namespace RalroTia.Calculation.EC2
 
                 // An error already set earlier is kept. Otherwise the stud-length flags choose the
                 // error code, and those flags are presumably set by IsStudLengthAllowed.
-                if (ErrorID == EErrorID.NONE)
+                if (ErrorID == EErrorID.None)
                 {
                     if (MinimumAnchorlengthUndercut)
                     {
-                        ErrorID = EErrorID.MINIMUM_ANCHORLENGTH_UNDERCUT;
+                        ErrorID = EErrorID.MinimumAnchorlengthUndercut;
                     }
                     else if (MaximumAnchorlengthExceeded)
                     {
-                        ErrorID = EErrorID.MAXIMUM_ANCHORLENGTH_EXCEEDED;
+                        ErrorID = EErrorID.MaximumAnchorlengthExceeded;
                     }
                     else
                     {
-                        ErrorID = EErrorID.NO_VALID_ARRANGEMENT_FOUND;
+                        ErrorID = EErrorID.NoStudArrangementFound;
                     }
                 }
             }

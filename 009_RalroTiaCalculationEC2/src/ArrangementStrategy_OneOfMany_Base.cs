@@ -16,9 +16,9 @@ namespace RalroTia.Calculation.EC2
         public EArrangementType ArrangementType { get; protected set; }
         public ArrangementStrategy_Base MostEconomicalArrangementStrategy;
         /// <summary>
-        /// NONE stands for success. Derived strategies set this when no variant works.
+        /// None stands for success. Derived strategies set this when no variant works.
         /// </summary>
-        public EErrorID ErrorID = EErrorID.NONE;
+        public EErrorID ErrorID = EErrorID.None;
 
 
 

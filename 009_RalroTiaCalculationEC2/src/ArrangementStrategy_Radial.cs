@@ -48,7 +48,7 @@ namespace RalroTia.Calculation.EC2
 
             ls_req = Calculation_ls_req_radial(positionAndDirection);
             req_SlabSize = ls_req + 3.0 * m_model.d;
-            if (ErrorID != EErrorID.NONE) { return; }
+            if (ErrorID != EErrorID.None) { return; }
 
 
             //- 3) Choose primary distance between anchors
@@ -281,19 +281,19 @@ namespace RalroTia.Calculation.EC2
                 Arrangement = null;
                 // An error set earlier is kept; only when none is set is the reason taken from the
                 // stud-length flags, with an undercut ranking before an overrun.
-                if (ErrorID == EErrorID.NONE)
+                if (ErrorID == EErrorID.None)
                 {
                     if (MinimumAnchorlengthUndercut)
                     {
-                        ErrorID = EErrorID.MINIMUMANCHORLENGTHUNDERCUT;
+                        ErrorID = EErrorID.MinimumAnchorlengthUndercut;
                     }
                     else if (MaximumAnchorlengthExceeded)
                     {
-                        ErrorID = EErrorID.MAXIMUMANCHORLENGTHEXCEEDED;
+                        ErrorID = EErrorID.MaximumAnchorlengthExceeded;
                     }
                     else
                     {
-                        ErrorID = EErrorID.NO_AVAILABLE_ARRANGEMENT_FOUND;
+                        ErrorID = EErrorID.NoStudArrangementFound;
                     }
                 }
 

@@ -35,11 +35,11 @@ namespace RalroTia.Calculation.EC2
                 _strategy_2.Run();
             }
 
-            // A variant with no anchors is never chosen, even if it reports AllGood.
-            var _validVariants = ArrangementVariants.Where(n => n.ErrorID == EErrorID.AllGood && n.AnchorCount > 0).ToList();
+            // A variant with no anchors is never chosen, even if it reports None.
+            var _validVariants = ArrangementVariants.Where(n => n.ErrorID == EErrorID.None && n.AnchorCount > 0).ToList();
             if (!_validVariants.Any())
             {
-                var _errorID_array = ArrangementVariants.Where(n => n.ErrorID != EErrorID.AllGood).Select(n => n.ErrorID).Distinct().ToList();
+                var _errorID_array = ArrangementVariants.Where(n => n.ErrorID != EErrorID.None).Select(n => n.ErrorID).Distinct().ToList();
                 // Errors are ranked, not counted: UnableToFitAnchorsInside wins if any variant hit
                 // it, then UnableToFitAnchorsWithSpacing.
                 if (_errorID_array.Any(n => n == EErrorID.UnableToFitAnchorsInside))
@@ -54,7 +54,7 @@ namespace RalroTia.Calculation.EC2
                 }
                 else
                 {
-                    // Also reached when every variant reported AllGood but none placed an anchor.
+                    // Also reached when every variant reported None but none placed an anchor.
                     ErrorID = EErrorID.UnableToFitSomeAnchorsInside;
                     return;
                 }

@@ -34,7 +34,7 @@ namespace RalroTia.Calculation.EC2
             m_MinimumNumberOfSecondaryRails = minimumNumberOfSecondaryRails;
         }
 
-        public bool IsSuccess => ErrorID == EErrorID.NONE;
+        public bool IsSuccess => ErrorID == EErrorID.None;
         public double AnchorDistance { get; protected set; }
         public double AnchorDiameter { get; protected set; }
         public double AnchorAreaTotal { get; protected set; }
@@ -59,7 +59,7 @@ namespace RalroTia.Calculation.EC2
 
             // The return comes after ls_req and req_SlabSize are set, so a failed required-length
             // step still reports both.
-            if (ErrorID != EErrorID.NONE) return;
+            if (ErrorID != EErrorID.None) return;
             //EC2 arrangement
             int n = Math.Max(m_model.minimumAnchorCount, MathPlus.RoundUp<int>((ls_req - sr0) / sr + 1));
             var anchorDistances = new List<double>();
@@ -228,19 +228,19 @@ namespace RalroTia.Calculation.EC2
                 // Arrangement is set to null so the caller cannot read a rejected layout.
                 Arrangement = null;
 
-                if (ErrorID == EErrorID.NONE)
+                if (ErrorID == EErrorID.None)
                 {
                     if (MinimumAnchorlengthUndercut)
                     {
-                        ErrorID = EErrorID.MINIMUM_ANCHORLENGTH_UNDERCUT;
+                        ErrorID = EErrorID.MinimumAnchorlengthUndercut;
                     }
                     else if (MaximumAnchorlengthExceeded)
                     {
-                        ErrorID = EErrorID.MAXIMUM_ANCHORLENGTH_EXCEEDED;
+                        ErrorID = EErrorID.MaximumAnchorlengthExceeded;
                     }
                     else
                     {
-                        ErrorID = EErrorID.NO_VALID_ARRANGEMENT_FOUND;
+                        ErrorID = EErrorID.NoStudArrangementFound;
                     }
                 }
             }

@@ -116,7 +116,7 @@ namespace RalroTia.Calculation.EC2
             // A basic perimeter below 0.0001 mm is treated as zero and flagged, because the
             // stresses on u0 divide by it.
             if( u0 < 0.0001 )
-                ErrorID = EErrorID.Column_Perimeter_u0_zero;
+                ErrorID = EErrorID.EC2_u0_EQ_0;
 
             roh = GetReinforcementRatio(position);
             beta = GetLoadIncreaseFactor(position);

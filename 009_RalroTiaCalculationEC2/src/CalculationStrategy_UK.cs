@@ -39,7 +39,7 @@ namespace RalroTia.Calculation.EC2
                 // Largest beta times VEd that passes, rounded down to whole thousands, e.g. 123456
                 // becomes 123000.
                 beta_x_VEd_VEd0_EQ_VRd0max = (((m_ValueProviderService.NationalAnnexParametersEc2.VRdMaxFactor * fct * fcd * u0 * d) / 1000).RoundDown<int>()) * 1000;
-                ErrorID = EErrorID.ExceedingVRdMax;
+                ErrorID = EErrorID.EC2_vEd0_GT_vRd_max;
                 return;
             }
             vEd1 = beta * VEd / (u1 * d);
@@ -65,7 +65,7 @@ namespace RalroTia.Calculation.EC2
                 Concrete_VEd_EQ_VRdmax = GetConcreteNameFor_fck_req(req_fck);
                 SigmaCp_VEd_EQ_VRdmax = ((vEd1 - 2.0 * (CRdc * kappa * System.Math.Pow(100.0 * roh1 * fck, (1.0 / 3.0)))) / (2.0 * m_ValueProviderService.NationalAnnexParametersEc2.K1Factor)).RoundUp<int>();
                 beta_x_VEd_VEd_EQ_VRdmax = (((2.0 * u1 * d * (CRdc * kappa * System.Math.Pow(100.0 * roh1 * fck, (1.0 / 3.0)) + m_ValueProviderService.NationalAnnexParametersEc2.K1Factor * sigmaCd)) / 1000.0).RoundDown<int>()) * 1000;
-                ErrorID = EErrorID.ExceedingVRdcMax;
+                ErrorID = EErrorID.EC2_vEd1_GT_vRdc_max;
                 return;
             }
             // Outer perimeter needed so that the stress there falls to vRdc.

@@ -42,5 +42,18 @@ namespace RalroTia.Contracts
         /// </summary>
         AS3600_NumberOfStud_Greater_12 = 19,
 
+        NoMinimumShearReinforcementRequired = 20,
+        Arrangement_TopStudCountNotInWidth = 21,
+        Arrangement_SmearingLoadError = 22,
+        Arrangement_no_arrangement_found = 23,
+        Arrangement_no_design_proof_possible_with_diameter_smaller_25mm = 24,
+        MinimumAnchorlengthUndercut = 25,
+        MaximumAnchorlengthExceeded = 26,
+        NoStudArrangementFound = 27,
+        Another = 28,
+        UnableToFitAnchorsInside = 29,
+        UnableToFitAnchorsWithSpacing = 30,
+        UnableToFitSomeAnchorsInside = 31,
+
     }
 }

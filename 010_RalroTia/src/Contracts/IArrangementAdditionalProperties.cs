@@ -15,5 +15,14 @@ namespace RalroTia.Contracts
             get;
             set;
         }
+
+        /// <summary>
+        /// Forces the older single-strategy arrangement search.
+        /// </summary>
+        bool UseOldArrangement
+        {
+            get;
+            set;
+        }
     }
 }

@@ -22,5 +22,9 @@ namespace RalroTia.Services
         /// Sets how far rails may move within the arrangement.
         /// </summary>
         void SetMovementCorridors(IGeometryModel model, IArrangement arrangement);
+        /// <summary>
+        /// Appends secondary rails to a cruciform matrix layout.
+        /// </summary>
+        void AddCruciformSecondaryRails(IArrangementModel model, IList<IPositionAndDirection> positionAndDirection, int secondaryRailCount, bool isAlternateSecondaryRails);
     }
 }
