@@ -167,8 +167,8 @@ namespace RalroTia.Calculation.EC2
                 // Only pairs with both ends anchors, or rails when secondaryRails is set, and
                 // SubCategory 0 count; other pairs are passed over but still move the start point
                 // on.
-                bool bothAreAnchorPositins = (positionAndDirection[n].IsTypeOf == EPositionAndDirection.TypeAnchor || positionAndDirection[n].IsTypeOf == EPositionAndDirection.TypeRail && secondaryRails) && positionAndDirection[n].SubCategory == 0;
-                bool bothAreAnchorPositins2 = (positionAndDirection[k].IsTypeOf == EPositionAndDirection.TypeAnchor || positionAndDirection[k].IsTypeOf == EPositionAndDirection.TypeRail && secondaryRails) && positionAndDirection[k].SubCategory == 0;
+                bool bothAreAnchorPositins = (positionAndDirection[n].IsTypeOf == EPositionAndDirection.MainRail || positionAndDirection[n].IsTypeOf == EPositionAndDirection.SecondaryRail && secondaryRails) && positionAndDirection[n].SubCategory == 0;
+                bool bothAreAnchorPositins2 = (positionAndDirection[k].IsTypeOf == EPositionAndDirection.MainRail || positionAndDirection[k].IsTypeOf == EPositionAndDirection.SecondaryRail && secondaryRails) && positionAndDirection[k].SubCategory == 0;
                 if (bothAreAnchorPositins && bothAreAnchorPositins2)
                 {
                     double currentDistance = VectorGeo.Distance(pointN, pointK);
@@ -192,7 +192,7 @@ namespace RalroTia.Calculation.EC2
             if (ignoreSecondaryRails)
             {
                 // Removes secondary rails so only main rails and gaps stay in the ring.
-                allPositionsType = allPositionsType.Where(position => position.IsTypeOf != EPositionAndDirection.TypeRail);
+                allPositionsType = allPositionsType.Where(position => position.IsTypeOf != EPositionAndDirection.SecondaryRail);
             }
             if (arrangement?.Gaps.Count() > 0)
             {
@@ -222,7 +222,7 @@ namespace RalroTia.Calculation.EC2
                 maxDistance = double.MaxValue;
             }
 
-            var anchor = z.Where(position => position.IsTypeOf == EPositionAndDirection.TypeAnchor).FirstOrDefault();
+            var anchor = z.Where(position => position.IsTypeOf == EPositionAndDirection.MainRail).FirstOrDefault();
 
             if (anchor == null)
             {
@@ -238,8 +238,8 @@ namespace RalroTia.Calculation.EC2
             {
                 n %= z.Count;
                 int k = (n + 1) % (z.Count);
-                bool bothAreAnchorPositins = z[n].IsTypeOf == EPositionAndDirection.TypeAnchor || z[n].IsTypeOf == EPositionAndDirection.TypeRail;
-                bool bothAreAnchorPositins3 = z[k].IsTypeOf == EPositionAndDirection.TypeAnchor || z[k].IsTypeOf == EPositionAndDirection.TypeRail;
+                bool bothAreAnchorPositins = z[n].IsTypeOf == EPositionAndDirection.MainRail || z[n].IsTypeOf == EPositionAndDirection.SecondaryRail;
+                bool bothAreAnchorPositins3 = z[k].IsTypeOf == EPositionAndDirection.MainRail || z[k].IsTypeOf == EPositionAndDirection.SecondaryRail;
                 if (bothAreAnchorPositins && bothAreAnchorPositins3)
                 {
                     var anchorofRailN = z[n] as IRail;
@@ -421,7 +421,7 @@ namespace RalroTia.Calculation.EC2
             MaximumAnchorlengthExceeded = false;
             switch (m_model.GeometryModel.Region)
             {
-                case ERegion.NA:
+                case ERegion.Australia:
                     if (studLength > 1500 + 0.0001)
                     {
                         MaximumAnchorlengthExceeded = true;
@@ -451,7 +451,7 @@ namespace RalroTia.Calculation.EC2
                         return false;
                     }
                     break;
-                case ERegion.UK_RoI:
+                case ERegion.UnitedKingdom:
                     // Minimum 130, or 170 from diameter 20 on; the maximum of 1500 applies in both
                     // regions.
                     double min = 130 - 0.001;

@@ -100,7 +100,7 @@ namespace RalroTia.Calculation.EC2
         void FindArrangement(EC2ArrangementModel arrangementModel)
         {
             List<double> studDiameters;
-            if(m_model.GeometryModel.Region != ERegion.Europe)
+            if(m_model.GeometryModel.Region != ERegion.UnitedKingdom)
             {
                 studDiameters = new List<double>() { 12, 16, 20, 24 };
             }
@@ -149,7 +149,7 @@ namespace RalroTia.Calculation.EC2
                     return;
                 }
 
-                railCount = Arrangement.Rails.Where(n => n.IsTypeOf == EPositionAndDirection.Main).Count();
+                railCount = Arrangement.Rails.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).Count();
 
                 // Minimum area per stud for vertical studs, with st = l_s_max.
                 Asw_min = 0.08 * sr * l_s_max * System.Math.Sqrt(m_model.fck) / (1.5 * fyk);
@@ -167,7 +167,7 @@ namespace RalroTia.Calculation.EC2
                 else
                 {
                     // For example, h = 250, co = 30 and cu = 25 give a height of 195.
-                    int studheight = (int)MathPlus.Round(m_model.GeometryModel.h - m_model.GeometryModel.co - m_model.GeometryModel.cu);
+                    double studheight = (int)MathPlus.Round(m_model.GeometryModel.h - m_model.GeometryModel.co - m_model.GeometryModel.cu);
 
                     if (!IsStudLengthAllowed(studheight, anchorDiameter))
                     {

@@ -19,8 +19,8 @@ namespace RalroTia.Calculation.EC2
         public override void Run()
         {
             var columnLocationCode = m_model.GeometryModel.EdgeTypeForArrangement;
-            // This check relies on enum order: exterior and every later location are rejected.
-            if(columnLocationCode >= EColumnLocation.exterior)
+            // This check relies on enum order: Edge and every later location are rejected.
+            if(columnLocationCode >= EColumnLocation.Edge)
             {
                 ErrorID = EErrorID.Another;
                 return;

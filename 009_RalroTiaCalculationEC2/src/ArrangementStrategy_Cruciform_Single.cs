@@ -123,7 +123,7 @@ namespace RalroTia.Calculation.EC2
 
             // Diameters are tried from smallest to largest, so the first one that passes gives the
             // smallest stud.
-            var possibleDiameters = (m_model.GeometryModel.Region == ERegion.Region1a) ?
+            var possibleDiameters = (m_model.GeometryModel.Region == ERegion.UnitedKingdom) ?
                                      new List<double> { 10, 12, 16, 20, 25 } :
                                      new List<double> { 12, 16, 20, 24 };
 
@@ -269,9 +269,9 @@ namespace RalroTia.Calculation.EC2
                 foreach (var rail in Arrangement.Rails) AnchorCount += rail.AnchorPositions.Count();
                 RailCount = Arrangement.Rails.Count;
 
-                // The stud spacing is read from the first main rail parallel to X. If there is
+                // The stud spacing is read from the first main rail. If there is
                 // none, AnchorDistance keeps its earlier value.
-                var railToDetermineDistance = Arrangement.Rails.Where(n => ((IPositionAndDirection)n).IsTypeOf ==EPositionAndDirection.IsMainRailParallelToX).FirstOrDefault();
+                var railToDetermineDistance = Arrangement.Rails.Where(n => ((IPositionAndDirection)n).IsTypeOf ==EPositionAndDirection.MainRail).FirstOrDefault();
                 if (railToDetermineDistance != null && railToDetermineDistance.AnchorPositions.Count > 1)
                     AnchorDistance = (railToDetermineDistance.AnchorPositions[1] - railToDetermineDistance.AnchorPositions[0]).Length;
 

@@ -117,7 +117,7 @@ namespace RalroTia.Calculation.EC2
                 n_radial_supp = System.Math.Max(n_corner, n_non_corner);
                 // Corner-radial positions are captured before positionAndDirection is replaced,
                 // because the removal step compares against them.
-                var supplementalPositions1 = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.CORNER_RADIAL).ToList();
+                var supplementalPositions1 = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.SecondaryRail).ToList();
 
                 positionAndDirection = m_model.ArrangementService.Get_PositionAndDirection(arrangementModel, n_radial_supp);
 
@@ -175,7 +175,7 @@ namespace RalroTia.Calculation.EC2
                 25
             };
 
-            if (m_model.GeometryModel.Region == Contracts.ERegion.A)
+            if (m_model.GeometryModel.Region == Contracts.ERegion.Australia)
             {
                 anchorDiameterList = new List<double>
                 {

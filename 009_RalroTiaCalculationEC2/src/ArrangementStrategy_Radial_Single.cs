@@ -101,7 +101,7 @@ namespace RalroTia.Calculation.EC2
         private void FindArrangement()
         {
 
-            var possibleDiameters = (m_model.GeometryModel.Region == ERegion.Region1a) ?
+            var possibleDiameters = (m_model.GeometryModel.Region == ERegion.UnitedKingdom) ?
                                      new List<double> { 10, 12, 16, 20, 25 } :
                                      new List<double> { 12, 16, 20, 24 };
 
@@ -249,7 +249,7 @@ namespace RalroTia.Calculation.EC2
                 foreach (var rail in Arrangement.Rails) AnchorCount += rail.AnchorPositions.Count();
                 RailCount = Arrangement.Rails.Count;
 
-                var railToDetermineDistance = Arrangement.Rails.Where(n => ((IPositionAndDirection)n).IsTypeOf ==EPositionAndDirection.IsMainRailParallelToX).FirstOrDefault();
+                var railToDetermineDistance = Arrangement.Rails.Where(n => ((IPositionAndDirection)n).IsTypeOf ==EPositionAndDirection.MainRail).FirstOrDefault();
                 if (railToDetermineDistance != null && railToDetermineDistance.AnchorPositions.Count > 1)
                     AnchorDistance = (railToDetermineDistance.AnchorPositions[1] - railToDetermineDistance.AnchorPositions[0]).Length;
 

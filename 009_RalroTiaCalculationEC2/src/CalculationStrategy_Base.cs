@@ -184,13 +184,13 @@ namespace RalroTia.Calculation.EC2
         {
             switch( position.Loading.LoadIncreaseFactorInput )
             {
-                case ELoadIncreaseFactor.Plastic_shear_stess_distribution:
+                case ELoadIncreaseFactor.Calculated:
                     return position.Loading.LoadIncreaseFactor;
 
-                case ELoadIncreaseFactor.Approximated_values:
+                case ELoadIncreaseFactor.Default:
                     return position.Loading.LoadIncreaseFactor;
 
-                case ELoadIncreaseFactor.User_defined:
+                case ELoadIncreaseFactor.Input:
                     return position.Loading.LoadIncreaseFactor;
 
                 default:
@@ -220,22 +220,22 @@ namespace RalroTia.Calculation.EC2
                         switch( m_GeometryModel.EdgeType )
                         {
                             case EColumnLocation.Internal:
-                            case EColumnLocation.Break:
+                            case EColumnLocation.ReentrantCorner:
                             case EColumnLocation.Corner:
                                 FindArrangement_NEW( );
                                 break;
 
-                            case EColumnLocation.EdgeFreeEnd:
-                            case EColumnLocation.EdgeInsideEnd:
-                                // At an edge end, a fixed cruciform layout goes through the older
+                            case EColumnLocation.WallEnd:
+                            case EColumnLocation.WallCorner:
+                                // At a wall end, a fixed cruciform layout goes through the older
                                 // search and all other layouts through the newer one.
-                                if( ralrotiaLayout == ERalrotiaLayout.Arrangement_Type_3 )
+                                if( ralrotiaLayout == ERalrotiaLayout.Cruciform )
                                     FindArrangement_OLD( );
                                 else
                                     FindArrangement_NEW( );
                                 break;
 
-                            case EColumnLocation.EdgeContinuous:
+                            case EColumnLocation.Edge:
                                 FindArrangement_NEW( );
                                 break;
 
@@ -246,31 +246,31 @@ namespace RalroTia.Calculation.EC2
                     }
                     break;
 
-                case EColumnShape.RoundWall:
+                case EColumnShape.Circular:
                     {
                         var loc = m_GeometryModel.EdgeType;
 
-                        if( loc == EColumnLocation.Corner || loc == EColumnLocation.Internal || loc == EColumnLocation.EdgeContinuous  || loc == EColumnLocation.Break )
+                        if( loc == EColumnLocation.Corner || loc == EColumnLocation.Internal || loc == EColumnLocation.Edge  || loc == EColumnLocation.ReentrantCorner )
                             FindArrangement_NEW( );
                         else
                             FindArrangement_OLD( );
                     }
                     break;
 
-                case EColumnShape.SlabTopping:
+                case EColumnShape.Oval:
                     {
                         var loc = m_GeometryModel.EdgeType;
 
-                        if( loc == EColumnLocation.Corner || loc == EColumnLocation.Internal || loc == EColumnLocation.Break )
+                        if( loc == EColumnLocation.Corner || loc == EColumnLocation.Internal || loc == EColumnLocation.ReentrantCorner )
                             FindArrangement_NEW( );
                         else
                             FindArrangement_OLD( );
                     }
                     break;
 
-                // Round columns run no arrangement search here, so arrangementStrategy stays null
+                // L-shaped columns run no arrangement search here, so arrangementStrategy stays null
                 // unless it is set elsewhere.
-                case EColumnShape.RoundColumn:
+                case EColumnShape.L:
                     break;
 
                 default:
@@ -316,7 +316,7 @@ namespace RalroTia.Calculation.EC2
             {
                 // Radial 30° and cruciform layouts are offered only for rectangular columns.
                 // Radial 45° is offered for every shape that reaches this method.
-                if( ralrotiaLayout == ERalrotiaLayout.Arrangement_Automatic || ralrotiaLayout == ERalrotiaLayout.Arrangement_Type_1 )
+                if( ralrotiaLayout == ERalrotiaLayout.auto || ralrotiaLayout == ERalrotiaLayout.Radial_30 )
                 {
                     arrangementStrategies.Add( new ArrangementStrategy_Radial_OneOfMany( CreateArrangementStrategy_Model( 0.75 ), EArrangementType.Radial_30_Degree ) );
                     arrangementStrategies.Add( new ArrangementStrategy_Radial_OneOfMany( CreateArrangementStrategy_Model( 0.6 ), EArrangementType.Radial_30_Degree ) );
@@ -324,7 +324,7 @@ namespace RalroTia.Calculation.EC2
             }
 
             // Find arrangement radial 45 degree
-            if( ralrotiaLayout == ERalrotiaLayout.Arrangement_Automatic || ralrotiaLayout == ERalrotiaLayout.Arrangement_Type_2 )
+            if( ralrotiaLayout == ERalrotiaLayout.auto || ralrotiaLayout == ERalrotiaLayout.Radial_45 )
             {
                 arrangementStrategies.Add( new ArrangementStrategy_Radial_OneOfMany( CreateArrangementStrategy_Model( 0.75 ), EArrangementType.Radial_45_Degree ) );
                 arrangementStrategies.Add( new ArrangementStrategy_Radial_OneOfMany( CreateArrangementStrategy_Model( 0.6 ), EArrangementType.Radial_45_Degree ) );
@@ -333,7 +333,7 @@ namespace RalroTia.Calculation.EC2
             // Find arrangement cruciform
             if( m_GeometryModel.ColumnType == EColumnShape.Rectangular )
             {
-                if( ralrotiaLayout == ERalrotiaLayout.Arrangement_Automatic || ralrotiaLayout == ERalrotiaLayout.Arrangement_Type_3 )
+                if( ralrotiaLayout == ERalrotiaLayout.auto || ralrotiaLayout == ERalrotiaLayout.Cruciform )
                 {
                     arrangementStrategies.Add( new ArrangementStrategy_Cruciform_OneOfMany( CreateArrangementStrategy_Model( 0.75 ), EArrangementType.Cruciform ) );
                     arrangementStrategies.Add( new ArrangementStrategy_Cruciform_OneOfMany( CreateArrangementStrategy_Model( 0.6 ), EArrangementType.Cruciform ) );
@@ -440,7 +440,7 @@ namespace RalroTia.Calculation.EC2
             {
                 switch( ralrotiaLayout )
                 {
-                    case ERalrotiaLayout.Arrangement_Automatic:
+                    case ERalrotiaLayout.auto:
                         {
                             // In automatic mode the variant with the fewest studs wins, provided
                             // it has no error. If every variant failed, the first strategy is
@@ -454,15 +454,15 @@ namespace RalroTia.Calculation.EC2
                         }
                         break;
 
-                    case ERalrotiaLayout.Arrangement_Type_1:
+                    case ERalrotiaLayout.Radial_30:
                         arrangementStrategy = m_ArrangementStrategies.Where( n => n.ArrangementType == EArrangementType.Radial_30_Degree ).FirstOrDefault( );
                         break;
 
-                    case ERalrotiaLayout.Arrangement_Type_2:
+                    case ERalrotiaLayout.Radial_45:
                         arrangementStrategy = m_ArrangementStrategies.Where( n => n.ArrangementType == EArrangementType.Radial_45_Degree ).FirstOrDefault( );
                         break;
 
-                    case ERalrotiaLayout.Arrangement_Type_3:
+                    case ERalrotiaLayout.Cruciform:
                         arrangementStrategy = m_ArrangementStrategies.Where( n => n.ArrangementType == EArrangementType.Cruciform ).FirstOrDefault( );
                         break;
                 }
@@ -525,7 +525,7 @@ namespace RalroTia.Calculation.EC2
 
             // The plastic shear distribution results are attached only when the load increase
             // factor was derived by that method.
-            r.PlasticShearStessDistribution = position.Loading.LoadIncreaseFactorInput == ELoadIncreaseFactor.Plastic_shear_stess_distribution ? (m_ServiceProvider.GetService<ILoadIncreaseService>()?.Results as IEC2PlasticShearStessDistributionResults) : null;
+            r.PlasticShearStessDistribution = position.Loading.LoadIncreaseFactorInput == ELoadIncreaseFactor.Calculated ? (m_ServiceProvider.GetService<ILoadIncreaseService>()?.Results as IEC2PlasticShearStessDistributionResults) : null;
 
             
             r.d_VEd0_EQ_VRd0max.set_Value(Linear.mm, d_VEd0_EQ_VRd0max);
@@ -550,9 +550,9 @@ namespace RalroTia.Calculation.EC2
 
                 if( r.Arrangement != null )
                 {
-                    r.MainRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.Main );
-                    r.SecondaryRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.Secondary );
-                    r.ConstructiveRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.Constructive_rail );
+                    r.MainRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.MainRail );
+                    r.SecondaryRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.SecondaryRail );
+                    r.ConstructiveRails = CreateRailResults( r.Arrangement.Rails, EPositionAndDirection.ConstructiveRail );
 
                     // The stud height check runs only when an arrangement exists, and it adds a
                     // warning without changing IsSuccessful.
@@ -627,13 +627,13 @@ namespace RalroTia.Calculation.EC2
         {
             // The height limits apply only in the UK and Ireland region, and only the first main
             // rail that has studs is checked.
-            if( m_GeometryModel.Region != ERegion.UK_Ireland )
+            if( m_GeometryModel.Region != ERegion.UnitedKingdom )
                 return null;
 
             if( arrangementStrategy.Arrangement == null )
                 return null;
 
-            var rail_main = arrangementStrategy.Arrangement.Rails.Where( n => n.IsTypeOf == EPositionAndDirection.Main && n.AnchorPositions.Count > 0 ).FirstOrDefault();
+            var rail_main = arrangementStrategy.Arrangement.Rails.Where( n => n.IsTypeOf == EPositionAndDirection.MainRail && n.AnchorPositions.Count > 0 ).FirstOrDefault();
             if( rail_main == null )
                 return null;
 

@@ -82,11 +82,11 @@ namespace RalroTia.Calculation.EC2
         {
             switch (m_GeometryModel.Region)
             {
-                case ERegion.UserDefined:
-                    // User defined regions show the plain strength, e.g. 31.2 becomes "32 MPa".
+                case ERegion.Australia:
+                    // Australia shows the plain strength, e.g. 31.2 becomes "32 MPa".
                     return $"{req_fck.RoundUp<int>()} MPa";
 
-                case ERegion.NationalDefault:
+                case ERegion.UnitedKingdom:
                     // Picks the lowest listed class whose characteristic strength reaches req_fck.
                     if (req_fck <= 20) return "C20/25";
                     if (req_fck <= 25) return "C25/30";

@@ -44,7 +44,7 @@ namespace RalroTia.Calculation.EC2
       // first Main Rail
       IPositionAndDirection first_Mainrail = positionAndDirections.Where(n =>
            n.IsTypeOf == EPositionAndDirection.MainRail
-        && n.SubCategory == EMainrail_category.Default)
+        && n.SubCategory == (int)EMainrail_category.Default)
         .FirstOrDefault();
 
       // Without a default main rail there is no starting point for the ring walk.
@@ -64,8 +64,8 @@ namespace RalroTia.Calculation.EC2
 
         // indexCurrent only moves forward when both ends are default main rails, so indexNext runs
         // ahead until it reaches the next main rail.
-        if (positionAndDirections[indexCurrent].IsTypeOf == EPositionAndDirection.MainRail && positionAndDirections[indexCurrent].SubCategory == EMainrail_category.Default
-          && positionAndDirections[indexNext].IsTypeOf == EPositionAndDirection.MainRail && positionAndDirections[indexNext].SubCategory == EMainrail_category.Default)
+        if (positionAndDirections[indexCurrent].IsTypeOf == EPositionAndDirection.MainRail && positionAndDirections[indexCurrent].SubCategory == (int)EMainrail_category.Default
+          && positionAndDirections[indexNext].IsTypeOf == EPositionAndDirection.MainRail && positionAndDirections[indexNext].SubCategory == (int)EMainrail_category.Default)
         {
 
           bool IsPossibleToDelete = true;
@@ -105,7 +105,7 @@ namespace RalroTia.Calculation.EC2
             {
               // Only plain rails of subcategory 0 are collected, and never one that matches a
               // fixed secondary rail.
-              if (positionAndDirections[j].IsTypeOf == EPositionAndDirection.Rail
+              if (positionAndDirections[j].IsTypeOf == EPositionAndDirection.SecondaryRail
                 && positionAndDirections[j].SubCategory == 0
                 && RailIsAllowedToDeleted(positionAndDirections[j]))
                 deleteRails.Add(positionAndDirections[j]);

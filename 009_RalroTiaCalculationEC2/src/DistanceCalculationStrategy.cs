@@ -61,17 +61,17 @@ namespace RalroTia.Calculation.EC2
             switch (side)
             {
                 case Side.Top:
-                    // Corners count on every side they lie beyond; other items only when their
+                    // Corner (secondary) rails count on every side they lie beyond; other items only when their
                     // direction is within 1 degree of the side's outward normal.
-                    return positions.Where(p => p.Position.Y > y_2 && (p.IsTypeOf == EPositionAndDirection.Corner || Math.Abs(p.Direction.AngleMod360 - 90) < 1)).OrderByDescending(p => p.Position.X).ToList();
+                    return positions.Where(p => p.Position.Y > y_2 && (p.IsTypeOf == EPositionAndDirection.SecondaryRail || Math.Abs(p.Direction.AngleMod360 - 90) < 1)).OrderByDescending(p => p.Position.X).ToList();
                 case Side.Bottom:
-                    return positions.Where(p => p.Position.Y < -y_2 && (p.IsTypeOf == EPositionAndDirection.Corner || Math.Abs(p.Direction.AngleMod360 - 270) < 1)).OrderByDescending(p => p.Position.X).ToList();
+                    return positions.Where(p => p.Position.Y < -y_2 && (p.IsTypeOf == EPositionAndDirection.SecondaryRail || Math.Abs(p.Direction.AngleMod360 - 270) < 1)).OrderByDescending(p => p.Position.X).ToList();
                 case Side.Left:
-                    return positions.Where(p => p.Position.X < -x_2 && (p.IsTypeOf == EPositionAndDirection.Corner || Math.Abs(p.Direction.AngleMod360 - 180) < 1)).OrderByDescending(p => p.Position.Y).ToList();
+                    return positions.Where(p => p.Position.X < -x_2 && (p.IsTypeOf == EPositionAndDirection.SecondaryRail || Math.Abs(p.Direction.AngleMod360 - 180) < 1)).OrderByDescending(p => p.Position.Y).ToList();
                 case Side.Right:
                     // The right side direction is near 0, so angles close to 360 are accepted as
                     // well.
-                    return positions.Where(p => p.Position.X > x_2 && (p.IsTypeOf == EPositionAndDirection.Corner || Math.Abs(p.Direction.AngleMod360) < 1 || Math.Abs(p.Direction.AngleMod360) > 359)).OrderByDescending(p => p.Position.Y).ToList();
+                    return positions.Where(p => p.Position.X > x_2 && (p.IsTypeOf == EPositionAndDirection.SecondaryRail || Math.Abs(p.Direction.AngleMod360) < 1 || Math.Abs(p.Direction.AngleMod360) > 359)).OrderByDescending(p => p.Position.Y).ToList();
                 default:
                     return new List<IPositionAndDirection>();
             }
@@ -83,10 +83,10 @@ namespace RalroTia.Calculation.EC2
             var filtered2 = FilterBySide(positions, side2, x_2, y_2);
 
             // Only applies when no spacing was found and one side holds exactly one rail.
-            if (value == 0 && (filtered1.Count(n => n.IsTypeOf == EPositionAndDirection.Position) == 1 || filtered2.Count(n => n.IsTypeOf == EPositionAndDirection.Position) == 1))
+            if (value == 0 && (filtered1.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) == 1 || filtered2.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) == 1))
             {
-                var pos = filtered1.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Position) as IRail ?? filtered2.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Position) as IRail;
-                var corner = FilterBySide(positions, refSide1, x_2, y_2).FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Position) as IRail ?? FilterBySide(positions, refSide2, x_2, y_2).FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Position) as IRail;
+                var pos = filtered1.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail) as IRail ?? filtered2.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail) as IRail;
+                var corner = FilterBySide(positions, refSide1, x_2, y_2).FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail) as IRail ?? FilterBySide(positions, refSide2, x_2, y_2).FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail) as IRail;
 
                 if (pos != null && corner != null)
                 {
@@ -105,8 +105,8 @@ namespace RalroTia.Calculation.EC2
 
         private double GetMaxAnchorDistance(List<IPositionAndDirection> positionAndDirection)
         {
-            // Needs two items and at least one that is not a corner, otherwise 0.
-            if (positionAndDirection == null || positionAndDirection.Count < 2 || !positionAndDirection.Any(p => p.IsTypeOf != EPositionAndDirection.Corner))
+            // Needs two items and at least one that is not a corner (secondary) rail, otherwise 0.
+            if (positionAndDirection == null || positionAndDirection.Count < 2 || !positionAndDirection.Any(p => p.IsTypeOf != EPositionAndDirection.SecondaryRail))
                 return 0;
 
             double maxSpacing = 0;
@@ -115,10 +115,10 @@ namespace RalroTia.Calculation.EC2
                 var current = positionAndDirection[i];
                 var next = positionAndDirection[i + 1];
 
-                // Only pairs of rails next to each other count; any pair touching a corner or gap
+                // Only pairs of rails next to each other count; any pair touching a corner rail or gap
                 // is skipped.
-                if (current.IsTypeOf != EPositionAndDirection.Corner && next.IsTypeOf != EPositionAndDirection.Corner &&
-                    current.IsTypeOf != EPositionAndDirection.Gap && next.IsTypeOf != EPositionAndDirection.Gap)
+                if (current.IsTypeOf != EPositionAndDirection.SecondaryRail && next.IsTypeOf != EPositionAndDirection.SecondaryRail &&
+                    current.IsTypeOf != EPositionAndDirection.GapPoint && next.IsTypeOf != EPositionAndDirection.GapPoint)
                 {
                     var spacing = VectorGeo.Distance(current.Position, next.Position);
                     maxSpacing = Math.Max(maxSpacing, spacing);

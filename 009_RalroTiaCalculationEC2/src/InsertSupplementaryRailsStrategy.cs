@@ -33,7 +33,7 @@ namespace RalroTia.Calculation.EC2
         return;
 
       // Subcategory 1 marks the empty rails that serve as placeholders where a gap needs filling.
-      List<IPositionAndDirection> emptyRails = positionAndDirections.Where(n => n.IsTypeOf == EPositionAndDirection.Rail && n.SubCategory == 1).ToList();
+      List<IPositionAndDirection> emptyRails = positionAndDirections.Where(n => n.IsTypeOf == EPositionAndDirection.SecondaryRail && n.SubCategory == 1).ToList();
       if (emptyRails.Count() == 0) return;
 
       maxDistanceSt3 = 1.50 * model.d;
@@ -80,10 +80,10 @@ namespace RalroTia.Calculation.EC2
 
             switch (model.GeometryModel.ColumnType)
             {
-              case EColumnShape.Rectangle:
+              case EColumnShape.Rectangular:
                 InsertSecondaryRails_Rectangular(model, positionAndDirections, secondaryRail, nextMainRail, count_SecondaryRail_with_Anchor, SecondaryRailAnchorDistances);
                 break;
-              case EColumnShape.Circle:
+              case EColumnShape.Circular:
                 InsertSecondaryRails_Circular(model, positionAndDirections, secondaryRail, nextMainRail, count_SecondaryRail_with_Anchor, SecondaryRailAnchorDistances);
                 break;
               case EColumnShape.Oval:
@@ -233,7 +233,7 @@ namespace RalroTia.Calculation.EC2
 
         // The new rails get subcategory 2, so neither this pass nor the delete pass handles them
         // as empty or plain rails.
-        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.Rail, 2);
+        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.SecondaryRail, 2);
 
         SecondaryRailAnchorDistancesToken secondaryRailAnchorDistancesToken = new SecondaryRailAnchorDistancesToken();
         // Each rail gets its own copy of the distances.
@@ -302,7 +302,7 @@ namespace RalroTia.Calculation.EC2
           v_direction.Rotate((pairs[i - 1] - nestedpoint).AngleMod360);
         }
 
-        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.Rail, 2);
+        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.SecondaryRail, 2);
 
         SecondaryRailAnchorDistancesToken secondaryRailAnchorDistancesToken = new SecondaryRailAnchorDistancesToken();
         secondaryRailAnchorDistancesToken.SecondaryRailAnchorDistances.AddRange(secondaryRailAnchorDistances);
@@ -376,7 +376,7 @@ namespace RalroTia.Calculation.EC2
           v_direction.Rotate((pairs[i - 1] - nestedpoint).AngleMod360);
         }
 
-        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.Rail, 2);
+        IPositionAndDirection rail_Nested = model.ArrangementService.Get_PositionAndDirection(nestedpoint, v_direction, EPositionAndDirection.SecondaryRail, 2);
 
         SecondaryRailAnchorDistancesToken secondaryRailAnchorDistancesToken = new SecondaryRailAnchorDistancesToken();
         secondaryRailAnchorDistancesToken.SecondaryRailAnchorDistances.AddRange(secondaryRailAnchorDistances);

@@ -25,11 +25,12 @@ namespace SellaVia.Math
         }
 
         /// <summary>
-        /// Rounds up (ceiling) and converts to T.
+        /// Rounds up (ceiling) to the given number of decimals and converts to T.
         /// </summary>
-        public static T RoundUp<T>(this double value)
+        public static T RoundUp<T>(this double value, int decimals = 0)
         {
-            return ConvertTo<T>(Ceiling(value));
+            double scale = System.Math.Pow(10, decimals);
+            return ConvertTo<T>(Ceiling(value * scale) / scale);
         }
 
         /// <summary>

@@ -42,17 +42,17 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             switch (shape)
             {
 
-                case EColumnShape.Rectangle:
+                case EColumnShape.Rectangular:
                     // Rectangles are the only shape with wall-end and wall-corner cases. The same
                     // locations for an oval or a circle fall through to the empty result.
                     switch (parameter.GeometryModel.EdgeTypeForArrangement)
                     {
                         case EColumnLocation.Internal: return GetMatrixForInternalRectangular(parameter, arrangementType);
                         case EColumnLocation.Edge: return GetMatrixForRectangularEdge(parameter, arrangementType);
-                        case EColumnLocation.Wallend: return GetMatrixForWallend(parameter, arrangementType);
+                        case EColumnLocation.WallEnd: return GetMatrixForWallend(parameter, arrangementType);
                         case EColumnLocation.Corner: return GetMatrixForRectangularCorner(parameter, arrangementType);
-                        case EColumnLocation.Wallcorner: return GetMatrixForWallCorner(parameter, arrangementType);
-                        case EColumnLocation.ReentrandCorner: return GetMatrixForRectangularReentrantCorner(parameter, arrangementType);
+                        case EColumnLocation.WallCorner: return GetMatrixForWallCorner(parameter, arrangementType);
+                        case EColumnLocation.ReentrantCorner: return GetMatrixForRectangularReentrantCorner(parameter, arrangementType);
                     }
                     break;
 
@@ -64,13 +64,13 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
                         case EColumnLocation.Corner: return this.GetMatrixForOvalCorner(parameter, arrangementType);
                     }
                     break;
-                case EColumnShape.Circle:
+                case EColumnShape.Circular:
                     switch (parameter.GeometryModel.EdgeTypeForArrangement)
                     {
                         case EColumnLocation.Internal: return this.GetMatrixForInternalCircular(parameter, arrangementType);
                         case EColumnLocation.Edge: return this.GetMatrixForCircularEdge(parameter, arrangementType);
                         case EColumnLocation.Corner: return this.GetMatrixForCircularCorner(parameter, arrangementType);
-                        case EColumnLocation.ReentrandCorner: return GetMatrixForCircularReentrantCorner(parameter, arrangementType);
+                        case EColumnLocation.ReentrantCorner: return GetMatrixForCircularReentrantCorner(parameter, arrangementType);
                     }
                     break;
             }
@@ -145,18 +145,18 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
-                // The localisation is named for the side where the edge lies, which is opposite
-                // the direction that grows: GreaterAtBottom maps to Top, GreaterAtTop to Bottom,
-                // and the Y cases below follow the same pattern as written.
+                // The localisation is named for the side where the edge lies; the direction says on
+                // which side of its axis that is: Positive maps to Top for an X edge and to Right
+                // for a Y edge, Negative to Bottom and Left.
                 parameters.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Bottom;
@@ -165,7 +165,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Left;
@@ -173,7 +173,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 parameters.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Right;
@@ -212,7 +212,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // X-Edge
             if ((geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
                     geometry.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom))
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive))
             {
                 // At a wall end the distance to the free edge is always passed as zero. Only the
                 // side is taken from the geometry, and the r value of the edge is not read.
@@ -223,7 +223,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if ((geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
                     geometry.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop))
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative))
             {
                 parameters.EdgeDistance = 0.00;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Bottom;
@@ -232,7 +232,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // Y-Edge
             if ((geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
                     geometry.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft))
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative))
             {
                 parameters.EdgeDistance = 0.00;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Left;
@@ -240,7 +240,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if ((geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
                     geometry.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight))
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive))
             {
                 parameters.EdgeDistance = 0.00;
                 parameters.EdgeLocalisation = EEdgeLocalisation.Right;
@@ -279,14 +279,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 parameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisationX = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -294,14 +294,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 parameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisationY = EEdgeLocalisation.Right;
@@ -338,7 +338,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 // At a wall corner both edge distances are always zero, as at a wall end. Only the
                 // two sides come from the geometry.
@@ -347,7 +347,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 matrixParameters.EdgeDistanceX = 0.00;
                 matrixParameters.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -355,14 +355,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 matrixParameters.EdgeDistanceY = 0.00;
                 matrixParameters.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 matrixParameters.EdgeDistanceY = 0.00;
                 matrixParameters.EdgeLocalisationY = EEdgeLocalisation.Right;
@@ -398,14 +398,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 parameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisationX = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 parameters.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -413,14 +413,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 parameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 parameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 parameters.EdgeLocalisationY = EEdgeLocalisation.Right;
@@ -494,7 +494,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 matrixParams.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParams.EdgeLocalisation = EEdgeLocalisation.Top;
@@ -502,7 +502,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 matrixParams.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParams.EdgeLocalisation = EEdgeLocalisation.Bottom;
@@ -511,7 +511,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 matrixParams.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParams.EdgeLocalisation = EEdgeLocalisation.Left;
@@ -519,7 +519,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 matrixParams.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParams.EdgeLocalisation = EEdgeLocalisation.Right;
@@ -556,14 +556,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 matrixParams.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParams.EdgeLocalisationX = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 matrixParams.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParams.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -571,13 +571,13 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 matrixParams.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParams.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 matrixParams.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParams.EdgeLocalisationY = EEdgeLocalisation.Right;
@@ -645,7 +645,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 param.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 param.EdgeLocalisation = EEdgeLocalisation.Top;
@@ -653,7 +653,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeY == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 param.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 param.EdgeLocalisation = EEdgeLocalisation.Bottom;
@@ -662,7 +662,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 param.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 param.EdgeLocalisation = EEdgeLocalisation.Left;
@@ -670,7 +670,7 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null
                 && geometry.InnerPerimeterAdditionalProperties.EdgeX == null
-                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                && geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 param.EdgeDistance = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 param.EdgeLocalisation = EEdgeLocalisation.Right;
@@ -706,14 +706,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 param.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 param.EdgeLocalisationX = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 param.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 param.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -721,13 +721,13 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 param.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 param.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 param.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 param.EdgeLocalisationY = EEdgeLocalisation.Right;
@@ -764,14 +764,14 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // X-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtBottom)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 matrixParameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParameters.EdgeLocalisationX = EEdgeLocalisation.Top;
             }
 
             if (geometry.InnerPerimeterAdditionalProperties.EdgeX != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.GreaterAtTop)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 matrixParameters.EdgeDistanceX = geometry.InnerPerimeterAdditionalProperties.EdgeX.r;
                 matrixParameters.EdgeLocalisationX = EEdgeLocalisation.Bottom;
@@ -779,13 +779,13 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
 
             // Y-Edge
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtLeft)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 matrixParameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParameters.EdgeLocalisationY = EEdgeLocalisation.Left;
             }
             if (geometry.InnerPerimeterAdditionalProperties.EdgeY != null &&
-                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.GreaterAtRight)
+                    geometry.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 matrixParameters.EdgeDistanceY = geometry.InnerPerimeterAdditionalProperties.EdgeY.r;
                 matrixParameters.EdgeLocalisationY = EEdgeLocalisation.Right;

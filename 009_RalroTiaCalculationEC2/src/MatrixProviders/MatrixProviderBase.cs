@@ -58,16 +58,16 @@ namespace RalroTia.Calculation.EC2.MatrixProviders
         }
 
         /// <summary>
-        /// Number of diagonal rails per corner: 2 for a full arrangement around the column, 1 for a
-        /// half arrangement, otherwise none.
+        /// Number of diagonal rails per corner: 2 for a radial 30 degree arrangement, 1 for a radial
+        /// 45 degree one, otherwise none.
         /// </summary>
         protected int GetDiagonals(EArrangementType arrangementType)
         {
             switch (arrangementType)
             {
-                case EArrangementType.AroundTotal:
+                case EArrangementType.Radial_30_Degree:
                     return 2;
-                case EArrangementType.AroundHalf:
+                case EArrangementType.Radial_45_Degree:
                     return 1;
                 default:
                     return 0;
