@@ -19,12 +19,12 @@ namespace RalroTia.Calculation
             // container through unchanged.
             switch (designCodeID)
             {
-                case EDesignCode.EC2:
-                    return RalroTia.Calculation.EC2.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.EC2, container);
-                case EDesignCode.AUS:
-                    return RalroTia.Calculation.AUS.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.AUS, container);
-                case EDesignCode.ACI:
-                    return RalroTia.Calculation.ACI.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.ACI, container);
+                case EDesignCode.EC2UK:
+                    return RalroTia.Calculation.EC2.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.EC2UK, container);
+                case EDesignCode.AS3600:
+                    return RalroTia.Calculation.AUS.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.AS3600, container);
+                case EDesignCode.ACI318:
+                    return RalroTia.Calculation.ACI.CalculationStrategyFactory.CreateNewCalculationStrategy(EDesignCode.ACI318, container);
                 default:
                     // Any design code without a case here fails immediately with
                     // NotImplementedException, so adding an EDesignCode value needs a matching

@@ -65,21 +65,21 @@ namespace RalroTia.TestWriter
             var designCode = model.DesignCode;
             switch (designCode)
             {
-                case EDesignCode.AS5100_5:
-                    // AS5100_5 uses the EC2 strategy; the type check keeps the existing instance
+                case EDesignCode.EC2UK:
+                    // EC2UK uses the EC2 strategy; the type check keeps the existing instance
                     // when the code is unchanged.
                     if (!(CurrentStrategy is TestWriterStrategy_EC2))
                     {
                         this.CurrentStrategy = new TestWriterStrategy_EC2(m_serviceProvider);
                     }
                     break;
-                case EDesignCode.AS36002009:
+                case EDesignCode.AS3600:
                     if (!(this.CurrentStrategy is TestWriterStrategy_AS3600))
                     {
                         this.CurrentStrategy = new TestWriterStrategy_AS3600(m_serviceProvider);
                     }
                     break;
-                case EDesignCode.ACI318_14:
+                case EDesignCode.ACI318:
                     if (!(this.CurrentStrategy is TestWriterStrategy_ACI318))
                     {
                         this.CurrentStrategy = new TestWriterStrategy_ACI318(m_serviceProvider);

@@ -44,13 +44,13 @@ namespace RalroTia.TestWriter
                 "ELoadIncreaseFactor.{0};",
                 m_position.Loading.LoadIncreaseFactorInput));
 
-            // Only the moment-based mode emits the two moments; load-based and no-increase modes
+            // Only the calculated mode emits the two moments; the input and default modes
             // write nothing extra here.
             switch (m_position.Loading.LoadIncreaseFactorInput)
             {
-                case ELoadIncreaseFactor.ByLoad:
+                case ELoadIncreaseFactor.Input:
                     break;
-                case ELoadIncreaseFactor.ByMoment:
+                case ELoadIncreaseFactor.Calculated:
                     sb.AppendLine(string.Format("position.Loading.MomentHorizontal" +
                         "[PointMoment.kNm] = {0};",
                         m_position.Loading.MomentHorizontal[PointMoment.kNm]));
@@ -59,7 +59,7 @@ namespace RalroTia.TestWriter
                         "[PointMoment.kNm] = {0};",
                         m_position.Loading.MomentVertical[PointMoment.kNm]));
                     break;
-                case ELoadIncreaseFactor.NoIncrease:
+                case ELoadIncreaseFactor.Default:
                     break;
             }
             // The factor is always written, whatever the mode, so the generated test sets it

@@ -145,13 +145,13 @@ namespace RalroTia.TestWriter
             sb.AppendLine();
 
             // Only the edge and corner locations that have distances write the horizontal and
-            // vertical edge offsets. The "True" variants write only the edge side, and any other
+            // vertical edge offsets. Wall ends and wall corners write only the edge side, and any other
             // location writes no edge block at all.
             switch (m_position.Column.Location)
             {
-                case EColumnLocation.LeftEdgeColumn:
-                case EColumnLocation.MiddleColumn:
-                case EColumnLocation.RightEdgeColumn:
+                case EColumnLocation.Edge:
+                case EColumnLocation.ReentrantCorner:
+                case EColumnLocation.Corner:
                     sb.AppendLine("//Randabstände und Randlage");
                     // A flags value prints as comma-separated names. InsertEnumName qualifies each
                     // name, and the commas become bitwise ors, so the result is a valid C#
@@ -163,8 +163,8 @@ namespace RalroTia.TestWriter
                     sb.AppendLine();
                     break;
                 
-                case EColumnLocation.LeftEdgeColumnTrue:
-                case EColumnLocation.RightEdgeColumnTrue:
+                case EColumnLocation.WallEnd:
+                case EColumnLocation.WallCorner:
                     sb.AppendLine("//Randlage");
                     sb.AppendLine("position.Column.Edge.EdgePosition = " + InsertEnumName(m_position.Column.Edge.EdgePosition.ToString(), "EColumnEdge").Replace(",", " |") + ";");
                     sb.AppendLine();
@@ -209,14 +209,14 @@ namespace RalroTia.TestWriter
             // behind it.
             switch (m_position.Reinforcement.InputMode)
             {
-                case RalroTia.Contracts.EReinforcementInput.FlexuralTensionReinforcement:
+                case RalroTia.Contracts.EReinforcementInput.RatioHeight:
                     IReinforcementInputRatioHeight rir = m_position.Reinforcement.Input as IReinforcementInputRatioHeight;
                     sb.AppendLine("IReinforcementInputRatioHeight inputRatioHeight = position.Reinforcement.Input as IReinforcementInputRatioHeight;");
                     sb.AppendLine(string.Format("inputRatioHeight.EffectiveHeight[Linear.mm] = {0};", rir.EffectiveHeight[SellaVia.Measurement.Linear.mm]));
                     sb.AppendLine(string.Format("inputRatioHeight.ReinforcementRatio =  {0};", rir.ReinforcementRatio));
                     break;
                     
-                case RalroTia.Contracts.EReinforcementInput.Stirrups:
+                case RalroTia.Contracts.EReinforcementInput.Layers:
                     IReinforcementInputLayers layers = m_position.Reinforcement.Input as IReinforcementInputLayers;
                     sb.AppendLine("IReinforcementInputLayers inputtLayers = position.Reinforcement.Input as IReinforcementInputLayers;");
                     // The list in the generated test is cleared before the layers are re-added, so
@@ -251,16 +251,16 @@ namespace RalroTia.TestWriter
             sb.AppendLine(string.Format("position.Loading.LoadIncreaseFactorInput = ELoadIncreaseFactor.{0};", m_position.Loading.LoadIncreaseFactorInput));
             switch (m_position.Loading.LoadIncreaseFactorInput)
             {
-                case ELoadIncreaseFactor.Calculate:
+                case ELoadIncreaseFactor.Calculated:
                     sb.AppendLine(string.Format("position.Loading.MomentHorizontal[PointMoment.kNm] = {0};", m_position.Loading.MomentHorizontal[SellaVia.Measurement.PointMoment.kNm]));
                     sb.AppendLine(string.Format("position.Loading.MomentVertical[PointMoment.kNm] = {0};", m_position.Loading.MomentVertical[SellaVia.Measurement.PointMoment.kNm]));
                     break;
-                case ELoadIncreaseFactor.Manual:
-                case ELoadIncreaseFactor.Yes:
+                case ELoadIncreaseFactor.Input:
+                case ELoadIncreaseFactor.Default:
                     break;
             }
-            // The factor is always written after the mode-specific values, so for the Manual and
-            // Yes modes the recorded factor is the only load-increase input the test carries.
+            // The factor is always written after the mode-specific values, so for the Input and
+            // Default modes the recorded factor is the only load-increase input the test carries.
             sb.AppendLine(string.Format("position.Loading.LoadIncreaseFactor = {0};", m_position.Loading.LoadIncreaseFactor));
 
             sb.AppendLine(string.Format("position.Loading.ShearLoad[Pointload.kN] = {0};", m_position.Loading.ShearLoad[SellaVia.Measurement.Pointload.kN]));
