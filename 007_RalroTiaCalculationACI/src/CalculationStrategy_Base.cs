@@ -565,7 +565,7 @@ namespace RalroTia.Calculation.ACI
         private double getAlpa_s()
         {
             // alpha_s is 40 for internal and re-entrant corner columns, 30 for edges and 20 for
-            // corners. Openings and unknown locations also fall back to 20.
+            // corners. Other locations also fall back to 20.
             switch (m_GeometryModel.EdgeType)
             {
                 case EColumnLocation.Internal:
