@@ -42,7 +42,7 @@ namespace RalroTia.Geometry
 
             // With no post on this side, the first rail in order is used instead, so a side
             // without posts still gets a line.
-            var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Post);
+            var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 
             if (firstLeftRail == null)
             {
@@ -58,7 +58,7 @@ namespace RalroTia.Geometry
 
                 if (secondLeftRail == null) return;
 
-                var item = new DimensionLine(EIdentifier.CADGeometryGenerator_ArrangementPlanDimensionLine)
+                var item = new DimensionLine(EIdentifier.RailDistance)
                 {
                     IsEditable = false
                 };
@@ -103,7 +103,7 @@ namespace RalroTia.Geometry
                 rails = rails.OrderByDescending(n => n.Position.X);
             }
 
-            var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Post);
+            var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 
             if (firstLeftRail == null)
             {
@@ -116,7 +116,7 @@ namespace RalroTia.Geometry
 
                 if (secondLeftRail == null) return;
 
-                var item = new DimensionLine(EIdentifier.CADGeometryGenerator_ArrangementPlanDimensionLine)
+                var item = new DimensionLine(EIdentifier.RailDistance)
                 {
                     IsEditable = false
                 };
@@ -157,7 +157,7 @@ namespace RalroTia.Geometry
                 rails = rails.OrderByDescending(n => n.Position.Y);
             }
 
-            var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Post);
+            var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 
             if (firstBottomRail == null)
             {
@@ -170,7 +170,7 @@ namespace RalroTia.Geometry
 
                 if (secondBottomRail == null) return;
 
-                var item = new DimensionLine(EIdentifier.CADGeometryGenerator_ArrangementPlanDimensionLine)
+                var item = new DimensionLine(EIdentifier.RailDistance)
                 {
                     IsEditable = false
                 };
@@ -215,7 +215,7 @@ namespace RalroTia.Geometry
                 rails = rails.OrderByDescending(n => n.Position.Y);
             }
 
-            var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Post);
+            var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 
             if (firstBottomRail == null)
             {
@@ -228,7 +228,7 @@ namespace RalroTia.Geometry
 
                 if (secondBottomRail == null) return;
 
-                var item = new DimensionLine(EIdentifier.CADGeometryGenerator_ArrangementPlanDimensionLine)
+                var item = new DimensionLine(EIdentifier.RailDistance)
                 {
                     IsEditable = false
                 };

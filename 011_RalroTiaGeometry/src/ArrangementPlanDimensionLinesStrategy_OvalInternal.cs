@@ -37,7 +37,7 @@ namespace RalroTia.Geometry
 
       if (rails.Count() < 2) return;
 
-      var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Stirrup);
+      var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
       if (firstLeftRail == null) firstLeftRail = rails.First();
 
       if (rails.Count() > 1)
@@ -47,7 +47,7 @@ namespace RalroTia.Geometry
         var firstRightRail = rails.SkipWhile(x => x != firstLeftRail).Skip(1).FirstOrDefault();
         if (firstRightRail == null) return;
 
-        var dimensionLine = new DimensionLine(EIdentifier.CoverDist) { IsEditable = false };
+        var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
         dimensionLine.Start = new Vector2D(firstRightRail.Position.X, m_Model.ColumnBounds.Bottom);
         dimensionLine.End = new Vector2D(firstLeftRail.Position.X, m_Model.ColumnBounds.Bottom);
         // Offset by 200 when the first rail's X is at or left of the column's left edge, else 0.
@@ -65,7 +65,7 @@ namespace RalroTia.Geometry
 
       if (rails.Count() < 2) return;
 
-      var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.Stirrup);
+      var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
       if (firstBottomRail == null) firstBottomRail = rails.First();
 
       if (rails.Count() > 1)
@@ -73,7 +73,7 @@ namespace RalroTia.Geometry
         var firstTopRail = rails.SkipWhile(x => x != firstBottomRail).Skip(1).FirstOrDefault();
         if (firstTopRail == null) return;
 
-        var dimensionLine = new DimensionLine(EIdentifier.CoverDist) { IsEditable = false };
+        var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
         dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Left, firstTopRail.Position.Y);
         dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Left, firstBottomRail.Position.Y);
         // Offset by 200 when the first rail's Y is at or below the bounds' Y, else 0.

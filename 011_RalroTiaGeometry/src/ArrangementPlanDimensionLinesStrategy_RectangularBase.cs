@@ -38,8 +38,8 @@ namespace RalroTia.Geometry
 			// filter and sort again. With no rail on this side, nothing is added.
 			if (rails.Count() == 0) return;
 
-			var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
-			// Without a LeftEnd rail, the first rail in sort order becomes the starting point.
+			var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
+			// Without a MainRail rail, the first rail in sort order becomes the starting point.
 			if (firstLeftRail == null) firstLeftRail = rails.First();
 
 			//最初の1つを作成する
@@ -48,7 +48,7 @@ namespace RalroTia.Geometry
 				// This is reached only when the chosen rail is more than 1 mm from the corner.
 				// Closer than that, the corner line is skipped, but the second line is still
 				// built.
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				// The branches swap Start and End so that every top-side line runs from the larger
 				// X to the smaller X, whichever side of the corner the rail is on. The second line
 				// keeps the same direction, so all lines on one side share it.
@@ -72,11 +72,11 @@ namespace RalroTia.Geometry
 				//起点にしたい鉄筋を基準に、1つ後ろの鉄筋を終点とする
 				var nextRail = rails.SkipWhile(x => x != firstLeftRail).Skip(1).FirstOrDefault();
 				// nextRail is the rail right after the chosen one in sort order. It is null when
-				// the chosen rail is the last one, for example a LeftEnd rail at the far end, and
+				// the chosen rail is the last one, for example a MainRail rail at the far end, and
 				// then only the corner line is added.
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.Start = new Vector2D(nextRail.Position.X, m_Model.ColumnBounds.Bottom);
 				dimensionLine.End = new Vector2D(firstLeftRail.Position.X, m_Model.ColumnBounds.Bottom);
@@ -105,15 +105,15 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			// Scanning from the right, this takes the first rail whose type is LeftEnd, as the
+			// Scanning from the right, this takes the first rail whose type is MainRail, as the
 			// left-hand methods do. It falls back to the rightmost rail only when there is none.
-			var firstRightRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstRightRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstRightRail == null) firstRightRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstRightRail.Position.X - m_Model.ColumnBounds.Right) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				if (firstRightRail.Position.X < m_Model.ColumnBounds.Right)
 				{
 					dimensionLine.End = new Vector2D(firstRightRail.Position.X, m_Model.ColumnBounds.Bottom);
@@ -135,7 +135,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstRightRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.End = new Vector2D(nextRail.Position.X, m_Model.ColumnBounds.Bottom);
 				dimensionLine.Start = new Vector2D(firstRightRail.Position.X, m_Model.ColumnBounds.Bottom);
@@ -163,13 +163,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstLeftRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstLeftRail == null) firstLeftRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstLeftRail.Position.X - m_Model.ColumnBounds.Left) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				// On the bottom side, Start and End are swapped so that every line runs from the
 				// smaller X to the larger X.
 				if (firstLeftRail.Position.X > m_Model.ColumnBounds.Left)
@@ -193,7 +193,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstLeftRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.End = new Vector2D(nextRail.Position.X, m_Model.ColumnBounds.Y);
 				dimensionLine.Start = new Vector2D(firstLeftRail.Position.X, m_Model.ColumnBounds.Y);
@@ -217,13 +217,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstRightRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstRightRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstRightRail == null) firstRightRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstRightRail.Position.X - m_Model.ColumnBounds.Right) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				if (firstRightRail.Position.X < m_Model.ColumnBounds.Right)
 				{
 					dimensionLine.Start = new Vector2D(firstRightRail.Position.X, m_Model.ColumnBounds.Y);
@@ -245,7 +245,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstRightRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.Start = new Vector2D(nextRail.Position.X, m_Model.ColumnBounds.Y);
 				dimensionLine.End = new Vector2D(firstRightRail.Position.X, m_Model.ColumnBounds.Y);
@@ -271,13 +271,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstBottomRail == null) firstBottomRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstBottomRail.Position.Y - m_Model.ColumnBounds.Y) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				// On the left side, Start and End are swapped so that every line runs from the
 				// larger Y to the smaller Y.
 				if (firstBottomRail.Position.Y > m_Model.ColumnBounds.Y)
@@ -301,7 +301,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstBottomRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Left, nextRail.Position.Y);
 				dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Left, firstBottomRail.Position.Y);
@@ -329,13 +329,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstBottomRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstBottomRail == null) firstBottomRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstBottomRail.Position.Y - m_Model.ColumnBounds.Y) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				// On the right side, Start and End are swapped so that every line runs from the
 				// smaller Y to the larger Y.
 				if (firstBottomRail.Position.Y > m_Model.ColumnBounds.Y)
@@ -359,7 +359,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstBottomRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Right, nextRail.Position.Y);
 				dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Right, firstBottomRail.Position.Y);
@@ -383,13 +383,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstTopRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstTopRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstTopRail == null) firstTopRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstTopRail.Position.Y - m_Model.ColumnBounds.Bottom) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				if (firstTopRail.Position.Y < m_Model.ColumnBounds.Bottom)
 				{
 					dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Left, firstTopRail.Position.Y);
@@ -411,7 +411,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstTopRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Left, nextRail.Position.Y);
 				dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Left, firstTopRail.Position.Y);
@@ -437,13 +437,13 @@ namespace RalroTia.Geometry
 
 			if (rails.Count() == 0) return;
 
-			var firstTopRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.LeftEnd);
+			var firstTopRail = rails.FirstOrDefault(n => n.IsTypeOf == EPositionAndDirection.MainRail);
 			if (firstTopRail == null) firstTopRail = rails.First();
 
 			//最初の1つを作成する
 			if (Math.Abs(firstTopRail.Position.Y - m_Model.ColumnBounds.Bottom) > 1)
 			{
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 				if (firstTopRail.Position.Y < m_Model.ColumnBounds.Bottom)
 				{
 					dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Right, firstTopRail.Position.Y);
@@ -465,7 +465,7 @@ namespace RalroTia.Geometry
 				var nextRail = rails.SkipWhile(x => x != firstTopRail).Skip(1).FirstOrDefault();
 				if (nextRail == null) return;
 
-				var dimensionLine = new DimensionLine(EIdentifier.DimensionLine_Global) { IsEditable = false };
+				var dimensionLine = new DimensionLine(EIdentifier.RailDistance) { IsEditable = false };
 
 				dimensionLine.Start = new Vector2D(m_Model.ColumnBounds.Right, nextRail.Position.Y);
 				dimensionLine.End = new Vector2D(m_Model.ColumnBounds.Right, firstTopRail.Position.Y);

@@ -34,7 +34,7 @@ namespace RalroTia.Geometry
             geo.Contour = contour;
 
             // The diameter dimension runs along the bottom tangent, from (-r,-r) to (r,-r).
-            DimensionLine dim = new DimensionLine(EIdentifier.Diameter);
+            DimensionLine dim = new DimensionLine(EIdentifier.ColumnDiameter);
             dim.Start = new Vector2D(-radius, -radius);
             dim.End = new Vector2D(radius, -radius);
             dim.Distance = 100;
@@ -43,7 +43,7 @@ namespace RalroTia.Geometry
 
             if(model.EdgeY != null)
             {
-                dim = new DimensionLine(EIdentifier.DimTopToLeft);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceHorizontal);
                 dim.Start = new Vector2D(model.ColumnBounds.Left, model.ColumnBounds.Top);
                 dim.End = new Vector2D(dim.Start);
                 // For r >= 0 the line runs from the edge, r to the left, up to the bounds corner.
@@ -64,7 +64,7 @@ namespace RalroTia.Geometry
             }
             if(model.EdgeX != null)
             {
-                dim = new DimensionLine(EIdentifier.DimRightBack);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceVertical);
                 dim.Start = new Vector2D(model.ColumnBounds.Right, model.ColumnBounds.Bottom);
                 dim.End = new Vector2D(dim.Start);
                 if(model.EdgeX.r >= 0)

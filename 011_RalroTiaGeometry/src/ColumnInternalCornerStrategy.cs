@@ -55,7 +55,7 @@ namespace RalroTia.Geometry
             contour.Points.Add(new Vector2D(-d, -d1 + model.Wallthickness));
             geo.Contour = contour;
 
-            DimensionLine dim = new DimensionLine(EIdentifier.EffectiveLengthTop);
+            DimensionLine dim = new DimensionLine(EIdentifier.LengthOfInfluence);
             dim.Start = new Vector2D(contour.Points[0]);
             dim.End = new Vector2D(contour.Points[1]);
             dim.Distance = 100;
@@ -63,21 +63,21 @@ namespace RalroTia.Geometry
             dim.IsEditable = !m_GeometryModel.IsAutoEffectiveLength;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.BreakWidth);
+            dim = new DimensionLine(EIdentifier.Wallthickness);
             dim.Start = new Vector2D(contour.Points[2]);
             dim.End = new Vector2D(contour.Points[3]);
             dim.Distance = 300;
             dim.IsEditable = true;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.EffectiveLengthTop);
+            dim = new DimensionLine(EIdentifier.LengthOfInfluence);
             dim.Start = new Vector2D(contour.Points[1]);
             dim.End = new Vector2D(contour.Points[2]);
             dim.Distance = 100;
             dim.IsEditable = !m_GeometryModel.IsAutoEffectiveLength;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.BreakWidth);
+            dim = new DimensionLine(EIdentifier.Wallthickness);
             dim.Start = new Vector2D(contour.Points[5]);
             dim.End = new Vector2D(contour.Points[0]);
             dim.Distance = 300;
@@ -96,8 +96,8 @@ namespace RalroTia.Geometry
             { return; }
             // Same sign rule as TransformDimLines. This method doesn't swap the ends, because a
             // polygon or polyline has no text side.
-            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Reverse ? 1 : -1;
-            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Normal ? 1 : -1;
+            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
+            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
             Matrix matrix = new Matrix(x, 0, 0, y, 0, 0);
             foreach(Vector2D v in geo.Contour.Points)
             {

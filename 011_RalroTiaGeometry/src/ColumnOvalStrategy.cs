@@ -81,14 +81,14 @@ namespace RalroTia.Geometry
             }
             geo.Contour = contour;
 
-            DimensionLine dim = new DimensionLine(EIdentifier.Width);
+            DimensionLine dim = new DimensionLine(EIdentifier.ColumnWidth);
             dim.Start = new Vector2D(model.ColumnBounds.Left, model.ColumnBounds.Top);
             dim.End = new Vector2D(model.ColumnBounds.Right, model.ColumnBounds.Top);
             dim.Distance = 100;
             dim.IsEditable = true;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.Height);
+            dim = new DimensionLine(EIdentifier.ColumnHeight);
             dim.Start = new Vector2D(model.ColumnBounds.Right, model.ColumnBounds.Top);
             dim.End = new Vector2D(model.ColumnBounds.Right, model.ColumnBounds.Bottom);
             dim.Distance = 100;
@@ -97,7 +97,7 @@ namespace RalroTia.Geometry
 
             if(model.EdgeY != null)
             {
-                dim = new DimensionLine(EIdentifier.DimTopToLeft);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceHorizontal);
                 dim.Start = new Vector2D(model.ColumnBounds.Left, model.ColumnBounds.Top);
                 dim.End = new Vector2D(dim.Start);
                 if(model.EdgeY.r >= 0)
@@ -115,7 +115,7 @@ namespace RalroTia.Geometry
             }
             if(model.EdgeX != null)
             {
-                dim = new DimensionLine(EIdentifier.DimRightBack);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceVertical);
                 dim.Start = new Vector2D(model.ColumnBounds.Right, model.ColumnBounds.Bottom);
                 dim.End = new Vector2D(dim.Start);
                 if(model.EdgeX.r >= 0)

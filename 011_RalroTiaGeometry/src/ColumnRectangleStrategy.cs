@@ -30,14 +30,14 @@ namespace RalroTia.Geometry
             contour.Points.Add(new Vector2D(-x, y));
             geo.Contour = contour;
 
-            DimensionLine dim = new DimensionLine(EIdentifier.Width);
+            DimensionLine dim = new DimensionLine(EIdentifier.ColumnWidth);
             dim.Start = new Vector2D(contour.Points[0]);
             dim.End = new Vector2D(contour.Points[1]);
             dim.Distance = 100;
             dim.IsEditable = true;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.Height);
+            dim = new DimensionLine(EIdentifier.ColumnHeight);
             dim.Start = new Vector2D(contour.Points[1]);
             dim.End = new Vector2D(contour.Points[2]);
             dim.Distance = 100;
@@ -46,7 +46,7 @@ namespace RalroTia.Geometry
 
             if(model.EdgeY != null)
             {
-                dim = new DimensionLine(EIdentifier.DimTopToLeft);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceHorizontal);
                 dim.Start = new Vector2D(contour.Points[0]);
                 dim.End = new Vector2D(contour.Points[0]);
                 // r >= 0 gives a line from the edge, r to the left, up to the lower left corner.
@@ -67,7 +67,7 @@ namespace RalroTia.Geometry
             }
             if(model.EdgeX != null)
             {
-                dim = new DimensionLine(EIdentifier.DimRightBack);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceVertical);
                 dim.Start = new Vector2D(contour.Points[2]);
                 dim.End = new Vector2D(contour.Points[2]);
                 if(model.EdgeX.r >= 0)

@@ -35,18 +35,18 @@ namespace RalroTia.Geometry
             helpline.Points.Add(new Vector2D(x, y + 200));
             geo.HelpLines.Add(helpline);
 
-            // Edge priority: a Reverse EdgeX wins and gives 180. Otherwise EdgeY gives 90 for
-            // Reverse and -90 for Normal. Only the help lines are rotated.
+            // Edge priority: a Positive EdgeX wins and gives 180. Otherwise EdgeY gives 90 for
+            // Positive and -90 for Negative. Only the help lines are rotated.
             double rotateAngle = 0;
-            if(model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Reverse)
+            if(model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive)
             {
                 rotateAngle = 180;
             }
-            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Reverse)
+            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 rotateAngle = 90;
             }
-            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Normal)
+            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 rotateAngle = -90;
             }
@@ -75,14 +75,14 @@ namespace RalroTia.Geometry
             contour.Points.Add(new Vector2D(-x, y));
             geo.Contour = contour;
 
-            DimensionLine dim = new DimensionLine(EIdentifier.Width);
+            DimensionLine dim = new DimensionLine(EIdentifier.ColumnWidth);
             dim.Start = new Vector2D(contour.Points[0]);
             dim.End = new Vector2D(contour.Points[1]);
             dim.Distance = 100;
             dim.IsEditable = true;
             geo.DimensionLines.Add(dim);
 
-            dim = new DimensionLine(EIdentifier.Height);
+            dim = new DimensionLine(EIdentifier.ColumnHeight);
             dim.Start = new Vector2D(contour.Points[1]);
             dim.End = new Vector2D(contour.Points[2]);
             dim.Distance = 100;
@@ -91,7 +91,7 @@ namespace RalroTia.Geometry
 
             if(model.EdgeY != null)
             {
-                dim = new DimensionLine(EIdentifier.DimTopToLeft);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceHorizontal);
                 dim.Start = new Vector2D(contour.Points[0]);
                 dim.End = new Vector2D(contour.Points[0]);
                 // Unlike the rectangle, this uses no dimLineHeight offset for a negative r, so the
@@ -103,7 +103,7 @@ namespace RalroTia.Geometry
             }
             if(model.EdgeX != null)
             {
-                dim = new DimensionLine(EIdentifier.DimRightBack);
+                dim = new DimensionLine(EIdentifier.EdgeDistanceVertical);
                 dim.Start = new Vector2D(contour.Points[2]);
                 dim.End = new Vector2D(contour.Points[2]);
                 dim.End.Translate(0, model.EdgeX.r);

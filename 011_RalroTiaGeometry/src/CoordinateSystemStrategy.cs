@@ -65,9 +65,7 @@ namespace RalroTia.Geometry
 				pLine.Points.Add(pt3);
 
 				axeGeom.Lines.Add(pLine);
-				// Under CSA A23.3-14 the labels shift by one axis, so this axis reads "y" and the
-				// other "z".
-				axeGeom.Text = m_model.DesignCode == EDesignCode.CSA_A23_3_14 ? "y" : "x";
+				axeGeom.Text = "x";
 				axeGeom.TestInsertPoint = new Vector2D(m_axxislength + m_distanceText, 0);
 			}
 			#endregion
@@ -111,7 +109,7 @@ namespace RalroTia.Geometry
 				mGeom.TestInsertPoint.Translate(m_axxislength, 0);
 
 				mGeom.Text = "M";
-				mGeom.IndexText = m_model.DesignCode == EDesignCode.CSA_A23_3_14 ? "y" : "x";
+				mGeom.IndexText = "x";
 
 				mGeom.Lines.Add(pLine);
 				// The arc and arrowhead are built around the origin and only now moved to the
@@ -156,7 +154,7 @@ namespace RalroTia.Geometry
 						pt.Rotate(90);
 					}
 				}
-				axeGeom.Text = m_model.DesignCode == EDesignCode.CSA_A23_3_14 ? "z" : "y";
+				axeGeom.Text = "y";
 				axeGeom.TestInsertPoint = new Vector2D(m_axxislength + m_distanceText, 0);
 				axeGeom.TestInsertPoint.Rotate(90);
 			}
@@ -195,7 +193,7 @@ namespace RalroTia.Geometry
 				mGeom.TestInsertPoint.Translate(m_axxislength, 0);
 
 				mGeom.Text = "M";
-				mGeom.IndexText = m_model.DesignCode == EDesignCode.CSA_A23_3_14 ? "z" : "y";
+				mGeom.IndexText = "y";
 				// This rotation comes after the shift, as with the lines below, so the label ends
 				// up near the y-axis tip.
 				mGeom.TestInsertPoint.Rotate(90);

@@ -21,19 +21,19 @@ namespace RalroTia.Geometry
             ColumnBaseStrategy columnStrategy = null;
             switch(model.EdgeType)
             {
-                case EColumnLocation.InternalColumn:
-                case EColumnLocation.SideColumn:
-                case EColumnLocation.EndColumn:
-                case EColumnLocation.CornerColumn:
+                case EColumnLocation.Internal:
+                case EColumnLocation.Edge:
+                case EColumnLocation.ReentrantCorner:
+                case EColumnLocation.Corner:
                     switch(model.ColumnType)
                     {
-                        case EColumnShape.Rectangle: columnStrategy = new ColumnRectangleStrategy(model); break;
-                        case EColumnShape.Circle: columnStrategy = new ColumnCircleStrategy(model); break;
+                        case EColumnShape.Rectangular: columnStrategy = new ColumnRectangleStrategy(model); break;
+                        case EColumnShape.Circular: columnStrategy = new ColumnCircleStrategy(model); break;
                         case EColumnShape.Oval: columnStrategy = new ColumnOvalStrategy(model); break;
                     }
                     break;
-                case EColumnLocation.InternalCorner: columnStrategy = new ColumnInternalCornerStrategy(model); break;
-                case EColumnLocation.Wallend: columnStrategy = new ColumnWallendStrategy(model); break;
+                case EColumnLocation.WallCorner: columnStrategy = new ColumnInternalCornerStrategy(model); break;
+                case EColumnLocation.WallEnd: columnStrategy = new ColumnWallendStrategy(model); break;
                 default: break;
             }
             return columnStrategy?.Create();
@@ -47,13 +47,13 @@ namespace RalroTia.Geometry
             Polygon openingContour = new Polygon();
             switch(opening.Shape)
             {
-                case EOpeningShape.Rectangle:
+                case EOpeningShape.Rectangular:
                     openingContour.Points.Add(new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - opening.dy / 2));
                     openingContour.Points.Add(new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - opening.dy / 2));                    
                     openingContour.Points.Add(new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + opening.dy / 2));
                     openingContour.Points.Add(new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + opening.dy / 2));
                     break;
-                case EOpeningShape.Round:
+                case EOpeningShape.Circular:
                     double r = opening.dx / 2;
                     // 32 points give 11.25° steps; the polygon lies slightly inside the true
                     // circle, so distances come out a little larger.

@@ -21,7 +21,7 @@ namespace RalroTia.Geometry
             opening.DistanceToColumn = minDist;
             // The limit is 4·h under EC2 and 6·dm otherwise, e.g. h = 250 gives 1000 and dm = 200
             // gives 1200. The choice reads model.DesignCode, not the designCode argument.
-            double distLimit = model.DesignCode == EDesignCode.EC2 ? 4 * model.h : 6 * model.dm;
+            double distLimit = model.DesignCode == EDesignCode.EC2UK ? 4 * model.h : 6 * model.dm;
             // Only downgrades, never upgrades, so a non-critical opening stays non-critical.
             if (opening.OpeningType == EOpeningType.Critical && minDist > distLimit)
                 opening.OpeningType = EOpeningType.Noncritical;

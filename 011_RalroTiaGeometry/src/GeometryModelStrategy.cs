@@ -6,9 +6,9 @@ namespace RalroTia.Geometry
     /// Picks one perimeter strategy from the column shape and its location in the slab, then lets
     /// that strategy write its values onto the model.
     /// </summary>
-    internal class GeometryModelStrategy
+    internal class GeometryModelStrategy_u0
     {
-        public void SetPerimeterValues(IPosition position, ColumnBaseModel model)
+        public void SetPerimeterValues_u0(IPosition position, ColumnBaseModel model)
         {
             // Stays null for combinations with no strategy, such as interior columns, oval
             // reentrant corners, circular wall ends or any unlisted value; the model is then left
@@ -24,21 +24,21 @@ namespace RalroTia.Geometry
                         // locations need a rectangular shape to get a reduced length of influence.
                         switch (model.InnerPerimeterAdditionalProperties.EdgeType)
                         {
-                            case EColumnLocation.Interior:
+                            case EColumnLocation.Internal:
                                 break;
                             case EColumnLocation.Edge:
-                                strategy = new GeometryModelStrategy_RectangularEdge();
+                                strategy = new GeometryModelStrategy_RectangularEdge_u0();
                                 break;
                             case EColumnLocation.Corner:
-                                strategy = new GeometryModelStrategy_RectangularCorner();
+                                strategy = new GeometryModelStrategy_RectangularCorner_u0();
                                 break;
-                            case EColumnLocation.Reentrant:
-                                strategy = new GeometryModelStrategy_RectangularReentrantCorner();
+                            case EColumnLocation.ReentrantCorner:
+                                strategy = new GeometryModelStrategy_RectangularReentrantCorner_u0();
                                 break;
-                            case EColumnLocation.Internalcorner:
+                            case EColumnLocation.WallCorner:
                                 strategy = new GeometryModelStrategy_InternalCorner();
                                 break;
-                            case EColumnLocation.Wallend:
+                            case EColumnLocation.WallEnd:
                                 strategy = new GeometryModelStrategy_Wallend();
                                 break;
                         }
@@ -49,16 +49,16 @@ namespace RalroTia.Geometry
                     {
                         switch (model.InnerPerimeterAdditionalProperties.EdgeType)
                         {
-                            case EColumnLocation.Interior:
+                            case EColumnLocation.Internal:
                                 break;
                             case EColumnLocation.Edge:
-                                strategy = new GeometryModelStrategy_CircularEdge();
+                                strategy = new GeometryModelStrategy_CircularEdge_u0();
                                 break;
                             case EColumnLocation.Corner:
-                                strategy = new GeometryModelStrategy_CircularCorner();
+                                strategy = new GeometryModelStrategy_CircularCorner_u0();
                                 break;
-                            case EColumnLocation.Reentrant:
-                                strategy = new GeometryModelStrategy_CircularReentrantCorner();
+                            case EColumnLocation.ReentrantCorner:
+                                strategy = new GeometryModelStrategy_CircularReentrantCorner_u0();
                                 break;
                         }
 
@@ -68,15 +68,15 @@ namespace RalroTia.Geometry
                     {
                         switch (model.InnerPerimeterAdditionalProperties.EdgeType)
                         {
-                            case EColumnLocation.Interior:
+                            case EColumnLocation.Internal:
                                 break;
-                            case EColumnLocation.Reentrant:
+                            case EColumnLocation.ReentrantCorner:
                                 break;
                             case EColumnLocation.Edge:
-                                strategy = new GeometryModelStrategy_OvalEdge();
+                                strategy = new GeometryModelStrategy_OvalEdge_u0();
                                 break;
                             case EColumnLocation.Corner:
-                                strategy = new GeometryModelStrategy_OvalCorner();
+                                strategy = new GeometryModelStrategy_OvalCorner_u0();
                                 break;
                         }
 

@@ -45,7 +45,7 @@ namespace RalroTia.Geometry
 				case EColumnShape.Rectangular:
 					switch (position.Column.Location)
 					{
-						case EColumnLocation.Inner:
+						case EColumnLocation.Internal:
 						case EColumnLocation.Edge:
 						case EColumnLocation.Corner:
 						case EColumnLocation.ReentrantCorner:
@@ -67,7 +67,7 @@ namespace RalroTia.Geometry
 							if (r2.IsAutoEffectiveLength)
 							{
 								//16.04.20 - PARA GRANDES Y ALARGADOS SIGUE SIENDO 2*T, SI NO 1.5H SIEMPRE Y CUANDO SEA 2*T
-								double leff = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True ? 2 * r2.Thickness[Linear.mm] : Math.Min(2 * r2.Thickness[Linear.mm], 1.5 * statich);
+								double leff = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2 ? 2 * r2.Thickness[Linear.mm] : Math.Min(2 * r2.Thickness[Linear.mm], 1.5 * statich);
 
 								// The value is written back to the input only when it differs by
 								// more than 0.002 mm, so an unchanged length is not rewritten.
@@ -80,7 +80,7 @@ namespace RalroTia.Geometry
 							model.EdgeType = position.Column.Location;
 							model.IsAutoEffectiveLength = r2.IsAutoEffectiveLength;
 							break;
-						case EColumnLocation.Wallend:
+						case EColumnLocation.WallEnd:
 							IWallColumnDimensions r3 = position.Column.Dimensions as IWallColumnDimensions;
 							if (r3 == null)
 							{
@@ -89,7 +89,7 @@ namespace RalroTia.Geometry
 							if (r3.IsAutoEffectiveLength)
 							{
 								//16.04.20 - PARA GRANDES Y ALARGADOS SIGUE SIENDO 2*T, SI NO 1.5H SIEMPRE Y CUANDO SEA 2*T
-								double leff = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True ? 2 * r3.Thickness[Linear.mm] : Math.Min(2 * r3.Thickness[Linear.mm], 1.5 * statich);
+								double leff = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2 ? 2 * r3.Thickness[Linear.mm] : Math.Min(2 * r3.Thickness[Linear.mm], 1.5 * statich);
 								// The value is written back only when it differs by more than the
 								// 0.002 mm tolerance.
 								if (Math.Abs(r3.EffectiveLength[Linear.mm] - leff) > 0.002)
@@ -123,13 +123,12 @@ namespace RalroTia.Geometry
 					model = new ColumnOvalModel(o.Diameter[Linear.mm], o.Length[Linear.mm]);
 					model.EdgeType = position.Column.Location;
 					break;
-				// Walls, and any shape not listed, give no model.
-				case EColumnShape.Wall:
+				// Any shape not listed gives no model.
 				default:
 					return null;
 			}
 
-			//Assign common variables of children classes. EC2:2004 or SIA
+			//Assign common variables of children classes.
 			model.DesignCode = position.DesignCode;
 			model.Region = position.Region;
 			model.LargeAndElongatedColumns = position.RalroTia.LargeAndElongatedColumns;
@@ -137,16 +136,11 @@ namespace RalroTia.Geometry
 			model.dm = statich;
 
 
-			// The perimeter offset ls_u1 is 2*d under EC2 and 0.5*d under SIA. Any other code
-			// leaves it unset.
+			// The perimeter offset ls_u1 is 2*d under EC2. Any other code leaves it unset.
 			switch (model.DesignCode)
 			{
-				case EDesignCode.EC2_2004:
+				case EDesignCode.EC2UK:
 					model.ls_u1 = 2 * statich;
-					break;
-				case EDesignCode.SIA_2004:
-				case EDesignCode.SIA_2012:
-					model.ls_u1 = 0.5 * statich;
 					break;
 			}
 
@@ -158,14 +152,10 @@ namespace RalroTia.Geometry
 			
 			switch (model.DesignCode)
 			{
-				case EDesignCode.EC2_2004:
+				case EDesignCode.EC2UK:
 					// Under EC2, kd scales the effective depth by the national annex distance
 					// factor.
 					model.kd = s.NationalAnnexParametersEc2.FactorOfDistance * statich; 
-					break;
-				case EDesignCode.SIA_2004:
-				case EDesignCode.SIA_2012:
-					model.kd = 0.5 * statich; 
 					break;
 			}
 			model.co = position.Slab.TopConcreteCover[Linear.mm];
@@ -209,14 +199,14 @@ namespace RalroTia.Geometry
 		/// <param name="model">Geometry model</param>
 		private void SetEdges(IPosition position, ColumnBaseModel model)
 		{
-			if (position.Column.Location == EColumnLocation.Inner)
+			if (position.Column.Location == EColumnLocation.Internal)
 			{
 				return;
 			}
 
 			// The flags can combine. Right is checked after Left and replaces EdgeX, and Bottom
 			// replaces Top for EdgeY in the same way.
-			if ((position.Column.Edge.EdgePosition & EColumnEdgePosition.Left) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Left) > 0)
 			{
 				model.EdgeX = new EdgeModel()
 				{
@@ -224,34 +214,34 @@ namespace RalroTia.Geometry
 				};
 				// Wall corners and wall ends always get an edge distance of 0. EdgeX takes the
 				// Vertical distance and EdgeY the Horizontal one.
-				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.Wallend) ? 0 : position.Column.Edge.Vertical[Linear.mm];
+				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Vertical[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdgePosition.Right) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Right) > 0)
 			{
 				model.EdgeX = new EdgeModel()
 				{
 					Direction = EMathDirection.Positive
 				};
-				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.Wallend) ? 0 : position.Column.Edge.Vertical[Linear.mm];
+				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Vertical[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdgePosition.Top) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Up) > 0)
 			{
 				model.EdgeY = new EdgeModel()
 				{
 					Direction = EMathDirection.Positive
 				};
-				model.EdgeY.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.Wallend) ? 0 : position.Column.Edge.Horizontal[Linear.mm];
+				model.EdgeY.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Horizontal[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdgePosition.Bottom) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Down) > 0)
 			{
 				model.EdgeY = new EdgeModel()
 				{
 					Direction = EMathDirection.Negative
 				};
-				model.EdgeY.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.Wallend) ? 0 : position.Column.Edge.Horizontal[Linear.mm];
+				model.EdgeY.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Horizontal[Linear.mm];
 			}
 		}
 
@@ -265,7 +255,7 @@ namespace RalroTia.Geometry
 		{
 			switch (position.Reinforcement.InputMode)
 			{
-				case EReinforcementInput.Ratio:
+				case EReinforcementInput.RatioHeight:
 					// If the input does not match the ratio-height type, a depth of 200 mm is
 					// used.
 					return (position.Reinforcement.Input as IReinforcementInputRatioHeight)?.EffectiveHeight[Linear.mm] ?? 200;
@@ -320,7 +310,7 @@ namespace RalroTia.Geometry
 		{
 			switch (position.Reinforcement.InputMode)
 			{
-				case EReinforcementInput.Ratio:
+				case EReinforcementInput.RatioHeight:
 					break;
 				case EReinforcementInput.Layers:
 					//Get total amount of reinforcement layers
@@ -346,10 +336,9 @@ namespace RalroTia.Geometry
 						double da = (h - c - Nacero - item.BarDiameter[Linear.mm] / 2);
 						Nacero += item.BarDiameter[Linear.mm];
 
-						// The Spacing value is used only when the mode is BarsPerSquaredMeter.
-						// Otherwise spacing is derived from the bar count, so 5 bars per metre
-						// gives 200 mm.
-						double Espaciado = r.InputMode == EReinforcementLayerInputMode.BarsPerSquaredMeter ? item.Spacing[Linear.mm] : 1000 / item.NumberOfBarsPerMeter;
+						// The Spacing value is used when the mode is Spacing. Otherwise spacing is
+						// derived from the bar count, so 5 bars per metre gives 200 mm.
+						double Espaciado = r.InputMode == EReinforcementLayerInputMode.Spacing ? item.Spacing[Linear.mm] : 1000 / item.NumberOfBarsPerMeter;
 
 						switch (item.Direction)
 						{
@@ -382,7 +371,7 @@ namespace RalroTia.Geometry
 		private void SetBladeColumn(IPosition position, ColumnBaseModel model)
 		{
 			// The blade-column reductions apply only under EC2.
-			if (model.DesignCode != EDesignCode.EC2_2004)
+			if (model.DesignCode != EDesignCode.EC2UK)
 			{
 				return;
 			}
@@ -395,7 +384,7 @@ namespace RalroTia.Geometry
 						case EColumnLocation.WallCorner:
 							SetBladeColumn_WallCorner(position, model);
 							return;
-						case EColumnLocation.Wallend:
+						case EColumnLocation.WallEnd:
 							SetBladeColumn_Wallend(position, model);
 							return;
 					}
@@ -423,7 +412,7 @@ namespace RalroTia.Geometry
 			// only the 4*short cap.
 			double longSide_u1 = Math.Min(longSide, Math.Min(4 * shortSide, 3 * model.dm));
 			double shortSide_u1 = Math.Min(shortSide, 3 * model.dm);
-			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True)
+			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2)
 			{
 				longSide_u1 = Math.Min(longSide, 4 * shortSide);
 				shortSide_u1 = shortSide;
@@ -455,7 +444,7 @@ namespace RalroTia.Geometry
 			// length for large and elongated columns.
 			double t1 = Math.Min(t, Math.Min(4 * effectiveLength, 3 * model.dm));
 
-			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True)
+			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2)
 			{
 				t1 = Math.Min(t, 4 * effectiveLength);
 			}
@@ -487,7 +476,7 @@ namespace RalroTia.Geometry
 			// 1500 with d = 200 gives min(1500, 1200, 900) = 900.
 			double longSide_u1 = Math.Min(longSide, Math.Min(4 * shortSide, 3 * model.dm + shortSide));
 			double shortSide_u1 = Math.Min(shortSide, 3 * model.dm);
-			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True)
+			if (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2)
 			{
 				longSide_u1 = Math.Min(longSide, 4 * shortSide);
 				shortSide_u1 = shortSide;
@@ -532,17 +521,8 @@ namespace RalroTia.Geometry
 			// Circular openings
 			int count = 0;
 			// - Assign type of opening.
-			DistanceFromBaseStrategy distanceStrategy;
-			// Only SIA_2004 measures opening distances from the perimeter. Every other code
-			// measures from the column.
-			if (model.DesignCode != EDesignCode.SIA_2004)
-			{
-				distanceStrategy = new DistanceFromColumnStrategy();
-			}
-			else
-			{
-				distanceStrategy = new DistanceFromPerimeterStrategy();
-			}
+			// Every code measures opening distances from the column.
+			DistanceFromBaseStrategy distanceStrategy = new DistanceFromColumnStrategy();
 			foreach (ICircularOpening circularOpen in position.Openings.CircularOpenings)
 			{
 				// Openings of zero size are skipped and take no number.
@@ -560,7 +540,7 @@ namespace RalroTia.Geometry
 				distanceStrategy.Calculate(model, model2, position.DesignCode);
 
 				//Update Tangents in internal openings (that are not critical).
-				if (model2.OpeningType == EOpeningType.External && model.DesignCode != EDesignCode.SIA_2004 && model.DesignCode != EDesignCode.SIA_2012)
+				if (model2.OpeningType == EOpeningType.Noncritical)
 				{
 					continue;
 				}
@@ -585,7 +565,7 @@ namespace RalroTia.Geometry
 				distanceStrategy.Calculate(model, model3, position.DesignCode);
 
 				//Update Tangents in internal openings (that are not critical).
-				if (model3.OpeningType == EOpeningType.External && model.DesignCode != EDesignCode.SIA_2004 && model.DesignCode != EDesignCode.SIA_2012)
+				if (model3.OpeningType == EOpeningType.Noncritical)
 				{
 					continue;
 				}
@@ -600,7 +580,7 @@ namespace RalroTia.Geometry
 		/// <param name="model">Geometry model</param>
 		private void SetVirtualOpenings(IPosition position, ColumnBaseModel model)
 		{
-			if (model.DesignCode != EDesignCode.EC2_2004)
+			if (model.DesignCode != EDesignCode.EC2UK)
 			{
 				return;
 			}
@@ -628,11 +608,6 @@ namespace RalroTia.Geometry
 		{
 			switch (model.DesignCode)
 			{
-				case EDesignCode.SIA_2004:
-				case EDesignCode.SIA_2012:
-					{
-						return 10 * model.h;
-					}
 				default:
 					{
 						return 6 * model.dm;
@@ -670,9 +645,9 @@ namespace RalroTia.Geometry
 			double distance = LimitDistanceforVirtualOpenings(model);
 
 			IPerimeter perimeterEdge = ps.Get_u1(model, offsetDistance, false, true);
-			// EdgeType is switched to Inner only to get a comparison perimeter, and is restored
+			// EdgeType is switched to Internal only to get a comparison perimeter, and is restored
 			// straight after.
-			model.EdgeType = EColumnLocation.Inner;
+			model.EdgeType = EColumnLocation.Internal;
 			IPerimeter perimeterInner = ps.Get_u1(model, offsetDistance, false, true);
 			model.EdgeType = EColumnLocation.Edge;
 
@@ -775,7 +750,7 @@ namespace RalroTia.Geometry
 			IPerimeter perimeterEdgeXY = ps.Get_u1(model, offsetDistance, false, true);
 
 			// Caso 1. No hay bordes (interior)
-			model.EdgeType = EColumnLocation.Inner;
+			model.EdgeType = EColumnLocation.Internal;
 			IPerimeter perimeterInner = ps.Get_u1(model, offsetDistance, false, true);
 
 			// Caso 2. Borde X
@@ -958,7 +933,7 @@ namespace RalroTia.Geometry
 			double distance = LimitDistanceforVirtualOpenings(model);
 
 			IPerimeter perimeterInner = ps.Get_u1(model, ls_u1, false, true);
-			model.EdgeType = EColumnLocation.Inner;
+			model.EdgeType = EColumnLocation.Internal;
 			IPerimeter perimeterEdge = ps.Get_u1(model, ls_u1, false, true);
 			model.EdgeType = EColumnLocation.ReentrantCorner;
 
@@ -1067,9 +1042,9 @@ namespace RalroTia.Geometry
 			{
 				//If location is edge, corner or reentrant corner and the distance until the edge is higher than
 				//6*dm = 6*d*cot(21.8) it is arranged as inner
-				case EColumnLocation.Inner:
+				case EColumnLocation.Internal:
 				case EColumnLocation.WallCorner:
-				case EColumnLocation.Wallend:
+				case EColumnLocation.WallEnd:
 					return;
 				case EColumnLocation.Edge:
 				case EColumnLocation.Corner:
@@ -1077,7 +1052,7 @@ namespace RalroTia.Geometry
 					// A single edge beyond the limit is enough to switch the arrangement to inner.
 					if ((model.EdgeX != null && model.EdgeX.r > checkDistance) || (model.EdgeY != null && model.EdgeY.r > checkDistance))
 					{
-						model.EdgeTypeForArrangement = EColumnLocation.Inner;
+						model.EdgeTypeForArrangement = EColumnLocation.Internal;
 					}
 					break;
 				default:
@@ -1107,7 +1082,7 @@ namespace RalroTia.Geometry
 
 		private void SetArrangementAdditionalProperties(IPosition position, ColumnBaseModel model)
 		{
-			((ArrangementAdditionalProperties)model.ArrangementAdditionalProperties).IsFutherRailsAllowed = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.True || (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.False && position.RalroTia.IncludeDistributionRails);
+			((ArrangementAdditionalProperties)model.ArrangementAdditionalProperties).IsFutherRailsAllowed = position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2 || (position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.BestPractice && position.RalroTia.IncludeDistributionRails);
 		}
 
 	}

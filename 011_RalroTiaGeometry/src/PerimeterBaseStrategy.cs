@@ -1,6 +1,5 @@
 using RalroTia.Contracts;
 using RalroTia.Services;
-using RalroTia.Extensions;
 using SellaVia.Math;
 
 

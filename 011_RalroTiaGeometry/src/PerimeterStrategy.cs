@@ -20,25 +20,25 @@ namespace RalroTia.Geometry
             var geometry = new PerimeterPlanGeometry();
 
             // For EC2 with u1* shown, u1* takes the place of u1. Every other code always draws u1.
-            if (!ShowU1Star || m_GeometryModel.DesignCode != EDesignCode.EC2)
+            if (!ShowU1Star || m_GeometryModel.DesignCode != EDesignCode.EC2UK)
             {
                 IPerimeter u1 = m_PerimeterService.Get_u1(m_GeometryModel, m_GeometryModel.ls_u1, true, true);
-                AddGeometryPerimeter(geometry, u1, EIdentifier.OuterPerimeter);
+                AddGeometryPerimeter(geometry, u1, EIdentifier.u1);
             }
 
-            if (m_GeometryModel.DesignCode == EDesignCode.EC2 && ShowU0)
+            if (m_GeometryModel.DesignCode == EDesignCode.EC2UK && ShowU0)
             {
                 IPerimeter u0 = m_PerimeterService.Get_u0(m_GeometryModel);
-                AddGeometryPerimeter(geometry, u0, EIdentifier.InenrPerimeter_u0);
+                AddGeometryPerimeter(geometry, u0, EIdentifier.u0);
             }
 
-            if (m_GeometryModel.DesignCode == EDesignCode.EC2 && ShowU1Star)
+            if (m_GeometryModel.DesignCode == EDesignCode.EC2UK && ShowU1Star)
             {
                 IPerimeter ustar = m_PerimeterService.Get_u1Star(m_GeometryModel, m_GeometryModel.ls_u1, true);
-                AddGeometryPerimeter(geometry, ustar, EIdentifier.Star_u1Perimeter);
+                AddGeometryPerimeter(geometry, ustar, EIdentifier.u1Star);
             }
 
-            var uout = geometry.Perimeters.Where(n => n.ID == EIdentifier.OuterPerimeter_u3).FirstOrDefault();
+            var uout = geometry.Perimeters.Where(n => n.ID == EIdentifier.uOut).FirstOrDefault();
 
             // remove previously added outer perimeter_u3
             // Outer perimeter is different for each combination
@@ -51,19 +51,19 @@ namespace RalroTia.Geometry
             if (m_CalculationService?.Results as IEC2Results != null)
             {
                 var results = m_CalculationService?.Results as IEC2Results;
-                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.OuterPerimeter_u3);
+                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.uOut);
             }
             // AS3600
             else if (m_CalculationService?.Results as IAS3600Results != null)
             {
                 var results = m_CalculationService?.Results as IAS3600Results;
-                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.OuterPerimeter_u3);
+                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.uOut);
             }
             // ACI318
             else if (m_CalculationService?.Results as IACI318Results != null)
             {
                 var results = m_CalculationService?.Results as IACI318Results;
-                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.OuterPerimeter_u3);
+                AddGeometryPerimeter(geometry, results.u_out, EIdentifier.uOut);
             }
 
             return geometry;

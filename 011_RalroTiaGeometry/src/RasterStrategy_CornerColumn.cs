@@ -24,22 +24,22 @@ namespace RalroTia.Geometry
 			var geometryModel = m_GeometryModel;
 			// Returns null for any other location type, so only corner columns get a layout from
 			// this strategy.
-			if (geometryModel == null || geometryModel.EdgeType != EColumnLocation.CornerColumn)
+			if (geometryModel == null || geometryModel.EdgeType != EColumnLocation.Corner)
 				return null;
 
 			// Both edges must be set; a missing edge or any other direction pair falls through to
 			// null.
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Left2Right && geometryModel.EdgeY.Direction == EMathDirection.Bot2Top)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_CornerTopLeft();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Left2Right && geometryModel.EdgeY.Direction == EMathDirection.Top2Bot)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_CornerTopRight();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Right2Left && geometryModel.EdgeY.Direction == EMathDirection.Bot2Top)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_CornerBottomLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Right2Left && geometryModel.EdgeY.Direction == EMathDirection.Top2Bot)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_CornerBottomRight();
 			else
 				return null;
@@ -73,7 +73,7 @@ namespace RalroTia.Geometry
 			rasterPlanGeometry.RasterLines.Add(l);
 
 			// Dimension Line
-			var dl = new DimensionLine(EIdentifier.DesignWidthDimensionLine);
+			var dl = new DimensionLine(EIdentifier.ax);
 			// The width dimension starts at the smaller of d and EdgeY.r left of the face, so it
 			// never reaches past the free edge. Example: d = 8, r = 5 gives w/2 + 5.
 			dl.Start = new Vector2D(-w / 2 - Math.Min(d, m_GeometryModel.EdgeY.r), rasterPlanGeometry.RasterLines[1].Points[0].Y);
@@ -82,7 +82,7 @@ namespace RalroTia.Geometry
 			dl.IsEditable = false;
 			rasterPlanGeometry.DimensionLines.Add(dl);
 
-			dl = new DimensionLine(EIdentifier.DesignHeightDimensionLine);
+			dl = new DimensionLine(EIdentifier.ay);
 			// Height dimension runs along the right end of the horizontal raster line, up to the
 			// smaller of d and EdgeX.r above the top face.
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[0].Points[1]);

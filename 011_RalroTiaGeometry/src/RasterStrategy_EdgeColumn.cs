@@ -35,20 +35,20 @@ namespace RalroTia.Geometry
 		protected override IRasterPlanGeometry CreateGeometry()
 		{
 			var geometryModel = m_GeometryModel;
-			if (geometryModel == null || geometryModel.EdgeType != EColumnLocation.EdgeColumn)
+			if (geometryModel == null || geometryModel.EdgeType != EColumnLocation.Edge)
 				return null;
 
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Left2Right)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeTop();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Right2Left)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeBottom();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Bot2Top)
+				geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Top2Bot)
+				geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeRight();
 			else
 				return null;
@@ -92,7 +92,7 @@ namespace RalroTia.Geometry
 
 			// Dimension Line
 			// 1. Width
-			var dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.DesignHeightDimensionLine : EIdentifier.DesignWidthDimensionLine);
+			var dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.ay : EIdentifier.ax);
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[1].Points[0]);
 			dl.End = new Vector2D(rasterPlanGeometry.RasterLines[2].Points[0]);
 			dl.Distance = 100;
@@ -100,7 +100,7 @@ namespace RalroTia.Geometry
 			rasterPlanGeometry.DimensionLines.Add(dl);
 
 			// 2. Height
-			dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.DesignWidthDimensionLine : EIdentifier.DesignHeightDimensionLine);
+			dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.ax : EIdentifier.ay);
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[0].Points[1]);
 			// The height dimension is clamped to min(d, EdgeX.r) beyond the face. Example: d = 10,
 			// r = 4 gives h/2 + 4.
@@ -132,7 +132,7 @@ namespace RalroTia.Geometry
 			// Example: dm = 20, r = 4 gives 6. As in the wall end, this matrix still contains the
 			// half turn.
 			rotateMatrix.Translate(0, Math.Max(0, m_GeometryModel.dm / 2 - m_GeometryModel.EdgeX.r));
-			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.DesignHeightDimensionLine))
+			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.ay))
 			{
 				rotateMatrix.TransformVector2D(item.Start);
 				rotateMatrix.TransformVector2D(item.End);
@@ -173,7 +173,7 @@ namespace RalroTia.Geometry
 			// turn.
 			rotateMatrix.Translate(Math.Max(0, m_GeometryModel.dm / 2 - m_GeometryModel.EdgeY.r), 0);
 
-			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.DesignWidthDimensionLine))
+			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.ax))
 			{
 				rotateMatrix.TransformVector2D(item.Start);
 				rotateMatrix.TransformVector2D(item.End);

@@ -54,7 +54,7 @@ namespace RalroTia.Geometry
 			rasterPlanGeometry.RasterLines.Add(l);
 
 			// Dimension Line
-			var dl = new DimensionLine(EIdentifier.DesignWidthDimensionLine);
+			var dl = new DimensionLine(EIdentifier.ax);
 			// Width is measured between the bottom start points of the left and right vertical
 			// lines, which gives w + dm.
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[2].Points[0]);
@@ -63,7 +63,7 @@ namespace RalroTia.Geometry
 			dl.IsEditable = false;
 			rasterPlanGeometry.DimensionLines.Add(dl);
 
-			dl = new DimensionLine(EIdentifier.DesignHeightDimensionLine);
+			dl = new DimensionLine(EIdentifier.ay);
 			// Height is measured between the right ends of the two horizontal lines, which gives h
 			// + dm.
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[0].Points[1]);

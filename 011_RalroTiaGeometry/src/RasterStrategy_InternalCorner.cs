@@ -1,5 +1,4 @@
 using RalroTia.Contracts;
-using RalroTia.Extensions;
 using SellaVia.Math;
 using System.Windows.Media;
 
@@ -17,16 +16,16 @@ namespace RalroTia.Geometry
         {
             #region Check Arguments            
             var otm = m_GeometryModel;
-            if (otm == null || otm.EdgeType != EColumnLocation.InternalCorner)
+            if (otm == null || otm.EdgeType != EColumnLocation.WallCorner)
                 return null;
             #endregion
-            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.North && otm.EdgeY.Direction == EMathDirection.West)
+            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerTopLeft();
-            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.North && otm.EdgeY.Direction == EMathDirection.East)
+            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerTopRight();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.South && otm.EdgeY.Direction == EMathDirection.West)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerBottomLeft();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.South && otm.EdgeY.Direction == EMathDirection.East)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerBottomRight();
             return null;            
         }
@@ -58,7 +57,7 @@ namespace RalroTia.Geometry
             item.Points.Add(new Vector2D(item.Points[0].X, width / 2));
             geo.RasterLines.Add(item);            
             // vertical dimension line:
-            DimensionLine dim = new DimensionLine(EIdentifier.DimH);
+            DimensionLine dim = new DimensionLine(EIdentifier.ax);
             // The dimension starts at the left column face and measures across to the right raster
             // line.
             dim.Start = new Vector2D(-height / 2, geo.RasterLines[1].Points[0].Y);
@@ -67,7 +66,7 @@ namespace RalroTia.Geometry
             dim.IsEditable = false;
             geo.DimensionLines.Add(dim);
             // horizontal dimension line
-            dim = new DimensionLine(EIdentifier.DimW);
+            dim = new DimensionLine(EIdentifier.ay);
             dim.Start = new Vector2D(geo.RasterLines[0].Points[1]);
             dim.End = new Vector2D(geo.RasterLines[0].Points[1].X, width / 2);
             dim.Distance = 100;

@@ -1,6 +1,5 @@
 using System;
 using RalroTia.Contracts;
-using RalroTia.Extensions;
 using SellaVia.Math;
 
 namespace RalroTia.Geometry
@@ -10,23 +9,23 @@ namespace RalroTia.Geometry
         public RasterStrategy_ReentrantCorner(IGeometryModel geometryModel) : base(geometryModel) { }
 
         /// <summary>
-        /// Only serves corner columns; it returns null for any other edge type or for an edge pair
-        /// that is not one of the four North/South and West/East combinations.
+        /// Only serves re-entrant corner columns; it returns null for any other edge type or for an
+        /// edge pair that is not one of the four Positive/Negative combinations.
         /// </summary>
         protected override IRasterPlanGeometry CreateGeometry()
         {
             #region Check Arguments
             var otm = m_GeometryModel as IGeometryModel;
-            if (otm == null || otm.EdgeType != EColumnLocation.CornerColumn)
+            if (otm == null || otm.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
             #endregion
-            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.North && otm.EdgeY.Direction == EMathDirection.West)
+            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerTopLeft();
-            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.North && otm.EdgeY.Direction == EMathDirection.East)
+            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerTopRight();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.South && otm.EdgeY.Direction == EMathDirection.West)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerBottomLeft();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.South && otm.EdgeY.Direction == EMathDirection.East)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerBottomRight();
             return null;            
         }
@@ -83,7 +82,7 @@ namespace RalroTia.Geometry
 
             #region Draw Dimension Lines
             // vertical dimension line:
-            DimensionLine dim = new DimensionLine(EIdentifier.DimH);
+            DimensionLine dim = new DimensionLine(EIdentifier.ax);
             // Indices 2 and 3 assume no line before them was split or deleted by the cut.
             dim.Start = new Vector2D(geo.RasterLines[2].Points[0]);
             dim.End = new Vector2D(geo.RasterLines[3].Points[0]);
@@ -91,7 +90,7 @@ namespace RalroTia.Geometry
             dim.IsEditable = false;
             geo.DimensionLines.Add(dim);
             // horizontal dimension line
-            dim = new DimensionLine(EIdentifier.DimW);
+            dim = new DimensionLine(EIdentifier.ay);
             dim.Start = new Vector2D(geo.RasterLines[0].Points[1]);
             dim.End = new Vector2D(geo.RasterLines[1].Points[1]);
             dim.Distance = 100;

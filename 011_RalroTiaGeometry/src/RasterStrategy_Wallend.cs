@@ -50,16 +50,16 @@ namespace RalroTia.Geometry
 
 			// Exactly one edge may be set; if both or neither are set, the result is null.
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Left2Right)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeTop();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Right2Left)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeBottom();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Bot2Top)
+				geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Top2Bot)
+				geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeRight();
 			else
 				return null;
@@ -107,7 +107,7 @@ namespace RalroTia.Geometry
 
 			// Dimension Line
 			// 1. Width
-			var dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.DesignHeightDimensionLine : EIdentifier.DesignWidthDimensionLine);
+			var dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.ay : EIdentifier.ax);
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[1].Points[0]);
 			dl.End = new Vector2D(rasterPlanGeometry.RasterLines[2].Points[0]);
 			dl.Distance = 100;
@@ -115,7 +115,7 @@ namespace RalroTia.Geometry
 			rasterPlanGeometry.DimensionLines.Add(dl);
 
 			// 2. Height
-			dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.DesignWidthDimensionLine : EIdentifier.DesignHeightDimensionLine);
+			dl = new DimensionLine(isSwapWidthHeight ? EIdentifier.ax : EIdentifier.ay);
 			dl.Start = new Vector2D(rasterPlanGeometry.RasterLines[0].Points[1]);
 			// The height dimension ends exactly at the top face h/2.
 			dl.End = new Vector2D(rasterPlanGeometry.RasterLines[0].Points[1].X, h / 2);
@@ -146,7 +146,7 @@ namespace RalroTia.Geometry
 			// a second time. A second pass with the combined matrix applies the half turn again
 			// plus a shift of dm/2, rather than only a shift.
 			rotateMatrix.Translate(0, m_GeometryModel.dm / 2);
-			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.DesignHeightDimensionLine))
+			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.ay))
 			{
 				rotateMatrix.TransformVector2D(item.Start);
 				rotateMatrix.TransformVector2D(item.End);
@@ -187,7 +187,7 @@ namespace RalroTia.Geometry
 			rotateMatrix = new Matrix(-1, 0, 0, -1, 0, 0);
 			rotateMatrix.Translate(m_GeometryModel.dm / 2, 0);
 
-			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.DesignWidthDimensionLine))
+			foreach (var item in rasterPlanGeometry.DimensionLines.Where(n => n.ID == EIdentifier.ax))
 			{
 				rotateMatrix.TransformVector2D(item.Start);
 				rotateMatrix.TransformVector2D(item.End);

@@ -75,10 +75,10 @@ namespace RalroTia.Geometry
                 return;
             }
 
-            // kx flips x when EdgeY runs in a direction other than Y, and ky flips y when EdgeX
-            // runs in a direction other than X. A missing edge keeps its axis as it is (factor 1).
-            int kx = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Y ? 1 : -1;
-            int ky = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.X ? 1 : -1;
+            // kx flips x when EdgeY runs in a direction other than Positive, and ky flips y when
+            // EdgeX runs in a direction other than Negative. A missing edge keeps its axis as it is (factor 1).
+            int kx = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
+            int ky = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
 
             // A pure scale matrix with factors of plus or minus one, so it only reflects across
             // the axes and never translates.
@@ -107,15 +107,15 @@ namespace RalroTia.Geometry
         {
             // Virtual openings are left out here and drawn only by
             // CreateVirtualOpeningsGeometries, so they cannot appear twice. Shapes other than
-            // Rectangle and Circle get no geometry.
+            // Rectangular and Circular get no geometry.
             foreach (IOpeningModel opening in m_GeometryModel.Openings.Where(n => n.OpeningType != EOpeningType.Virtual))
             {
                 switch (opening.Shape)
                 {
-                    case EOpeningShape.Rectangle:
+                    case EOpeningShape.Rectangular:
                         CreateRectangularOpeningGeometry(geo, opening);
                         break;
-                    case EOpeningShape.Circle:
+                    case EOpeningShape.Circular:
                         CreateCriclarOpeningGeometry(geo, opening);
                         break;
                 }
@@ -128,10 +128,10 @@ namespace RalroTia.Geometry
             {
                 switch (opening.Shape)
                 {
-                    case EOpeningShape.Rectangle:
+                    case EOpeningShape.Rectangular:
                         CreateRectangularOpeningGeometry(geo, opening);
                         break;
-                    case EOpeningShape.Circle:
+                    case EOpeningShape.Circular:
                         CreateCriclarOpeningGeometry(geo, opening);
                         break;
                 }
@@ -228,14 +228,13 @@ namespace RalroTia.Geometry
             }
 
 
-            // Shape is always Circle here, so these conditions pick Diameter and radio. The third
-            // line is the lintel height; the rectangle uses the center row and bottom height
-            // instead.
-            DimensionLine line = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangle ? EIdentifier.Opening_Width : EIdentifier.Opening_Diameter);
+            // Shape is always Circular here, so these conditions pick the circular distances. The third
+            // line is the diameter; the rectangle uses its width and height instead.
+            DimensionLine line = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangular ? EIdentifier.RectangularOpeningDistanceHorizontal : EIdentifier.CircularOpeningDistanceHorizontal);
             geometry.DimensionLines.Add(line);
-            DimensionLine line1 = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangle ? EIdentifier.Opening_Height : EIdentifier.Opening_radio);
+            DimensionLine line1 = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangular ? EIdentifier.RectangularOpeningDistanceVertical : EIdentifier.CircularOpeningDistanceVertical);
             geometry.DimensionLines.Add(line1);
-            DimensionLine line2 = CreateDimensionLine(opening, EIdentifier.Opening_Height_Lintel);
+            DimensionLine line2 = CreateDimensionLine(opening, EIdentifier.OpeningDiameter);
             geometry.DimensionLines.Add(line2);
             slabGeo.Openings.Add(geometry);
         }
@@ -323,13 +322,13 @@ namespace RalroTia.Geometry
             }
 
 
-            DimensionLine line = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangle ? EIdentifier.Opening_Width : EIdentifier.Opening_Diameter);
+            DimensionLine line = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangular ? EIdentifier.RectangularOpeningDistanceHorizontal : EIdentifier.CircularOpeningDistanceHorizontal);
             geometry.DimensionLines.Add(line);
-            DimensionLine line1 = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangle ? EIdentifier.Opening_Height : EIdentifier.Opening_radio);
+            DimensionLine line1 = CreateDimensionLine(opening, opening.Shape == EOpeningShape.Rectangular ? EIdentifier.RectangularOpeningDistanceVertical : EIdentifier.CircularOpeningDistanceVertical);
             geometry.DimensionLines.Add(line1);
-            DimensionLine line2 = CreateDimensionLine(opening, EIdentifier.Opening_center_row);
+            DimensionLine line2 = CreateDimensionLine(opening, EIdentifier.OpeningWidth);
             geometry.DimensionLines.Add(line2);
-            DimensionLine line3 = CreateDimensionLine(opening, EIdentifier.Opening_bottom_height);
+            DimensionLine line3 = CreateDimensionLine(opening, EIdentifier.OpeningHeight);
             geometry.DimensionLines.Add(line3);
 
             slabGeo.Openings.Add(geometry);
@@ -350,7 +349,7 @@ namespace RalroTia.Geometry
             line.IsEditable = true;
 
             // For a circle the half extent in y is the radius, since dy describes only rectangles.
-            double dy = opening.Shape == EOpeningShape.Rectangle ? opening.dy / 2 : opening.dx / 2;
+            double dy = opening.Shape == EOpeningShape.Rectangular ? opening.dy / 2 : opening.dx / 2;
             // For each quadrant, the width line runs from the center's x to the axis x = 0 along
             // the edge farther from the axis, and the height line runs to y = 0 along the outer
             // side. Start and end are ordered differently per quadrant so the text falls on the
@@ -359,27 +358,27 @@ namespace RalroTia.Geometry
             {
                 switch (id)
                 {
-                    case EIdentifier.Opening_Width:
-                    case EIdentifier.Opening_Diameter:
+                    case EIdentifier.RectangularOpeningDistanceHorizontal:
+                    case EIdentifier.CircularOpeningDistanceHorizontal:
                         line.Start = new Vector2D(0, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X, opening.Center.Y + dy);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_Height:
-                    case EIdentifier.Opening_radio:
+                    case EIdentifier.RectangularOpeningDistanceVertical:
+                    case EIdentifier.CircularOpeningDistanceVertical:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, 0);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_center_row:
+                    case EIdentifier.OpeningWidth:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + dy);
                         break;
-                    case EIdentifier.Opening_bottom_height:
+                    case EIdentifier.OpeningHeight:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         break;
-                    case EIdentifier.Opening_Height_Lintel:
+                    case EIdentifier.OpeningDiameter:
                         // This quadrant uses dx/2 for the lintel's vertical offset where the
                         // others use dy. The two match only because dy is taken from dx for
                         // circles.
@@ -395,27 +394,27 @@ namespace RalroTia.Geometry
             {
                 switch (id)
                 {
-                    case EIdentifier.Opening_Width:
-                    case EIdentifier.Opening_Diameter:
+                    case EIdentifier.RectangularOpeningDistanceHorizontal:
+                    case EIdentifier.CircularOpeningDistanceHorizontal:
                         line.Start = new Vector2D(opening.Center.X, opening.Center.Y - dy);
                         line.End = new Vector2D(0, opening.Center.Y - dy);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_Height:
-                    case EIdentifier.Opening_radio:
+                    case EIdentifier.RectangularOpeningDistanceVertical:
+                    case EIdentifier.CircularOpeningDistanceVertical:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, 0);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_center_row:
+                    case EIdentifier.OpeningWidth:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         break;
-                    case EIdentifier.Opening_bottom_height:
+                    case EIdentifier.OpeningHeight:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         break;
-                    case EIdentifier.Opening_Height_Lintel:
+                    case EIdentifier.OpeningDiameter:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         break;
@@ -428,27 +427,27 @@ namespace RalroTia.Geometry
             {
                 switch (id)
                 {
-                    case EIdentifier.Opening_Width:
-                    case EIdentifier.Opening_Diameter:
+                    case EIdentifier.RectangularOpeningDistanceHorizontal:
+                    case EIdentifier.CircularOpeningDistanceHorizontal:
                         line.Start = new Vector2D(opening.Center.X, opening.Center.Y + dy);
                         line.End = new Vector2D(0, opening.Center.Y + dy);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_Height:
-                    case EIdentifier.Opening_radio:
+                    case EIdentifier.RectangularOpeningDistanceVertical:
+                    case EIdentifier.CircularOpeningDistanceVertical:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, 0);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_center_row:
+                    case EIdentifier.OpeningWidth:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + dy);
                         break;
-                    case EIdentifier.Opening_bottom_height:
+                    case EIdentifier.OpeningHeight:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + dy);
                         break;
-                    case EIdentifier.Opening_Height_Lintel:
+                    case EIdentifier.OpeningDiameter:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + dy);
                         line.End = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y + dy);
                         break;
@@ -461,27 +460,27 @@ namespace RalroTia.Geometry
             {
                 switch (id)
                 {
-                    case EIdentifier.Opening_Width:
-                    case EIdentifier.Opening_Diameter:
+                    case EIdentifier.RectangularOpeningDistanceHorizontal:
+                    case EIdentifier.CircularOpeningDistanceHorizontal:
                         line.Start = new Vector2D(0, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X, opening.Center.Y - dy);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_Height:
-                    case EIdentifier.Opening_radio:
+                    case EIdentifier.RectangularOpeningDistanceVertical:
+                    case EIdentifier.CircularOpeningDistanceVertical:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, 0);
                         line.Distance = 250;
                         break;
-                    case EIdentifier.Opening_center_row:
+                    case EIdentifier.OpeningWidth:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         break;
-                    case EIdentifier.Opening_bottom_height:
+                    case EIdentifier.OpeningHeight:
                         line.Start = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y + dy);
                         break;
-                    case EIdentifier.Opening_Height_Lintel:
+                    case EIdentifier.OpeningDiameter:
                         line.Start = new Vector2D(opening.Center.X - opening.dx / 2, opening.Center.Y - dy);
                         line.End = new Vector2D(opening.Center.X + opening.dx / 2, opening.Center.Y - dy);
                         break;
@@ -494,7 +493,7 @@ namespace RalroTia.Geometry
         }
 
         /// <summary>
-        /// Draws a straight line across the slab outline where the thickness changes. Yplus gives a
+        /// Draws a straight line across the slab outline where the thickness changes. Vertical gives a
         /// vertical line at x = xPos; any other direction gives a horizontal line at y = yPos. If
         /// that position lies outside the outline, no line is set.
         /// </summary>
@@ -504,7 +503,7 @@ namespace RalroTia.Geometry
             Vector2D start = new Vector2D();
             Vector2D end = new Vector2D();
 
-            if (m_GeometryModel.Slab.Direction == ESlabThicknessSplitDirection.Yplus)
+            if (m_GeometryModel.Slab.Direction == ESlabThicknessSplitDirection.Vertical)
             {
                 // This is measured from the column face, so the column half width is subtracted.
                 // For example, a distance of 500 and a width of 400 give xPos = 300.
@@ -527,7 +526,7 @@ namespace RalroTia.Geometry
 
 
                 if (m_GeometryModel.EdgeX != null
-                        && m_GeometryModel.EdgeX.Direction == EMathDirection.X
+                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative
                         && geo.Edges != null)
                 {
                     double minXPoint = geo.Edges.Points.Min(n => n.X);
@@ -553,10 +552,10 @@ namespace RalroTia.Geometry
                 Vector2D p4 = geo.Contour.Points.Where(n => n.Y < 0).Where(n => n.X >= xPos).OrderBy(n => n.X).ThenBy(n => n.Y).FirstOrDefault();
 
                 end.X = xPos;
-                // The lower end checks EdgeX against direction Y, the opposite of the upper end,
+                // The lower end checks EdgeX against direction Positive, the opposite of the upper end,
                 // so at most one end of the line snaps to the edge.
                 if (m_GeometryModel.EdgeX != null
-                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Y
+                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive
                         && geo.Edges != null)
                 {
                     double minXPoint = geo.Edges.Points.Min(n => n.X);
@@ -593,7 +592,7 @@ namespace RalroTia.Geometry
 
                 start.Y = yPos;
                 if (m_GeometryModel.EdgeY != null
-                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Y
+                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive
                         && geo.Edges != null)
                 {
                     double minYPoint = geo.Edges.Points.Min(n => n.Y);
@@ -618,7 +617,7 @@ namespace RalroTia.Geometry
 
                 end.Y = yPos;
                 if (m_GeometryModel.EdgeY != null
-                        && m_GeometryModel.EdgeY.Direction == EMathDirection.X
+                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative
                         && geo.Edges != null)
                 {
                     double minYPoint = geo.Edges.Points.Min(n => n.Y);

@@ -1,10 +1,8 @@
 using RalroTia.Contracts;
-using RalroTia.Geometry.StateMachine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using SellaVia.Math;
-using RalroTia.Geometry.Extensions;
 
 namespace RalroTia.Geometry
 {
@@ -218,8 +216,8 @@ namespace RalroTia.Geometry
 
             // The contour is mirrored in X unless EdgeY points Right, and in Y unless EdgeX points
             // Left. A missing edge counts as the default direction.
-            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Right) ? 1 : -1;
-            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Left) ? 1 : -1;
+            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive) ? 1 : -1;
+            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative) ? 1 : -1;
             var transform = new System.Windows.Media.Matrix(scaleX, 0, 0, scaleY, 0, 0);
             foreach (var item in geo.Contour.Points)
             {

@@ -64,7 +64,7 @@ namespace RalroTia.Geometry
       contourLine.Points.Add(new Vector2D(columnWidthHalf + m_dm_x_6, -decisiveSlabHeight));
       geometry.Contour.Add(contourLine);
 
-      var dimLine = new DimensionLine(EIdentifier.DimensionLine1);
+      var dimLine = new DimensionLine(EIdentifier.SlabTopConcreteCover);
       // Measures co downward from the top face.
       dimLine.Start = new Vector2D(columnWidthHalf + m_dm_x_6, -m_GeometryModel.co);
       dimLine.End = new Vector2D(columnWidthHalf + m_dm_x_6, 0);
@@ -72,7 +72,7 @@ namespace RalroTia.Geometry
       dimLine.IsEditable = true;
       geometry.DimensionLines.Add(dimLine);
 
-      dimLine = new DimensionLine(EIdentifier.DimensionLine2);
+      dimLine = new DimensionLine(EIdentifier.SlabBottomConcreteCover);
       dimLine.Start = new Vector2D(columnWidthHalf + m_dm_x_6, -decisiveSlabHeight);
       // Measures cu upward from the bottom face.
       dimLine.End = new Vector2D(columnWidthHalf + m_dm_x_6, -decisiveSlabHeight + m_GeometryModel.cu);
@@ -80,7 +80,7 @@ namespace RalroTia.Geometry
       dimLine.IsEditable = true;
       geometry.DimensionLines.Add(dimLine);
 
-      dimLine = new DimensionLine(EIdentifier.DimensionLine3);
+      dimLine = new DimensionLine(EIdentifier.EffectiveHeight);
       dimLine.Start = new Vector2D(dimLineHeight + columnWidthHalf + m_dm_x_6, -decisiveSlabHeight);
       dimLine.End = new Vector2D(dimLineHeight + columnWidthHalf + m_dm_x_6, -decisiveSlabHeight + m_GeometryModel.dm);
       dimLine.Distance = 100;
@@ -88,7 +88,7 @@ namespace RalroTia.Geometry
       dimLine.IsEditable = m_GeometryModel.Slab.IsConstant;
       geometry.DimensionLines.Add(dimLine);
 
-      dimLine = new DimensionLine(EIdentifier.DimensionLine4);
+      dimLine = new DimensionLine(EIdentifier.SlabHeight);
       dimLine.Start = new Vector2D(2 * dimLineHeight + columnWidthHalf + m_dm_x_6, -decisiveSlabHeight);
       dimLine.End = new Vector2D(2 * dimLineHeight + columnWidthHalf + m_dm_x_6, 0);
       dimLine.Distance = 100;

@@ -7,6 +7,14 @@ namespace RalroTia.Contracts
     {
         Default,
         Contructive,
-        Virtual
+        Virtual,
+        /// <summary>
+        /// Near enough to the column to cut the control perimeter; a new opening model starts so.
+        /// </summary>
+        Critical,
+        /// <summary>
+        /// Far enough from the column to be left out; it gets no tangents.
+        /// </summary>
+        Noncritical
     }
 }

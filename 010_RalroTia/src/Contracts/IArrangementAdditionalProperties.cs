@@ -15,5 +15,14 @@ namespace RalroTia.Contracts
             get;
             set;
         }
+
+        /// <summary>
+        /// Whether the EC2 calculation runs the previous arrangement algorithm.
+        /// </summary>
+        bool UseOldArrangement
+        {
+            get;
+            set;
+        }
     }
 }

@@ -92,5 +92,16 @@ namespace RalroTia.Services
         /// property.
         /// </summary>
         ISectionGeometry CreateSectionGeometry(IPosition position);
+
+        /// <summary>
+        /// Whether the EC2 calculation runs the previous arrangement algorithm; copied into each
+        /// geometry model created afterwards.
+        /// </summary>
+        bool UseOldArrangement { get; set; }
+
+        /// <summary>
+        /// Always null; its name is raised once the plan and section were rebuilt.
+        /// </summary>
+        object Geometry2D { get; }
     }
 }

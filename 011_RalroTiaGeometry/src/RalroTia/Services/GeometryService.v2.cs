@@ -14,7 +14,7 @@ namespace RalroTia.Services
     /// Builds and caches the plan, section and 3D geometry for the current position and rebuilds it
     /// when the model changes, the calculation finishes or is cleared, or a display option flips.
     /// </summary>
-    internal class GeometryService : AbstractNotifyPropertyChanged, IGeometryService
+    internal class GeometryService : AbstractNotifyPropertyChanged, IGeometryService, IDelayLoadService, IView
     {
         #region · Fields ·
 
@@ -85,7 +85,7 @@ namespace RalroTia.Services
         /// Always null; it exists so the Geometry2D property name can be raised as a single
         /// notification that the plan and section were rebuilt.
         /// </summary>
-        private object Geometry2D
+        public object Geometry2D
         {
             get { return null; }
         }
@@ -411,9 +411,9 @@ namespace RalroTia.Services
                 geo3D.SlabHeight = maxThickness;
                 var subFlatSteel = new SubtractionArea3D();
                 subFlatSteel.Height = maxThickness;
-                // For example, thicknesses of 200 and 300 give SlabHeight 300; stepping Up gives
-                // OffsetZ -300 + 100 = -200, and otherwise 300 - 100 = 200.
-                subFlatSteel.OffsetZ = position.Slab.Thickness.StepSurface == ESlabThicknessSplitStepSurface.Up
+                // For example, thicknesses of 200 and 300 give SlabHeight 300; a step in the bottom
+                // surface gives OffsetZ -300 + 100 = -200, and a step in the top 300 - 100 = 200.
+                subFlatSteel.OffsetZ = position.Slab.Thickness.StepSurface == ESlabThicknessSplitStepSurface.Bottom
                     ? -subFlatSteel.Height + (geo3D.SlabHeight - minThickness)
                     : geo3D.SlabHeight - (maxThickness - minThickness);
 
@@ -428,7 +428,7 @@ namespace RalroTia.Services
 
                 switch (position.Slab.Thickness.Direction)
                 {
-                    case ESlabThicknessSplitDirection.Bottom:
+                    case ESlabThicknessSplitDirection.Horizontal:
                         // The step line lies DistanceCeiling below the column's bottom edge, and
                         // the box spans the full slab width plus 100 on each side.
                         var position2 = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
@@ -454,7 +454,7 @@ namespace RalroTia.Services
                         }
 
                         break;
-                    case ESlabThicknessSplitDirection.Right:
+                    case ESlabThicknessSplitDirection.Vertical:
                         // For a Right split, the step line lies DistanceCeiling to the right of
                         // the column's left edge.
                         var position3 = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
@@ -492,9 +492,9 @@ namespace RalroTia.Services
             geo3D.ColumnAddHeight = 0;
             geo3D.ColumnSubtractionArea = null;
 
-            // Only an upward step raises the slab top on one side, so the column is lengthened by
-            // the step height and then trimmed on the lower side.
-            if (!position.Slab.Thickness.IsConstant && position.Slab.Thickness.StepSurface == ESlabThicknessSplitStepSurface.Up
+            // Only a step in the bottom surface raises the slab soffit on one side, so the column is
+            // lengthened by the step height and then trimmed on the lower side.
+            if (!position.Slab.Thickness.IsConstant && position.Slab.Thickness.StepSurface == ESlabThicknessSplitStepSurface.Bottom
                 && (Math.Abs(position.Slab.Thickness.Thickness1[Linear.mm] - position.Slab.Thickness.Thickness2[Linear.mm]) > 0.1))
             {
                 var minThickness = Math.Min(position.Slab.Thickness.Thickness1[Linear.mm], position.Slab.Thickness.Thickness2[Linear.mm]);
@@ -517,7 +517,7 @@ namespace RalroTia.Services
                 var minStep = 100d; // Breite eines Flachstahls
                 switch (position.Slab.Thickness.Direction)
                 {
-                    case ESlabThicknessSplitDirection.Bottom:
+                    case ESlabThicknessSplitDirection.Horizontal:
                         var position2 = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel2 = new Polygon();
@@ -541,7 +541,7 @@ namespace RalroTia.Services
                         }
 
                         break;
-                    case ESlabThicknessSplitDirection.Right:
+                    case ESlabThicknessSplitDirection.Vertical:
                         var position3 = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel3 = new Polygon();
