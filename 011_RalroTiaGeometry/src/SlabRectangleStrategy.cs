@@ -36,7 +36,7 @@ namespace RalroTia.Geometry
 
       // The sides are joined bottom, right, top, left, which runs counterclockwise. Changing this
       // order gives a self-crossing contour.
-      var edgePoints = getEdgePointsBottom();
+      IEnumerable<Vector2D> edgePoints = getEdgePointsBottom();
       edgePoints = edgePoints.Concat(getEdgePointsRight());
       edgePoints = edgePoints.Concat(getEdgePointsTop());
       edgePoints = edgePoints.Concat(getEdgePointsLeft());

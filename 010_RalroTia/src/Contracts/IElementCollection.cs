@@ -12,6 +12,11 @@ namespace RalroTia.Contracts
         void Clear();
 
         /// <summary>
+        /// Declared again so Count is not ambiguous between ICollection&lt;T&gt; and IList.
+        /// </summary>
+        new int Count { get; }
+
+        /// <summary>
         /// Creates an element, appends it and returns it.
         /// </summary>
         T AddNew();
