@@ -1,0 +1,18 @@
+using System;
+using RalroTia.Contracts;
+
+namespace RalroTia.Geometry
+{
+    /// <summary>
+    /// Geometry of the result section in printouts: slab, column and arrangement.
+    /// </summary>
+    internal class SectionResultGraphicFactory
+    {
+        public ISectionResultGraphicGeometry CreateSectionGeometry(IGeometryModel model, IServiceProvider serviceProvider)
+        {
+            var geometry = new SectionGeometry(model, serviceProvider);
+            geometry.Create();
+            return geometry;
+        }
+    }
+}
