@@ -15,5 +15,14 @@ namespace RalroTia.Contracts
             get;
             set;
         }
+
+        /// <summary>
+        /// Use the earlier arrangement rules; copied from the geometry service's setting.
+        /// </summary>
+        bool UseOldArrangement
+        {
+            get;
+            set;
+        }
     }
 }

@@ -22,5 +22,10 @@ namespace RalroTia.Services
         /// Sets how far rails may move within the arrangement.
         /// </summary>
         void SetMovementCorridors(IGeometryModel model, IArrangement arrangement);
+        /// <summary>
+        /// Appends secondary rails in place to a cruciform matrix layout; other models are left
+        /// as they are.
+        /// </summary>
+        void AddCruciformSecondaryRails(IArrangementModel model, IList<IPositionAndDirection> positionAndDirection, int secondaryRailCount, bool isAlternateSecondaryRails);
     }
 }
