@@ -2,7 +2,6 @@
 
 using SellaVia.Data;
 using SellaVia.Math;
-using RalroTia.Analysis;
 using RalroTia.Contracts;
 using System;
 using System.Collections.Generic;
