@@ -37,19 +37,19 @@ namespace RalroTia.Arrangement
             }
             //Top/Bot and Left/right
 
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Top && m_model.EdgeY.Direction == EMathDirection.Bot)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Top && m_model.EdgeY.Direction == EMathDirection.Top)
+            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Bot && m_model.EdgeY.Direction == EMathDirection.Bot)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Bot && m_model.EdgeY.Direction == EMathDirection.Top)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }

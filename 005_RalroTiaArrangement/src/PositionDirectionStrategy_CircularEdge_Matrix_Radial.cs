@@ -25,22 +25,22 @@ namespace RalroTia.Arrangement
             // and add them afterwards.
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null        // EdgeX 有数据
                 && m_model.InnerPerimeterAdditionalProperties.EdgeY == null     // EdgeY 无数据
-                && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Left)
+                && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_EdgeTop(true);
                     
             else if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null       // EdgeX 有数据
                 && m_model.InnerPerimeterAdditionalProperties.EdgeY == null     // EdgeY 无数据
-                && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Top)
+                && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_EdgeBottom();
 
             else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null       // EdgeY 有数据
                 && m_model.InnerPerimeterAdditionalProperties.EdgeX == null     // EdgeX 无数据
-                && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Top)
+                && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_EdgeLeft();
 
             else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null       // EdgeY 有数据
                 && m_model.InnerPerimeterAdditionalProperties.EdgeX == null     // EdgeX 无数据
-                && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Left)
+                && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_EdgeRight();
 
             else

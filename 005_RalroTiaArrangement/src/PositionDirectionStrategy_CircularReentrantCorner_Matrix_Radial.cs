@@ -31,21 +31,21 @@ namespace RalroTia.Arrangement
             }
             else
             {
-                if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.PlusX && m_model.EdgeY.Direction == EMathDirection.PlusY)
+                if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     return CreatePositionAndDirection_CornerTopLeft(true);
                 }
-                else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.PlusX && m_model.EdgeY.Direction == EMathDirection.MinusY)
+                else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     return this.CreatePositionAndDirection_CornerTopRight();
                 }
-                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.MinusX && m_model.EdgeY.Direction == EMathDirection.PlusY)
+                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     return CreatePositionAndDirection_CornerBottomLeft();
                 }
                 else 
                 {
-                    if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.MinusX && m_model.EdgeY.Direction == EMathDirection.MinusY)
+                    if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
                       return CreatePositionAndDirection_CornerBottomRight();
 
                     return null;

@@ -21,22 +21,22 @@ namespace RalroTia.Arrangement
             if (m_model != null && m_model.EdgeType == EColumnLocation.Corner_90)
             {
                 //左上
-                if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Down)
+                if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     return CreatePositionAndDirection_CornerTopLeft();
                 }
                 //右上
-                else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Up)
+                else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     return CreatePositionAndDirection_CornerTopRight();
                 }
                 //左下
-                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Down && m_model.EdgeY.Direction == EMathDirection.Down)
+                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     return CreatePositionAndDirection_CornerBottomLeft();
                 }
                 //右下
-                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Down && m_model.EdgeY.Direction == EMathDirection.Up)
+                else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     return CreatePositionAndDirection_CornerBottomRight();
                 }

@@ -42,7 +42,7 @@ namespace RalroTia.Arrangement
             // The pair of edge directions selects the corner. Left/Up is top-left, Left/Left
             // top-right, Up/Up bottom-left and Up/Left bottom-right. Any other pair falls through
             // to null.
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Up)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Only the top-left corner builds opening grab points inside the shared routine.
                 // The other corners pass false and add them after mirroring, so those points are
@@ -50,18 +50,18 @@ namespace RalroTia.Arrangement
                 return CreatePositionAndDirection_CornerTopLeft(true);
 
             }
-            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Left)
+            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Top-right, bottom-left and bottom-right all reuse the top-left layout and mirror
                 // it afterwards.
                 return CreatePositionAndDirection_CornerTopRight();
 
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Up && m_model.EdgeY.Direction == EMathDirection.Up)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Up && m_model.EdgeY.Direction == EMathDirection.Left)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }

@@ -32,28 +32,28 @@ namespace RalroTia.Arrangement
             // right side.
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null &&
                m_model.InnerPerimeterAdditionalProperties.EdgeY == null &&
-               m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Top)
+               m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_EdgeTop();
             }
 
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null &&
                  m_model.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                 m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Bottom)
+                 m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_EdgeBottom();
             }
 
             if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null &&
                m_model.InnerPerimeterAdditionalProperties.EdgeX == null &&
-               m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Bottom)
+               m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_EdgeLeft();
             }
 
             if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null &&
             m_model.InnerPerimeterAdditionalProperties.EdgeX == null &&
-            m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Top)
+            m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_EdgeRight();
             }

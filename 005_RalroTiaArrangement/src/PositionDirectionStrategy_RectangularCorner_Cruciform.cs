@@ -43,13 +43,13 @@ namespace RalroTia.Arrangement
                 // EdgeX Right with EdgeY Up is handled as the top-left corner. The other three
                 // direction pairs are mirrors of it. Any other combination, or a missing edge,
                 // falls through to null.
-                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Right) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Up))
+                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Positive) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Negative))
                 {
                     return CreatePositionAndDirection_CornerTopLeft();
                 }
-                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Right) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Down))
+                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Positive) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Positive))
                 {
                     return CreatePositionAndDirection_CornerTopRight();
                 }
@@ -57,13 +57,13 @@ namespace RalroTia.Arrangement
 
             if ((m_model.EdgeY != null) && (m_model.EdgeX != null))
             {
-                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Left) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Up))
+                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Negative) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Negative))
                 {
                     return CreatePositionAndDirection_CornerBottomLeft();
                 }
-                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Left) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Down))
+                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Negative) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Positive))
                 {
                     return CreatePositionAndDirection_CornerBottomRight();
                 }

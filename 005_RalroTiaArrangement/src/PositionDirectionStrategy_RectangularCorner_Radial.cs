@@ -1,6 +1,5 @@
 using SellaVia.Math;
 using RalroTia.Contracts;
-using RalroTia.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,19 +27,19 @@ namespace RalroTia.Arrangement
             {
                 return null;
             }
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Up)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Down)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Up)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Down)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }

@@ -215,10 +215,10 @@ namespace RalroTia.Arrangement
             double x = colRec.x / 2;
             double y = colRec.y / 2;
 
-            // EdgeX pointing Right_Top and EdgeY pointing Left_Top select the top-left corner,
+            // EdgeX Positive and EdgeY Negative select the top-left corner,
             // with a 135° diagonal. Both edges must be non-null; otherwise no corner rail is
             // added.
-            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Right_Top && this.m_model.EdgeY.Direction == EMathDirection.Left_Top)
+            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Positive && this.m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, y), 135)
                 {
@@ -226,8 +226,8 @@ namespace RalroTia.Arrangement
                 };
                 list.Add(sr1);
             }
-            // Both edges pointing Right_Top select the top-right corner, at 45°.
-            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Right_Top && this.m_model.EdgeY.Direction == EMathDirection.Right_Top)
+            // Both edges Positive select the top-right corner, at 45°.
+            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Positive && this.m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, y), 45)
                 {
@@ -236,8 +236,8 @@ namespace RalroTia.Arrangement
                 list.Add(sr1);
 
             }
-            // Both edges pointing Left_Top select the bottom-left corner, at 225°.
-            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Left_Top && this.m_model.EdgeY.Direction == EMathDirection.Left_Top)
+            // Both edges Negative select the bottom-left corner, at 225°.
+            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Negative && this.m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, -y), 225)
                 {
@@ -245,9 +245,9 @@ namespace RalroTia.Arrangement
                 };
                 list.Add(sr1);
             }
-            // EdgeX pointing Left_Top and EdgeY pointing Right_Top select the bottom-right corner,
+            // EdgeX Negative and EdgeY Positive select the bottom-right corner,
             // at 315°. The four cases are mutually exclusive, so at most one rail is added.
-            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Left_Top && this.m_model.EdgeY.Direction == EMathDirection.Right_Top)
+            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Negative && this.m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, -y), 315)
                 {

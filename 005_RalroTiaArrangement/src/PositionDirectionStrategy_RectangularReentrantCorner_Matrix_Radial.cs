@@ -190,24 +190,24 @@ namespace RalroTia.Arrangement
             double x = col.x / 2;
             double y = col.y / 2;
 
-            // EdgeX Negative with EdgeY Positive is the top-left case. Both edges are checked for
+            // EdgeX Positive with EdgeY Negative is the top-left case. Both edges are checked for
             // null because either one may be missing.
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection leftTopGrapeRail = new PositionAndDirection(new Vector2D(-x, y), 135) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
                 list.Add(leftTopGrapeRail);
             }
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection rightTopGrapeRail = new PositionAndDirection(new Vector2D(x, y), 45) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
                 list.Add(rightTopGrapeRail);
             }
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection leftBottomGrapeRail = new PositionAndDirection(new Vector2D(-x, -y), 225) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
                 list.Add(leftBottomGrapeRail);
             }
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection rightBottomGrapeRail = new PositionAndDirection(new Vector2D(x, -y), 315) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
                 list.Add(rightBottomGrapeRail);
@@ -251,7 +251,7 @@ namespace RalroTia.Arrangement
 
 
             if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-                geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Positive) // case TopLeft
+                geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Negative) // case TopLeft
             {
 
                 limitTop = geometryModel.ColumnBounds.Height / 2 + geometryModel.EdgeX.r - mAbstandAussenkante;
@@ -261,7 +261,7 @@ namespace RalroTia.Arrangement
                 DiagonalAngleMax = 175;
             }
             else if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-                geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Negative) // case TopRight
+                geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Positive) // case TopRight
             {
                 limitTop = geometryModel.ColumnBounds.Height / 2 + geometryModel.EdgeX.r - mAbstandAussenkante;
                 limitRight = geometryModel.ColumnBounds.Width / 2 + geometryModel.EdgeY.r - mAbstandAussenkante;
@@ -270,7 +270,7 @@ namespace RalroTia.Arrangement
                 DiagonalAngleMax = 85;
             }
             else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-                geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Positive) // case BottomLeft
+                geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Negative) // case BottomLeft
             {
                 limitBottom = -(geometryModel.ColumnBounds.Height / 2 + geometryModel.EdgeX.r - mAbstandAussenkante);
                 limitLeft = -((geometryModel.ColumnBounds.Width / 2) + geometryModel.EdgeY.r - mAbstandAussenkante);
@@ -279,7 +279,7 @@ namespace RalroTia.Arrangement
                 DiagonalAngleMax = 265;
             }
             else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-                geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Negative) // case BottomRight
+                geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Positive) // case BottomRight
             {
                 limitBottom = -(geometryModel.ColumnBounds.Height / 2 + geometryModel.EdgeX.r - mAbstandAussenkante);
                 limitRight = geometryModel.ColumnBounds.Width / 2 + geometryModel.EdgeY.r - mAbstandAussenkante;

@@ -33,23 +33,23 @@ namespace RalroTia.Arrangement
             if (m_model.EdgeType != EColumnLocation.reentrantcorner)
                 return null;
 
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.right &&
-                    m_model.EdgeY.Direction == EMathDirection.top)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive &&
+                    m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.right &&
-                    m_model.EdgeY.Direction == EMathDirection.right)
+            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive &&
+                    m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.top &&
-                m_model.EdgeY.Direction == EMathDirection.top)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative &&
+                m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.top &&
-                m_model.EdgeY.Direction == EMathDirection.right)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative &&
+                m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }

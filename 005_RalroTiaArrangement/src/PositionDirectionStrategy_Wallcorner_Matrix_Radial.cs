@@ -31,23 +31,23 @@ namespace RalroTia.Arrangement
                 return null;
 
             if (m_model.EdgeX != null && m_model.EdgeY != null &&
-                m_model.EdgeX.Direction == EMathDirection.PositiveDirection &&
-                m_model.EdgeY.Direction == EMathDirection.PositiveDirectionRotated90)
+                m_model.EdgeX.Direction == EMathDirection.Positive &&
+                m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerTopLeft(true);
 
             if (m_model.EdgeX != null && m_model.EdgeY != null &&
-                m_model.EdgeX.Direction == EMathDirection.PositiveDirection &&
-                m_model.EdgeY.Direction == EMathDirection.PositiveDirection)
+                m_model.EdgeX.Direction == EMathDirection.Positive &&
+                m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerTopRight();
 
             if (m_model.EdgeY != null && m_model.EdgeX != null &&
-                m_model.EdgeX.Direction == EMathDirection.PositiveDirectionRotated90 &&
-                m_model.EdgeY.Direction == EMathDirection.PositiveDirectionRotated90)
+                m_model.EdgeX.Direction == EMathDirection.Negative &&
+                m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerBottomLeft();
 
             if (m_model.EdgeY != null && m_model.EdgeX != null &&
-                m_model.EdgeX.Direction == EMathDirection.PositiveDirectionRotated90 &&
-                m_model.EdgeY.Direction == EMathDirection.PositiveDirection)
+                m_model.EdgeX.Direction == EMathDirection.Negative &&
+                m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerBottomRight();
 
             return null;

@@ -35,19 +35,19 @@ namespace RalroTia.Arrangement
             // Exactly one edge must be set. If both or neither are set, or the direction matches
             // no case, no branch runs and the result stays null.
             List<IPositionAndDirection> result = null;
-            if (m_model.EdgeX != null && m_model.EdgeY == null && m_model.EdgeX.Direction == EMathDirection.Up)
+            if (m_model.EdgeX != null && m_model.EdgeY == null && m_model.EdgeX.Direction == EMathDirection.Positive)
             {
                 result =  CreatePositionAndDirection_EdgeTop();
             }
-            if (m_model.EdgeX != null && m_model.EdgeY == null && m_model.EdgeX.Direction == EMathDirection.Down)
+            if (m_model.EdgeX != null && m_model.EdgeY == null && m_model.EdgeX.Direction == EMathDirection.Negative)
             {
                 result = CreatePositionAndDirection_EdgeBottom();
             }
-            if (m_model.EdgeY != null && m_model.EdgeX == null && m_model.EdgeY.Direction == EMathDirection.Down)
+            if (m_model.EdgeY != null && m_model.EdgeX == null && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 result = CreatePositionAndDirection_EdgeLeft();
             }
-            if (m_model.EdgeY != null && m_model.EdgeX == null && m_model.EdgeY.Direction == EMathDirection.Up)
+            if (m_model.EdgeY != null && m_model.EdgeX == null && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 result = CreatePositionAndDirection_EdgeRight();
             }

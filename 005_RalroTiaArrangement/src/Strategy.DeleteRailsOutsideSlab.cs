@@ -68,24 +68,24 @@ namespace RalroTia.Arrangement
             double limitRight = double.MaxValue;
 
             // Limitation of the Case 3 for rectangular column.
-            if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Left)
+            if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 // The limits sit at the slab edge, a distance r beyond the column face, pulled
                 // back by the cover. For example Height 400, r 200 and cover 30 gives 170 + 200 =
                 // 370.
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
             }
-            else if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Right)
+            else if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 // Limitation of the Case 1 for rectangular column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
             }
-            else if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Right)
+            else if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Limitation of the Case 4 for rectangular column.
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
             }
-            else if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Left)
+            else if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 2 für rectangular column.
                 limitRight = model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover;
@@ -125,24 +125,24 @@ namespace RalroTia.Arrangement
             double limitRight = double.MaxValue;
 
             // Limitation of the Case 3 for rectangular column.
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Right)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
             }
-            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 2 for rectangular column.
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitRight = model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover;
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Right)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Limitation of the Case 1 for rectangular column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 4 for rectangular column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
@@ -179,27 +179,27 @@ namespace RalroTia.Arrangement
             double limitRight = double.MaxValue;
             int caseMargin = 0;
             // Limitation of the Case 3 for rectangular reentrant corner column.
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Right)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
                 caseMargin = 1;
             }
-            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 2 for rectangular reentrant corner column.
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitRight = model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover;
                 caseMargin = 2;
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Right)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Limitation of the Case 1 for rectangular reentrant corner column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
                 caseMargin = 3;
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 4 for rectangular reentrant corner column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
@@ -260,27 +260,27 @@ namespace RalroTia.Arrangement
             int caseMargin = 0;
 
             // Limitation of the Case 3 for rectangular reentrant corner column.
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Right)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
                 caseMargin = 1;
             }
-            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Left && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 2 for rectangular reentrant corner column.
                 limitTop = model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover;
                 limitRight = model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover;
                 caseMargin = 2;
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Right)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Limitation of the Case 1 for rectangular reentrant corner column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);
                 limitLeft = -(model.ColumnBounds.Width / 2 + model.EdgeY.r - this.concreteCover);
                 caseMargin = 3;
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Right && model.EdgeY.Direction == EMathDirection.Left)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 // Limitation of the Case 4 for rectangular reentrant corner column.
                 limitBottom = -(model.ColumnBounds.Height / 2 + model.EdgeX.r - this.concreteCover);

@@ -26,13 +26,13 @@ namespace RalroTia.Arrangement
             return null;
             // EdgeX gives the vertical side (Left means the edge is above) and EdgeY the
             // horizontal side. Any direction pair not listed below falls through to null.
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Right)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerTopLeft();
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Left)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerTopRight();
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Right)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerBottomLeft();
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Left)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerBottomRight();
             return null;
         }

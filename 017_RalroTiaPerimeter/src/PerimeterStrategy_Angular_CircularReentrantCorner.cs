@@ -35,16 +35,16 @@ namespace RalroTia.Perimeter
             // end locations. If neither edge is set, or any other combination occurs, the method
             // returns null.
             if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);       // 1/2
             else if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.RightTop, EPerimeterLocation.TopRight);     // 3/4
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);       // 4/5
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);     // 6/7
 
             return null;
@@ -257,16 +257,16 @@ namespace RalroTia.Perimeter
         {
             IColumnCircleModel pModel = model as IColumnCircleModel;
             if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation_Case34_TopLeft(pModel, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);       // 1/2
             else if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation_Case34_TopRight(pModel, ls, positionAndDirection, EPerimeterLocation.RightTop, EPerimeterLocation.TopRight);     // 3/4
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation_Case34_BottomLeft(pModel, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);       // 4/5
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation_Case34_BottomRight(pModel, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);     // 6/7
 
             return null;

@@ -28,7 +28,7 @@ namespace RalroTia.Perimeter
             // Both edges must be present; a single missing edge falls through every branch to
             // null.
             if (rectModel.EdgeX != null && rectModel.EdgeY != null
-                && rectModel.EdgeX.Direction == EMathDirection.Horizontal && rectModel.EdgeY.Direction == EMathDirection.Vertical)
+                && rectModel.EdgeX.Direction == EMathDirection.Positive && rectModel.EdgeY.Direction == EMathDirection.Negative)
             {
                 // Each of the four direction pairs picks a fixed pair of column sides for the
                 // perimeter; these two location arguments are swapped across branches, so their
@@ -36,17 +36,17 @@ namespace RalroTia.Perimeter
                 return CreatePerimeterWithLocation(rectModel, ls, positionAndDirection, EPerimeterLocation.BottomLeft, EPerimeterLocation.RightTop);
             }
             if (rectModel.EdgeX != null && rectModel.EdgeY != null
-                && rectModel.EdgeX.Direction == EMathDirection.Horizontal && rectModel.EdgeY.Direction == EMathDirection.Horizontal)
+                && rectModel.EdgeX.Direction == EMathDirection.Positive && rectModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeterWithLocation(rectModel, ls, positionAndDirection, EPerimeterLocation.LeftTop, EPerimeterLocation.BottomRight);
             }
             if (rectModel.EdgeY != null && rectModel.EdgeX != null
-                && rectModel.EdgeX.Direction == EMathDirection.Vertical && rectModel.EdgeY.Direction == EMathDirection.Vertical)
+                && rectModel.EdgeX.Direction == EMathDirection.Negative && rectModel.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation(rectModel, ls, positionAndDirection, EPerimeterLocation.RightBottom, EPerimeterLocation.TopLeft);
             }
             if (rectModel.EdgeY != null && rectModel.EdgeX != null
-                && rectModel.EdgeX.Direction == EMathDirection.Vertical && rectModel.EdgeY.Direction == EMathDirection.Horizontal)
+                && rectModel.EdgeX.Direction == EMathDirection.Negative && rectModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeterWithLocation(rectModel, ls, positionAndDirection, EPerimeterLocation.TopRight, EPerimeterLocation.LeftBottom);
             }

@@ -32,8 +32,8 @@ namespace RalroTia.Perimeter
             //从上至下（从左到右）
             if (inModel.EdgeX != null &&
                 inModel.EdgeY != null &&
-                inModel.EdgeX.Direction == EMathDirection.Backward &&
-                inModel.EdgeY.Direction == EMathDirection.Forward)
+                inModel.EdgeX.Direction == EMathDirection.Positive &&
+                inModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -43,8 +43,8 @@ namespace RalroTia.Perimeter
             //从上至下（从右到左）
             if (inModel.EdgeX != null &&
                 inModel.EdgeY != null &&
-                inModel.EdgeX.Direction == EMathDirection.Backward &&
-                inModel.EdgeY.Direction == EMathDirection.Backward)
+                inModel.EdgeX.Direction == EMathDirection.Positive &&
+                inModel.EdgeY.Direction == EMathDirection.Positive)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -54,8 +54,8 @@ namespace RalroTia.Perimeter
             //从下至上（从右到左）
             if (inModel.EdgeY != null &&
                 inModel.EdgeX != null &&
-                inModel.EdgeX.Direction == EMathDirection.Forward &&
-                inModel.EdgeY.Direction == EMathDirection.Forward)
+                inModel.EdgeX.Direction == EMathDirection.Negative &&
+                inModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -65,8 +65,8 @@ namespace RalroTia.Perimeter
             //从下至上（从左到右）
             if (inModel.EdgeY != null &&
                 inModel.EdgeX != null &&
-                inModel.EdgeX.Direction == EMathDirection.Forward &&
-                inModel.EdgeY.Direction == EMathDirection.Backward)
+                inModel.EdgeX.Direction == EMathDirection.Negative &&
+                inModel.EdgeY.Direction == EMathDirection.Positive)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -74,7 +74,7 @@ namespace RalroTia.Perimeter
             }
 
             // This is reached when either edge is null, or a direction pair is not one of the four
-            // Forward/Backward combinations.
+            // Positive/Negative combinations.
             return null;
         }
 

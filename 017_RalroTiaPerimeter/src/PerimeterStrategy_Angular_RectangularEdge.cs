@@ -20,16 +20,16 @@ namespace RalroTia.Perimeter
             // Only edge columns are handled; any other location returns null.
             if (model == null || model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
-            if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
-                return CreatePerimeterWithLocation(model, ls, positionAndDirection
-                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
             if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
+                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
+            if (model.InnerPerimeterAdditionalProperties.EdgeX != null && model.InnerPerimeterAdditionalProperties.EdgeY == null && model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
+                return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.RightBottom, EPerimeterLocation.LeftBottom);
-            if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
+            if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.BottomLeft, EPerimeterLocation.TopLeft);
-            if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
+            if (model.InnerPerimeterAdditionalProperties.EdgeY != null && model.InnerPerimeterAdditionalProperties.EdgeX == null && model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.TopRight, EPerimeterLocation.BottomRight);
 

@@ -37,7 +37,7 @@ namespace RalroTia.Perimeter
             m_model = model;
             //Left Top
             if (rectangle.EdgeX != null && rectangle.EdgeY != null 
-                && rectangle.EdgeX.Direction == EMathDirection.Positive&& rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Positive&& rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);
             }
@@ -49,13 +49,13 @@ namespace RalroTia.Perimeter
             }
             //Left Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);
             }
             //Right Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                 && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Positive)
+                 && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Positive)
             {
                return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);
             }
@@ -391,7 +391,7 @@ namespace RalroTia.Perimeter
         {
             IColumnRectangleModel rectangle = model as IColumnRectangleModel;
             if (rectangle.EdgeX != null && rectangle.EdgeY != null
-                && rectangle.EdgeX.Direction == EMathDirection.Positive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Positive && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation_Case34_TopLeft(rectangle, ls, positionAndDirection,  EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);
             }
@@ -403,13 +403,13 @@ namespace RalroTia.Perimeter
             }
             //Left Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation_Case34_BottomLeft(rectangle, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);
              }
             //Right Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                 && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Positive)
+                 && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeterWithLocation_Case34_BottomRight(rectangle, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);
             }

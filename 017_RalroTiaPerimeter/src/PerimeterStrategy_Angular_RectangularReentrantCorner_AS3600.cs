@@ -48,23 +48,23 @@ namespace RalroTia.Perimeter
             }
 
             // Catch sub-strategy
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative_from_MinX_to_MaxX
-                && model.EdgeY.Direction == EMathDirection.Negative_from_MaxY_to_MinY)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive
+                && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerTopLeft(model, ls, positionAndDirection);
             }
-            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative_from_MinX_to_MaxX
-               && model.EdgeY.Direction == EMathDirection.Positive_from_MaxY_to_MinY)
+            else if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive
+               && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerTopRight(model, ls, positionAndDirection);
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive_from_MinX_to_MaxX
-               && model.EdgeY.Direction == EMathDirection.Negative_from_MaxY_to_MinY)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative
+               && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerBottomLeft(model, ls, positionAndDirection);
             }
-            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive_from_MinX_to_MaxX
-               && model.EdgeY.Direction == EMathDirection.Positive_from_MaxY_to_MinY)
+            else if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative
+               && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(model, ls, positionAndDirection);
             }

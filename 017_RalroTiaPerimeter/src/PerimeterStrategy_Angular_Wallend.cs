@@ -25,16 +25,16 @@ namespace RalroTia.Perimeter
             // strategy can take it.
             if (model == null || model.EdgeType != EColumnLocation.Bladeend)
                 return null;
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
-                return CreatePerimeterWithLocation(model, ls, positionAndDirection
-                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
             if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
+                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
+                return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.RightBottom, EPerimeterLocation.LeftBottom);
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.BottomLeft, EPerimeterLocation.TopLeft);
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.TopRight, EPerimeterLocation.BottomRight);
 
@@ -71,8 +71,8 @@ namespace RalroTia.Perimeter
             bool trimY = false;
             // For an edge along Y the wall lies along X, so the half extents swap and trimming
             // moves to the Y axis.
-            if ((wModel.EdgeY != null && wModel.EdgeX == null && wModel.EdgeY.Direction == EMathDirection.Positive)
-                || (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative))
+            if ((wModel.EdgeY != null && wModel.EdgeX == null && wModel.EdgeY.Direction == EMathDirection.Negative)
+                || (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive))
             {
                 lwX = wModel.LengthOfInfluence / 2;
                 lwY = wModel.Wallthickness / 2;

@@ -27,19 +27,19 @@ namespace RalroTia.Perimeter
             if (columnModel == null || columnModel.EdgeType != EColumnLocation.conner)
                 return null;
 
-            if (columnModel.EdgeX != null && columnModel.EdgeY != null && columnModel.EdgeX.Direction == EMathDirection.Horizontal && columnModel.EdgeY.Direction == EMathDirection.Vertical)
+            if (columnModel.EdgeX != null && columnModel.EdgeY != null && columnModel.EdgeX.Direction == EMathDirection.Positive && columnModel.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerTopLeft(columnModel, ls);
             }
-            else if (columnModel.EdgeX != null && columnModel.EdgeY != null && columnModel.EdgeX.Direction == EMathDirection.Horizontal && columnModel.EdgeY.Direction == EMathDirection.Horizontal)
+            else if (columnModel.EdgeX != null && columnModel.EdgeY != null && columnModel.EdgeX.Direction == EMathDirection.Positive && columnModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerTopRight(columnModel, ls);
             }
-            else if (columnModel.EdgeY != null && columnModel.EdgeX != null && columnModel.EdgeX.Direction == EMathDirection.Vertical && columnModel.EdgeY.Direction == EMathDirection.Vertical)
+            else if (columnModel.EdgeY != null && columnModel.EdgeX != null && columnModel.EdgeX.Direction == EMathDirection.Negative && columnModel.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerBottomLeft(columnModel, ls);
             }
-            else if (columnModel.EdgeY != null && columnModel.EdgeX != null && columnModel.EdgeX.Direction == EMathDirection.Vertical && columnModel.EdgeY.Direction == EMathDirection.Horizontal)
+            else if (columnModel.EdgeY != null && columnModel.EdgeX != null && columnModel.EdgeX.Direction == EMathDirection.Negative && columnModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(columnModel, ls);
             }

@@ -27,20 +27,20 @@ namespace RalroTia.Perimeter {
             }
 
             if(m.EdgeX != null && m.EdgeY != null
-                && m.EdgeX.Direction == EMathDirection.Left
-                && m.EdgeY.Direction == EMathDirection.Right) {
+                && m.EdgeX.Direction == EMathDirection.Positive
+                && m.EdgeY.Direction == EMathDirection.Negative) {
                 return CreatePerimeter_CornerTopLeft(m, ls);
             } else if(m.EdgeX != null && m.EdgeY != null
-                && m.EdgeX.Direction == EMathDirection.Left
-                && m.EdgeY.Direction == EMathDirection.Left) {
+                && m.EdgeX.Direction == EMathDirection.Positive
+                && m.EdgeY.Direction == EMathDirection.Positive) {
                 return CreatePerimeter_CornerTopRight(m, ls);
             } else if(m.EdgeY != null && m.EdgeX != null
-                && m.EdgeX.Direction == EMathDirection.Right
-                && m.EdgeY.Direction == EMathDirection.Right) {
+                && m.EdgeX.Direction == EMathDirection.Negative
+                && m.EdgeY.Direction == EMathDirection.Negative) {
                 return CreatePerimeter_CornerBottomLeft(m, ls);
             } else if(m.EdgeY != null && m.EdgeX != null
-                && m.EdgeX.Direction == EMathDirection.Right
-                && m.EdgeY.Direction == EMathDirection.Left) {
+                && m.EdgeX.Direction == EMathDirection.Negative
+                && m.EdgeY.Direction == EMathDirection.Positive) {
                 return CreatePerimeter_CornerBottomRight(m, ls);
             }
 

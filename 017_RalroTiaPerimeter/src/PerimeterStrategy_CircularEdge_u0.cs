@@ -27,15 +27,15 @@ namespace RalroTia.Perimeter {
             }
 
             if(m.InnerPerimeterAdditionalProperties.EdgeX != null && m.InnerPerimeterAdditionalProperties.EdgeY == null) {
-                if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Left) {
+                if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeTop(m, ls);
-                } else if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Right) {
+                } else if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeBottom(m, ls);
                 }
             } else if(m.InnerPerimeterAdditionalProperties.EdgeY != null && m.InnerPerimeterAdditionalProperties.EdgeX == null) {
-                if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Right) {
+                if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeLeft(m, ls);
-                } else if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Left) {
+                } else if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeRight(m, ls);
                 }
             }

@@ -28,22 +28,22 @@ namespace RalroTia.Perimeter
             // The Strategy test the relative position of the perimeter to the column to Decide the point of symmetric
             if (column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX != null
                 && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY == null
-                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positv)
+                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             { return CreatePerimeter_EdgeTop(column_InternalCorner, ls); }
 
             if (column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX != null
                 && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY == null
-                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negtiv)
+                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             { return CreatePerimeter_EdgeBottom(column_InternalCorner, ls); }
 
             if (column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY != null
                 && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX == null
-                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negtiv)
+                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_EdgeLeft(column_InternalCorner, ls); }
 
             if (column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY != null
                 && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeX == null
-                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positv)
+                && column_InternalCorner.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_EdgeRight(column_InternalCorner, ls); }
 
             return null;

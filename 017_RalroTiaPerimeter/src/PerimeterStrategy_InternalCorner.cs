@@ -26,19 +26,19 @@ namespace RalroTia.Perimeter
                 return null;
             }
 
-            if (m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.X && m.EdgeY.Direction == EMathDirection.Y)
+            if (m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Positive && m.EdgeY.Direction == EMathDirection.Negative)
             {
                 return this.CreatePerimeter_CornerTopLeft(m, ls);
             }
-            else if (m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.X && m.EdgeY.Direction == EMathDirection.X)
+            else if (m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Positive && m.EdgeY.Direction == EMathDirection.Positive)
             {
                 return this.CreatePerimeter_CornerTopRight(m, ls);
             }
-            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Y && m.EdgeY.Direction == EMathDirection.Y)
+            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Negative && m.EdgeY.Direction == EMathDirection.Negative)
             {
                 return this.CreatePerimeter_CornerBottomLeft(m, ls);
             }
-            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Y && m.EdgeY.Direction == EMathDirection.X)
+            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Negative && m.EdgeY.Direction == EMathDirection.Positive)
             {
                 return this.CreatePerimeter_CornerBottomRight(m, ls);
             }

@@ -28,26 +28,26 @@ namespace RalroTia.Perimeter
             // The Strategy test the relative position of the perimeter to the column to Decide the point of symmetric
             if (column_InternalCorner.EdgeX != null
                 && column_InternalCorner.EdgeY != null
-                && column_InternalCorner.EdgeX.Direction == EMathDirection.Positv
-                && column_InternalCorner.EdgeY.Direction == EMathDirection.Negtiv)
+                && column_InternalCorner.EdgeX.Direction == EMathDirection.Positive
+                && column_InternalCorner.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_CornerTopLeft(column_InternalCorner, ls); }
 
             if (column_InternalCorner.EdgeX != null
                 && column_InternalCorner.EdgeY != null
-                && column_InternalCorner.EdgeX.Direction == EMathDirection.Positv
-                && column_InternalCorner.EdgeY.Direction == EMathDirection.Positv)
+                && column_InternalCorner.EdgeX.Direction == EMathDirection.Positive
+                && column_InternalCorner.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_CornerTopRight(column_InternalCorner, ls); }
 
             if (column_InternalCorner.EdgeY != null
                 && column_InternalCorner.EdgeX != null
-                && column_InternalCorner.EdgeX.Direction == EMathDirection.Negtiv
-                && column_InternalCorner.EdgeY.Direction == EMathDirection.Negtiv)
+                && column_InternalCorner.EdgeX.Direction == EMathDirection.Negative
+                && column_InternalCorner.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_CornerBottomLeft(column_InternalCorner, ls); }
 
             if (column_InternalCorner.EdgeY != null
                 && column_InternalCorner.EdgeX != null
-                && column_InternalCorner.EdgeX.Direction == EMathDirection.Negtiv
-                && column_InternalCorner.EdgeY.Direction == EMathDirection.Positv)
+                && column_InternalCorner.EdgeX.Direction == EMathDirection.Negative
+                && column_InternalCorner.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_CornerBottomRight(column_InternalCorner, ls); }
 
             return null;

@@ -28,9 +28,9 @@ namespace RalroTia.Perimeter
             }
             if (m.EdgeX != null && m.EdgeY != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Left &&
+                RalroTia.Contracts.EMathDirection.Positive &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Up)
+                RalroTia.Contracts.EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerTopLeft(m, ls);
             }
@@ -38,25 +38,25 @@ namespace RalroTia.Perimeter
             // Up/Up and Up/Left.
             if (m.EdgeX != null && m.EdgeY != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Left &&
+                RalroTia.Contracts.EMathDirection.Positive &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Left)
+                RalroTia.Contracts.EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerTopRight(m, ls);
             }
             if (m.EdgeY != null && m.EdgeX != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Up &&
+                RalroTia.Contracts.EMathDirection.Negative &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Up)
+                RalroTia.Contracts.EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerBottomLeft(m, ls);
             }
             if (m.EdgeY != null && m.EdgeX != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Up &&
+                RalroTia.Contracts.EMathDirection.Negative &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Left)
+                RalroTia.Contracts.EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(m, ls);
             }

@@ -24,22 +24,22 @@ namespace RalroTia.Perimeter
                 return null;
 
             // Top Left
-            if ((cm.EdgeX != null && cm.EdgeY != null && cm.EdgeX.Direction == EMathDirection.Incremental && cm.EdgeY.Direction == EMathDirection.Decremental))
+            if ((cm.EdgeX != null && cm.EdgeY != null && cm.EdgeX.Direction == EMathDirection.Positive && cm.EdgeY.Direction == EMathDirection.Negative))
             {
                 return CreatePerimeter_CornerTopLeft(cm, ls);
             }
             // Top Right
-            else if (cm.EdgeX != null && cm.EdgeY != null && cm.EdgeX.Direction == EMathDirection.Incremental && cm.EdgeY.Direction == EMathDirection.Incremental)
+            else if (cm.EdgeX != null && cm.EdgeY != null && cm.EdgeX.Direction == EMathDirection.Positive && cm.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerTopRight(cm, ls);
             }
             // Bottom Left
-            else if (cm.EdgeY != null && cm.EdgeX != null && cm.EdgeX.Direction == EMathDirection.Decremental && cm.EdgeY.Direction == EMathDirection.Decremental)
+            else if (cm.EdgeY != null && cm.EdgeX != null && cm.EdgeX.Direction == EMathDirection.Negative && cm.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerBottomLeft(cm, ls);
             }
             // Bottom Right
-            else if (cm.EdgeY != null && cm.EdgeX != null && cm.EdgeX.Direction == EMathDirection.Decremental && cm.EdgeY.Direction == EMathDirection.Incremental)
+            else if (cm.EdgeY != null && cm.EdgeX != null && cm.EdgeX.Direction == EMathDirection.Negative && cm.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(cm, ls);
             }

@@ -15,13 +15,13 @@ namespace RalroTia.Perimeter {
             // 转换为椭圆柱模型
             var oval = model as IColumnOvalModel;
             if (oval == null || oval.EdgeType != EColumnLocation.Corner) return null;
-            if (oval.EdgeX != null && oval.EdgeY != null && oval.EdgeX.Direction == EMathDirection.Horizontal && oval.EdgeY.Direction == EMathDirection.Vertical) //左上
+            if (oval.EdgeX != null && oval.EdgeY != null && oval.EdgeX.Direction == EMathDirection.Positive && oval.EdgeY.Direction == EMathDirection.Negative) //左上
                 return CreatePerimeter_CornerTopLeft(oval, ls);
-            if (oval.EdgeX != null && oval.EdgeY != null && oval.EdgeX.Direction == EMathDirection.Horizontal && oval.EdgeY.Direction == EMathDirection.Horizontal) //右上
+            if (oval.EdgeX != null && oval.EdgeY != null && oval.EdgeX.Direction == EMathDirection.Positive && oval.EdgeY.Direction == EMathDirection.Positive) //右上
                 return CreatePerimeter_CornerTopRight(oval, ls);
-            if (oval.EdgeY != null && oval.EdgeX != null && oval.EdgeX.Direction == EMathDirection.Vertical && oval.EdgeY.Direction == EMathDirection.Vertical) //左下
+            if (oval.EdgeY != null && oval.EdgeX != null && oval.EdgeX.Direction == EMathDirection.Negative && oval.EdgeY.Direction == EMathDirection.Negative) //左下
                 return CreatePerimeter_CornerBottomLeft(oval, ls);
-            if (oval.EdgeY != null && oval.EdgeX != null && oval.EdgeX.Direction == EMathDirection.Vertical && oval.EdgeY.Direction == EMathDirection.Horizontal) //右下
+            if (oval.EdgeY != null && oval.EdgeX != null && oval.EdgeX.Direction == EMathDirection.Negative && oval.EdgeY.Direction == EMathDirection.Positive) //右下
                 return CreatePerimeter_CornerBottomRight(oval, ls);
             return null;
         }

@@ -20,19 +20,19 @@ namespace RalroTia.Perimeter
             {
 
                 // Top Edge
-                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Incremental:
+                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive:
                     return CreatePerimeter_EdgeTop(model as IColumnOvalModel, ls);
 
                 // Bottom Edge
-                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Decremental:
+                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative:
                     return CreatePerimeter_EdgeBottom(model as IColumnOvalModel, ls);
 
                 // Left Edge
-                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Decremental:
+                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative:
                     return CreatePerimeter_EdgeLeft(model as IColumnOvalModel, ls);
 
                 // Right Edge
-                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Incremental:
+                case EColumnLocation.Edge when (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeX == null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY != null && (model as IColumnOvalModel).InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive:
                     return CreatePerimeter_EdgeRight(model as IColumnOvalModel, ls);
 
                 default:

@@ -33,19 +33,19 @@ namespace RalroTia.Perimeter
 
             if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeX != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Plus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeTop(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeX != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Minus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeBottom(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeY != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeLeft(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeY != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeRight(modelNoNull, ls);
 
             return null;

@@ -24,19 +24,19 @@ namespace RalroTia.Perimeter
             if (m == null || m.EdgeType != EColumnLocation.Corner) return null;
             // Each pair of edge directions maps to one corner. A combination that matches none of
             // the four branches falls through to null.
-            if(m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Left && m.EdgeY.Direction == EMathDirection.Right)
+            if(m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Positive && m.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerTopLeft(m, ls);
             }
-            else if ((m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Left && m.EdgeY.Direction == EMathDirection.Left))
+            else if ((m.EdgeX != null && m.EdgeY != null && m.EdgeX.Direction == EMathDirection.Positive && m.EdgeY.Direction == EMathDirection.Positive))
             {
                 return CreatePerimeter_CornerTopRight(m, ls);
             }
-            else if ((m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Right && m.EdgeY.Direction == EMathDirection.Right))
+            else if ((m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Negative && m.EdgeY.Direction == EMathDirection.Negative))
             {
                 return CreatePerimeter_CornerBottomLeft(m, ls);
             }
-            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Right && m.EdgeY.Direction == EMathDirection.Left)
+            else if (m.EdgeY != null && m.EdgeX != null && m.EdgeX.Direction == EMathDirection.Negative && m.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(m, ls);
             }

@@ -25,23 +25,23 @@ namespace RalroTia.Perimeter
             { return null; };
 
             if (modelRec.EdgeX != null && modelRec.EdgeY != null &&
-                modelRec.EdgeX.Direction == EMathDirection.Top &&
-                modelRec.EdgeY.Direction == EMathDirection.Bottom)
+                modelRec.EdgeX.Direction == EMathDirection.Positive &&
+                modelRec.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_CornerTopLeft(modelRec, ls); }
 
             if (modelRec.EdgeX != null && modelRec.EdgeY != null &&
-                modelRec.EdgeX.Direction == EMathDirection.Top &&
-                modelRec.EdgeY.Direction == EMathDirection.Top)
+                modelRec.EdgeX.Direction == EMathDirection.Positive &&
+                modelRec.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_CornerTopRight(modelRec, ls); }
 
             if (modelRec.EdgeY != null && modelRec.EdgeX != null &&
-                modelRec.EdgeX.Direction == EMathDirection.Bottom &&
-                modelRec.EdgeY.Direction == EMathDirection.Bottom)
+                modelRec.EdgeX.Direction == EMathDirection.Negative &&
+                modelRec.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_CornerBottomLeft(modelRec, ls); }
 
             if (modelRec.EdgeY != null && modelRec.EdgeX != null &&
-                modelRec.EdgeX.Direction == EMathDirection.Bottom &&
-                modelRec.EdgeY.Direction == EMathDirection.Top)
+                modelRec.EdgeX.Direction == EMathDirection.Negative &&
+                modelRec.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_CornerBottomRight(modelRec, ls); }
 
             return null;

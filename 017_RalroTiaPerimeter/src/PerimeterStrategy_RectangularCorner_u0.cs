@@ -24,20 +24,20 @@ namespace RalroTia.Perimeter
                 return null;
 
             if (mRfgm.EdgeX != null && mRfgm.EdgeY != null &&
-                mRfgm.EdgeX.Direction == EMathDirection.Left &&
-                mRfgm.EdgeY.Direction == EMathDirection.Right)
+                mRfgm.EdgeX.Direction == EMathDirection.Positive &&
+                mRfgm.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerTopLeft(mRfgm, ls);
             if (mRfgm.EdgeX != null && mRfgm.EdgeY != null &&
-                mRfgm.EdgeX.Direction == EMathDirection.Left &&
-                mRfgm.EdgeY.Direction == EMathDirection.Left)
+                mRfgm.EdgeX.Direction == EMathDirection.Positive &&
+                mRfgm.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerTopRight(mRfgm, ls);
             if (mRfgm.EdgeY != null && mRfgm.EdgeX != null &&
-                mRfgm.EdgeX.Direction == EMathDirection.Right &&
-                mRfgm.EdgeY.Direction == EMathDirection.Right)
+                mRfgm.EdgeX.Direction == EMathDirection.Negative &&
+                mRfgm.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerBottomLeft(mRfgm, ls);
             if (mRfgm.EdgeY != null && mRfgm.EdgeX != null &&
-                mRfgm.EdgeX.Direction == EMathDirection.Right &&
-                mRfgm.EdgeY.Direction == EMathDirection.Left)
+                mRfgm.EdgeX.Direction == EMathDirection.Negative &&
+                mRfgm.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerBottomRight(mRfgm, ls);
 
             return null;

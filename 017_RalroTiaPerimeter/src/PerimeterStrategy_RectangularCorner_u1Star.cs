@@ -28,23 +28,23 @@ namespace RalroTia.Perimeter
 
             if (modelNoNull.EdgeX != null &&
                 modelNoNull.EdgeY != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Plus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Positive &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerTopLeft(modelNoNull, ls);
             else if (modelNoNull.EdgeX != null &&
                 modelNoNull.EdgeY != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Plus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Positive &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerTopRight(modelNoNull, ls);
             else if (modelNoNull.EdgeY != null &&
                 modelNoNull.EdgeX != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Minus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Negative &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerBottomLeft(modelNoNull, ls);
             else if (modelNoNull.EdgeY != null &&
                 modelNoNull.EdgeX != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Minus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Negative &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerBottomRight(modelNoNull, ls);
 
             return null;

@@ -21,19 +21,19 @@ namespace RalroTia.Perimeter
             if (m == null || m.EdgeType != EColumnLocation.Edge) return null;
             // A single edge must be set on exactly one of EdgeX or EdgeY. If both or neither are
             // set, null is returned.
-            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Left)
+            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeTop(m, ls);
             }
-            else if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Right)
+            else if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_EdgeBottom(m, ls);
             }
-            else if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Right)
+            else if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_EdgeLeft(m, ls);
             }
-            else if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Left)
+            else if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeRight(m, ls);
             }

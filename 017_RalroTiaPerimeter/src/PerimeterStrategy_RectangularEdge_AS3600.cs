@@ -27,19 +27,19 @@ namespace RalroTia.Perimeter
             { return null; };
 
             if (modelRec.EdgeX != null && modelRec.EdgeY == null &&
-                modelRec.EdgeX.Direction == EMathDirection.Top)
+                modelRec.EdgeX.Direction == EMathDirection.Positive)
             { return CreatePerimeter_EdgeTop(modelRec, ls); }
 
             if (modelRec.EdgeX != null && modelRec.EdgeY == null &&
-                modelRec.EdgeX.Direction == EMathDirection.Bottom)
+                modelRec.EdgeX.Direction == EMathDirection.Negative)
             { return CreatePerimeter_EdgeBottom(modelRec, ls); }
 
             if (modelRec.EdgeY != null && modelRec.EdgeX == null &&
-                modelRec.EdgeY.Direction == EMathDirection.Bottom)
+                modelRec.EdgeY.Direction == EMathDirection.Negative)
             { return CreatePerimeter_EdgeLeft(modelRec, ls); }
 
             if (modelRec.EdgeY != null && modelRec.EdgeX == null &&
-                modelRec.EdgeY.Direction == EMathDirection.Top)
+                modelRec.EdgeY.Direction == EMathDirection.Positive)
             { return CreatePerimeter_EdgeRight(modelRec, ls); }
 
             return null;

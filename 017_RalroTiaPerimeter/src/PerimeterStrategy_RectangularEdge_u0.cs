@@ -26,16 +26,16 @@ namespace RalroTia.Perimeter
                 return null;
 
             if (mRfgm.InnerPerimeterAdditionalProperties.EdgeX != null && mRfgm.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                mRfgm.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Left)
+                mRfgm.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeTop(mRfgm, ls);
             if (mRfgm.InnerPerimeterAdditionalProperties.EdgeX != null && mRfgm.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                mRfgm.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Right)
+                mRfgm.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeBottom(mRfgm, ls);
             if (mRfgm.InnerPerimeterAdditionalProperties.EdgeY != null && mRfgm.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                mRfgm.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Right)
+                mRfgm.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeLeft(mRfgm, ls);
             if (mRfgm.InnerPerimeterAdditionalProperties.EdgeY != null && mRfgm.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                mRfgm.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Left)
+                mRfgm.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeRight(mRfgm, ls);
 
             return null;

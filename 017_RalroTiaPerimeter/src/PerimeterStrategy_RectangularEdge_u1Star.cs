@@ -39,26 +39,26 @@ namespace RalroTia.Perimeter
 
             if (rectModel.InnerPerimeterAdditionalProperties.EdgeX != null 
                 && rectModel.InnerPerimeterAdditionalProperties.EdgeY == null
-                && rectModel.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.X_Positive)
+                && rectModel.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeTop(rectModel, ls);
             }
             if (rectModel.InnerPerimeterAdditionalProperties.EdgeX != null
                 && rectModel.InnerPerimeterAdditionalProperties.EdgeY == null
-                && rectModel.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.X_Negative)
+                && rectModel.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_EdgeBottom(rectModel, ls);
             }
             if (rectModel.InnerPerimeterAdditionalProperties.EdgeY != null
                 && rectModel.InnerPerimeterAdditionalProperties.EdgeX == null
-                && rectModel.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.X_Negative)
+                && rectModel.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeter_EdgeLeft(rectModel, ls);
             }
             if (rectModel.InnerPerimeterAdditionalProperties.EdgeY != null
                 && rectModel.InnerPerimeterAdditionalProperties.EdgeX == null
-                && rectModel.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.X_Positive)
+                && rectModel.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeRight(rectModel, ls);
             }

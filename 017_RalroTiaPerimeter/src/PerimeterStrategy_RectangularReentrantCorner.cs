@@ -44,7 +44,7 @@ namespace RalroTia.Perimeter
             // built as a top-left perimeter and then mirrored. A combination not listed here, or a
             // missing edge, gives null.
             if (obj.EdgeX != null && obj.EdgeY != null &&
-                obj.EdgeX.Direction == EMathDirection.Left && obj.EdgeY.Direction == EMathDirection.Right)
+                obj.EdgeX.Direction == EMathDirection.Positive && obj.EdgeY.Direction == EMathDirection.Negative)
             {
                 //Top left
                 var perimeterTopLeft = this.CreatePerimeter_CornerTopLeft(model, ls);
@@ -52,7 +52,7 @@ namespace RalroTia.Perimeter
             }
 
             if (obj.EdgeX != null && obj.EdgeY != null &&
-                obj.EdgeX.Direction == EMathDirection.Left && obj.EdgeY.Direction == EMathDirection.Left)
+                obj.EdgeX.Direction == EMathDirection.Positive && obj.EdgeY.Direction == EMathDirection.Positive)
             {
                 //Top Right
                 var perimeterTopRight = this.CreatePerimeter_CornerTopRight(model, ls);
@@ -60,7 +60,7 @@ namespace RalroTia.Perimeter
             }
 
             if (obj.EdgeY != null && obj.EdgeX != null &&
-                obj.EdgeX.Direction == EMathDirection.Right && obj.EdgeY.Direction == EMathDirection.Right)
+                obj.EdgeX.Direction == EMathDirection.Negative && obj.EdgeY.Direction == EMathDirection.Negative)
             {
                 //Bottom Left
                 var perimeterBottomLeft = this.CreatePerimeter_CornerBottomLeft(model, ls);
@@ -68,7 +68,7 @@ namespace RalroTia.Perimeter
             }
 
             if (obj.EdgeY != null && obj.EdgeX != null &&
-                obj.EdgeX.Direction == EMathDirection.Right && obj.EdgeY.Direction == EMathDirection.Left)
+                obj.EdgeX.Direction == EMathDirection.Negative && obj.EdgeY.Direction == EMathDirection.Positive)
             {
                 var perimeterBottomRight = this.CreatePerimeter_CornerBottomRight(model, ls);
                 return perimeterBottomRight;

@@ -36,22 +36,22 @@ namespace RalroTia.Perimeter
             if (model == null || model.EdgeType != EColumnLocation.CornerReentrant)
                 return null;
 
-            // EdgeX pointing X with EdgeY pointing MX is the top-left case. Each corner needs both
+            // EdgeX Positive with EdgeY Negative is the top-left case. Each corner needs both
             // edges, and combinations that match none of the four branches yield null.
             if (model.EdgeX != null && model.EdgeY != null &&
-                model.EdgeX.Direction == EMathDirection.X && model.EdgeY.Direction == EMathDirection.MX)
+                model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerTopLeft(model, ls);
 
             if (model.EdgeX != null && model.EdgeY != null &&
-                model.EdgeX.Direction == EMathDirection.X && model.EdgeY.Direction == EMathDirection.X)
+                model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerTopRight(model, ls);
 
             if (model.EdgeY != null && model.EdgeX != null &&
-                model.EdgeX.Direction == EMathDirection.MX && model.EdgeY.Direction == EMathDirection.MX)
+                model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerBottomLeft(model, ls);
 
             if (model.EdgeY != null && model.EdgeX != null &&
-                model.EdgeX.Direction == EMathDirection.MX && model.EdgeY.Direction == EMathDirection.X)
+                model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerBottomRight(model, ls);
 
             return null;

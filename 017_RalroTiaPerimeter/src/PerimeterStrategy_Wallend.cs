@@ -27,15 +27,15 @@ namespace RalroTia.Perimeter {
             }
 
             if(m.EdgeX != null && m.EdgeY == null) {
-                if(m.EdgeX.Direction == EMathDirection.Left) {
+                if(m.EdgeX.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeTop(m, ls);
-                } else if(m.EdgeX.Direction == EMathDirection.Right) {
+                } else if(m.EdgeX.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeBottom(m, ls);
                 }
             } else if(m.EdgeY != null && m.EdgeX == null) {
-                if(m.EdgeY.Direction == EMathDirection.Right) {
+                if(m.EdgeY.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeLeft(m, ls);
-                } else if(m.EdgeY.Direction == EMathDirection.Left) {
+                } else if(m.EdgeY.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeRight(m, ls);
                 }
             }

@@ -37,16 +37,16 @@ namespace RalroTia.Perimeter
 
             IColumnWallendModel m = model as IColumnWallendModel;
 
-            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.X)
+            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeTop(m, ls);
 
-            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.MX)
+            if (m.EdgeX != null && m.EdgeY == null && m.EdgeX.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeBottom(m, ls);
 
-            if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.MX)
+            if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeLeft(m, ls);
 
-            if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.X)
+            if (m.EdgeY != null && m.EdgeX == null && m.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeRight(m, ls);
 
             return null;

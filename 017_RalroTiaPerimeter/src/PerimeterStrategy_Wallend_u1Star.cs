@@ -44,26 +44,26 @@ namespace RalroTia.Perimeter
             // combination returns null.
             if (wallendModel.EdgeX != null 
                 && wallendModel.EdgeY == null
-                && wallendModel.EdgeX.Direction == EMathDirection.X_Positive)
+                && wallendModel.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeTop(wallendModel, ls);
             }
             if (wallendModel.EdgeX != null
                 && wallendModel.EdgeY == null
-                && wallendModel.EdgeX.Direction == EMathDirection.X_Negative)
+                && wallendModel.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_EdgeBottom(wallendModel, ls);
             }
             if (wallendModel.EdgeY != null
                 && wallendModel.EdgeX == null
-                && wallendModel.EdgeY.Direction == EMathDirection.X_Negative)
+                && wallendModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeter_EdgeLeft(wallendModel, ls);
             }
             if (wallendModel.EdgeY != null
                 && wallendModel.EdgeX == null
-                && wallendModel.EdgeY.Direction == EMathDirection.X_Positive)
+                && wallendModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeRight(wallendModel, ls);
             }
