@@ -38,7 +38,7 @@ namespace RalroTia.Arrangement
             // Counts rails, not anchors: a main rail counts once if any of its anchors lies within
             // 1E-4 of the given distance, measured from the rail's start point.
             return Rails
-                .Where(rail => rail.IsTypeOf == EPositionAndDirection.MailRail
+                .Where(rail => rail.IsTypeOf == EPositionAndDirection.MainRail
                     && rail.AnchorPositions.Where(anchorPosition =>
                         Math.Abs(VectorGeo.Distance(rail.StartPoint, anchorPosition) - distanceFromColumn) < 1E-4).Any())
                 .Count();

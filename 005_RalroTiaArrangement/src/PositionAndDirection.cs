@@ -22,7 +22,7 @@ namespace RalroTia.Arrangement
             this.Direction = new UnitVector2D(1, 0);
             this.Direction.Rotate(directionDegree);
 
-            this.IsTypeOf = EPositionAndDirection.MailRail;
+            this.IsTypeOf = EPositionAndDirection.MainRail;
         }
 
         public PositionAndDirection(IPositionAndDirection positionAndDirection, EPositionAndDirection isTypeOf)

@@ -30,7 +30,7 @@ namespace RalroTia.Arrangement
 
             if (v1 != null)
             {
-                return new PositionAndDirection(v1, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.PostPlumbingRail };
+                return new PositionAndDirection(v1, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             var segment1Start2 = new Vector2D(dx, dy);
             var segment1End2 = new Vector2D(-dx, dy);
@@ -38,7 +38,7 @@ namespace RalroTia.Arrangement
 
             if (v2 != null)
             {
-                return new PositionAndDirection(v2, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.PostPlumbingRail };
+                return new PositionAndDirection(v2, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             var segment1Start3 = new Vector2D(-dx, dy);
             var segment1End3 = new Vector2D(-dx, -dy);
@@ -46,7 +46,7 @@ namespace RalroTia.Arrangement
 
             if (v3 != null)
             {
-                return new PositionAndDirection(v3, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.PostPlumbingRail };
+                return new PositionAndDirection(v3, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             var segment1Start4 = new Vector2D(-dx, -dy);
             var segment1End4 = new Vector2D(dx, -dy);
@@ -54,7 +54,7 @@ namespace RalroTia.Arrangement
 
             if (v4 != null)
             {
-                return new PositionAndDirection(v4, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.PostPlumbingRail };
+                return new PositionAndDirection(v4, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             return default;
         }

@@ -31,7 +31,7 @@ namespace RalroTia.Arrangement
             if (m_model == null)
                 return null;
 
-            if (m_model.EdgeType != EColumnLocation.CORNER)
+            if (m_model.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }
@@ -124,9 +124,9 @@ namespace RalroTia.Arrangement
             // same order.
             list.Sort();
 
-            // With fewer than two X or Y anchors the layout is treated as unusable, and the list
+            // With fewer than two main rails the layout is treated as unusable, and the list
             // comes back empty rather than null.
-            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.Y || n.IsTypeOf == EPositionAndDirection.X) < 2)
+            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) < 2)
             {
                 list.Clear();
             }

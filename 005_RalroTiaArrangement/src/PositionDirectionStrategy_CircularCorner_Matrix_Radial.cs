@@ -84,7 +84,7 @@ namespace RalroTia.Arrangement
                     {
                         var mya = new PositionAndDirection(new Vector2D(v), angle)
                         {
-                            IsTypeOf = EPositionAndDirection.RailTagToEdge,
+                            IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                             maxAnchorCount = Math.Min(N_flageX, N_flageY),
                             IsBetweenEdgeAndColumn = true
                         };
@@ -95,7 +95,7 @@ namespace RalroTia.Arrangement
                 {
                     var mya = new PositionAndDirection(v, angle)
                     {
-                        IsTypeOf = EPositionAndDirection.RailTagToStirrup
+                        IsTypeOf = EPositionAndDirection.MainRail
                     };
                     PAD.Add(mya);
                 }
@@ -103,7 +103,7 @@ namespace RalroTia.Arrangement
             //////  添加钢柱中心线交点
             var mya90 = new PositionAndDirection(new Vector2D(-model.Radius / Math.Sqrt(2), model.Radius / Math.Sqrt(2)), 135)
             {
-                IsTypeOf = EPositionAndDirection.RailTagToShell
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             // The 135° rail points into the corner between the two edges. When Ny also puts a rail
             // at 135°, the two share a direction and the duplicate check below skips that pair.
@@ -125,8 +125,8 @@ namespace RalroTia.Arrangement
                     continue;
                 // Secondary rails go only between two neighbouring stirrup rails. Gaps beside an
                 // edge rail or the 135° rail get none.
-                if (pdPre.IsTypeOf == EPositionAndDirection.RailTagToStirrup &&
-                    pdnow.IsTypeOf == EPositionAndDirection.RailTagToStirrup)
+                if (pdPre.IsTypeOf == EPositionAndDirection.MainRail &&
+                    pdnow.IsTypeOf == EPositionAndDirection.MainRail)
                 {
                     int N = PositionDirectionStrategy_Utility_Matrix.SecondaryRailsCount(matrixArrangementModel, pdPre, pdnow);//副筋序列数量（副筋限制条件基于第一根锚杆）
                     if (N <= 0)
@@ -147,12 +147,12 @@ namespace RalroTia.Arrangement
                         Vector2D cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], -90, 90, true); //选取负Ｘ轴方向上的交点
                         var PandB = cross;
                         if (PandB != null)
-                        { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn }); continue; }
+                        { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail }); continue; }
 
                         cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], 90, 270, true); //选取正Ｘ轴方向上的交点
                         var PandA = cross;
                         if (PandA != null)
-                            pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn });
+                            pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                 }
             }//(包络体可被开孔相交)

@@ -117,7 +117,7 @@ namespace RalroTia.Arrangement
                 o_sr.Rotate(sNum);
                 IPositionAndDirection info = new PositionAndDirection(o_sr, sNum)
                 {
-                    IsTypeOf = ((sNum % m_angle) < 0.01) ? EPositionAndDirection.PrimarySecondaryRail : EPositionAndDirection.SecondaryRail
+                    IsTypeOf = ((sNum % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail
                 };
 
                 m_info.Add(info);
@@ -126,7 +126,7 @@ namespace RalroTia.Arrangement
 
             p = new PositionAndDirection(new Vector2D(-model.Radius / Math.Sqrt(2), model.Radius / Math.Sqrt(2)), 135)
             {
-                IsTypeOf = EPositionAndDirection.SupportOverhang
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             m_info.Add(p);
 
@@ -157,7 +157,7 @@ namespace RalroTia.Arrangement
             {
                 //筛选所有主抗剪钉轨
                 var m_info_sr = from s in m_info
-                                where s.IsTypeOf == EPositionAndDirection.PrimarySecondaryRail
+                                where s.IsTypeOf == EPositionAndDirection.MainRail
                                 orderby ((Vector2D)s.Direction).Angle
                                 select s;
                 //选择角度最小的主抗剪钉轨
@@ -199,7 +199,7 @@ namespace RalroTia.Arrangement
             {
                 //筛选所有主抗剪钉轨
                 var m_info_sr = from s in m_info
-                                where s.IsTypeOf == EPositionAndDirection.PrimarySecondaryRail
+                                where s.IsTypeOf == EPositionAndDirection.MainRail
                                 orderby ((Vector2D)s.Direction).Angle
                                 select s;
                 //选择角度最大的主抗剪钉轨
@@ -239,7 +239,7 @@ namespace RalroTia.Arrangement
             m_info.Sort();
             //如果主抗剪钉轨和二级抗剪钉轨的数量太少，则不能布置(返回长度设为0)
             if (
-                m_info.Count(n => n.IsTypeOf == EPositionAndDirection.PrimarySecondaryRail || n.IsTypeOf == EPositionAndDirection.SecondaryRail) < 2)
+                m_info.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail || n.IsTypeOf == EPositionAndDirection.SecondaryRail) < 2)
             {
                 //返回长度设为0
                 m_info.Clear();

@@ -31,7 +31,7 @@ namespace RalroTia.Arrangement
             // Unlike the corner strategy, this reads the edge data from
             // InnerPerimeterAdditionalProperties. Exactly one of EdgeX or EdgeY must be set, or
             // the method returns null.
-            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.EDGE)
+            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
             {
                 return null;
             }
@@ -108,8 +108,8 @@ namespace RalroTia.Arrangement
 
             list.Sort();
 
-            // Fewer than two X or Y anchors empties the list.
-            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.Y || n.IsTypeOf == EPositionAndDirection.X) < 2)
+            // Fewer than two main rails empties the list.
+            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) < 2)
             {
                 list.Clear();
             }

@@ -87,7 +87,7 @@ namespace RalroTia.Arrangement
                     {
                         var mya = new PositionAndDirection(new Vector2D(v), angle)
                         {
-                            IsTypeOf = EPositionAndDirection.RailTagToEdge,
+                            IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                             maxAnchorCount = N_flageX,
                             IsBetweenEdgeAndColumn = true
                         };
@@ -98,7 +98,7 @@ namespace RalroTia.Arrangement
                 {
                     var mya = new PositionAndDirection(v, angle)
                     {
-                        IsTypeOf = EPositionAndDirection.RailTagToStirrup
+                        IsTypeOf = EPositionAndDirection.MainRail
                     };
                     PAD.Add(mya);
                 }
@@ -106,7 +106,7 @@ namespace RalroTia.Arrangement
             //////  添加钢柱中心线交点
             var mya90 = new PositionAndDirection(new Vector2D(0, model.Radius), 90)
             {
-                IsTypeOf = EPositionAndDirection.RailTagToShell
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             // The 90° rail points straight at the edge. If Ny already puts a rail at 90°, the pair
             // shares a direction and is skipped below.
@@ -126,8 +126,8 @@ namespace RalroTia.Arrangement
                     continue;
                 // Only gaps between two stirrup rails get secondary rails, so none are placed on
                 // the edge side.
-                if (pdPre.IsTypeOf == EPositionAndDirection.RailTagToStirrup &&
-                    pdnow.IsTypeOf == EPositionAndDirection.RailTagToStirrup)
+                if (pdPre.IsTypeOf == EPositionAndDirection.MainRail &&
+                    pdnow.IsTypeOf == EPositionAndDirection.MainRail)
                 {
                     int N = PositionDirectionStrategy_Utility_Matrix.SecondaryRailsCount(matrixArrangementModel, pdPre, pdnow);//副筋序列数量（副筋限制条件基于第一根锚杆）
                     if (N <= 0)
@@ -145,12 +145,12 @@ namespace RalroTia.Arrangement
                         Vector2D cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], -90, 90, true); //选取负Ｘ轴方向上的交点
                         var PandB = cross;
                         if (PandB != null)
-                        { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn }); continue; }
+                        { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail }); continue; }
 
                         cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], 90, 270, true); //选取正Ｘ轴方向上的交点
                         var PandA = cross;
                         if (PandA != null)
-                            pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn });
+                            pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                 }
             }//(包络体可被开孔相交)

@@ -35,7 +35,7 @@ namespace RalroTia.Arrangement
                 v.Rotate(angle);
                 var mya = new PositionAndDirection(v, angle)
                 {
-                    IsTypeOf = EPositionAndDirection.RailTagToStirrup
+                    IsTypeOf = EPositionAndDirection.MainRail
                 };
                 PAD.Add(mya);
             }
@@ -70,11 +70,11 @@ namespace RalroTia.Arrangement
                     // tried only when the first misses.
                     Vector2D cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], -90, 90, true); //选取射线方向正交方向上Ｘ轴负方向上的交点
                     if (cross != null)
-                    { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn }); continue; }
+                    { pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail }); continue; }
 
                     cross = VectorGeo.IntersectionLineCircle(center, R, nEvenDisVected2[j], nEvenDisVected1[j], 90, 270, true); //选取射线方向正交方向上Ｘ轴正方向上的交点
                     if (cross != null)
-                        pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.RailTagToColumn });
+                        pandCross.Add(new PositionAndDirection(cross, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
                 }
             }

@@ -21,7 +21,7 @@ namespace RalroTia.Arrangement
 
         public override List<IPositionAndDirection> CreatePositionAndDirection()
         {
-            if (m_model == null || m_model.EdgeType != EColumnLocation.CIRCULAR_REENTRANT_CORNER)
+            if (m_model == null || m_model.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
@@ -209,7 +209,7 @@ namespace RalroTia.Arrangement
             // toward the top-left corner before any mirroring.
             Vector2D vector = new Vector2D((m_model as IColumnCircleModel).Radius, 0);
             vector.Rotate(135);
-            PositionAndDirection item = new PositionAndDirection(vector, 135) { IsTypeOf = EPositionAndDirection.GRAP };
+            PositionAndDirection item = new PositionAndDirection(vector, 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             
            
             list.Add(item);

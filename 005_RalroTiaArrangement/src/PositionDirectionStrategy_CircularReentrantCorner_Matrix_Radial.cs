@@ -55,7 +55,7 @@ namespace RalroTia.Arrangement
 
         /// <summary>
         /// Builds the top-left layout. Main rails span 270 degrees starting at 180, so the quarter
-        /// from 90 to 180 that faces the corner gets only one NotSupported point at 135 degrees.
+        /// from 90 to 180 that faces the corner gets only one GapPoint at 135 degrees.
         /// Returns null when either edge lies more than the column radius inside the column.
         /// </summary>
         private List<IPositionAndDirection> CreatePositionAndDirection_CornerTopLeft(bool withGrapPointsForOpenings)
@@ -87,7 +87,7 @@ namespace RalroTia.Arrangement
                 list.Add(new PositionAndDirection(vectord, num7) { IsTypeOf = EPositionAndDirection.MainRail }
                     );
             }
-            IPositionAndDirection item = new PositionAndDirection(new Vector2D((-m.Radius / Math.Sqrt(2)), m.Radius / Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.NotSupported };
+            IPositionAndDirection item = new PositionAndDirection(new Vector2D((-m.Radius / Math.Sqrt(2)), m.Radius / Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(item);
             // Sorting puts the points in angular order, which the neighbour pairing below relies
             // on.
@@ -247,8 +247,8 @@ namespace RalroTia.Arrangement
         {
        
             IPositionAndDirection item = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < ((-m.Radius) + 1)).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
-             // An extra NotSupported point sits 10 units above that left rail.
-             item = new PositionAndDirection(new Vector2D(item.Position.X, item.Position.Y + (10)) , 180) { IsTypeOf = EPositionAndDirection.NotSupported };
+             // An extra GapPoint sits 10 units above that left rail.
+             item = new PositionAndDirection(new Vector2D(item.Position.X, item.Position.Y + (10)) , 180) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(item);
             item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
             // Falls back to a rail at the top of the column when no main rail lies above y =
@@ -351,8 +351,8 @@ namespace RalroTia.Arrangement
  
             IPositionAndDirection item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
             
-            // An extra NotSupported point sits 10 units to the left of that top rail.
-            item = new PositionAndDirection(new Vector2D(item.Position.X - 10, item.Position.Y), 90) { IsTypeOf = EPositionAndDirection.NotSupported };
+            // An extra GapPoint sits 10 units to the left of that top rail.
+            item = new PositionAndDirection(new Vector2D(item.Position.X - 10, item.Position.Y), 90) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(item);
             item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.X < ((-m.Radius) + 1)))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
             if (item == null)

@@ -18,7 +18,7 @@ namespace RalroTia.Arrangement
         {
             // The result is null unless the model is a 90° corner whose edge directions match one
             // of the four cases below.
-            if (m_model != null && m_model.EdgeType == EColumnLocation.Corner_90)
+            if (m_model != null && m_model.EdgeType == EColumnLocation.ReentrantCorner)
             {
                 //左上
                 if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
@@ -71,7 +71,7 @@ namespace RalroTia.Arrangement
                 list = CreatePositionAndDirection_Case2();
             }
             //
-            IPositionAndDirection center = new PositionAndDirection(new Vector2D(-zeroX / System.Math.Sqrt(2), zeroY / System.Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.Rotate_Center };
+            IPositionAndDirection center = new PositionAndDirection(new Vector2D(-zeroX / System.Math.Sqrt(2), zeroY / System.Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(center);
             list?.Sort();
             return list ?? new List<IPositionAndDirection>();
@@ -186,7 +186,7 @@ namespace RalroTia.Arrangement
                     // A rail is primary when its angle is a multiple of m_angle, within 0.01°.
                     // With m_angle 45 that is 180, 225, 270, 315, 0, 45 and 90; all others are
                     // secondary.
-                    list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.Move_Primary : EPositionAndDirection.Move_Seconary });
+                    list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
                 }
             }
             // The edge rails are laid along the nearer edge first, and the choice of helper
@@ -235,7 +235,7 @@ namespace RalroTia.Arrangement
                         // survive.
                         if (!((start == 1 && i == 1) && newAngle % m_angle >= 0.01))
                         {
-                            list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.Move_Primary : EPositionAndDirection.Move_Seconary });
+                            list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
                         }
                     }
                     CreatePositionAndDirection_MainRailX_SecondaryRailY(model, list);
@@ -258,7 +258,7 @@ namespace RalroTia.Arrangement
                         point.Rotate(newAngle);
                         if (!((excludeIndex == maxCount - 1 && i == maxCount - 1) && newAngle % m_angle >= 0.01))
                         {
-                            list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.Move_Primary : EPositionAndDirection.Move_Seconary });
+                            list.Add(new PositionAndDirection(point, newAngle) { IsTypeOf = newAngle % m_angle < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
                         }
                     }
                     CreatePositionAndDirection_MainRailY_SecondaryRailX(model, list);
@@ -273,15 +273,15 @@ namespace RalroTia.Arrangement
         {
             // The anchor is the highest primary on the left side of the circle, where X is within
             // 1 of -Radius. Its rotation marker is placed 10 above it.
-            var bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.X < -m.Radius + 1)
+            var bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < -m.Radius + 1)
                                               .OrderByDescending((n) => n.Position.Y).FirstOrDefault();
-            list.Add(new PositionAndDirection(new Vector2D(bottomSecondaryRailPosition.Position.X, bottomSecondaryRailPosition.Position.Y + 10), 180) { IsTypeOf = EPositionAndDirection.Rotate_Center });
+            list.Add(new PositionAndDirection(new Vector2D(bottomSecondaryRailPosition.Position.X, bottomSecondaryRailPosition.Position.Y + 10), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
             //
-            bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.Y > m.Radius - 1)
+            bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.Y > m.Radius - 1)
                                         .OrderBy((n) => n.Position.X).FirstOrDefault();
             if (bottomSecondaryRailPosition == null)
             {
-                bottomSecondaryRailPosition = new PositionAndDirection(new Vector2D(0, m.Radius), 90) { IsTypeOf = EPositionAndDirection.Move_Primary };
+                bottomSecondaryRailPosition = new PositionAndDirection(new Vector2D(0, m.Radius), 90) { IsTypeOf = EPositionAndDirection.MainRail };
             }
             // This is the span to cover between the top primary and the limit set by sr0 or by the
             // Y edge less 0.75·dm, whichever is reached first.
@@ -327,15 +327,15 @@ namespace RalroTia.Arrangement
                     point.X -= yOfSeg;
                     if (!isHalfY || point.X > halfWidthY / 2 || point.X < -halfWidthY / 2)
                     {
-                        list.Add(new PositionAndDirection(point, 90) { IsTypeOf = EPositionAndDirection.Move_Seconary, SubCategory = 1 });
+                        list.Add(new PositionAndDirection(point, 90) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
                 }
             }
             #endregion
             #region 往右配置第一排剪力筋
-            bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.X < -m.Radius + 1 && n.Position.Y < m.Radius - 1)
+            bottomSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < -m.Radius + 1 && n.Position.Y < m.Radius - 1)
                                         .OrderByDescending((n) => n.Position.Y).FirstOrDefault();
-            var primaryRailPositionAndDirection = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.X <= -m.Radius + 1 && n.Position.Y > m.Radius - 1)
+            var primaryRailPositionAndDirection = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X <= -m.Radius + 1 && n.Position.Y > m.Radius - 1)
                                                     .OrderBy((n) => n.Position.X).FirstOrDefault();
             // The span runs upward from the left primary to the lower of the two limits,
             // Radius+sr0 and Radius + X edge − 0.75·dm.
@@ -358,10 +358,10 @@ namespace RalroTia.Arrangement
                         // Rails up to the top of the column bounds are primary. Rails above it are
                         // secondary if a primary already stands on the top side, and primary
                         // otherwise.
-                        var subCat = point.Y <= m.ColumnBounds.Y + m.ColumnBounds.Height ? EPositionAndDirection.Move_Primary : EPositionAndDirection.Move_Seconary;
+                        var subCat = point.Y <= m.ColumnBounds.Y + m.ColumnBounds.Height ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
                         if (point.Y >= m.ColumnBounds.Y + m.ColumnBounds.Height)
                         {
-                            subCat = primaryRailPositionAndDirection != null ? EPositionAndDirection.Move_Seconary : EPositionAndDirection.Move_Primary;
+                            subCat = primaryRailPositionAndDirection != null ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                         }
                         list.Add(new PositionAndDirection(point, 180) { IsTypeOf = subCat, SubCategory = 1 });
                     }
@@ -373,16 +373,16 @@ namespace RalroTia.Arrangement
         }
         private void CreatePositionAndDirection_MainRailX_SecondaryRailY(IColumnCircleModel m, List<IPositionAndDirection> list)
         {
-            var leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.Y > m.Radius - 1)
+            var leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.Y > m.Radius - 1)
                                               .OrderBy((n) => n.Position.X).FirstOrDefault();
             // The rotation marker sits 10 to the left of the leftmost top primary.
-            list.Add(new PositionAndDirection(new Vector2D(leftSecondaryRailPosition.Position.X - 10, leftSecondaryRailPosition.Position.Y), 90) { IsTypeOf = EPositionAndDirection.Rotate_Center });
+            list.Add(new PositionAndDirection(new Vector2D(leftSecondaryRailPosition.Position.X - 10, leftSecondaryRailPosition.Position.Y), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
             //
-            leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.X < -m.Radius + 1)
+            leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < -m.Radius + 1)
                                         .OrderByDescending((n) => n.Position.Y).FirstOrDefault();
             if (leftSecondaryRailPosition == null)
             {
-                leftSecondaryRailPosition = new PositionAndDirection(new Vector2D(-m.Radius, 0), 180) { IsTypeOf = EPositionAndDirection.Move_Primary };
+                leftSecondaryRailPosition = new PositionAndDirection(new Vector2D(-m.Radius, 0), 180) { IsTypeOf = EPositionAndDirection.MainRail };
             }
             // This is the same span rule as the other helper, with the roles of the X and Y edges
             // swapped.
@@ -422,15 +422,15 @@ namespace RalroTia.Arrangement
                     point.Y += xOfSeg;
                     if (!isHalfX || point.Y > halfWidthX / 2 || point.Y < -halfWidthX / 2)
                     {
-                        list.Add(new PositionAndDirection(point, 180) { IsTypeOf = EPositionAndDirection.Move_Seconary, SubCategory = 1 });
+                        list.Add(new PositionAndDirection(point, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
                 }
             }
             #endregion
             #region 往下配置第一排剪力筋
-            leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.Y > m.Radius - 1 && n.Position.X > -m.Radius + 1)
+            leftSecondaryRailPosition = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.Y > m.Radius - 1 && n.Position.X > -m.Radius + 1)
                                         .OrderBy((n) => n.Position.X).FirstOrDefault();
-            var primaryRailPositionAndDirection = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Move_Primary && n.Position.Y >= m.Radius - 1 && n.Position.X < -m.Radius + 1)
+            var primaryRailPositionAndDirection = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.Y >= m.Radius - 1 && n.Position.X < -m.Radius + 1)
                                                     .OrderByDescending((n) => n.Position.Y).FirstOrDefault();
             // The span runs leftward from the top primary, which is why its X is added; the limit
             // is Radius+sr0 or Radius + Y edge − 0.75·dm, whichever is lower.
@@ -452,10 +452,10 @@ namespace RalroTia.Arrangement
                     {
                         // Rails at or right of the column's left bound are primary. Rails beyond
                         // it are secondary when a primary already stands on the left side.
-                        var subCat = m.ColumnBounds.X <= point.X ? EPositionAndDirection.Move_Primary : EPositionAndDirection.Move_Seconary;
+                        var subCat = m.ColumnBounds.X <= point.X ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
                         if (point.X <= m.ColumnBounds.X)
                         {
-                            subCat = primaryRailPositionAndDirection != null ? EPositionAndDirection.Move_Seconary : EPositionAndDirection.Move_Primary;
+                            subCat = primaryRailPositionAndDirection != null ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                         }
                         list.Add(new PositionAndDirection(point, 90) { IsTypeOf = subCat, SubCategory = 1 });
                     }

@@ -25,7 +25,7 @@ namespace RalroTia.Arrangement
             pos.Rotate(((Vector2D)line.DirectionVector).Angle);
             return new PositionAndDirection(pos, ((Vector2D)line.DirectionVector).Angle)
             {
-                IsTypeOf = EPositionAndDirection.GrapPoint
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
         }
     }

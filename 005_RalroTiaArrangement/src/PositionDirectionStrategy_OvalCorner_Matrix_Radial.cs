@@ -33,7 +33,7 @@ namespace RalroTia.Arrangement
         {
             // Only corner columns are handled. Any other location, or a missing model, yields null
             // rather than an empty list, so callers must check for null.
-            if (m_model == null || m_model.EdgeType != EColumnLocation.CornerColumn)
+            if (m_model == null || m_model.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }
@@ -141,7 +141,7 @@ namespace RalroTia.Arrangement
                     {
                         Vector2D v = new Vector2D(0, x);
                         v.Translate(start - delta2 * i, 0);
-                        allPDs.Add(new PositionAndDirection(v, 90) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = count, IsBetweenEdgeAndColumn = true });
+                        allPDs.Add(new PositionAndDirection(v, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = count, IsBetweenEdgeAndColumn = true });
                     }
                 }
             }
@@ -165,7 +165,7 @@ namespace RalroTia.Arrangement
                     int map_0 = SellaVia.Math.MathPlus.RoundDown<int>(((m_model.EdgeX.r + x - dist_0) / Math.Sin(a1_) - x - 2.0 * sr0) / sr + 1);
                     if (map_0 >= 2)
                     {
-                        PositionAndDirection pd = new PositionAndDirection(new Vector2D(v), 270 + angle) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = map_0, IsBetweenEdgeAndColumn = true };
+                        PositionAndDirection pd = new PositionAndDirection(new Vector2D(v), 270 + angle) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = map_0, IsBetweenEdgeAndColumn = true };
                         allPDs.Add(pd);
                     }
                 }
@@ -181,8 +181,8 @@ namespace RalroTia.Arrangement
             {
                 // The two lead-line rails sit symmetrically about the long axis at plus and minus
                 // half the lead-line length.
-                allPDs.Add(new PositionAndDirection(new Vector2D(leadLineLength / 2.0, x), 90) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
-                allPDs.Add(new PositionAndDirection(new Vector2D(-leadLineLength / 2.0, x), 90) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
+                allPDs.Add(new PositionAndDirection(new Vector2D(leadLineLength / 2.0, x), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                allPDs.Add(new PositionAndDirection(new Vector2D(-leadLineLength / 2.0, x), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
                
             }
 
@@ -197,16 +197,16 @@ namespace RalroTia.Arrangement
                     //如果是"X花样"，过滤超出a边界的情况
                     if ((v.X <= 0 + delta && v.X <= -a + a1+delta) || (v.X >= -0 - delta && v.X >= a-a1 - delta))
                     {
-                        allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.AnchorSideBelowLongSection });
+                        allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar });
+                        allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                     }
                 }
                 else
                 {
-                    allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.AnchorSideBelowLongSection });
+                    allPDs.Add(new PositionAndDirection(v, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
             
@@ -226,7 +226,7 @@ namespace RalroTia.Arrangement
                 // the smaller of the two limits.
                 if (map_0 >= 2 && map_1 >= 2)
                 {
-                    PositionAndDirection pd = new PositionAndDirection(new Vector2D(v), 90 + angle) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = Math.Min(map_0, map_1), IsBetweenEdgeAndColumn = true };
+                    PositionAndDirection pd = new PositionAndDirection(new Vector2D(v), 90 + angle) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = Math.Min(map_0, map_1), IsBetweenEdgeAndColumn = true };
                     allPDs.Add(pd);
                 }
             }
@@ -234,7 +234,7 @@ namespace RalroTia.Arrangement
 
 
             //②↑
-            PositionAndDirection pd_2 = new PositionAndDirection(new Vector2D(0, x), 90) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine };
+            PositionAndDirection pd_2 = new PositionAndDirection(new Vector2D(0, x), 90) { IsTypeOf = EPositionAndDirection.GapPoint };
             allPDs.Add(pd_2);
 
 
@@ -264,7 +264,7 @@ namespace RalroTia.Arrangement
                 if (Math.Abs(((Vector2D)pd1.Direction).AngleMod360 - ((Vector2D)pd2.Direction).AngleMod360) < 0.001)
                     continue;
                 //检查两条线是否必须主体线
-                if (pd1.IsTypeOf != EPositionAndDirection.AnchorSideBelowLongSection || pd2.IsTypeOf != EPositionAndDirection.AnchorSideBelowLongSection)
+                if (pd1.IsTypeOf != EPositionAndDirection.MainRail || pd2.IsTypeOf != EPositionAndDirection.MainRail)
                 {
                     continue;
                 }
@@ -294,19 +294,19 @@ namespace RalroTia.Arrangement
                     Vector2D v = VectorGeo.IntersectionLineLine(left, right, ends[j], start_positions[j], true, true);
                     if (v != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                     else if ((v = VectorGeo.IntersectionLineLine(lbelow, rbelow, ends[j], start_positions[j], true, true)) != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                     else if ((v = VectorGeo.IntersectionLineCircle(belowRight, x, ends[j], start_positions[j], -90, 90, true)) != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                     else if ((v = VectorGeo.IntersectionLineCircle(belowLeft, x, ends[j], start_positions[j], 90, 270, true)) != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                 }
             }
@@ -328,8 +328,8 @@ namespace RalroTia.Arrangement
             {
                 // The lower lead-line rails are added only after the secondary-rail pass. This
                 // keeps them out of the neighbour pairing above.
-                allPDs.Add(new PositionAndDirection(new Vector2D(-leadLineLength / 2.0, -x), 270) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
-                allPDs.Add(new PositionAndDirection(new Vector2D(leadLineLength / 2.0, -x), 270) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
+                allPDs.Add(new PositionAndDirection(new Vector2D(-leadLineLength / 2.0, -x), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                allPDs.Add(new PositionAndDirection(new Vector2D(leadLineLength / 2.0, -x), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
 
@@ -547,7 +547,7 @@ namespace RalroTia.Arrangement
                     int map_0 = SellaVia.Math.MathPlus.RoundDown<int>(((m_model.EdgeY.r + a - dist_0) / Math.Sin(a1) - a - 2.0 * sr0) / sr + 1);
                     if (map_0 >= 2)
                     {
-                        PositionAndDirection pd = new PositionAndDirection(new Vector2D(vector), angle1) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = map_0, IsBetweenEdgeAndColumn = true };
+                        PositionAndDirection pd = new PositionAndDirection(new Vector2D(vector), angle1) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = map_0, IsBetweenEdgeAndColumn = true };
                         allPDs.Add(pd);
                     }
                 }
@@ -561,17 +561,17 @@ namespace RalroTia.Arrangement
 
 
             //②←
-            PositionAndDirection pd_2 = new PositionAndDirection(new Vector2D(0, oval.y / 2.0), 90) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine };
+            PositionAndDirection pd_2 = new PositionAndDirection(new Vector2D(0, oval.y / 2.0), 90) { IsTypeOf = EPositionAndDirection.GapPoint };
             allPDs.Add(pd_2);
 
 
             //有点挑出来场合
             if (hasLeadLine)
             {
-                allPDs.Add(new PositionAndDirection(new Vector2D(-x, -b / 2.0), 180) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
-                allPDs.Add(new PositionAndDirection(new Vector2D(-x, b / 2.0), 180) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
-                allPDs.Add(new PositionAndDirection(new Vector2D(x, -b / 2.0), 0) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
-                allPDs.Add(new PositionAndDirection(new Vector2D(x, b / 2.0), 0) { IsTypeOf = EPositionAndDirection.BetweenLongSectionAndLeadLine });
+                allPDs.Add(new PositionAndDirection(new Vector2D(-x, -b / 2.0), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                allPDs.Add(new PositionAndDirection(new Vector2D(-x, b / 2.0), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                allPDs.Add(new PositionAndDirection(new Vector2D(x, -b / 2.0), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                allPDs.Add(new PositionAndDirection(new Vector2D(x, b / 2.0), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
 
@@ -594,7 +594,7 @@ namespace RalroTia.Arrangement
                     for (int i = 0; i < pCount_0; i++)
                     {
                         Vector2D v = new Vector2D(-x, start); v.Y += delta2 * i;
-                        allPDs.Add(new PositionAndDirection(v, 180) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = count, IsBetweenEdgeAndColumn = true });
+                        allPDs.Add(new PositionAndDirection(v, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = count, IsBetweenEdgeAndColumn = true });
                     }
                 }
             }
@@ -613,16 +613,16 @@ namespace RalroTia.Arrangement
                     //如果是"X花样"，在过线上让开a边界
                     if ((v.Y <= 0 + delta && v.Y <= -y + b1 + delta) || (v.Y >= -0 - delta && v.Y >= y - b1 - delta))
                     {
-                        allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.AnchorSideBelowLongSection });
+                        allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar });
+                        allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                     }
                 }
                 else
                 {
-                    allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.AnchorSideBelowLongSection });
+                    allPDs.Add(new PositionAndDirection(v, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -646,7 +646,7 @@ namespace RalroTia.Arrangement
                     // These rails start on the upper end circle, whose centre is at y - a.
                     vector.Y += (y - a);
 
-                    PositionAndDirection pd = new PositionAndDirection(vector, angle2) { IsTypeOf = EPositionAndDirection.AnchorAboveLongSection_OnlyGrappleBar, maxAnchorCount = Math.Min(map_0, map_1), IsBetweenEdgeAndColumn = true };
+                    PositionAndDirection pd = new PositionAndDirection(vector, angle2) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = Math.Min(map_0, map_1), IsBetweenEdgeAndColumn = true };
                     allPDs.Add(pd);
                 }
             }
@@ -672,7 +672,7 @@ namespace RalroTia.Arrangement
                 IPositionAndDirection pd2 = allPDs[i];
                 if (Math.Abs(((Vector2D)pd1.Direction).AngleMod360 - ((Vector2D)pd2.Direction).AngleMod360) < 0.001)
                     continue;
-                if (pd1.IsTypeOf != EPositionAndDirection.AnchorSideBelowLongSection || pd2.IsTypeOf != EPositionAndDirection.AnchorSideBelowLongSection)
+                if (pd1.IsTypeOf != EPositionAndDirection.MainRail || pd2.IsTypeOf != EPositionAndDirection.MainRail)
                 {
                     continue;
                 }
@@ -698,15 +698,15 @@ namespace RalroTia.Arrangement
                     Vector2D v = VectorGeo.IntersectionLineLine(left_above, left_below, ends[j], start_positions[j], true, true);
                     if (v != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                     else if ((v = VectorGeo.IntersectionLineLine(right_below, right_above, ends[j], start_positions[j], true, true)) != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                     else if ((v = VectorGeo.IntersectionLineCircle(below_center, a, ends[j], start_positions[j], 180, 360, true)) != (Vector2D)null)
                     {
-                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.AnchorAdditional });
+                        listOfIntersection.Add(new PositionAndDirection(v, angle) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                     }
                 }
             }

@@ -31,7 +31,7 @@ namespace RalroTia.Arrangement
         {
             // Only corner columns are handled. A null result means this strategy does not apply;
             // an empty list means it does but placed no rails.
-            if (m_model == null || m_model.EdgeType != EColumnLocation.Edge_Corner_2_Edge) return null;
+            if (m_model == null || m_model.EdgeType != EColumnLocation.Corner) return null;
 
 
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
@@ -109,7 +109,7 @@ namespace RalroTia.Arrangement
             // 1. kenar pasasına diğerlerine göre 45 derece döndürülmüş pasa yerleştirilir.
             Vector2D railDir = new Vector2D(r_01, 0);
             railDir.Rotate(135);
-            var firstBendingRail = new PositionAndDirection(railDir - circleCenter, 135) { IsTypeOf = EPositionAndDirection.SingleRail_In_Group };
+            var firstBendingRail = new PositionAndDirection(railDir - circleCenter, 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             retVal.Add(firstBendingRail);
 
 
@@ -144,22 +144,22 @@ namespace RalroTia.Arrangement
 
                 retVal.Add(new PositionAndDirection(position, 270 + openAngle)
                 {
-                    IsTypeOf = (openAngle % m_angle) < 0.01 ? EPositionAndDirection.FixedGroup_Full : EPositionAndDirection.FixedGroup_Auto
+                    IsTypeOf = (openAngle % m_angle) < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail
                 });
             }
             #endregion Loop
             #region f_3
             if (isCenterType_y)
             {
-                retVal.Add(new PositionAndDirection(new Vector2D(-halfX_Diff / 2, -halfY), 270) { IsTypeOf = EPositionAndDirection.SingleRail_In_Group });
-                retVal.Add(new PositionAndDirection(new Vector2D(halfX_Diff / 2, -halfY), 270) { IsTypeOf = EPositionAndDirection.SingleRail_In_Group });
+                retVal.Add(new PositionAndDirection(new Vector2D(-halfX_Diff / 2, -halfY), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                retVal.Add(new PositionAndDirection(new Vector2D(halfX_Diff / 2, -halfY), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             #endregion f_3
             #region f_Dir
             if (isCenterType_x)
             {
-                retVal.Add(new PositionAndDirection(new Vector2D(halfX, -halfY_Diff / 2), 0) { IsTypeOf = EPositionAndDirection.SingleRail_In_Group });
-                retVal.Add(new PositionAndDirection(new Vector2D(halfX, halfY_Diff / 2), 0) { IsTypeOf = EPositionAndDirection.SingleRail_In_Group });
+                retVal.Add(new PositionAndDirection(new Vector2D(halfX, -halfY_Diff / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                retVal.Add(new PositionAndDirection(new Vector2D(halfX, halfY_Diff / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             #endregion f_Dir
 
@@ -205,19 +205,19 @@ namespace RalroTia.Arrangement
                         // further rails are allowed.
                         if ((position.X <= (0 + offset) && position.X <= ((-halfX + circleColumnWidth) + offset)) || (position.X >= (0 - offset) && position.X >= (halfX - circleColumnWidth - offset)))
                         {
-                            retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.FixedGroup_Full });
+                            retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else
                         {
                             if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                                retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.AdditionalRail_OutOf_Center });
+                                retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
 
 
                     }
                     else
                     {
-                        retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.FixedGroup_Full });
+                        retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                 }
             }
@@ -227,8 +227,8 @@ namespace RalroTia.Arrangement
                 {
                     // This is the first full rail by direction angle, the one nearest the X edge.
                     // Its reach of sr0_Factor·dm sets how far an extra edge rail may go. If no
-                    // FixedGroup_Full rail exists, the next line fails.
-                    var lastSmartRegionRail = retVal.Where(n => n.IsTypeOf == EPositionAndDirection.FixedGroup_Full).OrderBy(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
+                    // MainRail exists, the next line fails.
+                    var lastSmartRegionRail = retVal.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
 
                     Vector2D lastSmartRegion = lastSmartRegionRail.Position + (Vector2D)lastSmartRegionRail.Direction * model.sr0_Factor * model.dm;
 
@@ -238,7 +238,7 @@ namespace RalroTia.Arrangement
 
                     if (lastSmartRegion.X >= position.X)
                     {
-                        retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.FixedGroup_Auto, SubCategory = 1 });
+                        retVal.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
                 }
             }
@@ -268,17 +268,17 @@ namespace RalroTia.Arrangement
                     {
                         if ((position.Y <= (0 + offset) && position.Y <= ((-halfY + circleColumnHeight) + offset)) || (position.Y >= (0 - offset) && position.Y >= (halfY - circleColumnHeight - offset)))
                         {
-                            retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.FixedGroup_Full });
+                            retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else
                         {
                             if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                                retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.AdditionalRail_OutOf_Center });
+                                retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
                     {
-                        retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.FixedGroup_Full });
+                        retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                 }
             }
@@ -288,7 +288,7 @@ namespace RalroTia.Arrangement
                 {
                     // This is the mirror of the X-side case: the last full rail by angle is the
                     // one nearest the Y edge.
-                    var lastSmartRegionRail = retVal.Where(n => n.IsTypeOf == EPositionAndDirection.FixedGroup_Full).OrderBy(n => ((Vector2D)n.Direction).Angle).LastOrDefault();
+                    var lastSmartRegionRail = retVal.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(n => ((Vector2D)n.Direction).Angle).LastOrDefault();
 
                     Vector2D lastSmartRegion = lastSmartRegionRail.Position + (Vector2D)lastSmartRegionRail.Direction * model.sr0_Factor * model.dm;
 
@@ -298,7 +298,7 @@ namespace RalroTia.Arrangement
 
                     if (lastSmartRegion.Y <= position.Y)
                     {
-                        retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.FixedGroup_Auto, SubCategory = 1 });
+                        retVal.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
                 }
             }
@@ -325,7 +325,7 @@ namespace RalroTia.Arrangement
 
             // A layout with fewer than two fixed-group rails is dropped completely, so callers get
             // an empty list, not a partial one.
-            if (retVal.Count(n => n.IsTypeOf == EPositionAndDirection.FixedGroup_Full || n.IsTypeOf == EPositionAndDirection.FixedGroup_Auto) < 2)
+            if (retVal.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail || n.IsTypeOf == EPositionAndDirection.SecondaryRail) < 2)
             {
                 retVal.Clear();
             }

@@ -22,7 +22,7 @@ namespace RalroTia.Arrangement
         /// </summary>
         public override List<IPositionAndDirection> CreatePositionAndDirection()
         {
-            if (m_model == null || m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.ForSlab)
+            if (m_model == null || m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
             {
                 return null;
             }
@@ -160,7 +160,7 @@ namespace RalroTia.Arrangement
                 p1.Translate(D, 0);
                 retList.Add(new PositionAndDirection(p1, 270 + dAngle_k)
                 {
-                    IsTypeOf = ((dAngle_k % m_angle) < 0.01) ? EPositionAndDirection.Primary : EPositionAndDirection.Secondary
+                    IsTypeOf = ((dAngle_k % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail
                 });
             }
             #endregion
@@ -177,7 +177,7 @@ namespace RalroTia.Arrangement
                 p.Translate(-D + d_inner_k * ( k + 1), 0);
 
                 // With a hole, only rails outside the hole's x-range stay Primary. Rails over the
-                // hole are kept as BelowHole only when further rails are allowed, and are dropped
+                // hole are kept as ConstructiveRail only when further rails are allowed, and are dropped
                 // otherwise.
                 if (bHasHole)
                 {
@@ -186,7 +186,7 @@ namespace RalroTia.Arrangement
                     {
                         retList.Add(new PositionAndDirection(p, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.Primary
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -195,7 +195,7 @@ namespace RalroTia.Arrangement
                         {
                             retList.Add(new PositionAndDirection(p, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.BelowHole
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                         }
                     }
@@ -204,7 +204,7 @@ namespace RalroTia.Arrangement
                 {
                     retList.Add(new PositionAndDirection(p, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.Primary
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
 
@@ -226,7 +226,7 @@ namespace RalroTia.Arrangement
                 p.Translate(-D, 0);
                 retList.Add(new PositionAndDirection(p, 90 + dAngle_k)
                 {
-                    IsTypeOf = (dAngle_k % m_angle < 0.01) ? EPositionAndDirection.Primary : EPositionAndDirection.Secondary
+                    IsTypeOf = (dAngle_k % m_angle < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail
                 });
             }
             #endregion
@@ -286,7 +286,7 @@ namespace RalroTia.Arrangement
 
                     var p = new PositionAndDirection(intersection, tmpAngle)
                     {
-                        IsTypeOf = EPositionAndDirection.Secondary
+                        IsTypeOf = EPositionAndDirection.SecondaryRail
                     };
 
                     // add rail in second quadrant
@@ -301,7 +301,7 @@ namespace RalroTia.Arrangement
                     // rail is symmetric on x axis
                     p = new PositionAndDirection(intersection, tmpAngle)
                     {
-                        IsTypeOf = EPositionAndDirection.Secondary
+                        IsTypeOf = EPositionAndDirection.SecondaryRail
                     };
 
 
@@ -317,14 +317,14 @@ namespace RalroTia.Arrangement
             #endregion
 
             #region Add upper and lower ownRail
-            // The DeepBeam entries mark the hole ends on the bottom side and the top point. They
-            // are not counted as Primary or Secondary rails in the final check.
+            // The GapPoint entries mark the hole ends on the bottom side and the top point. They
+            // are not counted as main or secondary rails in the final check.
             if (bHasHole)
             {
-                retList.Add(new PositionAndDirection(new Vector2D(-d / 2, -r), 270) { IsTypeOf = EPositionAndDirection.DeepBeam });
-                retList.Add(new PositionAndDirection(new Vector2D(d / 2, -r), 270) { IsTypeOf = EPositionAndDirection.DeepBeam });
+                retList.Add(new PositionAndDirection(new Vector2D(-d / 2, -r), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                retList.Add(new PositionAndDirection(new Vector2D(d / 2, -r), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
-            var uPAD = new PositionAndDirection(new Vector2D(0, r), 90) { IsTypeOf = EPositionAndDirection.DeepBeam };
+            var uPAD = new PositionAndDirection(new Vector2D(0, r), 90) { IsTypeOf = EPositionAndDirection.GapPoint };
             retList.Add(uPAD);
             #endregion
 
@@ -365,7 +365,7 @@ namespace RalroTia.Arrangement
                     // this rail can be a copy of secondary rail with index = m_secondaryrailCount * 2
                     // it will have the same position 
 
-                    var  edgeRail = retList.Where(rail => rail.IsTypeOf == EPositionAndDirection.Primary).OrderBy(rail => ((Vector2D)rail.Direction).Angle).FirstOrDefault();
+                    var  edgeRail = retList.Where(rail => rail.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(rail => ((Vector2D)rail.Direction).Angle).FirstOrDefault();
 
                     // Tip of the reference rail at length sr0_Factor * dm. An extra edge rail is
                     // added only if that tip does not already reach the edge line.
@@ -377,14 +377,14 @@ namespace RalroTia.Arrangement
                     v1.Y +=b + model.EdgeX.r - limit;
 
                     if(v.Y <= v1.Y)
-                    retList.Add(new PositionAndDirection(v1, 180) { IsTypeOf = EPositionAndDirection.Secondary, SubCategory = 1 });
+                    retList.Add(new PositionAndDirection(v1, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
 
                     v1 = new Vector2D(r, 0);
                     v1.Translate(D, 0);
                     v1.Y += b + model.EdgeX.r - limit;
 
                     if(v.Y <= v1.Y)
-                    retList.Add(new PositionAndDirection(v1, 0) { IsTypeOf = EPositionAndDirection.Secondary, SubCategory = 1 });
+                    retList.Add(new PositionAndDirection(v1, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                 }
             }
             #endregion
@@ -405,8 +405,8 @@ namespace RalroTia.Arrangement
             // this could happen if edge width is too small, or angle creates asymmetric distribution
             retList.Sort();
             var nElements = retList.Count((rail) =>
-                                          rail.IsTypeOf == EPositionAndDirection.Primary ||
-                                          rail.IsTypeOf == EPositionAndDirection.Secondary);
+                                          rail.IsTypeOf == EPositionAndDirection.MainRail ||
+                                          rail.IsTypeOf == EPositionAndDirection.SecondaryRail);
             if (nElements < 2)
             {
                 retList.Clear();
@@ -612,7 +612,7 @@ namespace RalroTia.Arrangement
                 v += c;
                 retList.Add(new PositionAndDirection(v, tmpAngle)
                 {
-                    IsTypeOf = (tmpAngle % m_angle < 0.01) ? EPositionAndDirection.Primary : EPositionAndDirection.Secondary
+                    IsTypeOf = (tmpAngle % m_angle < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail
 
                 });
             }
@@ -621,31 +621,31 @@ namespace RalroTia.Arrangement
             var vA = new Vector2D(0, model.y / 2);
             PositionAndDirection pad = new PositionAndDirection(vA, 90)
             {
-                IsTypeOf = EPositionAndDirection.DeepBeam
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
 
             retList.Add(pad);
 
             if (bHasHole)
             {
-                // With a hole, DeepBeam marks are placed at both hole ends on each long side. Here
+                // With a hole, GapPoint marks are placed at both hole ends on each long side. Here
                 // h1 is the difference between y and y1.
                 retList.Add(new PositionAndDirection(new Vector2D(-a, -h1 / 2), 180)
                 {
-                    IsTypeOf = EPositionAndDirection.DeepBeam
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 retList.Add(new PositionAndDirection(new Vector2D(-a, h1 / 2), 180)
                 {
-                    IsTypeOf = EPositionAndDirection.DeepBeam
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
 
                 retList.Add(new PositionAndDirection(new Vector2D(a, -h1 / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.DeepBeam
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 retList.Add(new PositionAndDirection(new Vector2D(a, h1 / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.DeepBeam
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
             var a1 = model.y1 / 2.0;
@@ -670,21 +670,21 @@ namespace RalroTia.Arrangement
 
                     if (bHasHole)
                     {
-                        // Side rails that lie within the hole's y-range become BelowHole, or are
+                        // Side rails that lie within the hole's y-range become ConstructiveRail, or are
                         // dropped, in the same way as the bottom rails of the wide case.
                         if (p.Y <= 0 +tol && p.Y <= - b + a1 +tol || 
                             p.Y >= 0 -tol && p.Y >= b - a1 - tol)
                         {
                             retList.Add(new PositionAndDirection(p, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.Primary
+                                IsTypeOf = EPositionAndDirection.MainRail
                             });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             retList.Add(new PositionAndDirection(p, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.BelowHole
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                         }
                     }
@@ -692,7 +692,7 @@ namespace RalroTia.Arrangement
                     {
                         retList.Add(new PositionAndDirection(p, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.Primary
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
 
@@ -711,14 +711,14 @@ namespace RalroTia.Arrangement
                         {
                             retList.Add(new PositionAndDirection(p, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.Primary
+                                IsTypeOf = EPositionAndDirection.MainRail
                             });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             retList.Add(new PositionAndDirection(p, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.BelowHole
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                         }
                     }
@@ -726,7 +726,7 @@ namespace RalroTia.Arrangement
                     {
                         retList.Add(new PositionAndDirection(p, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.Primary
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
 
@@ -739,7 +739,7 @@ namespace RalroTia.Arrangement
                     // this rail can be a copy of secondary rail with index = m_secondaryrailCount * 2
                     // it will have the same position 
 
-                    var edgeRail = retList.Where(rail => rail.IsTypeOf == EPositionAndDirection.Primary).OrderBy(rail => ((Vector2D)rail.Direction).Angle).FirstOrDefault();
+                    var edgeRail = retList.Where(rail => rail.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(rail => ((Vector2D)rail.Direction).Angle).FirstOrDefault();
 
                     var v = edgeRail.Position + (Vector2D)edgeRail.Direction * model.sr0_Factor * model.dm;
 
@@ -748,13 +748,13 @@ namespace RalroTia.Arrangement
                     v1.Y += b + model.EdgeX.r - costLocation * model.dm;
 
                     if(v.Y <= v1.Y)
-                    retList.Add(new PositionAndDirection(v1, 180) { IsTypeOf = EPositionAndDirection.Secondary, SubCategory = 1 });
+                    retList.Add(new PositionAndDirection(v1, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
 
                     v1 = new Vector2D(r, 0);
                     v1.Y += b + model.EdgeX.r - costLocation * model.dm;
 
                     if(v.Y <= v1.Y)
-                    retList.Add(new PositionAndDirection(v1, 0) { IsTypeOf = EPositionAndDirection.Secondary, SubCategory = 1 });
+                    retList.Add(new PositionAndDirection(v1, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
 
                 }
             }
@@ -776,8 +776,8 @@ namespace RalroTia.Arrangement
             // this could happen if edge width is too small, or angle creates asymmetric distribution
             retList.Sort();
             var nElements = retList.Count((nL) =>
-                                          nL.IsTypeOf == EPositionAndDirection.Primary ||
-                                          nL.IsTypeOf == EPositionAndDirection.Secondary);
+                                          nL.IsTypeOf == EPositionAndDirection.MainRail ||
+                                          nL.IsTypeOf == EPositionAndDirection.SecondaryRail);
             if(nElements < 2)
             {
                 retList.Clear();

@@ -81,7 +81,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(p, 90)
                         {
-                            IsTypeOf = Contracts.EPositionAndDirection.NORMAL
+                            IsTypeOf = Contracts.EPositionAndDirection.MainRail
                         });
                     }
                     // C2_ASC1
@@ -90,7 +90,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(p, 90)
                         {
-                            IsTypeOf = Contracts.EPositionAndDirection.FARTHER
+                            IsTypeOf = Contracts.EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -98,7 +98,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(p, 90)
                     {
-                        IsTypeOf = Contracts.EPositionAndDirection.NORMAL
+                        IsTypeOf = Contracts.EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -120,11 +120,11 @@ namespace RalroTia.Arrangement
             {
                 list.Add(new PositionAndDirection(new Vector2D(totalHight / 2, aR), 90)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint
                 });
                 list.Add(new PositionAndDirection(new Vector2D(-totalHight / 2, aR), 90)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint
                 });
             }
             for (int i = 0; i < count; i++)
@@ -138,7 +138,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(p, 270)
                         {
-                            IsTypeOf = Contracts.EPositionAndDirection.NORMAL
+                            IsTypeOf = Contracts.EPositionAndDirection.MainRail
                         });
                     }
                     // C2_ASC1
@@ -147,7 +147,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(p, 270)
                         {
-                            IsTypeOf = Contracts.EPositionAndDirection.FARTHER
+                            IsTypeOf = Contracts.EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -155,7 +155,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(p, 270)
                     {
-                        IsTypeOf = Contracts.EPositionAndDirection.NORMAL
+                        IsTypeOf = Contracts.EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -214,7 +214,7 @@ namespace RalroTia.Arrangement
                             {
                                 grapListAdd.Add(new PositionAndDirection(p0, winkel)
                                 {
-                                    IsTypeOf = Contracts.EPositionAndDirection.POSITION
+                                    IsTypeOf = Contracts.EPositionAndDirection.SecondaryRail
                                 });
                             }
                             else
@@ -224,7 +224,7 @@ namespace RalroTia.Arrangement
                                 {
                                     grapListAdd.Add(new PositionAndDirection(p0, winkel)
                                     {
-                                        IsTypeOf = Contracts.EPositionAndDirection.POSITION
+                                        IsTypeOf = Contracts.EPositionAndDirection.SecondaryRail
                                     });
                                 }
                                 else
@@ -234,7 +234,7 @@ namespace RalroTia.Arrangement
                                     {
                                         grapListAdd.Add(new PositionAndDirection(p0, winkel)
                                         {
-                                            IsTypeOf = Contracts.EPositionAndDirection.POSITION
+                                            IsTypeOf = Contracts.EPositionAndDirection.SecondaryRail
                                         });
                                     }
                                     else
@@ -244,7 +244,7 @@ namespace RalroTia.Arrangement
                                         {
                                             grapListAdd.Add(new PositionAndDirection(p0, winkel)
                                             {
-                                                IsTypeOf = Contracts.EPositionAndDirection.POSITION
+                                                IsTypeOf = Contracts.EPositionAndDirection.SecondaryRail
                                             });
                                         }
                                     }
@@ -264,11 +264,11 @@ namespace RalroTia.Arrangement
             {
                 list.Add(new PositionAndDirection(new Vector2D(-totalHight / 2, -aR), 270)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint
                 });
                 list.Add(new PositionAndDirection(new Vector2D(totalHight / 2, -aR), 270)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint
                 });
             }
             // For upright columns every position and direction is rotated in place by 90 degrees.

@@ -93,7 +93,7 @@ namespace RalroTia.Arrangement
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        result.Add(new PositionAndDirection(vectorLeft, 90) { IsTypeOf = EPositionAndDirection.AdditionalRail });
+                        result.Add(new PositionAndDirection(vectorLeft, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
@@ -119,8 +119,8 @@ namespace RalroTia.Arrangement
             if (hasOppening)
             {
                 // Opening rails sit at both edges of the opening gap on the top side.
-                result.Add(new PositionAndDirection(new Vector2D(oppeningHeight / 2, y_value_positive), 90) { IsTypeOf = EPositionAndDirection.OpeningRail }); 
-                result.Add(new PositionAndDirection(new Vector2D(-oppeningHeight / 2, y_value_positive), 90) { IsTypeOf = EPositionAndDirection.OpeningRail }); 
+                result.Add(new PositionAndDirection(new Vector2D(oppeningHeight / 2, y_value_positive), 90) { IsTypeOf = EPositionAndDirection.GapPoint }); 
+                result.Add(new PositionAndDirection(new Vector2D(-oppeningHeight / 2, y_value_positive), 90) { IsTypeOf = EPositionAndDirection.GapPoint }); 
             }
 
             // Recomputed with the same value, so both sides use identical spacing.
@@ -143,7 +143,7 @@ namespace RalroTia.Arrangement
                     {
                         result.Add(new PositionAndDirection(vectorRight, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.AdditionalRail
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -242,8 +242,8 @@ namespace RalroTia.Arrangement
             }
             if (hasOppening)
             {
-                result.Add(new PositionAndDirection(new Vector2D(-oppeningHeight / 2, -y_value_positive), 270) { IsTypeOf = EPositionAndDirection.OpeningRail });
-                result.Add(new PositionAndDirection(new Vector2D(oppeningHeight / 2, -y_value_positive), 270) { IsTypeOf = EPositionAndDirection.OpeningRail });
+                result.Add(new PositionAndDirection(new Vector2D(-oppeningHeight / 2, -y_value_positive), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                result.Add(new PositionAndDirection(new Vector2D(oppeningHeight / 2, -y_value_positive), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             // Rotating by 90 degrees turns the layout, built with the long axis along X, into the
             // upright column. Only Position and Direction are transformed, in place.

@@ -42,7 +42,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -56,7 +56,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -66,7 +66,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -77,7 +77,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -101,7 +101,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -110,7 +110,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -122,7 +122,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
 
@@ -132,7 +132,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(intersection, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = EPositionAndDirection.OpeningRail
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
             }
             return null;
@@ -149,7 +149,7 @@ namespace RalroTia.Arrangement
             a.Rotate(((Vector2D)line.DirectionVector).Angle);
             return new PositionAndDirection(a, ((Vector2D)line.DirectionVector).Angle)
             {
-                IsTypeOf = EPositionAndDirection.OpeningRail
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
         }
         }

@@ -45,7 +45,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
 
@@ -56,7 +56,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
 
@@ -65,7 +65,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
 
@@ -76,7 +76,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
             return null;
@@ -99,7 +99,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
             result = VectorGeo.IntersectionLineCircle(new Vector2D(0.0D, rw_y), r1, line.StartVector, line.EndVector, 0.0D, 180.0D, true);
@@ -107,7 +107,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
             p1 = new Vector2D(-r1, rw_y);
@@ -117,7 +117,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
             result = VectorGeo.IntersectionLineCircle(new Vector2D(0.0D, -rw_y), r1, line.StartVector, line.EndVector, 180.0D, 360.0D, true);
@@ -125,7 +125,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(result, ((Vector2D)line.DirectionVector).Angle)
                 {
-                    IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                    IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
                 };
             }
             return null;
@@ -142,7 +142,7 @@ namespace RalroTia.Arrangement
             v1.Rotate(((Vector2D)line.DirectionVector).Angle);
             return new PositionAndDirection(v1, ((Vector2D)line.DirectionVector).Angle)
             {
-                IsTypeOf = Contracts.EPositionAndDirection.TANGENTE,
+                IsTypeOf = Contracts.EPositionAndDirection.GapPoint,
             };
 
         }

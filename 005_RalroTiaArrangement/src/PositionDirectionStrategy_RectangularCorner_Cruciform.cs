@@ -206,7 +206,7 @@ namespace RalroTia.Arrangement
             // The diagonal rail sits on the column corner at (-x/2, y/2), pointing at 135 degrees,
             // away from the slab interior in the top-left frame.
             var p = new PositionAndDirection(position: new Vector2D(-AC, BD), angle: 135)
-            { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+            { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(p);
 
             if (drw_dx)
@@ -214,22 +214,22 @@ namespace RalroTia.Arrangement
                 // The face rails are placed symmetrically, at plus and minus dx/2, on the bottom
                 // face.
                 p = new PositionAndDirection(position: new Vector2D(-dx / 2.0, -BD), angle: 270)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
                 p = new PositionAndDirection(position: new Vector2D(dx / 2.0, -BD), angle: 270)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
 
             if (drw_dy)
             {
                 p = new PositionAndDirection(position: new Vector2D(AC, -dy / 2.0), angle: 0)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
                 p = new PositionAndDirection(position: new Vector2D(AC, dy / 2.0), angle: 0)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
 
@@ -287,25 +287,25 @@ namespace RalroTia.Arrangement
                 if (drw_dy)
                 {
                     // With a stepped column (y differs from y1), only points outside the band
-                    // between -BD + BD1 and BD - BD1 become starters. Points inside the band are
-                    // kept only when further rails are allowed, and then they are marked as close
-                    // to an opening.
+                    // between -BD + BD1 and BD - BD1 become main rails. Points inside the band are
+                    // kept only when further rails are allowed, and then they are marked as
+                    // constructive rails.
                     if ( ((v.Y <= 0.0 + R) && (v.Y <= -BD + BD1 + R)) ||
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 0.0)
-                        { IsTypeOf = EPositionAndDirection.Starter });
+                        { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 0.0)
-                        { IsTypeOf = EPositionAndDirection.Close_To_Opening });
+                        { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v,angle: 0.0) 
-                    { IsTypeOf = EPositionAndDirection.Starter });
+                    { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -314,7 +314,7 @@ namespace RalroTia.Arrangement
             v = new Vector2D(model.x / 2.0, - model.y / 2.0 - m_sr0 - m_sr);
 
             list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                IsTypeOf = EPositionAndDirection.Close_To_Opening });
+                IsTypeOf = EPositionAndDirection.ConstructiveRail });
             
             return list;
         }
@@ -373,18 +373,18 @@ namespace RalroTia.Arrangement
                          (v.X >= 0.0 - R) && (v.X >= AC - AC1 - R))
                     {
                         list.Add(new PositionAndDirection(position: v,angle: 270.0) { 
-                            IsTypeOf = EPositionAndDirection.Starter});
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 270.0)
-                        { IsTypeOf = EPositionAndDirection.Close_To_Opening });
+                        { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
-                        IsTypeOf = EPositionAndDirection.Starter});
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
@@ -392,7 +392,7 @@ namespace RalroTia.Arrangement
             // edge.
             v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr, -model.y / 2.0);
             list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
-                IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                IsTypeOf = EPositionAndDirection.ConstructiveRail});
 
             return list;
         }
@@ -447,18 +447,18 @@ namespace RalroTia.Arrangement
                                 ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
                         list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
@@ -480,18 +480,18 @@ namespace RalroTia.Arrangement
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
                         list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
@@ -501,7 +501,7 @@ namespace RalroTia.Arrangement
                 // first offset sr0.
                 v = new Vector2D(model.x / 2.0 + m_sr, -model.y / 2.0 - m_sr0 - m_sr * i);
                 list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                    IsTypeOf = EPositionAndDirection.Corner });
+                    IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
 
             return list;
@@ -553,18 +553,18 @@ namespace RalroTia.Arrangement
                         ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
                
             }
@@ -576,7 +576,7 @@ namespace RalroTia.Arrangement
                 v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr * i, -model.y / 2.0 - m_sr);
                
                 list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                    IsTypeOf = EPositionAndDirection.Corner});
+                    IsTypeOf = EPositionAndDirection.SecondaryRail});
             }
 
             // This row includes both ends, so it divides by n - 1 and reuses h_dY1 for the new
@@ -597,18 +597,18 @@ namespace RalroTia.Arrangement
                                )
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
                     list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 

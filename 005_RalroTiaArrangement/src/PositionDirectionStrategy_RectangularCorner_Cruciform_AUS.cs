@@ -33,7 +33,7 @@ namespace RalroTia.Arrangement
             if (m_model == null)
                 return null;
 
-            if (m_model.EdgeType != EColumnLocation.CORNER)
+            if (m_model.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }
@@ -200,13 +200,13 @@ namespace RalroTia.Arrangement
 
             if (isGrapIncludeX)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.Opening });
-                list.Add(new PositionAndDirection(new Vector2D(x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.Opening });
+                list.Add(new PositionAndDirection(new Vector2D(-x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (isGrapIncludeY)
             {
-                list.Add(new PositionAndDirection(new Vector2D(x, -y1 / 2), 0) { IsTypeOf = EPositionAndDirection.Opening });
-                list.Add(new PositionAndDirection(new Vector2D(x, y1 / 2), 0) { IsTypeOf = EPositionAndDirection.Opening });
+                list.Add(new PositionAndDirection(new Vector2D(x, -y1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x, y1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
 

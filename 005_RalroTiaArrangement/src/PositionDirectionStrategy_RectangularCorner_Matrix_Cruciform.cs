@@ -117,7 +117,7 @@ namespace RalroTia.Arrangement
             Vector2D position = null;
 
             //Center-Center
-            IPositionAndDirection posCenterCenter = new PositionAndDirection(new Vector2D(-halfX, halfY), 135) { IsTypeOf = EPositionAndDirection.Intermediate };
+            IPositionAndDirection posCenterCenter = new PositionAndDirection(new Vector2D(-halfX, halfY), 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             // The diagonal rail at the corner vertex points at 135°, into the slab away from both
             // edges.
             listPositionAndDirection.Add(posCenterCenter);
@@ -147,16 +147,16 @@ namespace RalroTia.Arrangement
                             if ((position.X <= (0 + epsiloLimit) && position.X <= (-halfX + cutx + epsiloLimit)) ||
                                 (position.X >= (0 - epsiloLimit) && position.X >= (halfX - cutx - epsiloLimit)))
                             {
-                                listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                                listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                             }
                             else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             {
-                                listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                                listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                             }
                         }
                         else
                         {
-                            listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                            listPositionAndDirection.Add(new PositionAndDirection(position, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                         }
                     }
                 }
@@ -187,16 +187,16 @@ namespace RalroTia.Arrangement
                             if ((position.Y <= (0 + epsiloLimit) && position.Y <= (-halfY + cuty + epsiloLimit)) ||
                                 (position.Y >= (0 - epsiloLimit) && position.Y >= (halfY - cuty - epsiloLimit)))
                             {
-                                listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                                listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                             }
                             else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             {
-                                listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                                listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                             }
                         }
                         else
                         {
-                            listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
+                            listPositionAndDirection.Add(new PositionAndDirection(position, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalf, IsBetweenEdgeAndColumn = true });
                         }
                     }
                 }
@@ -214,19 +214,19 @@ namespace RalroTia.Arrangement
                     if ((position.X <= (0 + epsiloLimit) && position.X <= (-halfX + cutx + epsiloLimit)) ||
                         (position.X >= (0 - epsiloLimit) && position.X >= (halfX - cutx - epsiloLimit)))
                     {
-                        // On a cut side, rails kept at the ends are AnchorBetweenEdge. Extra
-                        // middle rails, when they are allowed, are tagged EdgeBetweenAnchor
+                        // On a cut side, rails kept at the ends are MainRail. Extra
+                        // middle rails, when they are allowed, are tagged EdgeSidePositionOnCircle
                         // instead.
-                        listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.AnchorBetweenEdge });
+                        listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor });
+                        listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                     }
                 }
                 else
                 {
-                    listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.AnchorBetweenEdge });
+                    listPositionAndDirection.Add(new PositionAndDirection(position, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
             #endregion
@@ -243,16 +243,16 @@ namespace RalroTia.Arrangement
                     if ((position.Y <= (0 + epsiloLimit) && position.Y <= (-halfY + cuty + epsiloLimit)) ||
                         (position.Y >= (0 - epsiloLimit) && position.Y >= (halfY - cuty - epsiloLimit)))
                     {
-                        listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.AnchorBetweenEdge });
+                        listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor });
+                        listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                     }
                 }
                 else
                 {
-                    listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.AnchorBetweenEdge });
+                    listPositionAndDirection.Add(new PositionAndDirection(position, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
             #endregion
@@ -441,7 +441,7 @@ namespace RalroTia.Arrangement
                         // Example: halfX = 200, sr0 = 50, sr = 100 puts rails at x = 250, 350,
                         // 450, … on the top face.
                         Vector2D secondaryREBAR1 = new Vector2D(halfX + aS0 + (i * aS), halfY);
-                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 90) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalfInX });
+                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalfInX });
                     }
 
                     // The count on the mirrored side comes from maxAnchorAboveHalfInY, not from
@@ -452,7 +452,7 @@ namespace RalroTia.Arrangement
                             continue;
 
                         Vector2D secondaryREBAR1 = new Vector2D(-(halfX + aS0 + (i * aS)), halfY);
-                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 90) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalfInX });
+                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 90) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalfInX });
                     }
                 }
 
@@ -463,7 +463,7 @@ namespace RalroTia.Arrangement
                         continue;
 
                     Vector2D secondaryREBAR1 = new Vector2D(halfX + aS0 + (i * aS), -halfY);
-                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 270) { IsTypeOf = EPositionAndDirection.AnchorBetweenAnchor, SubCategory = 4 });
+                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 4 });
                 }
 
                 for (int i = 0; i < maxAnchorAboveHalfInY; i++)
@@ -472,7 +472,7 @@ namespace RalroTia.Arrangement
                         continue;
 
                     Vector2D secondaryREBAR1 = new Vector2D(-(halfX + aS0 + (i * aS)), -halfY);
-                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 270) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor });
+                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 270) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                 }
             }
             else//y > x
@@ -486,7 +486,7 @@ namespace RalroTia.Arrangement
 
                         Vector2D secondaryREBAR1 = new Vector2D(-halfX, -(halfY + aS0 + (i * aS)));
 
-                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 180) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalfInY });
+                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalfInY });
                     }
 
                     for (int i = 0; i < secondaryRailCount; i++)
@@ -495,7 +495,7 @@ namespace RalroTia.Arrangement
                             continue;
 
                         Vector2D secondaryREBAR1 = new Vector2D(-halfX, +halfY + aS0 + (i * aS));
-                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 180) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor, maxAnchorCount = maxAnchorAboveHalfInY });
+                        s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 180) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle, maxAnchorCount = maxAnchorAboveHalfInY });
                     }
                 }
 
@@ -506,7 +506,7 @@ namespace RalroTia.Arrangement
                         continue;
 
                     Vector2D secondaryREBAR1 = new Vector2D(halfX, -(halfY + aS0 + (i * aS)));
-                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 0) { IsTypeOf = EPositionAndDirection.AnchorBetweenAnchor, SubCategory = 4 });
+                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 4 });
                 }
                 for (int i = 0; i < maxAnchorAboveHalfInX; i++)
                 {
@@ -514,7 +514,7 @@ namespace RalroTia.Arrangement
                         continue;
 
                     Vector2D secondaryREBAR1 = new Vector2D(halfX, halfY + aS0 + (i * aS));
-                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 0) { IsTypeOf = EPositionAndDirection.EdgeBetweenAnchor });
+                    s_positionAndDirections.Add(new PositionAndDirection(secondaryREBAR1, 0) { IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle });
                 }
             }
 

@@ -114,7 +114,7 @@ namespace RalroTia.Arrangement
             // at 135 degrees, even when every count is zero.
             var pad0 = new PositionAndDirection(new Vector2D(-x, y), 135)
             {
-                IsTypeOf = EPositionAndDirection.RectangularCorner_Edge_TopLeft
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             result.Add(pad0);
 
@@ -143,7 +143,7 @@ namespace RalroTia.Arrangement
                             {
                                 var pad = new PositionAndDirection(position, 90)
                                 {
-                                    IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                    IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                     maxAnchorCount = maxAnchorCount,
                                     IsBetweenEdgeAndColumn = true
                                 };
@@ -155,7 +155,7 @@ namespace RalroTia.Arrangement
                                 {
                                     var pad = new PositionAndDirection(position, 90)
                                     {
-                                        IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                        IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                         maxAnchorCount = maxAnchorCount,
                                         IsBetweenEdgeAndColumn = true
                                     };
@@ -167,7 +167,7 @@ namespace RalroTia.Arrangement
                         {
                             var pad = new PositionAndDirection(position, 90)
                             {
-                                IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                 maxAnchorCount = maxAnchorCount,
                                 IsBetweenEdgeAndColumn = true
                             };
@@ -197,7 +197,7 @@ namespace RalroTia.Arrangement
                             {
                                 var pad = new PositionAndDirection(position, 180)
                                 {
-                                    IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                    IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                     maxAnchorCount = maxAnchorCount,
                                     IsBetweenEdgeAndColumn = true
                                 };
@@ -209,7 +209,7 @@ namespace RalroTia.Arrangement
                                 {
                                     var pad = new PositionAndDirection(position, 180)
                                     {
-                                        IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                        IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                         maxAnchorCount = maxAnchorCount,
                                         IsBetweenEdgeAndColumn = true
                                     };
@@ -221,7 +221,7 @@ namespace RalroTia.Arrangement
                         {
                             var pad = new PositionAndDirection(position, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                                 maxAnchorCount = maxAnchorCount,
                                 IsBetweenEdgeAndColumn = true
                             };
@@ -243,7 +243,7 @@ namespace RalroTia.Arrangement
                     {
                         var pad = new PositionAndDirection(position, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.RectangularCorner_Edge_BottomLeft
+                            IsTypeOf = EPositionAndDirection.MainRail
                         };
                         result.Add(pad);
                     }
@@ -253,7 +253,7 @@ namespace RalroTia.Arrangement
                         {
                             var pad = new PositionAndDirection(position, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                             };
                             result.Add(pad);
                         }
@@ -263,7 +263,7 @@ namespace RalroTia.Arrangement
                 {
                     var pad = new PositionAndDirection(position, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.RectangularCorner_Edge_BottomLeft
+                        IsTypeOf = EPositionAndDirection.MainRail
                     };
                     result.Add(pad);
                 }
@@ -279,7 +279,7 @@ namespace RalroTia.Arrangement
                     {
                         var pad = new PositionAndDirection(position, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.RectangularCorner_Edge_BottomLeft
+                            IsTypeOf = EPositionAndDirection.MainRail
                         };
                         result.Add(pad);
                     }
@@ -289,7 +289,7 @@ namespace RalroTia.Arrangement
                         {
                             var pad = new PositionAndDirection(position, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                                IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                             };
                             result.Add(pad);
                         }
@@ -299,7 +299,7 @@ namespace RalroTia.Arrangement
                 {
                     var pad = new PositionAndDirection(position, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.RectangularCorner_Edge_BottomLeft
+                        IsTypeOf = EPositionAndDirection.MainRail
                     };
                     result.Add(pad);
                 }
@@ -445,7 +445,7 @@ namespace RalroTia.Arrangement
                 {
                     var pad = new PositionAndDirection(positionOnEdge, 90 + annuglarRangeStep * i)
                     {
-                        IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                        IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                         maxAnchorCount = maxAnchorCount_secondary,
                         IsBetweenEdgeAndColumn = true
                     };
@@ -496,7 +496,7 @@ namespace RalroTia.Arrangement
                 {
                     var pad = new PositionAndDirection(new Vector2D(positionOnEdge), annuglarRangeStep * i)
                     {
-                        IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                        IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                         maxAnchorCount = maxAnchorCount,
                         IsBetweenEdgeAndColumn = true
                     };
@@ -537,7 +537,7 @@ namespace RalroTia.Arrangement
                 {
                     var pad = new PositionAndDirection(positionOnEdge, 180 + annuglarRangeStep * i)
                     {
-                        IsTypeOf = EPositionAndDirection.RectangularCorner_Fill,
+                        IsTypeOf = EPositionAndDirection.EdgeSidePositionOnCircle,
                         maxAnchorCount = maxAnchorCount,
                         IsBetweenEdgeAndColumn = true
                     };

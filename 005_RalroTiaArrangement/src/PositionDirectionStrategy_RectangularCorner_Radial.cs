@@ -115,7 +115,7 @@ namespace RalroTia.Arrangement
             Vector2D pos = null;
             Com_list.Add(new PositionAndDirection(new Vector2D(-MyX, MyY), 135)
             {
-                IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                IsTypeOf = EPositionAndDirection.GapPoint
             });
             double Mylrdm = 0.75 * model.dm;
             double c1lg = model.x - m_c4;
@@ -131,19 +131,19 @@ namespace RalroTia.Arrangement
 
             if (m_secondaryRailCount > 0)
             {
-                // When a side lacks room, the run of Parallel corner studs is trimmed from that
-                // side's end of the sorted list, stopping at the first non-Parallel stud.
+                // When a side lacks room, the run of secondary corner studs is trimmed from that
+                // side's end of the sorted list, stopping at the first main stud.
                 if (!bFirstFlag || !bSecondFlag)
                 {
                     Com_list.Sort();
-                    List<IPositionAndDirection> Mylist = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.BendingCorner_Vertical
-                        || n.IsTypeOf == EPositionAndDirection.BendingCorner_Parallel).ToList();
+                    List<IPositionAndDirection> Mylist = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail
+                        || n.IsTypeOf == EPositionAndDirection.SecondaryRail).ToList();
                     Mylist.Sort();
                     if (!bFirstFlag)
                     {
                         for (int i = 0; i < Mylist.Count; i++)
                         {
-                            if (Mylist[i].IsTypeOf != EPositionAndDirection.BendingCorner_Parallel)
+                            if (Mylist[i].IsTypeOf != EPositionAndDirection.SecondaryRail)
                                 break;
                             Com_list.Remove(Mylist[i]);
                         }
@@ -152,7 +152,7 @@ namespace RalroTia.Arrangement
                     {
                         for (int i = Mylist.Count - 1; i >= 0; i--)
                         {
-                            if (Mylist[i].IsTypeOf != EPositionAndDirection.BendingCorner_Parallel)
+                            if (Mylist[i].IsTypeOf != EPositionAndDirection.SecondaryRail)
                                 break;
                             Com_list.Remove(Mylist[i]);
                         }
@@ -193,29 +193,29 @@ namespace RalroTia.Arrangement
                         {
                             Com_list.Add(new PositionAndDirection(pos, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.BendingCorner_Vertical
+                                IsTypeOf = EPositionAndDirection.MainRail
                             });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             Com_list.Add(new PositionAndDirection(pos, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.OtherBending
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                     else
                     {
                         Com_list.Add(new PositionAndDirection(pos, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.BendingCorner_Vertical
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                 }
             }
             else
             {
-                // This assumes at least one Vertical corner stud exists; FirstOrDefault returning
+                // This assumes at least one main corner stud exists; FirstOrDefault returning
                 // null would throw on the next line.
-                IPositionAndDirection minElement = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.BendingCorner_Vertical).OrderBy(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
+                IPositionAndDirection minElement = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
                 Vector2D minEle = minElement.Position + (Vector2D)minElement.Direction * model.sr0_Factor * model.dm;
 
                 pos = new Vector2D(0, -m_c4);
@@ -227,7 +227,7 @@ namespace RalroTia.Arrangement
                 {
                     Com_list.Add(new PositionAndDirection(pos, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.BendingCorner_Parallel,
+                        IsTypeOf = EPositionAndDirection.SecondaryRail,
                         SubCategory = 1
                     });
                 }
@@ -260,29 +260,29 @@ namespace RalroTia.Arrangement
                         {
                             Com_list.Add(new PositionAndDirection(pos, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.BendingCorner_Vertical
+                                IsTypeOf = EPositionAndDirection.MainRail
                             });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             Com_list.Add(new PositionAndDirection(pos, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.OtherBending
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                     else
                     {
                         Com_list.Add(new PositionAndDirection(pos, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.BendingCorner_Vertical
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                 }
             }
             else
             {
-                // This takes the highest-angle Vertical stud, so the same non-empty assumption
+                // This takes the highest-angle main stud, so the same non-empty assumption
                 // holds as on the X side.
-                IPositionAndDirection maxElement = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.BendingCorner_Vertical).OrderBy(n => ((Vector2D)n.Direction).Angle).LastOrDefault();
+                IPositionAndDirection maxElement = Com_list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).OrderBy(n => ((Vector2D)n.Direction).Angle).LastOrDefault();
                 Vector2D maxEle = maxElement.Position + (Vector2D)maxElement.Direction * model.sr0_Factor * model.dm;
 
                 pos = new Vector2D(m_c4, 0);
@@ -292,7 +292,7 @@ namespace RalroTia.Arrangement
                 {
                     Com_list.Add(new PositionAndDirection(pos, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.BendingCorner_Parallel,
+                        IsTypeOf = EPositionAndDirection.SecondaryRail,
                         SubCategory = 1
                     });
                 }
@@ -381,22 +381,22 @@ namespace RalroTia.Arrangement
             {
                 list.Add(new PositionAndDirection(new Vector2D(-dx / 2, -y), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 list.Add(new PositionAndDirection(new Vector2D(dx / 2, -y), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
             if (bHasYDelta)
             {
                 list.Add(new PositionAndDirection(new Vector2D(x, -dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 list.Add(new PositionAndDirection(new Vector2D(x, dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
             if (m_model.Openings.Count > 0)

@@ -206,7 +206,7 @@ namespace RalroTia.Arrangement
             // add yCC +
             PositionAndDirection top = new PositionAndDirection(new Vector2D(0, yCC), 90)
             {
-                IsTypeOf = EPositionAndDirection.ForStirrup
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             list.Add(top);
 
@@ -215,14 +215,14 @@ namespace RalroTia.Arrangement
                 // add yCC - x
                 PositionAndDirection bottomLeft = new PositionAndDirection(new Vector2D(-xDiff / 2, -yCC), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(bottomLeft);
 
                 // add yCC - x
                 PositionAndDirection bottomRight = new PositionAndDirection(new Vector2D(xDiff / 2, -yCC), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(bottomRight);
             }
@@ -231,23 +231,23 @@ namespace RalroTia.Arrangement
             {
                 PositionAndDirection middleLeftTop = new PositionAndDirection(new Vector2D(-xCC, -yDiff / 2), 180)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(middleLeftTop);
                 PositionAndDirection middleLeftBot = new PositionAndDirection(new Vector2D(-xCC, yDiff / 2), 180)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(middleLeftBot);
 
                 PositionAndDirection middleRightTop = new PositionAndDirection(new Vector2D(xCC, -yDiff / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(middleRightTop);
                 PositionAndDirection middleRightBot = new PositionAndDirection(new Vector2D(xCC, yDiff / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.ForStirrup
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(middleRightBot);
             }
@@ -292,22 +292,22 @@ namespace RalroTia.Arrangement
                 Vector2D pos = new Vector2D(xStartingPointLessCC + nominalSpacingInXDirLessCC * i, -model.y / 2);
                 if (hasXDiff == true)
                 {
-                    // When the column narrows, a rail counts as Basic only when it lies outside
+                    // When the column narrows, a rail counts as MainRail only when it lies outside
                     // ±(xCC − x1CC), the part covered by the narrower width. Rails inside that
-                    // band are added as Extra, and only when further rails are allowed; otherwise
+                    // band are added as ConstructiveRail, and only when further rails are allowed; otherwise
                     // they are dropped.
                     if (pos.X <= 0 + eps2 && pos.X <= -xCC + x1CC + eps2 || pos.X >= 0 - eps2 && pos.X >= xCC - x1CC - eps2)
                     {
                         list.Add(new PositionAndDirection(pos, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(pos, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Extra
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -315,19 +315,19 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(pos, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
 
             // Two rails go at each outer corner, sr apart, on the column line. The first of each
-            // pair is Basic and the second is Extra.
+            // pair is MainRail and the second is ConstructiveRail.
             for (int i = 0; i < numberOfPerimeter; i++)
             {
                 Vector2D pos = new Vector2D(xStartingPointLessCC - m_sr * i, -model.y / 2);
                 list.Add(new PositionAndDirection(pos, 270)
                 {
-                    IsTypeOf = i == 0 ? EPositionAndDirection.ForRailsInArrangement_Basic : EPositionAndDirection.ForRailsInArrangement_Extra
+                    IsTypeOf = i == 0 ? EPositionAndDirection.MainRail : EPositionAndDirection.ConstructiveRail
                 });
             }
             for (int i = 0; i < numberOfPerimeter; i++)
@@ -335,7 +335,7 @@ namespace RalroTia.Arrangement
                 Vector2D pos = new Vector2D(-xStartingPointLessCC + m_sr * i, -model.y / 2);
                 list.Add(new PositionAndDirection(pos, 270)
                 {
-                    IsTypeOf = i == 0 ? EPositionAndDirection.ForRailsInArrangement_Basic : EPositionAndDirection.ForRailsInArrangement_Extra
+                    IsTypeOf = i == 0 ? EPositionAndDirection.MainRail : EPositionAndDirection.ConstructiveRail
                 });
             }
 
@@ -377,14 +377,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(pos, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(pos, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Extra
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -392,18 +392,18 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(pos, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
             for (int i = 0; i < numberOfPerimeter; i++)
             {
                 // The corner rails here sit one sr further out, below the −y face, and are all
-                // marked Outer1.
+                // marked SecondaryRail.
                 Vector2D pos = new Vector2D(xStartingPointLessCC - m_sr * i, -model.y / 2 - m_sr);
                 list.Add(new PositionAndDirection(pos, 270)
                 {
-                    IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Outer1
+                    IsTypeOf = EPositionAndDirection.SecondaryRail
                 });
             }
             for (int i = 0; i < numberOfPerimeter; i++)
@@ -411,7 +411,7 @@ namespace RalroTia.Arrangement
                 Vector2D pos = new Vector2D(-xStartingPointLessCC + m_sr * i, -model.y / 2 - m_sr);
                 list.Add(new PositionAndDirection(pos, 270)
                 {
-                    IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Outer1
+                    IsTypeOf = EPositionAndDirection.SecondaryRail
                 });
             }
 
@@ -433,27 +433,27 @@ namespace RalroTia.Arrangement
                 if (hasYDiff == true)
                 {
                     // On the side faces, a narrowing in y is handled in the same way as the x
-                    // case: rails inside ±(yCC − y1CC) are marked Extra or left out.
+                    // case: rails inside ±(yCC − y1CC) are marked ConstructiveRail or left out.
                     if (pos.Y <= 0 + eps2 && pos.Y <= -yCC + y1CC + eps2 || pos.Y >= 0 - eps2 && pos.Y >= yCC - y1CC - eps2)
                     {
                         list.Add(new PositionAndDirection(pos, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                         list.Add(new PositionAndDirection(pos1, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
                         list.Add(new PositionAndDirection(pos, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Extra
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                         list.Add(new PositionAndDirection(pos1, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Extra
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -461,11 +461,11 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(pos, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                     list.Add(new PositionAndDirection(pos1, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.ForRailsInArrangement_Basic
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }

@@ -24,7 +24,7 @@ namespace RalroTia.Arrangement
 
             // A null result means this strategy does not apply to the model; callers must handle
             // null, not an empty list.
-            if (m_model == null || m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.RECTANGULAR_EDGE)
+            if (m_model == null || m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
@@ -279,15 +279,15 @@ namespace RalroTia.Arrangement
                 // The pair sits symmetric about the axis at half the x to x1 difference, on the -y
                 // face pointing 270. For example, x = 500 and x1 = 300 give points at x = -100 and
                 // x = 100.
-                list.Add(new PositionAndDirection(new Vector2D(-kcx1 / 2, -y1), 270) { IsTypeOf = EPositionAndDirection.GRAP }); 
-                list.Add(new PositionAndDirection(new Vector2D(kcx1 / 2, -y1), 270) { IsTypeOf = EPositionAndDirection.GRAP }); 
+                list.Add(new PositionAndDirection(new Vector2D(-kcx1 / 2, -y1), 270) { IsTypeOf = EPositionAndDirection.GapPoint }); 
+                list.Add(new PositionAndDirection(new Vector2D(kcx1 / 2, -y1), 270) { IsTypeOf = EPositionAndDirection.GapPoint }); 
             }
             if (genGrapPointY1)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-x1, -kcy1 / 2), 180) { IsTypeOf = EPositionAndDirection.GRAP });
-                list.Add(new PositionAndDirection(new Vector2D(-x1, kcy1 / 2), 180) { IsTypeOf = EPositionAndDirection.GRAP });
-                list.Add(new PositionAndDirection(new Vector2D(x1, -kcy1 / 2), 0) { IsTypeOf = EPositionAndDirection.GRAP });
-                list.Add(new PositionAndDirection(new Vector2D(x1, kcy1 / 2), 0) { IsTypeOf = EPositionAndDirection.GRAP });
+                list.Add(new PositionAndDirection(new Vector2D(-x1, -kcy1 / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-x1, kcy1 / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x1, -kcy1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x1, kcy1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
                 
             }
 

@@ -25,7 +25,7 @@ namespace RalroTia.Arrangement
         {
             if (m_model == null)
                 return null;
-            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.CentreEdge)
+            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
@@ -119,7 +119,7 @@ namespace RalroTia.Arrangement
             // A grab point in the middle of the edge-side face always comes first, even when no
             // rails follow.
             PositionAndDirection positionAndDirection = new PositionAndDirection(new Vector2D(0, ybase1), 90);
-            positionAndDirection.IsTypeOf = EPositionAndDirection.GrapPoint;
+            positionAndDirection.IsTypeOf = EPositionAndDirection.GapPoint;
             list.Add(positionAndDirection);
             double tempY = 0.75 * columnRectangleModel.dm;
             double ynk = columnRectangleModel.y - m_c3;
@@ -141,40 +141,40 @@ namespace RalroTia.Arrangement
                     // further rails are allowed.
                     if ((directionPos.X <= (0 + tolerance) && directionPos.X <= (-xbase1 + xbase2 + tolerance)) || (directionPos.X >= 0 - tolerance && directionPos.X >= xbase1 - xbase2 - tolerance))
                     {
-                        list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.Top });
+                        list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                            list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.Further });
+                            list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.Top });
+                    list.Add(new PositionAndDirection(directionPos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
             position = new Vector2D(columnRectangleModel.x / 2 - m_c4, -columnRectangleModel.y / 2 + m_c3);
             AddConerElements(list, rowCount, colCount, false, true, false, true);
-            // Pushed rails at either end of the sorted Top/Pushed sequence are removed, so every
-            // remaining Pushed rail has a Top rail on both sides. This relies on list.Sort
+            // Secondary rails at either end of the sorted main/secondary sequence are removed, so every
+            // remaining secondary rail has a main rail on both sides. This relies on list.Sort
             // ordering the points along the perimeter.
             if (m_secondaryRailCount > 0 && !isYnKneq1)
             {
                 list.Sort();
-                var listTemp = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Top || n.IsTypeOf == EPositionAndDirection.Pushed).ToList();
+                var listTemp = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail || n.IsTypeOf == EPositionAndDirection.SecondaryRail).ToList();
                 listTemp.Sort();
                 for (int i = 0; i < listTemp.Count; i++)
                 {
-                    if (listTemp[i].IsTypeOf == EPositionAndDirection.Pushed)
+                    if (listTemp[i].IsTypeOf == EPositionAndDirection.SecondaryRail)
                         list.Remove(listTemp[i]);
                     else
                         break;
                 }
                 for (int i = listTemp.Count - 1; i >= 0; i--)
                 {
-                    if (listTemp[i].IsTypeOf == EPositionAndDirection.Pushed)
+                    if (listTemp[i].IsTypeOf == EPositionAndDirection.SecondaryRail)
                         list.Remove(listTemp[i]);
                     else
                         break;
@@ -212,17 +212,17 @@ namespace RalroTia.Arrangement
                     {
                         if ((directionPos.Y <= (0 + tolerance) && directionPos.Y <= (-ybase1 + ybase2 + tolerance)) || (directionPos.Y >= 0 - tolerance && directionPos.Y >= ybase1 - ybase2 - tolerance))
                         {
-                            list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.Top }); //Left
+                            list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.MainRail }); //Left
                         }
                         else
                         {
                             if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                                list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.Further }); //Left
+                                list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail }); //Left
                         }
                     }
                     else
                     {
-                        list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.Top }); //Left
+                        list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.MainRail }); //Left
                     }
                 }
                 position = new Vector2D(columnRectangleModel.x / 2 - m_c4, -columnRectangleModel.y / 2 + m_c3);
@@ -235,25 +235,25 @@ namespace RalroTia.Arrangement
                     {
                         if ((directionPos.Y <= (0 + tolerance) && directionPos.Y <= (-ybase1 + ybase2 + tolerance)) || (directionPos.Y >= 0 - tolerance && directionPos.Y >= ybase1 - ybase2 - tolerance))
                         {
-                            list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.Top });
+                            list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else
                         {
                             if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                                list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.Further });
+                                list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
                     {
-                        list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.Top });
+                        list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                 }
             }
             else
             {
-                // Takes the Top rail with the smallest direction angle. It assumes at least one
-                // Top rail exists, otherwise p0 is null and the next line throws.
-                IPositionAndDirection p0 = list.Where((n) => n.IsTypeOf == EPositionAndDirection.Top).OrderBy((n) => ((Vector2D)n.Direction).Angle).FirstOrDefault();
+                // Takes the main rail with the smallest direction angle. It assumes at least one
+                // main rail exists, otherwise p0 is null and the next line throws.
+                IPositionAndDirection p0 = list.Where((n) => n.IsTypeOf == EPositionAndDirection.MainRail).OrderBy((n) => ((Vector2D)n.Direction).Angle).FirstOrDefault();
                 Vector2D vector = p0.Position + (Vector2D)p0.Direction * columnRectangleModel.sr0_Factor * (columnRectangleModel).dm;
                 directionPos = new Vector2D(-m_c4, 0);
                 directionPos = position + directionPos;
@@ -261,13 +261,13 @@ namespace RalroTia.Arrangement
                 // The pushed side rail is added only if it lies at or beyond the first rail end of
                 // that reference rail in Y.
                 if (vector.Y <= directionPos.Y)
-                    list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.Pushed, SubCategory = 1 }); //Left
+                    list.Add(new PositionAndDirection(directionPos, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 }); //Left
                 position = new Vector2D(columnRectangleModel.x / 2 - m_c4, -columnRectangleModel.y / 2 + m_c3);
                 directionPos = new Vector2D(m_c4, 0);
                 directionPos = position + directionPos;
                 directionPos.Y += ynk + columnRectangleModel.EdgeX.r - tempY;
                 if (vector.Y <= directionPos.Y)
-                    list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.Pushed, SubCategory = 1 });
+                    list.Add(new PositionAndDirection(directionPos, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
             }
             // Grab points and opening points are added before the final sort, so they take their
             // place in the sorted order.
@@ -386,15 +386,15 @@ namespace RalroTia.Arrangement
             {
                 // These points sit at -ybase, the face away from the edge, where the offset step
                 // is at ±xsub/2.
-                list.Add(new PositionAndDirection(new Vector2D(-xsub / 2, -ybase), (270)) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D((xsub / 2), -ybase), (270)) { IsTypeOf = EPositionAndDirection.GrapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-xsub / 2, -ybase), (270)) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D((xsub / 2), -ybase), (270)) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (isOffsetY)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-xbase, -ysub / 2), (180)) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(-xbase, (ysub / 2)), (180)) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(xbase, -ysub / 2), (0)) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(xbase, (ysub / 2)), (0)) { IsTypeOf = EPositionAndDirection.GrapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-xbase, -ysub / 2), (180)) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-xbase, (ysub / 2)), (180)) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(xbase, -ysub / 2), (0)) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(xbase, (ysub / 2)), (0)) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (m_model.Openings.Count > 0)
             {

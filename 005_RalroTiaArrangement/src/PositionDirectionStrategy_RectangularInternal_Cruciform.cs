@@ -146,17 +146,17 @@ namespace RalroTia.Arrangement
                     if (pos.Y <= 0 + a && pos.Y <= -y + y1 + a
                         || pos.Y >= 0 - a && pos.Y >= y - y1 - a)
                     {
-                        list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                        list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                            list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.PrimaryRail_WithState });
+                            list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                    list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -189,17 +189,17 @@ namespace RalroTia.Arrangement
                     if (pos.X <= 0 + a && pos.X <= -x + x1 + a
                         || pos.X >= 0 - a && pos.X >= x - x1 - a)
                     {
-                        list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                        list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                            list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.PrimaryRail_WithState });
+                            list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                    list.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
 
             }
@@ -233,18 +233,18 @@ namespace RalroTia.Arrangement
                     if (pos.Y <= 0 + a && pos.Y <= -y + y1 + a
                         || pos.Y >= 0 - a && pos.Y >= y - y1 - a)
                     {
-                        list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                        list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                            list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.PrimaryRail_WithState });
+                            list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
 
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                    list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -274,17 +274,17 @@ namespace RalroTia.Arrangement
                     if (pos.X <= 0 + a && pos.X <= -x + x1 + a
                         || pos.X >= 0 - a && pos.X >= x - x1 - a)
                     {
-                        list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                        list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
-                            list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.PrimaryRail_WithState });
+                            list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.PrimaryRail });
+                    list.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
 
             }
@@ -304,19 +304,19 @@ namespace RalroTia.Arrangement
 
             if (isSawTooth_x)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-pos_x / 2, y), 90) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(pos_x / 2, y), 90) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(-pos_x / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(pos_x / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GrapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-pos_x / 2, y), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(pos_x / 2, y), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-pos_x / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(pos_x / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (isSawTooth_y)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-x, -pos_y / 2), 180) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(-x, pos_y / 2), 180) { IsTypeOf = EPositionAndDirection.GrapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-x, -pos_y / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-x, pos_y / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
 
-                list.Add(new PositionAndDirection(new Vector2D(x, -pos_y / 2), 0) { IsTypeOf = EPositionAndDirection.GrapPoint });
-                list.Add(new PositionAndDirection(new Vector2D(x, pos_y / 2), 0) { IsTypeOf = EPositionAndDirection.GrapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x, -pos_y / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x, pos_y / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             //add grap points by openings

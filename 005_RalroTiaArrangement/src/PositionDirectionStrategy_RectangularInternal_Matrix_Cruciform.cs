@@ -90,7 +90,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial,
+                            IsTypeOf = EPositionAndDirection.MainRail,
                         });
                     }
                     else
@@ -100,7 +100,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 90)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner,
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail,
                             });
                     }
                 }
@@ -108,7 +108,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 90)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial,
+                        IsTypeOf = EPositionAndDirection.MainRail,
                     });
                 }
 
@@ -124,7 +124,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -132,7 +132,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -140,7 +140,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -156,7 +156,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -164,7 +164,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -172,7 +172,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -186,7 +186,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -194,7 +194,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -202,7 +202,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -250,7 +250,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -265,7 +265,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -280,7 +280,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -293,7 +293,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -310,7 +310,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -322,7 +322,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -336,7 +336,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -348,7 +348,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }

@@ -75,7 +75,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial,
+                            IsTypeOf = EPositionAndDirection.MainRail,
                         });
                     }
                     else
@@ -84,7 +84,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 90)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner,
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail,
                             });
                     }
                 }
@@ -92,7 +92,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 90)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial,
+                        IsTypeOf = EPositionAndDirection.MainRail,
                     });
                 }
 
@@ -106,7 +106,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -114,7 +114,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -122,7 +122,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -137,7 +137,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -145,7 +145,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -153,7 +153,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -166,7 +166,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -174,7 +174,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -182,7 +182,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }

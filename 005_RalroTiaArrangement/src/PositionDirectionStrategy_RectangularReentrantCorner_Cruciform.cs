@@ -45,7 +45,7 @@ namespace RalroTia.Arrangement
         {
             // The result is null rather than empty for a missing model or a non-reentrant column,
             // and also for an edge combination that matches no corner.
-            if (m_model == null || m_model.EdgeType != EColumnLocation.Reentrant)
+            if (m_model == null || m_model.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
 
             //左上角
@@ -220,44 +220,44 @@ namespace RalroTia.Arrangement
             var hasDy = dy > 0.0001;
 
             var gp = new PositionAndDirection(new Vector2D(-x_2, y_2), 135);
-            gp.IsTypeOf = EPositionAndDirection.GP;
+            gp.IsTypeOf = EPositionAndDirection.GapPoint;
             list.Add(gp);
 
             if (hasDx)
             {
                 gp = new PositionAndDirection(new Vector2D(-dx / 2, y_2), 90);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(dx / 2, y_2), 90);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(-dx / 2, -y_2), 270);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(dx / 2, -y_2), 270);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
             }
 
             if (hasDy)
             {
                 gp = new PositionAndDirection(new Vector2D(-x_2, -dy / 2), 180);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(-x_2, dy / 2), 180);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(x_2, -dy / 2), 0);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
 
                 gp = new PositionAndDirection(new Vector2D(x_2, dy / 2), 0);
-                gp.IsTypeOf = EPositionAndDirection.GP;
+                gp.IsTypeOf = EPositionAndDirection.GapPoint;
                 list.Add(gp);
             }
 
@@ -294,11 +294,11 @@ namespace RalroTia.Arrangement
             var distance = new Vector2D(d_sr_x, -y_2 - 0.75 * model.dm);
             if (m_secondaryRailonOutSide)
             {
-                list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
 
             distance = new Vector2D(d_sr_x, -y_2);
-            list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.AS });
+            list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
             for (int i = 0; i < n_mr; i++)
             {
@@ -312,26 +312,26 @@ namespace RalroTia.Arrangement
                     if ((distance.Y <= 0 + mo && distance.Y <= -y_2 + dy + mo) ||
                         (distance.Y >= 0 - mo && distance.Y >= y_2 - dy - mo))
                     {
-                        list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.MR });
+                        list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.FutherMR });
+                        list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.MR });
+                    list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
             distance = new Vector2D(d_sr_x, y_2);
-            list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.AS });
+            list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
             distance = new Vector2D(d_sr_x, y_2 + 0.75 * model.dm);
             if (m_secondaryRailonOutSide)
             {
-                list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
         }
 
@@ -374,16 +374,16 @@ namespace RalroTia.Arrangement
                     if ((distance.X <= 0 + mo && distance.X <= -x_2 + dx + mo) ||
                         (distance.X >= 0 - mo && distance.X >= x_2 - dx - mo))
                     {
-                        list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.MR });
+                        list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.FutherMR });
+                        list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.MR });
+                    list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -393,7 +393,7 @@ namespace RalroTia.Arrangement
             {
                 var d_sr_x = model.y / 2 + m_sr;
                 var distance = new Vector2D(-x_2 - m_sr0 - 0.75 * model.dm, d_sr_x);
-                list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 90) { IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
         }
         
@@ -438,16 +438,16 @@ namespace RalroTia.Arrangement
                     if ((distance.Y <= 0 + mo && distance.Y <= -y_2 + dy + mo) ||
                         (distance.Y >= 0 - mo && distance.Y >= y_2 - dy - mo))
                     {
-                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MR });
+                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.FutherMR });
+                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MR });
+                    list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
                 
             }
@@ -476,11 +476,11 @@ namespace RalroTia.Arrangement
             var distance = new Vector2D(d_sr_x, -y_2 - 0.75 * model.dm);
             if (m_secondaryRailonOutSide)
             {
-                list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
 
             distance = new Vector2D(d_sr_x, -y_2);
-            list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.AS });
+            list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
             for (int i = 0; i < n_mr; i++)
             {
@@ -490,21 +490,21 @@ namespace RalroTia.Arrangement
                     if ((distance.Y <= 0 + mo && distance.Y <= -y_2 + dy + mo) ||
                         (distance.Y >= 0 - mo && distance.Y >= y_2 - dy - mo))
                     {
-                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MR });
+                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.FutherMR });
+                        list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MR });
+                    list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
             distance = new Vector2D(d_sr_x, -y_2 + ly_mr * (n_mr + 1));
-            list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.AS });
+            list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
             // A second AS rail, one rail length further along y, is placed only if at least
             // 0.75·dm of slab remains to the free edge.
@@ -512,7 +512,7 @@ namespace RalroTia.Arrangement
             if(model.EdgeX.r + model.y / 2 - asY >= 0.75 * model.dm - 0.0001)
             {
                 distance = new Vector2D(d_sr_x, asY);
-                list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
         }
 
@@ -545,16 +545,16 @@ namespace RalroTia.Arrangement
                     if ((distance.X <= 0 + mo && distance.X <= -x_2 + dx + mo) ||
                         (distance.X >= 0 - mo && distance.X >= x_2 - dx - mo))
                     {
-                        list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.MR });
+                        list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.FutherMR });
+                        list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.MR });
+                    list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -562,10 +562,10 @@ namespace RalroTia.Arrangement
             {
                 var d_sr_x = -(model.y / 2 + m_sr);
                 var distance = new Vector2D(-x_2 - m_sr0, d_sr_x);
-                list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
                 distance = new Vector2D(-x_2 - m_sr0 - 0.75 * model.dm, d_sr_x);
-                list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.AS });
+                list.Add(new PositionAndDirection(distance, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail });
 
             }
         }

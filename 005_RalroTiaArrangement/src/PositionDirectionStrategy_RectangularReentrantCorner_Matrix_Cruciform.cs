@@ -76,7 +76,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial,
+                            IsTypeOf = EPositionAndDirection.MainRail,
                         });
                     }
                     else
@@ -86,7 +86,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 90)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner,
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail,
                             });
                     }
                 }
@@ -94,7 +94,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 90)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial,
+                        IsTypeOf = EPositionAndDirection.MainRail,
                     });
                 }
 
@@ -109,7 +109,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -117,7 +117,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -125,7 +125,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -140,7 +140,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -148,7 +148,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -156,7 +156,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -169,7 +169,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -177,7 +177,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -185,7 +185,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -222,7 +222,7 @@ namespace RalroTia.Arrangement
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, y), 135)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
@@ -231,7 +231,7 @@ namespace RalroTia.Arrangement
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, y), 45)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
 
@@ -241,7 +241,7 @@ namespace RalroTia.Arrangement
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, -y), 225)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
@@ -251,7 +251,7 @@ namespace RalroTia.Arrangement
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, -y), 315)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
@@ -287,7 +287,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -301,7 +301,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -315,7 +315,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -327,7 +327,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -343,7 +343,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -355,7 +355,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -368,7 +368,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -380,7 +380,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }

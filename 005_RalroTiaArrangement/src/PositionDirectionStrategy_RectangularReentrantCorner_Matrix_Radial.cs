@@ -70,16 +70,16 @@ namespace RalroTia.Arrangement
                     pos.X <= 0 + lOffset && pos.X <= -x + x1 + lOffset ||
                     pos.X >= 0 - lOffset && pos.X >= x - x1 - lOffset)
                     {
-                        l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.FurtherRails_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                    l.Add(new PositionAndDirection(pos, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -97,16 +97,16 @@ namespace RalroTia.Arrangement
                     pos.Y >= 0 - lOffset && pos.Y >= y - y1 - lOffset
                     )
                     {
-                        l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.FurtherRails_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                    l.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -121,16 +121,16 @@ namespace RalroTia.Arrangement
                     pos.X <= 0 + lOffset && pos.X <= -x + x1 + lOffset ||
                     pos.X >= 0 - lOffset && pos.X >= x - x1 - lOffset)
                     {
-                        l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.FurtherRails_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                    l.Add(new PositionAndDirection(pos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -148,16 +148,16 @@ namespace RalroTia.Arrangement
                     pos.Y >= 0 - lOffset && pos.Y >= y - y1 - lOffset
                     )
                     {
-                        l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
-                        l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.FurtherRails_PositionAndDirection });
+                        l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.SecondaryRail_PositionAndDirection });
+                    l.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -194,22 +194,22 @@ namespace RalroTia.Arrangement
             // null because either one may be missing.
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
-                PositionAndDirection leftTopGrapeRail = new PositionAndDirection(new Vector2D(-x, y), 135) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
+                PositionAndDirection leftTopGrapeRail = new PositionAndDirection(new Vector2D(-x, y), 135) { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(leftTopGrapeRail);
             }
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
-                PositionAndDirection rightTopGrapeRail = new PositionAndDirection(new Vector2D(x, y), 45) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
+                PositionAndDirection rightTopGrapeRail = new PositionAndDirection(new Vector2D(x, y), 45) { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(rightTopGrapeRail);
             }
             if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
-                PositionAndDirection leftBottomGrapeRail = new PositionAndDirection(new Vector2D(-x, -y), 225) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
+                PositionAndDirection leftBottomGrapeRail = new PositionAndDirection(new Vector2D(-x, -y), 225) { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(leftBottomGrapeRail);
             }
             if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
-                PositionAndDirection rightBottomGrapeRail = new PositionAndDirection(new Vector2D(x, -y), 315) { IsTypeOf = EPositionAndDirection.GrapPoint_PositionAndDirection };
+                PositionAndDirection rightBottomGrapeRail = new PositionAndDirection(new Vector2D(x, -y), 315) { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(rightBottomGrapeRail);
             }
         }
@@ -305,7 +305,7 @@ namespace RalroTia.Arrangement
                         {
                             // A rail is handled only when its end point passes both limits of the
                             // corner, that is, when it points into the missing slab quadrant.
-                            if (rail.IsTypeOf != EPositionAndDirection.GrapPoint_PositionAndDirection &&
+                            if (rail.IsTypeOf != EPositionAndDirection.GapPoint &&
                                 end.Y > limitTop && end.X < limitLeft)
                             {
                                 HandleRail_CaseTopLeft(rail, maxAnchorCountToEdgeX, maxAnchorCountToEdgeY, DiagonalAngleMin, DiagonalAngleMax,
@@ -316,7 +316,7 @@ namespace RalroTia.Arrangement
                         }
                     case 2: // case TopRight
                         {
-                            if (rail.IsTypeOf != EPositionAndDirection.GrapPoint_PositionAndDirection &&
+                            if (rail.IsTypeOf != EPositionAndDirection.GapPoint &&
                                 end.Y > limitTop && end.X > limitRight)
                             {
                                 HandleRail_CaseTopRight(rail, maxAnchorCountToEdgeX, maxAnchorCountToEdgeY, DiagonalAngleMin, DiagonalAngleMax,
@@ -327,7 +327,7 @@ namespace RalroTia.Arrangement
                         }
                     case 3: // cas Bottom Left
                         {
-                            if (rail.IsTypeOf != EPositionAndDirection.GrapPoint_PositionAndDirection &&
+                            if (rail.IsTypeOf != EPositionAndDirection.GapPoint &&
                                 end.Y < limitBottom && end.X < limitLeft)
                             {
                                 HandleRail_CaseBottomLeft(rail, maxAnchorCountToEdgeX, maxAnchorCountToEdgeY, DiagonalAngleMin, DiagonalAngleMax,
@@ -338,7 +338,7 @@ namespace RalroTia.Arrangement
                         }
                     case 4: // cas BottomRight
                         {
-                            if (rail.IsTypeOf != EPositionAndDirection.GrapPoint_PositionAndDirection &&
+                            if (rail.IsTypeOf != EPositionAndDirection.GapPoint &&
                                 end.Y < limitBottom && end.X > limitRight)
                             {
                                 HandleRail_CaseBottomRight(rail, maxAnchorCountToEdgeX, maxAnchorCountToEdgeY, DiagonalAngleMin, DiagonalAngleMax,
@@ -366,7 +366,7 @@ namespace RalroTia.Arrangement
             // A capped rail is turned into a further rail that carries its anchor limit.
             toConstructivRails.ForEach((rail) =>
             {
-                ((PositionAndDirection)rail.Item1).IsTypeOf = EPositionAndDirection.FurtherRails_PositionAndDirection;
+                ((PositionAndDirection)rail.Item1).IsTypeOf = EPositionAndDirection.ConstructiveRail;
                 ((PositionAndDirection)rail.Item1).maxAnchorCount = rail.Item2;
             });
         }

@@ -30,7 +30,7 @@ namespace RalroTia.Arrangement
             if (m_model == null)
                 return null;
 
-            if (m_model.EdgeType != EColumnLocation.reentrantcorner)
+            if (m_model.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
 
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive &&
@@ -149,7 +149,7 @@ namespace RalroTia.Arrangement
             // This separator at the column corner that faces the re-entrant corner, pointing at
             // 135°, splits the list into the runs on the two sides of the corner.
             var centerProperty = new PositionAndDirection(new Vector2D(-a, b), 135);
-            centerProperty.IsTypeOf = EPositionAndDirection.separator;
+            centerProperty.IsTypeOf = EPositionAndDirection.GapPoint;
 
             properties.Add(centerProperty);
 
@@ -372,16 +372,16 @@ namespace RalroTia.Arrangement
             // Die Sonderfälle die hier auftauchen können beziehen sich ausschließlich auf die linke obere Ecke. 
             // Andere (z.b. recht untere) Ecken werden ignoriert. Dadurch können andere Fälle übersehen werden.
             // Diese wurden im alten Code auch ignoriert.
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X < -m.x / 2 + 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             // This separator sits 10 above the topmost rail on the left side, so sorting puts it
             // between the left and the top runs.
             list.Add(new PositionAndDirection(new Vector2D(positionAndDirection.Position.X,
-                    positionAndDirection.Position.Y + 10), 180) { IsTypeOf = EPositionAndDirection.separator });
+                    positionAndDirection.Position.Y + 10), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
 
             // Zusätzliche Sekundärstäbe auf m_lxs einfügen      
             // Fall 4 wie oben beschrieben nur in der linken oberen Ecke korrekt einordbar
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y > m.y / 2 - 1).OrderBy(n => n.Position.X).FirstOrDefault();
             // This is the free length from the leftmost top rail to the end of the run. The end is
             // sr0 past the column, but no closer than 0.75·dm to the edge.
@@ -418,16 +418,16 @@ namespace RalroTia.Arrangement
                         if ((positionXValues.X <= 0 + epsilon && positionXValues.X <= (-TX1 + x0 + epsilon)) ||
                             (positionXValues.X >= 0 - epsilon && positionXValues.X >= (TX1 - x0 - epsilon)))
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.center });
+                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
                     {
-                        list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.center });
+                        list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                 }
             }
@@ -456,16 +456,16 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                     n.Position.X < -m.x / 2 + 1 && n.Position.Y < m.y / 2 - 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
-            var foundStrutNext = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var foundStrutNext = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                     n.Position.X <= -m.x / 2 + 1 && n.Position.Y > m.y / 2 - 1).OrderBy(n => n.Position.X).FirstOrDefault();
 
             // The run up the left side ends at the smaller of sr0 past the column and 0.75·dm
@@ -485,11 +485,11 @@ namespace RalroTia.Arrangement
                     // on the bound stays center unless a center rail already sits in the top row
                     // left of the column.
                     var epd = positionXValues.Y <= (m.ColumnBounds.Y + m.ColumnBounds.Height) ?
-                        EPositionAndDirection.center : EPositionAndDirection.secondary;
+                        EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
 
                     if (Math.Abs(positionXValues.Y - (m.ColumnBounds.Y + m.ColumnBounds.Height)) < 0.001)
                     {
-                        epd = foundStrutNext != null ? EPositionAndDirection.secondary : EPositionAndDirection.center;
+                        epd = foundStrutNext != null ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                     }
 
                     if (yq)
@@ -501,7 +501,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -522,18 +522,18 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailX_SecondaryRailY(IColumnRectangleModel m,
                 List<IPositionAndDirection> list)
         {
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y > m.y / 2 - 1).OrderBy(n => n.Position.X).FirstOrDefault();
             // This separator sits 10 left of the leftmost top rail, so sorting splits the two runs
             // there.
             list.Add(new PositionAndDirection(new Vector2D(positionAndDirection.Position.X - 10, positionAndDirection.Position.Y), 90)
             {
-                IsTypeOf = EPositionAndDirection.separator
+                IsTypeOf = EPositionAndDirection.GapPoint
             });
 
             // Zusätzliche Sekundärstäbe auf m_lxs einfügen      
             // Fall 4 wie oben beschrieben nur in der linken oberen Ecke korrekt einordbar
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X < -m.x / 2 + 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             var part01 = Math.Min(m.y / 2 + m_sr0, m.y / 2 + m.EdgeX.r - 0.75 * m.dm) - positionAndDirection.Position.Y;
 
@@ -563,16 +563,16 @@ namespace RalroTia.Arrangement
                         if ((positionXValues.Y <= 0 + epsilon && positionXValues.Y <= (-TY1 + y0 + epsilon)) ||
                             (positionXValues.Y >= 0 - epsilon && positionXValues.Y >= (TY1 - y0 - epsilon)))
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.center });
+                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
                     {
-                        list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.center });
+                        list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                 }
             }
@@ -599,16 +599,16 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y > m.y / 2 - 1 && n.Position.X > -m.x / 2 + 1).OrderBy(n => n.Position.X).FirstOrDefault();
-            var foundStrutNext = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var foundStrutNext = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y >= m.y / 2 - 1 && n.Position.X < -m.x / 2 + 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
 
             // The leftmost top rail has a negative X, so adding it gives the remaining length to
@@ -627,10 +627,10 @@ namespace RalroTia.Arrangement
                     // Rails left of the column bounds are secondary. The tie rule on the bound
                     // mirrors the one in the Y-main method.
                     var epd = m.ColumnBounds.X <= positionXValues.X ?
-                        EPositionAndDirection.center : EPositionAndDirection.secondary;
+                        EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
                     if (Math.Abs(m.ColumnBounds.X - positionXValues.X) < 0.001)
                     {
-                        epd = foundStrutNext != null ? EPositionAndDirection.secondary : EPositionAndDirection.center;
+                        epd = foundStrutNext != null ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                     }
 
                     if (xq)
@@ -642,7 +642,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -662,7 +662,7 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailAndSecondaryRail_OnCorner_LeftBottom_Case3(IColumnRectangleModel m,
                     List<IPositionAndDirection> list)
         {
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y < -m.y / 2 + 1).OrderBy(n => n.Position.X).FirstOrDefault();
             var part01 = positionAndDirection.Position.X - (-m.x / 2 - m_sr0);
 
@@ -722,14 +722,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y > m.y / 2 - 1).OrderBy(n => n.Position.X).FirstOrDefault();
             part01 = positionAndDirection.Position.X - Math.Max(-m.x / 2 - m_sr0, -m.x / 2 - m.EdgeY.r + 0.75 * m.dm);
             if (part01 > 0.75 * m.dm)
@@ -750,7 +750,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -802,7 +802,7 @@ namespace RalroTia.Arrangement
             // group in the sorted order.
             var epd = new PositionAndDirection(new Vector2D(-TX1, -TY1), 225)
             {
-                IsTypeOf = EPositionAndDirection.separator
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
 
             list.Add(epd);
@@ -816,7 +816,7 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailAndSecondaryRail_OnCorner_RightTop_Case3(IColumnRectangleModel m,
                 List<IPositionAndDirection> list)
         {
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X > m.x / 2 - 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             var part01 = m.y / 2 + m_sr0 - positionAndDirection.Position.Y;
 
@@ -874,14 +874,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X < -m.x / 2 + 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             part01 = Math.Min(m.y / 2 + m_sr0, m.y / 2 + m.EdgeX.r - 0.75 * m.dm) - positionAndDirection.Position.Y;
             if (part01 > 0.75 * m.dm)
@@ -902,7 +902,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -949,7 +949,7 @@ namespace RalroTia.Arrangement
 
             var epd = new PositionAndDirection(new Vector2D(TX1, TY1), 45)
             {
-                IsTypeOf = EPositionAndDirection.separator
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
 
             list.Add(epd);
@@ -963,7 +963,7 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailAndSecondaryRail_OnCorner_LeftBottom_Case4(IColumnRectangleModel m,
                     List<IPositionAndDirection> list)
         {
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y < -m.y / 2 + 1).OrderBy(n => n.Position.X).FirstOrDefault();
             var part01 = positionAndDirection.Position.X - (-m.x / 2 - m_sr0);
 
@@ -994,7 +994,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
@@ -1017,14 +1017,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.Y > m.y / 2 - 1).OrderBy(n => n.Position.X).FirstOrDefault();
             part01 = positionAndDirection.Position.X - Math.Max(-m.x / 2 - m_sr0, -m.x / 2 - m.EdgeY.r + 0.75 * m.dm);
             if (part01 > 0.75 * m.dm)
@@ -1045,7 +1045,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 90) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -1064,7 +1064,7 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailAndSecondaryRail_OnCorner_RightTop_Case4(IColumnRectangleModel m,
                 List<IPositionAndDirection> list)
         {
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X > m.x / 2 - 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             var part01 = m.y / 2 + m_sr0 - positionAndDirection.Position.Y;
 
@@ -1094,7 +1094,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
@@ -1117,14 +1117,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(positionXValues, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.secondary,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 1
                         });
                     }
                 }
             }
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 n.Position.X < -m.x / 2 + 1).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             part01 = Math.Min(m.y / 2 + m_sr0, m.y / 2 + m.EdgeX.r - 0.75 * m.dm) - positionAndDirection.Position.Y;
 
@@ -1146,7 +1146,7 @@ namespace RalroTia.Arrangement
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            list.Add(new PositionAndDirection(positionXValues, 180) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                     else
@@ -1237,8 +1237,8 @@ namespace RalroTia.Arrangement
                     }
                     // These separators mark both ends of the middle band on the top face, so
                     // sorting keeps the halves apart.
-                    properties.Add(new PositionAndDirection(new Vector2D(dxa / 2, y), 90) { IsTypeOf = EPositionAndDirection.separator });
-                    properties.Add(new PositionAndDirection(new Vector2D(-dxa / 2, y), 90) { IsTypeOf = EPositionAndDirection.separator });
+                    properties.Add(new PositionAndDirection(new Vector2D(dxa / 2, y), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    properties.Add(new PositionAndDirection(new Vector2D(-dxa / 2, y), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
                 }
                 else
                 {
@@ -1269,11 +1269,11 @@ namespace RalroTia.Arrangement
 
                         if (i == 0)
                         {
-                            properties.Add(new PositionAndDirection(new Vector2D(elmPos.X, elmPos.Y + 10), 180) { IsTypeOf = EPositionAndDirection.separator });
+                            properties.Add(new PositionAndDirection(new Vector2D(elmPos.X, elmPos.Y + 10), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
                         }
                     }
-                    properties.Add(new PositionAndDirection(new Vector2D(-x, dya / 2), 180) { IsTypeOf = EPositionAndDirection.separator });
-                    properties.Add(new PositionAndDirection(new Vector2D(-x, -dya / 2), 180) { IsTypeOf = EPositionAndDirection.separator });
+                    properties.Add(new PositionAndDirection(new Vector2D(-x, dya / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    properties.Add(new PositionAndDirection(new Vector2D(-x, -dya / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
                     // Left-side rails more than 50 beyond the x edge are dropped.
                     var error = m.y / 2 + m.EdgeX.r - 50;
                     positionAndDirection = new Vector2D(-m.x / 2, -m.y / 2 + m_c34_BottomLeft);
@@ -1322,15 +1322,15 @@ namespace RalroTia.Arrangement
                         if (elmPos.X <= 0 + epsilon && elmPos.X <= (-x + x0 + epsilon) ||
                            elmPos.X >= 0 - epsilon && elmPos.X >= (x - x0 - epsilon))
                         {
-                            properties.Add(new PositionAndDirection(elmPos, 270) { IsTypeOf = EPositionAndDirection.center });
+                            properties.Add(new PositionAndDirection(elmPos, 270) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            properties.Add(new PositionAndDirection(elmPos, 270) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            properties.Add(new PositionAndDirection(elmPos, 270) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
-                    properties.Add(new PositionAndDirection(new Vector2D(-dxa / 2, -y), 270) { IsTypeOf = EPositionAndDirection.separator });
-                    properties.Add(new PositionAndDirection(new Vector2D(dxa / 2, -y), 270) { IsTypeOf = EPositionAndDirection.separator });
+                    properties.Add(new PositionAndDirection(new Vector2D(-dxa / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    properties.Add(new PositionAndDirection(new Vector2D(dxa / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
                 }
                 else if (leftBottom && rightBottom)
                 {
@@ -1389,15 +1389,15 @@ namespace RalroTia.Arrangement
                         if (elmPos.Y <= 0 + epsilon && elmPos.Y <= (-y + y0 + epsilon) ||
                             elmPos.Y >= 0 - epsilon && elmPos.Y >= (y - y0 - epsilon))
                         {
-                            properties.Add(new PositionAndDirection(elmPos, 0) { IsTypeOf = EPositionAndDirection.center });
+                            properties.Add(new PositionAndDirection(elmPos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                         }
                         else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            properties.Add(new PositionAndDirection(elmPos, 0) { IsTypeOf = EPositionAndDirection.transferstrut });
+                            properties.Add(new PositionAndDirection(elmPos, 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
-                    properties.Add(new PositionAndDirection(new Vector2D(x, -dya / 2), 0) { IsTypeOf = EPositionAndDirection.separator });
-                    properties.Add(new PositionAndDirection(new Vector2D(x, dya / 2), 0) { IsTypeOf = EPositionAndDirection.separator });
+                    properties.Add(new PositionAndDirection(new Vector2D(x, -dya / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    properties.Add(new PositionAndDirection(new Vector2D(x, dya / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
                 }
                 else if (rightBottom && rightTop)
                 {
@@ -1457,7 +1457,7 @@ namespace RalroTia.Arrangement
             if (AnzX > 1)
                 return;
 
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center && n.Position.Y > m.y / 2 - 1)
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.Y > m.y / 2 - 1)
                                             .OrderBy(n => n.Position.X).FirstOrDefault();
 
             if (positionAndDirection == null)
@@ -1469,13 +1469,13 @@ namespace RalroTia.Arrangement
 
             list.Remove(positionAndDirection);
 
-            var rails = list.Where(n => n.IsTypeOf == EPositionAndDirection.secondary && n.Position.Y > m.y / 2 - 1 &&
+            var rails = list.Where(n => n.IsTypeOf == EPositionAndDirection.SecondaryRail && n.Position.Y > m.y / 2 - 1 &&
                 n.Position.X < m.x / 2 - 1).ToList();
             rails.ForEach(n => list.Remove(n));
 
             // This picks the diagonal center rail with the largest angle below 90°, the one
             // nearest the top face.
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail &&
                 ((Vector2D)n.Direction).Angle > 0 && ((Vector2D)n.Direction).Angle < 90).OrderByDescending(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
             // Punkt auf EdgeX(neuer Außenstab) berechnen        
             var secondaryPositionOuter = positionAndDirection.Position + (Vector2D)positionAndDirection.Direction * m.sr0_Factor * m.dm;
@@ -1490,7 +1490,7 @@ namespace RalroTia.Arrangement
             {
                 list.Add(new PositionAndDirection(neueElementPosOben, 90)
                 {
-                    IsTypeOf = EPositionAndDirection.secondary,
+                    IsTypeOf = EPositionAndDirection.SecondaryRail,
                     SubCategory = 1
                 });
             }
@@ -1507,7 +1507,7 @@ namespace RalroTia.Arrangement
 
             if (AnzY > 1)
                 return;
-            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center && n.Position.X < -m.x / 2 + 1)
+            var positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < -m.x / 2 + 1)
                 .OrderByDescending(n => n.Position.Y).FirstOrDefault();
 
             if (positionAndDirection == null)
@@ -1518,11 +1518,11 @@ namespace RalroTia.Arrangement
 
             list.Remove(positionAndDirection);
 
-            var rails = list.Where(n => n.IsTypeOf == EPositionAndDirection.secondary && n.Position.X < -m.x / 2 + 1 &&
+            var rails = list.Where(n => n.IsTypeOf == EPositionAndDirection.SecondaryRail && n.Position.X < -m.x / 2 + 1 &&
                 n.Position.Y > -m.y / 2 + 1).ToList();
             rails.ForEach(n => list.Remove(n));
 
-            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.center && ((Vector2D)n.Direction).Angle > 180 &&
+            positionAndDirection = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && ((Vector2D)n.Direction).Angle > 180 &&
                 ((Vector2D)n.Direction).Angle < 270).OrderBy(n => ((Vector2D)n.Direction).Angle).FirstOrDefault();
             // Punkt auf EdgeX(neuer Außenstab) berechnen        
             var secondaryPositionOuter = positionAndDirection.Position + (Vector2D)positionAndDirection.Direction * m.sr0_Factor * m.dm;
@@ -1537,7 +1537,7 @@ namespace RalroTia.Arrangement
             {
                 list.Add(new PositionAndDirection(neueElementPosOben, 180)
                 {
-                    IsTypeOf = EPositionAndDirection.secondary,
+                    IsTypeOf = EPositionAndDirection.SecondaryRail,
                     SubCategory = 1
                 });
             }

@@ -31,7 +31,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(xc, xy);
@@ -41,7 +41,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(-xc, xy);
@@ -51,7 +51,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(-xc, -xy);
@@ -61,7 +61,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             // Null means the line section meets no edge of the rectangle.
             return null;

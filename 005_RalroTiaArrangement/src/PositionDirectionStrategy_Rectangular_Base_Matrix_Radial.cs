@@ -237,23 +237,23 @@ namespace RalroTia.Arrangement
             // on that face is set. With x = 400 and x1 = 300 the points sit at X = ±50.
             if (haveX && (rightTop || leftTop))
             {
-                list.Add(new PositionAndDirection(new Vector2D(x / 2, py), 90) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
-                list.Add(new PositionAndDirection(new Vector2D(-x / 2, py), 90) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x / 2, py), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-x / 2, py), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (haveY && (leftTop || leftBottom))
             {
-                list.Add(new PositionAndDirection(new Vector2D(-px, y / 2), 180) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
-                list.Add(new PositionAndDirection(new Vector2D(-px, -y / 2), 180) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-px, y / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-px, -y / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (haveX && (leftBottom || rightBottom))
             {
-                list.Add(new PositionAndDirection(new Vector2D(-x / 2, -py), 270) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
-                list.Add(new PositionAndDirection(new Vector2D(x / 2, -py), 270) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
+                list.Add(new PositionAndDirection(new Vector2D(-x / 2, -py), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x / 2, -py), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (haveY && (rightBottom || rightTop))
             {
-                list.Add(new PositionAndDirection(new Vector2D(px, -y / 2), 0) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
-                list.Add(new PositionAndDirection(new Vector2D(px, y / 2), 0) { IsTypeOf = EPositionAndDirection.GrapOrGassetPoint });
+                list.Add(new PositionAndDirection(new Vector2D(px, -y / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(px, y / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (withGrapPointsForOpenings)

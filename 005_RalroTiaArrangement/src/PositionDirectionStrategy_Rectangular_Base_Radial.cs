@@ -130,21 +130,21 @@ namespace RalroTia.Arrangement
                         || (actual_right.X >= 0.0d - precisionValue && actual_right.X >= localx - local_x1 - precisionValue))
                         {
                             var posandirction = new PositionAndDirection(actual_right, 90);
-                            posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                            posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                             vector_Rm.Add(posandirction);
                         }
                         else
                             if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             var posandirction = new PositionAndDirection(actual_right, 90);
-                            posandirction.IsTypeOf = EPositionAndDirection.ConstructRail;
+                            posandirction.IsTypeOf = EPositionAndDirection.ConstructiveRail;
                             vector_Rm.Add(posandirction);
                         }
                     }
                     else
                     {
                         var posandirction = new PositionAndDirection(actual_right, 90);
-                        posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                        posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                         vector_Rm.Add(posandirction);
                     }
                 }
@@ -175,21 +175,21 @@ namespace RalroTia.Arrangement
                         || (actual_left.Y >= 0.0d - precisionValue && actual_left.Y >= localy - local_y1 - precisionValue))
                         {
                             var posandirction = new PositionAndDirection(actual_left, 180);
-                            posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                            posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                             vector_Rm.Add(posandirction);
                         }
                         else
                             if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             var posandirction = new PositionAndDirection(actual_left, 180);
-                            posandirction.IsTypeOf = EPositionAndDirection.ConstructRail;
+                            posandirction.IsTypeOf = EPositionAndDirection.ConstructiveRail;
                             vector_Rm.Add(posandirction);
                         }
                     }
                     else
                     {
                         var posandirction = new PositionAndDirection(actual_left, 180);
-                        posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                        posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                         vector_Rm.Add(posandirction);
                     }
                 }
@@ -220,21 +220,21 @@ namespace RalroTia.Arrangement
                         || (actual_bottom.X >= 0.0d - precisionValue && actual_bottom.X >= localx - local_x1 - precisionValue))
                         {
                             var posandirction = new PositionAndDirection(actual_bottom, 270);
-                            posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                            posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                             vector_Rm.Add(posandirction);
                         }
                         else
                             if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             var posandirction = new PositionAndDirection(actual_bottom, 270);
-                            posandirction.IsTypeOf = EPositionAndDirection.ConstructRail;
+                            posandirction.IsTypeOf = EPositionAndDirection.ConstructiveRail;
                             vector_Rm.Add(posandirction);
                         }
                     }
                     else
                     {
                         var posandirction = new PositionAndDirection(actual_bottom, 270);
-                        posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                        posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                         vector_Rm.Add(posandirction);
                     }
                 }
@@ -263,21 +263,21 @@ namespace RalroTia.Arrangement
                         || (actual_left.Y >= 0.0d - precisionValue && actual_left.Y >= localy - local_y1 - precisionValue))
                         {
                             var posandirction = new PositionAndDirection(actual_left, 0);
-                            posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                            posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                             vector_Rm.Add(posandirction);
                         }
                         else
                             if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
                             var posandirction = new PositionAndDirection(actual_left, 0);
-                            posandirction.IsTypeOf = EPositionAndDirection.ConstructRail;
+                            posandirction.IsTypeOf = EPositionAndDirection.ConstructiveRail;
                             vector_Rm.Add(posandirction);
                         }
                     }
                     else
                     {
                         var posandirction = new PositionAndDirection(actual_left, 0);
-                        posandirction.IsTypeOf = EPositionAndDirection.PrimaryBar;
+                        posandirction.IsTypeOf = EPositionAndDirection.MainRail;
                         vector_Rm.Add(posandirction);
                     }
                 }
@@ -315,30 +315,30 @@ namespace RalroTia.Arrangement
             if (exist_x == true && (rightTop | leftTop) == true)
             {
                 list.Add(new PositionAndDirection(new Vector2D(spacing_x / 2, localy), 90)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
                 list.Add(new PositionAndDirection(new Vector2D(-spacing_x / 2, localy), 90)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (exist_y == true && (leftTop | leftBottom) == true)
             {
                 list.Add(new PositionAndDirection(new Vector2D(-localx, spacing_y / 2), 180)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
                 list.Add(new PositionAndDirection(new Vector2D(-localx, -spacing_y / 2), 180)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (exist_x == true && (leftBottom | rightBottom) == true)
             {
                 list.Add(new PositionAndDirection(new Vector2D(-spacing_x / 2, -localy), 270)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
                 list.Add(new PositionAndDirection(new Vector2D(spacing_x / 2, -localy), 270)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (exist_y == true && (rightBottom | rightTop) == true)
             {
                 list.Add(new PositionAndDirection(new Vector2D(localx, -spacing_y / 2), 0)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
                 list.Add(new PositionAndDirection(new Vector2D(localx, spacing_y / 2), 0)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint });
+                { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (m_model.Openings.Count > 0)
@@ -393,7 +393,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(resultVector,
                     ((Vector2D)tldLine.DirectionVector).Angle)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             temp1 = new Vector2D(localx, localy);
@@ -403,7 +403,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(resultVector,
                     ((Vector2D)tldLine.DirectionVector).Angle)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             temp1 = new Vector2D(-localx, localy);
@@ -413,7 +413,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(resultVector,
                     ((Vector2D)tldLine.DirectionVector).Angle)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             temp1 = new Vector2D(-localx, -localy);
@@ -423,7 +423,7 @@ namespace RalroTia.Arrangement
             {
                 return new PositionAndDirection(resultVector,
                     ((Vector2D)tldLine.DirectionVector).Angle)
-                { IsTypeOf = EPositionAndDirection.ConsultationPoint };
+                { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             return null;
         }
@@ -499,7 +499,7 @@ namespace RalroTia.Arrangement
                     per = new Vector2D(local_c4 * para, 0);
                     per.Rotate(temp);
                     per += pointStart;
-                    conerElementList.Add(new PositionAndDirection(per, temp) { IsTypeOf = temp % m_angle < 0.01 ? EPositionAndDirection.PrimaryBar : EPositionAndDirection.SecondaryBranch });
+                    conerElementList.Add(new PositionAndDirection(per, temp) { IsTypeOf = temp % m_angle < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
                 }
                 else
                 {
@@ -555,7 +555,7 @@ namespace RalroTia.Arrangement
                     per = v1 + vs;
                     var cc = per.Angle;
                     per += pointStart;
-                    conerElementList.Add(new PositionAndDirection(per, temp) { IsTypeOf = temp % m_angle < 0.01 ? EPositionAndDirection.PrimaryBar : EPositionAndDirection.SecondaryBranch });
+                    conerElementList.Add(new PositionAndDirection(per, temp) { IsTypeOf = temp % m_angle < 0.01 ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
 
                 }
             }

@@ -105,7 +105,7 @@ namespace RalroTia.Arrangement
 
                     // Rails whose angle is a multiple of the main angle are tagged orthogonal, the
                     // rest non-orthogonal.
-                    resultList.Add(new PositionAndDirection(end, angle) { IsTypeOf = ((angle % m_angle) < 0.01) ? EPositionAndDirection.Orthogonal : EPositionAndDirection.NonOrthogonal });
+                    resultList.Add(new PositionAndDirection(end, angle) { IsTypeOf = ((angle % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail });
 
                 }
             }
@@ -130,8 +130,8 @@ namespace RalroTia.Arrangement
 
                     // Intersection points sit on the outer edge at half of x-x1 either side of the
                     // centre line.
-                    resultList.Add(new PositionAndDirection(new Vector2D(dX / 2, yA), 90) { IsTypeOf = EPositionAndDirection.Intersection });
-                    resultList.Add(new PositionAndDirection(new Vector2D(-dX / 2, yA), 90) { IsTypeOf = EPositionAndDirection.Intersection });
+                    resultList.Add(new PositionAndDirection(new Vector2D(dX / 2, yA), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    resultList.Add(new PositionAndDirection(new Vector2D(-dX / 2, yA), 90) { IsTypeOf = EPositionAndDirection.GapPoint });
 
                     // Restarts from the top-left corner so the second half mirrors the first.
                     start = new Vector2D(-columnModel.x / 2 + m_c4, columnModel.y / 2 - m_c3);
@@ -182,7 +182,7 @@ namespace RalroTia.Arrangement
                     end.Rotate(angle);
                     end += start;
 
-                    resultList.Add(new PositionAndDirection(end, 90 + angle) { IsTypeOf = ((((90 + angle) % m_angle) < 0.01) ? EPositionAndDirection.Orthogonal : EPositionAndDirection.NonOrthogonal) });
+                    resultList.Add(new PositionAndDirection(end, 90 + angle) { IsTypeOf = ((((90 + angle) % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail) });
                 }
             }
 
@@ -202,8 +202,8 @@ namespace RalroTia.Arrangement
                         resultList.Add(new PositionAndDirection(end, 180));
                     }
 
-                    resultList.Add(new PositionAndDirection(new Vector2D(-xA, dY / 2), 180) { IsTypeOf = EPositionAndDirection.Intersection });
-                    resultList.Add(new PositionAndDirection(new Vector2D(-xA, -dY / 2), 180) { IsTypeOf = EPositionAndDirection.Intersection });
+                    resultList.Add(new PositionAndDirection(new Vector2D(-xA, dY / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    resultList.Add(new PositionAndDirection(new Vector2D(-xA, -dY / 2), 180) { IsTypeOf = EPositionAndDirection.GapPoint });
 
                     // The second half of the left side starts from the bottom-left corner and
                     // steps upward.
@@ -248,7 +248,7 @@ namespace RalroTia.Arrangement
                     end.Rotate(angle);
                     end += start;
 
-                    resultList.Add(new PositionAndDirection(end, 180 + angle) { IsTypeOf = ((((180 + angle) % m_angle) < 0.01) ? EPositionAndDirection.Orthogonal : EPositionAndDirection.NonOrthogonal) });
+                    resultList.Add(new PositionAndDirection(end, 180 + angle) { IsTypeOf = ((((180 + angle) % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail) });
                 }
             }
 
@@ -267,8 +267,8 @@ namespace RalroTia.Arrangement
                         resultList.Add(new PositionAndDirection(end, 270));
                     }
 
-                    resultList.Add(new PositionAndDirection(new Vector2D(-dX / 2, -yA), 270) { IsTypeOf = EPositionAndDirection.Intersection });
-                    resultList.Add(new PositionAndDirection(new Vector2D(dX / 2, -yA), 270) { IsTypeOf = EPositionAndDirection.Intersection });
+                    resultList.Add(new PositionAndDirection(new Vector2D(-dX / 2, -yA), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    resultList.Add(new PositionAndDirection(new Vector2D(dX / 2, -yA), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
 
                     start = new Vector2D(columnModel.x / 2 - m_c4, -columnModel.y / 2 + m_c3);
 
@@ -314,7 +314,7 @@ namespace RalroTia.Arrangement
                     end.Rotate(angle);
                     end += start;
 
-                    resultList.Add(new PositionAndDirection(end, 270 + angle) { IsTypeOf = ((((270 + angle) % m_angle) < 0.01) ? EPositionAndDirection.Orthogonal : EPositionAndDirection.NonOrthogonal) });
+                    resultList.Add(new PositionAndDirection(end, 270 + angle) { IsTypeOf = ((((270 + angle) % m_angle) < 0.01) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail) });
                 }
             }
 
@@ -333,8 +333,8 @@ namespace RalroTia.Arrangement
                         resultList.Add(new PositionAndDirection(end, 0));
                     }
 
-                    resultList.Add(new PositionAndDirection(new Vector2D(xA, -dY / 2), 0) { IsTypeOf = EPositionAndDirection.Intersection });
-                    resultList.Add(new PositionAndDirection(new Vector2D(xA, dY / 2), 0) { IsTypeOf = EPositionAndDirection.Intersection });
+                    resultList.Add(new PositionAndDirection(new Vector2D(xA, -dY / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                    resultList.Add(new PositionAndDirection(new Vector2D(xA, dY / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
 
                     start = new Vector2D(columnModel.x / 2 - m_c4, columnModel.y / 2 - m_c3);
 
@@ -399,7 +399,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(xc, xy);
@@ -409,7 +409,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(-xc, xy);
@@ -419,7 +419,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
 
             start = new Vector2D(-xc, -xy);
@@ -429,7 +429,7 @@ namespace RalroTia.Arrangement
 
             if (res != null)
             {
-                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.Intersection };
+                return new PositionAndDirection(res, line.DirectionVector.Angle) { IsTypeOf = EPositionAndDirection.GapPoint };
             }
             return null;
         }

@@ -27,7 +27,7 @@ namespace RalroTia.Arrangement
         {
             // Returns null when there is no model, when the column is not at an inner corner, or
             // when the two edge directions match none of the four corner cases.
-            if (m_model == null || m_model.EdgeType != EColumnLocation.InternalCorner)
+            if (m_model == null || m_model.EdgeType != EColumnLocation.WallCorner)
                 return null;
 
             if (m_model.EdgeX != null && m_model.EdgeY != null &&
@@ -113,7 +113,7 @@ namespace RalroTia.Arrangement
 
             // Arrangement point at the top-left corner of the influence square, pointing
             // diagonally outward.
-            pos = new PositionAndDirection( /*Position*/ new Vector2D(-x, y), /*Direction*/ 135) { IsTypeOf = EPositionAndDirection.Arrangementpoint };
+            pos = new PositionAndDirection( /*Position*/ new Vector2D(-x, y), /*Direction*/ 135) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(pos);
 
             for (int i = 0; i < row1; i++)
@@ -130,19 +130,19 @@ namespace RalroTia.Arrangement
                     //flat for saussages made...
                     if ((vec.X <= 0 + epsilon && vec.X <= -x + y1 + epsilon) || ((vec.X >= 0 - epsilon) && vec.X >= x - y1 - epsilon))
                     {
-                        list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.ConstructivePoint });
+                        list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.FurtherArrangementpoint });
+                            list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.ConstructivePoint });
+                    list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 270 + 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -157,19 +157,19 @@ namespace RalroTia.Arrangement
                     //flat for saussages made...
                     if ((vec.Y <= 0 + epsilon && vec.Y <= -y + x1 + epsilon) || ((vec.Y >= 0 - epsilon) && vec.Y >= y - x1 - epsilon))
                     {
-                        list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.ConstructivePoint });
+                        list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else
                     {
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                         {
-                            list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.FurtherArrangementpoint });
+                            list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                         }
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.ConstructivePoint });
+                    list.Add(new PositionAndDirection(/*Position*/ vec, /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.MainRail });
                 }
 
             }
@@ -369,26 +369,26 @@ namespace RalroTia.Arrangement
 
             if (hasFlatX && (rightTop || leftTop))
             {
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(flatX / 2.0, halfOfInfluenceY), /*Direction*/ 90) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-flatX / 2.0, halfOfInfluenceY), /*Direction*/ 90) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(flatX / 2.0, halfOfInfluenceY), /*Direction*/ 90) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-flatX / 2.0, halfOfInfluenceY), /*Direction*/ 90) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (hasFlatY && (leftTop || leftBottom))
             {
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-halfOfInfluenceX, flatY / 2.0), /*Direction*/ 180) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-halfOfInfluenceX, -flatY / 2.0), /*Direction*/ 180) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-halfOfInfluenceX, flatY / 2.0), /*Direction*/ 180) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-halfOfInfluenceX, -flatY / 2.0), /*Direction*/ 180) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (hasFlatX && (leftBottom || rightBottom))
             {
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-flatX / 2.0, -halfOfInfluenceY), /*Direction*/ 270) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(flatX / 2.0, -halfOfInfluenceY), /*Direction*/ 270) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(-flatX / 2.0, -halfOfInfluenceY), /*Direction*/ 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(flatX / 2.0, -halfOfInfluenceY), /*Direction*/ 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (hasFlatY && (rightBottom || rightTop))
             {
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(halfOfInfluenceX, -flatY / 2.0), /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
-                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(halfOfInfluenceX, flatY / 2.0), /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.Arrangementpoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(halfOfInfluenceX, -flatY / 2.0), /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(/*Position*/ new Vector2D(halfOfInfluenceX, flatY / 2.0), /*Direction*/ 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
             if (withGrapPointsForOpenings)

@@ -107,7 +107,7 @@ namespace RalroTia.Arrangement
             Vector2D pos = null;
             Com_list.Add(new PositionAndDirection(new Vector2D(-MyX, MyY), 135)
             {
-                IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                IsTypeOf = EPositionAndDirection.GapPoint
             });
 
             pos = new Vector2D(0, -m_c3);
@@ -118,11 +118,11 @@ namespace RalroTia.Arrangement
             {
                 Com_list.Add(new PositionAndDirection(new Vector2D(-dx / 2, -MyY), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 Com_list.Add(new PositionAndDirection(new Vector2D(dx / 2, -MyY), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
             // The origin is rebuilt before each block so that later steps start from the same
@@ -139,11 +139,11 @@ namespace RalroTia.Arrangement
             {
                 Com_list.Add(new PositionAndDirection(new Vector2D(MyX, -dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 Com_list.Add(new PositionAndDirection(new Vector2D(MyX, dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
 

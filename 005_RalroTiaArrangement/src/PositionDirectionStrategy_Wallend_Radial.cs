@@ -29,7 +29,7 @@ namespace RalroTia.Arrangement
         {
             // Returns null for any model that is not a wall end, so callers must handle a null
             // list as well as an empty one.
-            if (m_model == null || m_model.EdgeType != EColumnLocation.Wall_End)
+            if (m_model == null || m_model.EdgeType != EColumnLocation.WallEnd)
                 return null;
 
             // Exactly one edge must be set. If both or neither are set, or the direction matches
@@ -149,22 +149,22 @@ namespace RalroTia.Arrangement
                 if (x1IsNotZero)
                 {
                     // When the wall thickness differs from the reduced thickness, only rails
-                    // outside the central band of width diffX count as ByRule. Rails inside that
-                    // band are added only as ExtendingArea, and only when further rails are
+                    // outside the central band of width diffX count as MainRail. Rails inside that
+                    // band are added only as ConstructiveRail, and only when further rails are
                     // allowed.
                     if ((vec.X <= 0 + eps && vec.X <= radialXRangeMin - radialYRangeMin + eps)
                         || (vec.X >= 0 - eps && vec.X >= -radialXRangeMin + radialYRangeMin - eps))
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ByRule
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.ExtendingArea
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -172,7 +172,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.ByRule
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
 
@@ -225,22 +225,22 @@ namespace RalroTia.Arrangement
 
                 if (y0IsNotZero)
                 {
-                    // When the two influence lengths differ, the ByRule and ExtendingArea split
+                    // When the two influence lengths differ, the MainRail and ConstructiveRail split
                     // applies along Y. Since lengthX equals lengthY here, y0IsNotZero is false and
-                    // all side rails are ByRule.
+                    // all side rails are MainRail.
                     if ((vec.Y <= 0 + eps && vec.Y <= -radialXRangeMax + radialYRangeMax + eps)
                         || (vec.Y >= 0 - eps && vec.Y >= radialXRangeMax - radialYRangeMax - eps))
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.ByRule
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.ExtendingArea
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -248,7 +248,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.ByRule
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -269,14 +269,14 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.ByRule
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.ExtendingArea
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail
                         });
                     }
                 }
@@ -284,7 +284,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.ByRule
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -433,7 +433,7 @@ namespace RalroTia.Arrangement
             //set origin grap points at radial Y starting and ending points
             var point = new PositionAndDirection(new Vector2D(0, radialXRangeMax), 90)
             {
-                IsTypeOf = EPositionAndDirection.GrapPoint
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
             list.Add(point);
 
@@ -444,12 +444,12 @@ namespace RalroTia.Arrangement
                 //set Gramm point
                 list.Add(new PositionAndDirection(new Vector2D(-diffX / 2, -radialXRangeMax), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.GrapPoint
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
 
                 list.Add(new PositionAndDirection(new Vector2D(diffX / 2, -radialXRangeMax), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.GrapPoint
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
 

@@ -221,7 +221,7 @@ namespace RalroTia.Arrangement
             // element throws, however.
             this.Position = new Vector2D(XML.GetAttributes(xmlNode.SelectSingleNode("Position"), "x", 0.0), XML.GetAttributes(xmlNode.SelectSingleNode("Position"), "y", 0.0));
             this.Direction = new UnitVector2D(XML.GetAttributes(xmlNode.SelectSingleNode("Direction"), "x", 0.0), XML.GetAttributes(xmlNode.SelectSingleNode("Direction"), "y", 0.0));
-            IsTypeOf = XML.ParseEnum(xmlNode.SelectSingleNode("IsTypeOf"), "value", EPositionAndDirection.MailRail);
+            IsTypeOf = XML.ParseEnum(xmlNode.SelectSingleNode("IsTypeOf"), "value", EPositionAndDirection.MainRail);
             SubCategory = XML.GetAttributes(xmlNode.SelectSingleNode("SubCategory"), "value", 0);
             StartDistanceFromPosition = XML.GetAttributes(xmlNode.SelectSingleNode("StartDistanceFromPosition"), "value", 0.0);
             AnchorDiameter = XML.GetAttributes(xmlNode.SelectSingleNode("AnchorDiameter"), "value", 0.0);

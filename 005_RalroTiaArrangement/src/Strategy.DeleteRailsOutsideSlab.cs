@@ -302,19 +302,19 @@ namespace RalroTia.Arrangement
                 {
                     case 1:
                         // The grab point is never removed, even when it lies beyond the corner.
-                        if ((rail.IsTypeOf != EPositionAndDirection.IcPoint) && (railEndPoint.Y > limitTop && railEndPoint.X < limitLeft))
+                        if ((rail.IsTypeOf != EPositionAndDirection.GapPoint) && (railEndPoint.Y > limitTop && railEndPoint.X < limitLeft))
                             toDeleteRails.Add(rail);
                         break;
                     case 2:
-                        if ((rail.IsTypeOf != EPositionAndDirection.IcPoint) && (railEndPoint.Y > limitTop && railEndPoint.X > limitRight))
+                        if ((rail.IsTypeOf != EPositionAndDirection.GapPoint) && (railEndPoint.Y > limitTop && railEndPoint.X > limitRight))
                             toDeleteRails.Add(rail);
                         break;
                     case 3:
-                        if ((rail.IsTypeOf != EPositionAndDirection.IcPoint) && (railEndPoint.Y < limitBottom && railEndPoint.X < limitLeft))
+                        if ((rail.IsTypeOf != EPositionAndDirection.GapPoint) && (railEndPoint.Y < limitBottom && railEndPoint.X < limitLeft))
                             toDeleteRails.Add(rail);
                         break;
                     case 4:
-                        if ((rail.IsTypeOf != EPositionAndDirection.IcPoint) && (railEndPoint.Y < limitBottom && railEndPoint.X > limitRight))
+                        if ((rail.IsTypeOf != EPositionAndDirection.GapPoint) && (railEndPoint.Y < limitBottom && railEndPoint.X > limitRight))
                             toDeleteRails.Add(rail);
                         break;
                     default:

@@ -231,7 +231,7 @@ namespace RalroTia.Arrangement
             // the rails.
             PositionAndDirection PoIC = new PositionAndDirection(new Vector2D(x, y), 135)
             {
-                IsTypeOf = EPositionAndDirection.IcPoint
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
 
             list.Add(PoIC);

@@ -40,11 +40,11 @@ namespace RalroTia.Perimeter
                                 strategy = new PerimeterStrategy_RectangularCorner();
                                 break;
 
-                            case EColumnLocation.InternalCorner:
+                            case EColumnLocation.WallCorner:
                                 strategy = new PerimeterStrategy_InternalCorner();
                                 break;
 
-                            case EColumnLocation.Wallend:
+                            case EColumnLocation.WallEnd:
                                 strategy = new PerimeterStrategy_Wallend();
                                 break;
 
@@ -413,11 +413,11 @@ namespace RalroTia.Perimeter
                                 strategy = new PerimeterStrategy_RectangularCorner_u0();
                                 break;
 
-                            case EColumnLocation.InternalCorner:
+                            case EColumnLocation.WallCorner:
                                 strategy = new PerimeterStrategy_InternalCorner_u0();
                                 break;
 
-                            case EColumnLocation.Wallend:
+                            case EColumnLocation.WallEnd:
                                 strategy = new PerimeterStrategy_Wallend_u0();
                                 break;
 

@@ -26,7 +26,7 @@ namespace RalroTia.Perimeter
             IPerimeter perimeter;
             switch (model.ColumnType)// 柱截面形状
             {
-                case EColumnShape.Rectangle:// 矩形，宽扁柱，墙
+                case EColumnShape.Rectangular:// 矩形，宽扁柱，墙
                     switch (model.EdgeType)// 边界位置
                     {
                         case EColumnLocation.Internal:// 内部 
@@ -40,10 +40,10 @@ namespace RalroTia.Perimeter
                             strategy_Base = new PerimeterStrategy_RectangularCorner_AS3600();
                             // ? 外部柱墙转角、内部转角 AS 可以作为角部处理，但和 行为有所不同
                             break;
-                        case EColumnLocation.Internal_Corner:  // 墙角部
+                        case EColumnLocation.WallCorner:  // 墙角部
                             strategy_Base = new PerimeterStrategy_InternalCorner_AS3600();
                             break;
-                        case EColumnLocation.Wallend:
+                        case EColumnLocation.WallEnd:
                             strategy_Base = new PerimeterStrategy_Wallend_AS3600();
                             break;
                         case EColumnLocation.ReentrantCorner:// 外部墙转角位置、开口转角位置
@@ -51,7 +51,7 @@ namespace RalroTia.Perimeter
                             break;
                     }
                     break;
-                case EColumnShape.Circle:// 圆柱
+                case EColumnShape.Circular:// 圆柱
                     switch (model.EdgeType)// 边界位置
                     {
                         case EColumnLocation.Internal:// 内部 
@@ -358,7 +358,7 @@ namespace RalroTia.Perimeter
             IPerimeter perimeter;
             switch (model.ColumnType)// 柱截面形状
             {
-                case EColumnShape.Rectangle:// 矩形，宽扁柱，墙
+                case EColumnShape.Rectangular:// 矩形，宽扁柱，墙
                     switch (model.EdgeTypeForArrangement)// 边界位置
                     {
                         case EColumnLocation.Internal:// 内部 
@@ -372,10 +372,10 @@ namespace RalroTia.Perimeter
                             strategy_Angular_Base = new PerimeterStrategy_Angular_RectangularCorner();
                             // ? 外部柱墙转角、内部转角 AS 可以作为角部处理，但和 行为有所不同
                             break;
-                        case EColumnLocation.Internal_Corner:// 墙角部
+                        case EColumnLocation.WallCorner:// 墙角部
                             strategy_Angular_Base = new PerimeterStrategy_Angular_Wallcorner();
                             break;
-                        case EColumnLocation.Wallend:
+                        case EColumnLocation.WallEnd:
                             strategy_Angular_Base = new PerimeterStrategy_Angular_Wallend();
                             break;
                         case EColumnLocation.ReentrantCorner:// 外部墙转角位置、开口转角位置
@@ -383,7 +383,7 @@ namespace RalroTia.Perimeter
                             break;
                     }
                     break;
-                case EColumnShape.Circle:// 圆柱
+                case EColumnShape.Circular:// 圆柱
                     switch (model.EdgeTypeForArrangement)// 边界位置
                     {
                         case EColumnLocation.Internal:// 内部 

@@ -30,7 +30,7 @@ namespace RalroTia.Perimeter
             switch (model.DesignCode)
             {
 
-                case EDesignCode.EC2:
+                case EDesignCode.EC2UK:
                     return calculation_EC2.CreatePerimeter(model, ls, takeOpeningsIntoAccount);
                 case EDesignCode.AS3600:
                     return calculation_AS3600.CreatePerimeter(model, ls, takeOpeningsIntoAccount);
@@ -45,7 +45,7 @@ namespace RalroTia.Perimeter
         {
             switch (model.DesignCode)
             {
-                case EDesignCode.EC2:
+                case EDesignCode.EC2UK:
                     return calculation_EC2.CreatePerimeter_Angular(model, ls, positionAndDirection);
                 case EDesignCode.AS3600:
                     return calculation_AS3600.CreatePerimeter_Angular(model, ls, positionAndDirection);
@@ -84,7 +84,7 @@ namespace RalroTia.Perimeter
         {
             switch (model.DesignCode)
             {
-                case EDesignCode.EC2:
+                case EDesignCode.EC2UK:
                     return null;
                 case EDesignCode.AS3600:
                     return calculation_AS3600.Create_MinPerimeterFromArrangement_Angular(model, ls, arrangement, anchorRow, true);

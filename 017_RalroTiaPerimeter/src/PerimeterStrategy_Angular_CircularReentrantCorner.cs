@@ -24,7 +24,7 @@ namespace RalroTia.Perimeter
             // Only circular columns at an RE_xm_ym corner are handled. Any other model yields
             // null.
             if (pModel == null ||
-                pModel.EdgeType != EColumnLocation.RE_xm_ym)
+                pModel.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
 
             // This is stored before dispatching because CreatePerimeterWithLocation reads m_model,
@@ -72,7 +72,7 @@ namespace RalroTia.Perimeter
                 return null;
 
             // 1-1) 벤딩 구간부터 선정
-            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Bending).ToList();
+            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             IPositionAndDirection startPosDir = null;
 
             switch (startLocation)
@@ -276,7 +276,7 @@ namespace RalroTia.Perimeter
         {
             IColumnCircleModel pModel = model as IColumnCircleModel;
             // 1-1) 벤딩 구간부터 선정
-            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Bending && n.SubCategory == 0).ToList();
+            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.SubCategory == 0).ToList();
             double Cx = pModel.Radius;
             double Cy = pModel.Radius;
             // Ex and Ey are twice the radius. They bound the search window and enter the threshold

@@ -21,7 +21,7 @@ namespace RalroTia.Perimeter
                 return null;
             }
             var rectModel = model as IColumnRectangleModel;
-            if (rectModel.EdgeType != EColumnLocation.Edge)
+            if (rectModel.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }

@@ -7,7 +7,7 @@ namespace RalroTia.Perimeter
     using System.Linq;
 
     /// <remarks>
-    /// Umfahrung von <see cref="EColumnLocation.Interior"/>.
+    /// Umfahrung von <see cref="EColumnLocation.Internal"/>.
     /// </remarks>
     internal class PerimeterStrategy_Angular_RectangularInternal : PerimeterStrategy_Angular_Rectangular_Base
     {
@@ -30,7 +30,7 @@ namespace RalroTia.Perimeter
             var trimX = Math.Abs(cModel.x - cModel.x1) >= 0.0001;
             var trimY = Math.Abs(cModel.y - cModel.y1) >= 0.0001;
             var positionAndDirections = positionAndDirection.Where(n
-                => n.IsTypeOf == EPositionAndDirection.Rail).ToList();
+                => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
 
             // Anfangs Wert holen, damit letzter einen Anhaltspunkt hat
             var orientation = (Vector2D)positionAndDirections[0].Direction * ls;

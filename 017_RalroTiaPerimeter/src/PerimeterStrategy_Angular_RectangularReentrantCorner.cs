@@ -246,7 +246,7 @@ namespace RalroTia.Perimeter
 
             // Only vertex rails are kept, and their list order gives the order around the column.
             // The modulo indexing below treats that order as a ring.
-            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Vertex).ToList();
+            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             var first = GetFirstRail(model, rails, startLocation);
             if (first is null) return null;
 
@@ -427,7 +427,7 @@ namespace RalroTia.Perimeter
             EPerimeterLocation startLocation, EPerimeterLocation endLocation)
         {
             IColumnRectangleModel rectangle = model as IColumnRectangleModel;
-            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Vertex && n.SubCategory == 0).ToList();
+            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.SubCategory == 0).ToList();
 
             var a = rectangle.x / 2;
             var b = rectangle.y / 2;

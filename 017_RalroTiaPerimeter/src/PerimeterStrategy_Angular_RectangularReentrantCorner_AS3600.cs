@@ -80,7 +80,7 @@ namespace RalroTia.Perimeter
         /// </summary>
         protected List<IPositionAndDirection> MainRailsWithoutRailsToEdge(IList<IPositionAndDirection> positionAndDirection)
         {
-            return positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainReinforcementPositionAndDirection
+            return positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail
                  && n.IsBetweenEdgeAndColumn == false).ToList();
         }
 

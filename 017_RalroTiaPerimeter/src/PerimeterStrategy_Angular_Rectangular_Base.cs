@@ -30,7 +30,7 @@ namespace RalroTia.Perimeter
 
             // Only vertex entries are walked, and indices below wrap around this filtered list,
             // not the full input.
-            var ppd = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Vertex).ToList();
+            var ppd = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
 
             IPositionAndDirection startPpd = null;
             switch (startLocation)

@@ -26,7 +26,7 @@ namespace RalroTia.Perimeter
             if (inModel == null)
                 return null;
 
-            if (inModel.EdgeType != EColumnLocation.InternalCorner)
+            if (inModel.EdgeType != EColumnLocation.WallCorner)
                 return null;
 
             //从上至下（从左到右）
@@ -85,7 +85,7 @@ namespace RalroTia.Perimeter
             // Only nodes marked as perimeter nodes take part; the walk below indexes into this
             // filtered list, not the input list.
             List<IPositionAndDirection> c = positionAndDirection.Where(n =>
-            n.IsTypeOf == EPositionAndDirection.Perimeter).ToList();//确定边缘节点
+            n.IsTypeOf == EPositionAndDirection.MainRail).ToList();//确定边缘节点
 
             // Tolerance in model units for deciding that a node lies on the side of the influence
             // square, so nodes slightly inside the edge still qualify.

@@ -7,7 +7,7 @@ namespace RalroTia.Perimeter
     using System.Linq;
 
     /// <remarks>
-    /// Umfahrung von <see cref="EColumnLocation.Bladeend"/>.
+    /// Umfahrung von <see cref="EColumnLocation.WallEnd"/>.
     /// </remarks>
     internal class PerimeterStrategy_Angular_Wallend : PerimeterStrategy_Angular_Base
     {
@@ -23,7 +23,7 @@ namespace RalroTia.Perimeter
         {
             // Only wall ends are handled here; any other location type returns null so another
             // strategy can take it.
-            if (model == null || model.EdgeType != EColumnLocation.Bladeend)
+            if (model == null || model.EdgeType != EColumnLocation.WallEnd)
                 return null;
             if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
@@ -60,7 +60,7 @@ namespace RalroTia.Perimeter
             // and is caught by the null start rail below.
             if (positionAndDirection.Count == 0)
                 return null;
-            var positionAndDirections = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Rail).ToList();
+            var positionAndDirections = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             // Größen bestimmen
             double eps = 10.00;
             double lwX = wModel.Wallthickness / 2;

@@ -24,7 +24,7 @@ namespace RalroTia.Perimeter
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
             var columnModel = model as IColumnCircleModel;
-            if (columnModel == null || columnModel.EdgeType != EColumnLocation.conner)
+            if (columnModel == null || columnModel.EdgeType != EColumnLocation.Corner)
                 return null;
 
             if (columnModel.EdgeX != null && columnModel.EdgeY != null && columnModel.EdgeX.Direction == EMathDirection.Positive && columnModel.EdgeY.Direction == EMathDirection.Negative)

@@ -21,7 +21,7 @@ namespace RalroTia.Perimeter
         /// </summary>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
-            if (!(model is IColumnCircleModel cModel) || cModel.EdgeType != EColumnLocation.RotationalEdge)
+            if (!(model is IColumnCircleModel cModel) || cModel.EdgeType != EColumnLocation.Edge)
                 return null;
 
             if (cModel.EdgeX != null && cModel.EdgeY == null && cModel.EdgeX.Direction == EMathDirection.Positive)

@@ -22,7 +22,7 @@ namespace RalroTia.Perimeter {
                 return null;
             }
 
-            if(m.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.InneredgeEdge) {
+            if(m.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge) {
                 return null;
             }
 

@@ -22,7 +22,7 @@ namespace RalroTia.Perimeter
                 return null;
             }
 
-            var geom = new Perimeter();
+            IPerimeter geom = new Perimeter();
             // The perimeter is a ring of radius d/2 + ls, kept as three quarters: two arcs plus
             // the lines that square off the top-left quadrant before the corner cut.
             double r = m.d / 2;

@@ -21,7 +21,7 @@ namespace RalroTia.Perimeter
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
             var m = model as IColumnInternalCornerModel;
-            if (m == null || m.EdgeType != EColumnLocation.InternalCorner)
+            if (m == null || m.EdgeType != EColumnLocation.WallCorner)
             {
                 return null;
             }

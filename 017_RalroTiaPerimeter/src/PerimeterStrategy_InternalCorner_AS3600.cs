@@ -18,7 +18,7 @@ namespace RalroTia.Perimeter
         {
             // Returns null unless the model is of type TwoEdged with both edges set and one of the
             // four direction pairs handled here.
-            if (!(model is IColumnInternalCornerModel cModel) || cModel.EdgeType != EColumnLocation.TwoEdged)
+            if (!(model is IColumnInternalCornerModel cModel) || cModel.EdgeType != EColumnLocation.WallCorner)
                 return null;
 
             if (cModel.EdgeX != null && cModel.EdgeY != null && cModel.EdgeX.Direction == EMathDirection.Positive && cModel.EdgeY.Direction == EMathDirection.Negative)

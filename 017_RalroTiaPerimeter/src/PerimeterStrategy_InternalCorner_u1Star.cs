@@ -23,7 +23,7 @@ namespace RalroTia.Perimeter
             // The Strategy resolves Internal Corner Column
             if (!(model is IColumnInternalCornerModel column_InternalCorner)) return null;
             // Checks for correct Edge Model
-            if (column_InternalCorner.EdgeType != EColumnLocation.InternalCorner) return null;
+            if (column_InternalCorner.EdgeType != EColumnLocation.WallCorner) return null;
 
             // The Strategy test the relative position of the perimeter to the column to Decide the point of symmetric
             if (column_InternalCorner.EdgeX != null

@@ -28,7 +28,7 @@ namespace RalroTia.Perimeter
             var modelNoNull = model as IColumnOvalModel;
             
             if (modelNoNull is null ||
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.EdgeU1Star)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
 
             if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeX != null &&

@@ -33,7 +33,7 @@ namespace RalroTia.Perimeter
             }
             else
             {
-                var geom = new Perimeter();
+                IPerimeter geom = new Perimeter();
                 ArcSection arc;
                 LineSection line;
                 double rx;
@@ -166,7 +166,7 @@ namespace RalroTia.Perimeter
                 return null;
             }
 
-            var geom = new Perimeter();
+            IPerimeter geom = new Perimeter();
             ArcSection arc;
             LineSection line;
             double rx;

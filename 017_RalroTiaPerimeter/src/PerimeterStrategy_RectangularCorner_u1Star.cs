@@ -23,7 +23,7 @@ namespace RalroTia.Perimeter
 
             // Returns null unless the model is of type CornerU1Star with both edges set and a
             // direction pair that matches one of the four corners.
-            if (modelNoNull is null || modelNoNull.EdgeType != EColumnLocation.CornerU1Star)
+            if (modelNoNull is null || modelNoNull.EdgeType != EColumnLocation.Corner)
                 return null;
 
             if (modelNoNull.EdgeX != null &&

@@ -34,7 +34,7 @@ namespace RalroTia.Perimeter
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
             IColumnRectangleModel rectModel = model as IColumnRectangleModel;
-            if (rectModel == null || rectModel.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.RectangularEdge)
+            if (rectModel == null || rectModel.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
 
             if (rectModel.InnerPerimeterAdditionalProperties.EdgeX != null 

@@ -35,7 +35,7 @@ namespace RalroTia.Perimeter
         {
             // Only the inner corner location is served. Every other edge type gives null.
             var obj = model as IGeometryModel;
-            if (obj == null || obj.EdgeType != EColumnLocation.IC_Corner)
+            if (obj == null || obj.EdgeType != EColumnLocation.ReentrantCorner)
             {
                 return null;
             }
@@ -117,7 +117,7 @@ namespace RalroTia.Perimeter
             var emptyHeightReCalc = System.Math.Min(obj.y + obj.EdgeX.r, 1.5 * model.dm);
 
             // For Large columns the 1.5·dm cap is dropped and only the geometric limits remain.
-            if (model.LargeAndElongatedColumns == ERalroTiaColumnType.Large)
+            if (model.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2)
             {
                 emptyWidthReCalc = System.Math.Min(obj.x + obj.EdgeY.r, 2 * obj.y);
                 emptyHeightReCalc = obj.y + obj.EdgeX.r;

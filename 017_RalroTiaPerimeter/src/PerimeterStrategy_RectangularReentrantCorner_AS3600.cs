@@ -33,7 +33,7 @@ namespace RalroTia.Perimeter
         {
             // Returns null for any location other than CornerReentrant, so the caller can try
             // another strategy.
-            if (model == null || model.EdgeType != EColumnLocation.CornerReentrant)
+            if (model == null || model.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
 
             // EdgeX Positive with EdgeY Negative is the top-left case. Each corner needs both

@@ -23,7 +23,7 @@ namespace RalroTia.Perimeter
         public override Contracts.IPerimeter CreatePerimeter(Contracts.IGeometryModel model, double ls)
         {
             var thisModel = model as Contracts.IGeometryModel;
-            if (thisModel == null || thisModel.EdgeType != Contracts.EColumnLocation.Reentrant_Corner)
+            if (thisModel == null || thisModel.EdgeType != Contracts.EColumnLocation.ReentrantCorner)
                 return null;
 
             // The sign pair of EdgeX/EdgeY directions picks the quadrant. Only the top-left case

@@ -22,7 +22,7 @@ namespace RalroTia.Perimeter {
                 return null;
             }
 
-            if(m.EdgeType != EColumnLocation.WallendEdge) {
+            if(m.EdgeType != EColumnLocation.WallEnd) {
                 return null;
             }
 

@@ -37,7 +37,7 @@ namespace RalroTia.Perimeter
             IColumnWallendModel wallendModel = model as IColumnWallendModel;
             // Only wall-end models are used here. Any other model type, or another EdgeType,
             // returns null.
-            if (wallendModel == null || wallendModel.EdgeType != EColumnLocation.Wallend)
+            if (wallendModel == null || wallendModel.EdgeType != EColumnLocation.WallEnd)
                 return null;
 
             // Exactly one of EdgeX and EdgeY must be set and point the right way. Any other

@@ -11,6 +11,10 @@ namespace RalroTia.Contracts
         Corner,
         ReentrantCorner,
         WallEnd,
-        WallCorner
+        WallCorner,
+        /// <summary>
+        /// No location: stands for a model that is not of the shape a strategy handles.
+        /// </summary>
+        None
     }
 }

@@ -8,6 +8,11 @@ namespace RalroTia.Contracts
         MainRail,
         SecondaryRail,
         GapPoint,
-        ConstructiveRail
+        ConstructiveRail,
+        /// <summary>
+        /// A rail between the column and a slab edge whose anchor count the edge limits: built
+        /// with the main rail distances, kept in the arrangement as a secondary rail.
+        /// </summary>
+        EdgeSidePositionOnCircle
     }
 }

@@ -8,7 +8,7 @@ namespace RalroTia.Services
     using RalroTia.Arrangement;
     using RalroTia.Contracts;
 
-    internal class ArrangementService : IArrangementService
+    internal class ArrangementService : IArrangementService, IDelayLoadService
     {
         private IServiceProvider m_serviceProvider;
 
@@ -34,10 +34,10 @@ namespace RalroTia.Services
             PositionDirectionStrategy_Base positionDirectionStrategy = null;
             switch (model.ArrangementType)
             {
-                case EArrangementType.Radial30:
+                case EArrangementType.Radial_30_Degree:
                     positionDirectionStrategy = Get_Strategy_Radial30(model, secondaryRailCount);
                     break;
-                case EArrangementType.Radial45:
+                case EArrangementType.Radial_45_Degree:
                     positionDirectionStrategy = Get_Strategy_Radial45(model, secondaryRailCount);
                     break;
                 case EArrangementType.Cruciform:
@@ -60,10 +60,10 @@ namespace RalroTia.Services
             PositionDirectionStrategy_Base positionDirectionStrategy = null;
             switch (model.ArrangementType)
             {
-                case EArrangementType.Radial30:
+                case EArrangementType.Radial_30_Degree:
                     positionDirectionStrategy = Get_Strategy_Radial30(model, 0);
                     break;
-                case EArrangementType.Radial45:
+                case EArrangementType.Radial_45_Degree:
                     positionDirectionStrategy = Get_Strategy_Radial45(model, 0);
                     break;
                 case EArrangementType.Cruciform:
@@ -98,19 +98,19 @@ namespace RalroTia.Services
         {
             switch (model.GeometryModel.ColumnType)
             {
-                case EColumnShape.Circ:
+                case EColumnShape.Circular:
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_CircularInternal_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_CircularEdge_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_CircularCorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_CircularReentrantCorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.WALLEND:
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.WallEnd:
+                        case EColumnLocation.WallCorner:
                             break;
                         default:
                             break;
@@ -119,36 +119,36 @@ namespace RalroTia.Services
                 case EColumnShape.Oval:
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_OvalInternal_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_OvalEdge_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_OvalCorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
-                        case EColumnLocation.WALLEND:
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.ReentrantCorner:
+                        case EColumnLocation.WallEnd:
+                        case EColumnLocation.WallCorner:
                             break;
                         default:
                             break;
                     }
                     break;
-                case EColumnShape.Rect:
+                case EColumnShape.Rectangular:
                     if (model is IEC2MatrixArrangementModel)
                     {
                         switch (model.GeometryModel.EdgeTypeForArrangement)
                         {
-                            case EColumnLocation.INT:
+                            case EColumnLocation.Internal:
                                 return new PositionDirectionStrategy_RectangularInternal_Matrix_Radial(model, 30, secondaryRailCount);
-                            case EColumnLocation.EDG:
+                            case EColumnLocation.Edge:
                                 return new PositionDirectionStrategy_RectangularEdge_Matrix_Radial(model, 30, secondaryRailCount);
-                            case EColumnLocation.COR:
+                            case EColumnLocation.Corner:
                                 return new PositionDirectionStrategy_RectangularCorner_Matrix_Radial(model, 30, secondaryRailCount);
-                            case EColumnLocation.COR_REENTRANT:
+                            case EColumnLocation.ReentrantCorner:
                                 return new PositionDirectionStrategy_RectangularReentrantCorner_Matrix_Radial(model, 30, secondaryRailCount);
-                            case EColumnLocation.WALLCORNER:
+                            case EColumnLocation.WallCorner:
                                 return new PositionDirectionStrategy_Wallcorner_Matrix_Radial(model, 30, secondaryRailCount);
-                            case EColumnLocation.WALLEND:
+                            case EColumnLocation.WallEnd:
                                 return new PositionDirectionStrategy_Wallend_Matrix_Radial(model, 30, secondaryRailCount);
                             default:
                                 throw new NotImplementedException();
@@ -156,17 +156,17 @@ namespace RalroTia.Services
                     }
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_RectangularInternal_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_RectangularEdge_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_RectangularCorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_RectangularReentrantCorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.WallCorner:
                             return new PositionDirectionStrategy_Wallcorner_Radial(model, 30, secondaryRailCount);
-                        case EColumnLocation.WALLEND:
+                        case EColumnLocation.WallEnd:
                             return new PositionDirectionStrategy_Wallend_Radial(model, 30, secondaryRailCount);
                     }
                     break;
@@ -182,18 +182,18 @@ namespace RalroTia.Services
         {
             switch (model.GeometryModel.ColumnType)
             {
-                case EColumnShape.Circ:
+                case EColumnShape.Circular:
                     if (model is IEC2MatrixArrangementModel)
                     {
                         switch (model.GeometryModel.EdgeTypeForArrangement)
                         {
-                            case EColumnLocation.INT:
+                            case EColumnLocation.Internal:
                                 return new PositionDirectionStrategy_CircularInternal_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.EDG:
+                            case EColumnLocation.Edge:
                                 return new PositionDirectionStrategy_CircularEdge_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.COR:
+                            case EColumnLocation.Corner:
                                 return new PositionDirectionStrategy_CircularCorner_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.COR_REENTRANT:
+                            case EColumnLocation.ReentrantCorner:
                                 return new PositionDirectionStrategy_CircularReentrantCorner_Matrix_Radial(model, 45, secondaryRailCount);
                             default:
                                 throw new NotImplementedException();
@@ -201,16 +201,16 @@ namespace RalroTia.Services
                     }
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_CircularInternal_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_CircularEdge_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_CircularCorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_CircularReentrantCorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.WALLEND:
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.WallEnd:
+                        case EColumnLocation.WallCorner:
                             break;
                     }
                     break;
@@ -219,11 +219,11 @@ namespace RalroTia.Services
                     {
                         switch (model.GeometryModel.EdgeTypeForArrangement)
                         {
-                            case EColumnLocation.INT:
+                            case EColumnLocation.Internal:
                                 return new PositionDirectionStrategy_OvalInternal_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.EDG:
+                            case EColumnLocation.Edge:
                                 return new PositionDirectionStrategy_OvalEdge_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.COR:
+                            case EColumnLocation.Corner:
                                 return new PositionDirectionStrategy_OvalCorner_Matrix_Radial(model, 45, secondaryRailCount);
                             default:
                                 throw new NotImplementedException();
@@ -231,34 +231,34 @@ namespace RalroTia.Services
                     }
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_OvalInternal_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_OvalEdge_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_OvalCorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
-                        case EColumnLocation.WALLEND:
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.ReentrantCorner:
+                        case EColumnLocation.WallEnd:
+                        case EColumnLocation.WallCorner:
                             break;
                     }
                     break;
-                case EColumnShape.Rect:
+                case EColumnShape.Rectangular:
                     if (model is IEC2MatrixArrangementModel)
                     {
                         switch (model.GeometryModel.EdgeTypeForArrangement)
                         {
-                            case EColumnLocation.INT:
+                            case EColumnLocation.Internal:
                                 return new PositionDirectionStrategy_RectangularInternal_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.EDG:
+                            case EColumnLocation.Edge:
                                 return new PositionDirectionStrategy_RectangularEdge_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.COR:
+                            case EColumnLocation.Corner:
                                 return new PositionDirectionStrategy_RectangularCorner_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.COR_REENTRANT:
+                            case EColumnLocation.ReentrantCorner:
                                 return new PositionDirectionStrategy_RectangularReentrantCorner_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.WALLCORNER:
+                            case EColumnLocation.WallCorner:
                                 return new PositionDirectionStrategy_Wallcorner_Matrix_Radial(model, 45, secondaryRailCount);
-                            case EColumnLocation.WALLEND:
+                            case EColumnLocation.WallEnd:
                                 return new PositionDirectionStrategy_Wallend_Matrix_Radial(model, 45, secondaryRailCount);
                             default:
                                 throw new NotImplementedException();
@@ -266,17 +266,17 @@ namespace RalroTia.Services
                     }
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_RectangularInternal_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_RectangularEdge_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_RectangularCorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_RectangularReentrantCorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.WallCorner:
                             return new PositionDirectionStrategy_Wallcorner_Radial(model, 45, secondaryRailCount);
-                        case EColumnLocation.WALLEND:
+                        case EColumnLocation.WallEnd:
                             return new PositionDirectionStrategy_Wallend_Radial(model, 45, secondaryRailCount);
                     }
                     break;
@@ -286,14 +286,12 @@ namespace RalroTia.Services
 
         private PositionDirectionStrategy_Base Get_Strategy_Cruciform(IArrangementModel model)
         {
-            // Only EC2 and the two AS3600 codes have cruciform strategies. Any other code gives
-            // null.
+            // Only EC2 and AS3600 have cruciform strategies. Any other code gives null.
             switch (model.GeometryModel.DesignCode)
             {
-                case EDesignCode.EC2_2004:
+                case EDesignCode.EC2UK:
                     return Get_Strategy_Cruciform_EC2(model);
-                case EDesignCode.AS3600_01:
-                case EDesignCode.AS3600_18:
+                case EDesignCode.AS3600:
                     return Get_Strategy_Cruciform_AUS(model);
             }
             return null;
@@ -307,39 +305,38 @@ namespace RalroTia.Services
         {
             switch (model.GeometryModel.ColumnType)
             {
-                case EColumnShape.Circ:
+                case EColumnShape.Circular:
                 case EColumnShape.Oval:
-                case EColumnShape.Irregular:
                     break;
 
-                case EColumnShape.Rect:
+                case EColumnShape.Rectangular:
                     if (model is IEC2MatrixArrangementModel)
                     {
                         switch (model.GeometryModel.EdgeTypeForArrangement)
                         {
-                            case EColumnLocation.INT:
+                            case EColumnLocation.Internal:
                                 return new PositionDirectionStrategy_RectangularInternal_Matrix_Cruciform(model);
-                            case EColumnLocation.EDG:
+                            case EColumnLocation.Edge:
                                 return new PositionDirectionStrategy_RectangularEdge_Matrix_Cruciform(model);
-                            case EColumnLocation.COR:
+                            case EColumnLocation.Corner:
                                 return new PositionDirectionStrategy_RectangularCorner_Matrix_Cruciform(model);
-                            case EColumnLocation.COR_REENTRANT:
+                            case EColumnLocation.ReentrantCorner:
                                 return new PositionDirectionStrategy_RectangularReentrantCorner_Matrix_Cruciform(model);
 
                         }
                     }
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_RectangularInternal_Cruciform(model);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_RectangularEdge_Cruciform(model);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_RectangularCorner_Cruciform(model);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_RectangularReentrantCorner_Cruciform(model);
-                        case EColumnLocation.WALLEND:
-                        case EColumnLocation.WALLCORNER:
+                        case EColumnLocation.WallEnd:
+                        case EColumnLocation.WallCorner:
                             break;
                     }
                     break;
@@ -355,29 +352,29 @@ namespace RalroTia.Services
         {
             switch (model.GeometryModel.ColumnType)
             {
-                case EColumnShape.Rect:
+                case EColumnShape.Rectangular:
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_Internal_Cruciform_AUS(model);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_RectangularEdge_Cruciform_AUS(model);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_RectangularCorner_Cruciform_AUS(model);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_RectangularReentrantCorner_Cruciform_AUS(model);
                     }
                     break;
-                case EColumnShape.Circ:
+                case EColumnShape.Circular:
                     switch (model.GeometryModel.EdgeTypeForArrangement)
                     {
-                        case EColumnLocation.INT:
+                        case EColumnLocation.Internal:
                             return new PositionDirectionStrategy_CircularInternal_Cruciform_AUS(model);
-                        case EColumnLocation.EDG:
+                        case EColumnLocation.Edge:
                             return new PositionDirectionStrategy_CircularEdge_Cruciform_AUS(model);
-                        case EColumnLocation.COR:
+                        case EColumnLocation.Corner:
                             return new PositionDirectionStrategy_CircularCorner_Cruciform_AUS(model);
-                        case EColumnLocation.COR_REENTRANT:
+                        case EColumnLocation.ReentrantCorner:
                             return new PositionDirectionStrategy_CircularReentrantCorner_Cruciform_AUS(model);
                         default:
                             break;
@@ -434,10 +431,10 @@ namespace RalroTia.Services
                     case EPositionAndDirection.EdgeSidePositionOnCircle:
                         arrangement.Rails.Add(new Rail(item, (item.maxAnchorCount <= 1) ? mainRailAnchorDistances :
                             ((List<double>)mainRailAnchorDistances).GetRange(0, Math.Min(item.maxAnchorCount + 1, mainRailAnchorDistances.Count)))
-                        { IsTypeOf = EPositionAndDirection.Circle, IsBetweenEdgeAndColumn = item.IsBetweenEdgeAndColumn });
+                        { IsTypeOf = EPositionAndDirection.SecondaryRail, IsBetweenEdgeAndColumn = item.IsBetweenEdgeAndColumn });
                         break;
 
-                    case EPositionAndDirection.Circle:
+                    case EPositionAndDirection.SecondaryRail:
                         switch (item.SubCategory)
                         {
                             case 1:
@@ -471,7 +468,7 @@ namespace RalroTia.Services
                                         prevIndex = ((prevIndex - 1 + positionAndDirection.Count) % positionAndDirection.Count);
                                     }
                                     while (positionAndDirection[prevIndex].IsTypeOf != EPositionAndDirection.MainRail &&
-                                        (positionAndDirection[prevIndex].IsTypeOf != EPositionAndDirection.Circle || positionAndDirection[prevIndex].SubCategory != 1));
+                                        (positionAndDirection[prevIndex].IsTypeOf != EPositionAndDirection.SecondaryRail || positionAndDirection[prevIndex].SubCategory != 1));
 
                                     int nextIndex = itemIndex;
                                     // Same search forwards, so a secondary rail is tied to the
@@ -481,7 +478,7 @@ namespace RalroTia.Services
                                         nextIndex = ((nextIndex + 1) % positionAndDirection.Count);
                                     }
                                     while (positionAndDirection[nextIndex].IsTypeOf != EPositionAndDirection.MainRail &&
-                                        (positionAndDirection[nextIndex].IsTypeOf != EPositionAndDirection.Circle || positionAndDirection[nextIndex].SubCategory != 1));
+                                        (positionAndDirection[nextIndex].IsTypeOf != EPositionAndDirection.SecondaryRail || positionAndDirection[nextIndex].SubCategory != 1));
 
                                     arrangement.Rails.Add(new Rail(item, secondaryRailAnchorDistancesToken.SecondaryRailAnchorDistances, positionAndDirection[prevIndex], positionAndDirection[nextIndex]));
                                 }
@@ -533,7 +530,7 @@ namespace RalroTia.Services
                         }
                         break;
 
-                    case EPositionAndDirection.Gap:
+                    case EPositionAndDirection.GapPoint:
                         arrangement.Gaps.Add(item);
                         break;
                 }
@@ -572,9 +569,9 @@ namespace RalroTia.Services
                     case EPositionAndDirection.EdgeSidePositionOnCircle:
                         arrangement.Rails.Add(new Rail(item, (item.maxAnchorCount <= 1) ? mainRailAnchorDistances :
                             ((List<double>)mainRailAnchorDistances).GetRange(0, Math.Min(item.maxAnchorCount + 1, mainRailAnchorDistances.Count)))
-                        { IsTypeOf = EPositionAndDirection.Circle, IsBetweenEdgeAndColumn = item.IsBetweenEdgeAndColumn });
+                        { IsTypeOf = EPositionAndDirection.SecondaryRail, IsBetweenEdgeAndColumn = item.IsBetweenEdgeAndColumn });
                         break;
-                    case EPositionAndDirection.Circle:
+                    case EPositionAndDirection.SecondaryRail:
                         if (secondaryRailAnchorDistances != null && secondaryRailAnchorDistances.Count > 0)
                         {
                             // The same cast rule applies: secondaryRailAnchorDistances must be a
@@ -585,7 +582,7 @@ namespace RalroTia.Services
 
                         }
                         break;
-                    case EPositionAndDirection.Gap:
+                    case EPositionAndDirection.GapPoint:
                         arrangement.Gaps.Add(item);
                         break;
                 }
@@ -601,15 +598,13 @@ namespace RalroTia.Services
 
         private void AccountOpenings(IGeometryModel model, Arrangement arrangement, double dA)
         {
-            // EC2 and any unknown code use the EC2 rules. Only the two AS3600 codes use the AS3600
-            // variant.
+            // EC2 and any other code use the EC2 rules. Only AS3600 uses the AS3600 variant.
             switch (model.DesignCode)
             {
-                case EDesignCode.AS3600_01:
-                case EDesignCode.AS3600_18:
+                case EDesignCode.AS3600:
                     AccountOpenings_AS3600(model, arrangement, dA);
                     break;
-                case EDesignCode.EC2_2004:
+                case EDesignCode.EC2UK:
                 default:
                     AccountOpenings_EC2(model, arrangement, dA);
                     break;
@@ -667,7 +662,7 @@ namespace RalroTia.Services
                         }
                         else
                         {
-                            ((Rail)arrangement.Rails[rail_i]).IsTypeOf = EPositionAndDirection.Circle;
+                            ((Rail)arrangement.Rails[rail_i]).IsTypeOf = EPositionAndDirection.SecondaryRail;
                         }
                     }
                 }
@@ -722,7 +717,7 @@ namespace RalroTia.Services
             double w = opening.dx + 2 * c;
             // For non-rectangular openings dx is the diameter, so the zone is a circle of radius w
             // / 2.
-            double h = (opening.Shape == EOpeningShape.Rect ? opening.dy : opening.dx) + 2 * c;
+            double h = (opening.Shape == EOpeningShape.Rectangular ? opening.dy : opening.dx) + 2 * c;
 
             // The top-left corner of the grown opening, as the rectangle test takes a corner, a
             // width and a height.
@@ -748,7 +743,7 @@ namespace RalroTia.Services
 
             if (!VectorGeo.RectangleCollision(a, w, h, b, finalMax.X - finalMin.X, finalMax.Y - finalMin.Y)) return false;
 
-            if (opening.Shape == EOpeningShape.Rect)
+            if (opening.Shape == EOpeningShape.Rectangular)
             {
                 Vector2D[] openingContour = new Vector2D[4];
                 openingContour[0] = new Vector2D(opening.Center.X - w / 2, opening.Center.Y - h / 2);
@@ -792,11 +787,11 @@ namespace RalroTia.Services
         private bool CheckForCollision_RailMetalStripWithOpening(IRail rail, IOpeningModel opening, double c, double dA)
         {
             double w = opening.dx + 2 * c;
-            double h = (opening.Shape == EOpeningShape.Rect ? opening.dy : opening.dx) + 2 * c;
+            double h = (opening.Shape == EOpeningShape.Rectangular ? opening.dy : opening.dx) + 2 * c;
 
             Vector2D[] contour = metalStripRectangleContour(rail);
 
-            if (opening.Shape == EOpeningShape.Rect)
+            if (opening.Shape == EOpeningShape.Rectangular)
             {
                 Vector2D[] openingContour = new Vector2D[4];
                 openingContour[0] = new Vector2D(opening.Center.X - w / 2, opening.Center.Y - h / 2);
@@ -995,24 +990,24 @@ namespace RalroTia.Services
 
             switch (model.GeometryModel.EdgeTypeForArrangement)
             {
-                case EColumnLocation.INT:
+                case EColumnLocation.Internal:
                     var singularRectMatrixInternalStrategy =
                         new PositionDirectionStrategy_RectangularInternal_Matrix_Cruciform(model);
                     // positionAndDirection must be a List<IPositionAndDirection>; any other IList
                     // is passed on as null.
                     singularRectMatrixInternalStrategy.AddSecondaryRails(positionAndDirection as List<IPositionAndDirection>, secondaryRailCount, isAlternateSecondaryRails);
                     break;
-                case EColumnLocation.EDG:
+                case EColumnLocation.Edge:
                     var singularRectMatrixEdgeStrategy =
                         new PositionDirectionStrategy_RectangularEdge_Matrix_Cruciform(model);
                     singularRectMatrixEdgeStrategy.AddSecondaryRails(positionAndDirection as List<IPositionAndDirection>, secondaryRailCount, isAlternateSecondaryRails);
                     break;
-                case EColumnLocation.COR:
+                case EColumnLocation.Corner:
                     var singularRectMatrixCornerStrategy =
                         new PositionDirectionStrategy_RectangularCorner_Matrix_Cruciform(model);
                     singularRectMatrixCornerStrategy.AddSecondaryRails(positionAndDirection as List<IPositionAndDirection>, secondaryRailCount, isAlternateSecondaryRails);
                     break;
-                case EColumnLocation.COR_REENTRANT:
+                case EColumnLocation.ReentrantCorner:
                     var singularRectMatrixReentrantCornerStrategy =
                         new PositionDirectionStrategy_RectangularReentrantCorner_Matrix_Cruciform(model);
                     singularRectMatrixReentrantCornerStrategy.AddSecondaryRails(positionAndDirection as List<IPositionAndDirection>, secondaryRailCount, isAlternateSecondaryRails);

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace RalroTia.Services
 {
-    class PerimeterService : AbstractNotifyPropertyChanged, IPerimeterService, IService
+    class PerimeterService : AbstractNotifyPropertyChanged, IPerimeterService, IService, IDelayLoadService
     {
         private IServiceProvider m_serviceProvider;
 
@@ -51,8 +51,8 @@ namespace RalroTia.Services
             switch (model.EdgeType)
             {
                 case EColumnLocation.Internal:
-                case EColumnLocation.InternalCorner:
-                case EColumnLocation.Wallend:
+                case EColumnLocation.WallCorner:
+                case EColumnLocation.WallEnd:
                     return PerimeterFactory.CreatePerimeter(model, ls, takeOpeningsIntoAccount);
 
                 case EColumnLocation.Edge:
@@ -101,14 +101,13 @@ namespace RalroTia.Services
                     {
                         switch (model.DesignCode)
                         {
-                            case EDesignCode.EC2_UK:
+                            case EDesignCode.EC2UK:
                                 return Get_u1_Minimum_ReentrantCorner_EC2UK(model, ls, takeOpeningsIntoAccount);
 
                             case EDesignCode.AS3600:
                             case EDesignCode.ACI318:
                                 return Get_u1_Minimum_ReentrantCorner_AS3600(model, ls, takeOpeningsIntoAccount);
 
-                            case EDesignCode.GB50010:
                             default:
                                 return null;
                         }
