@@ -205,7 +205,7 @@ namespace RalroTia.Arrangement
 
             // The diagonal rail sits on the column corner at (-x/2, y/2), pointing at 135 degrees,
             // away from the slab interior in the top-left frame.
-            var p = new PositionAndDirection(position: new Vector2D(-AC, BD), angle: 135)
+            var p = new PositionAndDirection(position: new Vector2D(-AC, BD), directionDegree: 135)
             { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(p);
 
@@ -213,22 +213,22 @@ namespace RalroTia.Arrangement
             {
                 // The face rails are placed symmetrically, at plus and minus dx/2, on the bottom
                 // face.
-                p = new PositionAndDirection(position: new Vector2D(-dx / 2.0, -BD), angle: 270)
+                p = new PositionAndDirection(position: new Vector2D(-dx / 2.0, -BD), directionDegree: 270)
                 { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
-                p = new PositionAndDirection(position: new Vector2D(dx / 2.0, -BD), angle: 270)
+                p = new PositionAndDirection(position: new Vector2D(dx / 2.0, -BD), directionDegree: 270)
                 { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
 
             if (drw_dy)
             {
-                p = new PositionAndDirection(position: new Vector2D(AC, -dy / 2.0), angle: 0)
+                p = new PositionAndDirection(position: new Vector2D(AC, -dy / 2.0), directionDegree: 0)
                 { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
-                p = new PositionAndDirection(position: new Vector2D(AC, dy / 2.0), angle: 0)
+                p = new PositionAndDirection(position: new Vector2D(AC, dy / 2.0), directionDegree: 0)
                 { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
@@ -293,18 +293,18 @@ namespace RalroTia.Arrangement
                     if ( ((v.Y <= 0.0 + R) && (v.Y <= -BD + BD1 + R)) ||
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0)
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0)
                         { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0)
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0)
                         { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 0.0) 
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 0.0) 
                     { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
@@ -313,7 +313,7 @@ namespace RalroTia.Arrangement
             // edge.
             v = new Vector2D(model.x / 2.0, - model.y / 2.0 - m_sr0 - m_sr);
 
-            list.Add(new PositionAndDirection(position: v,angle: 0.0){
+            list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
                 IsTypeOf = EPositionAndDirection.ConstructiveRail });
             
             return list;
@@ -372,18 +372,18 @@ namespace RalroTia.Arrangement
                     if ( (v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R) || 
                          (v.X >= 0.0 - R) && (v.X >= AC - AC1 - R))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0) { 
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0) { 
                             IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0)
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0)
                         { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){ 
                         IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
@@ -391,7 +391,7 @@ namespace RalroTia.Arrangement
             // One extra rail is placed beyond the column corner, offset by sr0 + sr along the free
             // edge.
             v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr, -model.y / 2.0);
-            list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
+            list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){ 
                 IsTypeOf = EPositionAndDirection.ConstructiveRail});
 
             return list;
@@ -446,18 +446,18 @@ namespace RalroTia.Arrangement
                     if ( ((v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R)) ||
                                 ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0){
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
                             IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0){
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
                             IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 270.0){
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
                         IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
@@ -479,18 +479,18 @@ namespace RalroTia.Arrangement
                     if ( ((v.Y <= 0.0 + R) && (v.Y <= -BD + BD1 + R)) ||
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 0.0){
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
                             IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 0.0){
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
                             IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 0.0){
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
                         IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
@@ -500,7 +500,7 @@ namespace RalroTia.Arrangement
                 // The corner rails sit one sr outside the column face and step down by sr from the
                 // first offset sr0.
                 v = new Vector2D(model.x / 2.0 + m_sr, -model.y / 2.0 - m_sr0 - m_sr * i);
-                list.Add(new PositionAndDirection(position: v, angle: 0.0){
+                list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
                     IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
 
@@ -552,18 +552,18 @@ namespace RalroTia.Arrangement
                     if (((v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R)) || 
                         ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0){
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
                             IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0){
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
                             IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 270.0){
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
                         IsTypeOf = EPositionAndDirection.MainRail});
                 }
                
@@ -575,7 +575,7 @@ namespace RalroTia.Arrangement
                 // face.
                 v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr * i, -model.y / 2.0 - m_sr);
                
-                list.Add(new PositionAndDirection(position: v, angle: 270.0){
+                list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
                     IsTypeOf = EPositionAndDirection.SecondaryRail});
             }
 
@@ -596,18 +596,18 @@ namespace RalroTia.Arrangement
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R))
                                )
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0){
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
                             IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0){
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
                             IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 0.0){
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
                         IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }

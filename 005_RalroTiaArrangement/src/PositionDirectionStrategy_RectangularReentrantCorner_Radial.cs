@@ -1217,8 +1217,8 @@ namespace RalroTia.Arrangement
             positionAndDirection = new Vector2D(m.x / 2 - m_c34_TopRight, m.y / 2 - m_c34_TopRight);
             if (rightTop)
             {
-                this.AddConerElements(properties, AnzY, AnzX, rightTop: false, rightBottom: true,
-                    leftBottom: true, leftTop: false, m_c34_TopRight, m_c34_TopRight);
+                this.AddConerElements(properties, AnzY, AnzX, left: false, right: true,
+                    top: true, bottom: false, m_c34_TopRight, m_c34_TopRight);
             }
 
             if (rightTop)
@@ -1253,8 +1253,8 @@ namespace RalroTia.Arrangement
             positionAndDirection = new Vector2D(-m.x / 2 + m_c34_TopLeft, m.y / 2 - m_c34_TopLeft);
             if (leftTop)
             {
-                AddConerElements(properties, AnzY, AnzX, rightTop: true, rightBottom: false,
-                    leftBottom: true, leftTop: false, m_c34_TopLeft, m_c34_TopLeft);
+                AddConerElements(properties, AnzY, AnzX, left: true, right: false,
+                    top: true, bottom: false, m_c34_TopLeft, m_c34_TopLeft);
             }
 
             if (leftTop || leftBottom)
@@ -1299,8 +1299,8 @@ namespace RalroTia.Arrangement
             positionAndDirection = new Vector2D(-m.x / 2 + m_c34_BottomLeft, -m.y / 2 + m_c34_BottomLeft);
             if (leftBottom)
             {
-                AddConerElements(properties, AnzY, AnzX, rightTop: true, rightBottom: false,
-                    leftBottom: false, leftTop: true, m_c34_BottomLeft, m_c34_BottomLeft);
+                AddConerElements(properties, AnzY, AnzX, left: true, right: false,
+                    top: false, bottom: true, m_c34_BottomLeft, m_c34_BottomLeft);
             }
 
             if (leftBottom || rightBottom)
@@ -1368,8 +1368,8 @@ namespace RalroTia.Arrangement
             positionAndDirection = new Vector2D(m.x / 2 - m_c34_BottomRight, -m.y / 2 + m_c34_BottomRight);
             if (rightBottom)
             {
-                this.AddConerElements(properties, AnzY, AnzX, rightTop: false, rightBottom: true,
-                    leftBottom: false, leftTop: true, m_c34_BottomRight, m_c34_BottomRight);
+                this.AddConerElements(properties, AnzY, AnzX, left: false, right: true,
+                    top: false, bottom: true, m_c34_BottomRight, m_c34_BottomRight);
             }
 
             if (rightBottom || rightTop)
