@@ -17,15 +17,17 @@ namespace RalroTia.Perimeter
 
         /// <summary>
         /// Builds an open perimeter that walks the vertex list from the corner chosen by
-        /// startLocation and ends at endLocation. Returns null when the model is not a rectangle
-        /// column, the list is empty or no vertex lies on the start side. Needs at least two
+        /// startLocation and ends at endLocation. Returns null when the model is neither a rectangle
+        /// nor a circular column, the list is empty or no vertex lies on the start side. A circular
+        /// column counts as a square of its diameter that is never trimmed. Needs at least two
         /// vertices, since the last step reads the vertex before the final one.
         /// </summary>
         protected IPerimeter CreatePerimeterWithLocation(IGeometryModel model, double ls, IList<IPositionAndDirection> positionAndDirection
             , EPerimeterLocation startLocation, EPerimeterLocation endLocation)
         {
             var rectangleModel = model as IColumnRectangleModel;
-            if (rectangleModel == null || positionAndDirection.Count == 0)
+            var circleModel = model as IColumnCircleModel;
+            if ((rectangleModel == null && circleModel == null) || positionAndDirection.Count == 0)
                 return null;
 
             // Only vertex entries are walked, and indices below wrap around this filtered list,
@@ -58,12 +60,12 @@ namespace RalroTia.Perimeter
 
             var perimeter = new Perimeter();
 
-            double rectHalfX = rectangleModel.x / 2;
-            double rectHalfY = rectangleModel.y / 2;
+            double rectHalfX = rectangleModel != null ? rectangleModel.x / 2 : circleModel.Radius;
+            double rectHalfY = rectangleModel != null ? rectangleModel.y / 2 : circleModel.Radius;
             // A gap of 0.0001 or more between x and x1 marks a trimmed blade column. Those are
             // clipped after the outline is built.
-            bool isTrimX = Math.Abs(rectangleModel.x - rectangleModel.x1) >= 0.0001;
-            bool isTrimY = Math.Abs(rectangleModel.y - rectangleModel.y1) >= 0.0001;
+            bool isTrimX = rectangleModel != null && Math.Abs(rectangleModel.x - rectangleModel.x1) >= 0.0001;
+            bool isTrimY = rectangleModel != null && Math.Abs(rectangleModel.y - rectangleModel.y1) >= 0.0001;
 
             int startPpdIndex = ppd.IndexOf(startPpd);
             var firstVector2D = ((Vector2D)ppd[startPpdIndex].Direction) * ls;
@@ -86,27 +88,27 @@ namespace RalroTia.Perimeter
                     // The opening segment starts on the slab edge line at half-width plus the edge
                     // distance r and runs kd further outward along it. The start point then moves
                     // to the cut point, so the middle loop continues from there.
-                    var leftPoint = new Vector2D(secondPoint.X, rectHalfY + rectangleModel.EdgeX.r);
+                    var leftPoint = new Vector2D(secondPoint.X, rectHalfY + model.EdgeX.r);
                     var cutLeftPoint = CutPoint(leftPoint, ppd[p1], ppd[p2], secondTermsLength, model.kd);
-                    firstLineSeg = new LineSection(secondPoint.X - model.kd, rectHalfY + rectangleModel.EdgeX.r, cutLeftPoint.X, cutLeftPoint.Y);
+                    firstLineSeg = new LineSection(secondPoint.X - model.kd, rectHalfY + model.EdgeX.r, cutLeftPoint.X, cutLeftPoint.Y);
                     firstPoint = cutLeftPoint;
                     break;
                 case EPerimeterLocation.TopRight:
-                    var topPoint = new Vector2D(rectHalfX + rectangleModel.EdgeY.r, secondPoint.Y);
+                    var topPoint = new Vector2D(rectHalfX + model.EdgeY.r, secondPoint.Y);
                     var cutTopPoint = CutPoint(topPoint, ppd[p1], ppd[p2], secondTermsLength, model.kd);
-                    firstLineSeg = new LineSection(rectHalfX + rectangleModel.EdgeY.r, secondPoint.Y + model.kd, cutTopPoint.X, cutTopPoint.Y);
+                    firstLineSeg = new LineSection(rectHalfX + model.EdgeY.r, secondPoint.Y + model.kd, cutTopPoint.X, cutTopPoint.Y);
                     firstPoint = cutTopPoint;
                     break;
                 case EPerimeterLocation.RightBottom:
-                    var rightPoint = new Vector2D(secondPoint.X, -(rectHalfY + rectangleModel.EdgeX.r));
+                    var rightPoint = new Vector2D(secondPoint.X, -(rectHalfY + model.EdgeX.r));
                     var cutRightPoint = CutPoint(rightPoint, ppd[p1], ppd[p2], secondTermsLength, model.kd);
-                    firstLineSeg = new LineSection(secondPoint.X + model.kd, -(rectHalfY + rectangleModel.EdgeX.r), cutRightPoint.X, cutRightPoint.Y);
+                    firstLineSeg = new LineSection(secondPoint.X + model.kd, -(rectHalfY + model.EdgeX.r), cutRightPoint.X, cutRightPoint.Y);
                     firstPoint = cutRightPoint;
                     break;
                 case EPerimeterLocation.BottomLeft:
-                    var bottomPoint = new Vector2D(-(rectHalfX + rectangleModel.EdgeY.r), secondPoint.Y);
+                    var bottomPoint = new Vector2D(-(rectHalfX + model.EdgeY.r), secondPoint.Y);
                     var cutBottomPoint = CutPoint(bottomPoint, ppd[p1], ppd[p2], secondTermsLength, model.kd);
-                    firstLineSeg = new LineSection(-(rectHalfX + rectangleModel.EdgeY.r), secondPoint.Y - model.kd, cutBottomPoint.X, cutBottomPoint.Y);
+                    firstLineSeg = new LineSection(-(rectHalfX + model.EdgeY.r), secondPoint.Y - model.kd, cutBottomPoint.X, cutBottomPoint.Y);
                     firstPoint = cutBottomPoint;
                     break;
             }
@@ -141,39 +143,39 @@ namespace RalroTia.Perimeter
             switch (endLocation)
             {
                 case EPerimeterLocation.RightTop:
-                    var rightPoint = new Vector2D(secondPoint.X, rectHalfY + rectangleModel.EdgeX.r);
+                    var rightPoint = new Vector2D(secondPoint.X, rectHalfY + model.EdgeX.r);
                     var cutRightPoint = CutPoint(ppd[p0], ppd[p1], rightPoint, secondTermsLength, model.kd);
                     lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, cutRightPoint.X, cutRightPoint.Y);
                     perimeter.Sections.Add(lastLineSeg);
                     firstPoint = cutRightPoint;
-                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, secondPoint.X + model.kd, rectHalfY + rectangleModel.EdgeX.r);
+                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, secondPoint.X + model.kd, rectHalfY + model.EdgeX.r);
                     break;
                 case EPerimeterLocation.LeftBottom:
-                    var leftPoint = new Vector2D(secondPoint.X, -(rectHalfY + rectangleModel.EdgeX.r));
+                    var leftPoint = new Vector2D(secondPoint.X, -(rectHalfY + model.EdgeX.r));
                     var cutLeftPoint = CutPoint(ppd[p0], ppd[p1], leftPoint, secondTermsLength, model.kd);
                     lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, cutLeftPoint.X, cutLeftPoint.Y);
                     perimeter.Sections.Add(lastLineSeg);
                     firstPoint = cutLeftPoint;
 
-                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, secondPoint.X - model.kd, -(rectHalfY + rectangleModel.EdgeX.r));
+                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, secondPoint.X - model.kd, -(rectHalfY + model.EdgeX.r));
                     break;
                 case EPerimeterLocation.BottomRight:
-                    var bottomPoint = new Vector2D(rectHalfX + rectangleModel.EdgeY.r, secondPoint.Y);
+                    var bottomPoint = new Vector2D(rectHalfX + model.EdgeY.r, secondPoint.Y);
                     var cutBottomPoint = CutPoint(ppd[p0], ppd[p1], bottomPoint, secondTermsLength, model.kd);
                     lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, cutBottomPoint.X, cutBottomPoint.Y);
                     perimeter.Sections.Add(lastLineSeg);
                     firstPoint = cutBottomPoint;
 
-                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, rectHalfX + rectangleModel.EdgeY.r, secondPoint.Y - model.kd);
+                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, rectHalfX + model.EdgeY.r, secondPoint.Y - model.kd);
                     break;
                 case EPerimeterLocation.TopLeft:
-                    var topPoint = new Vector2D(-(rectHalfX + rectangleModel.EdgeY.r), secondPoint.Y);
+                    var topPoint = new Vector2D(-(rectHalfX + model.EdgeY.r), secondPoint.Y);
                     var cutTopPoint = CutPoint(ppd[p0], ppd[p1], topPoint, secondTermsLength, model.kd);
                     lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, cutTopPoint.X, cutTopPoint.Y);
                     perimeter.Sections.Add(lastLineSeg);
                     firstPoint = cutTopPoint;
 
-                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, -(rectHalfX + rectangleModel.EdgeY.r), secondPoint.Y + model.kd);
+                    lastLineSeg = new LineSection(firstPoint.X, firstPoint.Y, -(rectHalfX + model.EdgeY.r), secondPoint.Y + model.kd);
                     break;
             }
             perimeter.Sections.Add(lastLineSeg);
