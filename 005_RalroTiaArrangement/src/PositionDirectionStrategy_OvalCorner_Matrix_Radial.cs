@@ -39,8 +39,8 @@ namespace RalroTia.Arrangement
             }
 
 
-            // The pair of edge directions selects the corner. Left/Up is top-left, Left/Left
-            // top-right, Up/Up bottom-left and Up/Left bottom-right. Any other pair falls through
+            // The pair of edge directions selects the corner. Positive/Negative is top-left, Positive/Positive
+            // top-right, Negative/Negative bottom-left and Negative/Positive bottom-right. Any other pair falls through
             // to null.
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {

@@ -27,8 +27,8 @@ namespace RalroTia.Arrangement
                 return null;
             }
 
-            // EdgeX with direction Top selects the top layout, and EdgeX with Bottom selects its
-            // point mirror. EdgeY with Bottom maps to the left side and EdgeY with Top maps to the
+            // EdgeX with direction Positive selects the top layout, and EdgeX with Negative selects its
+            // point mirror. EdgeY with Negative maps to the left side and EdgeY with Positive maps to the
             // right side.
             if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null &&
                m_model.InnerPerimeterAdditionalProperties.EdgeY == null &&

@@ -40,7 +40,7 @@ namespace RalroTia.Arrangement
 
             if ((m_model.EdgeX != null) && (m_model.EdgeY != null))
             {
-                // EdgeX Right with EdgeY Up is handled as the top-left corner. The other three
+                // EdgeX Positive with EdgeY Negative is handled as the top-left corner. The other three
                 // direction pairs are mirrors of it. Any other combination, or a missing edge,
                 // falls through to null.
                 if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Positive) &&

@@ -17,7 +17,7 @@ namespace RalroTia.Arrangement
         }
 
         /// <summary>
-        /// Returns null when there is no model, when the column is not a CentreEdge case, or when
+        /// Returns null when there is no model, when the column is not an Edge case, or when
         /// both or neither of EdgeX and EdgeY are set, so callers must handle null as well as an
         /// empty list.
         /// </summary>

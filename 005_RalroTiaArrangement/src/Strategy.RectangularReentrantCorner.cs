@@ -24,7 +24,7 @@ namespace RalroTia.Arrangement
             // handle a null list.
             if (m_model == null || m_model.EdgeType != EColumnLocation.ReentrantCorner)
             return null;
-            // EdgeX gives the vertical side (Left means the edge is above) and EdgeY the
+            // EdgeX gives the vertical side (Positive means the edge is above) and EdgeY the
             // horizontal side. Any direction pair not listed below falls through to null.
             if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerTopLeft();

@@ -21,7 +21,7 @@ namespace RalroTia.Perimeter
         {
             // 식-(4.5)
             IColumnCircleModel pModel = model as IColumnCircleModel;
-            // Only circular columns at an RE_xm_ym corner are handled. Any other model yields
+            // Only circular columns at a ReentrantCorner are handled. Any other model yields
             // null.
             if (pModel == null ||
                 pModel.EdgeType != EColumnLocation.ReentrantCorner)

@@ -15,7 +15,7 @@ namespace RalroTia.Perimeter
         public PerimeterStrategy_CircularEdge_AS3600(): base() { }
 
         /// <summary>
-        /// Returns null unless the model is a circular column of type RotationalEdge with exactly
+        /// Returns null unless the model is a circular column of type Edge with exactly
         /// one of EdgeX or EdgeY set; two edges, or a direction outside the four handled, also give
         /// null.
         /// </summary>

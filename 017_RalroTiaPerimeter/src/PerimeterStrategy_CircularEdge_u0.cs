@@ -14,7 +14,7 @@ namespace RalroTia.Perimeter {
         }
 
         /// <summary>
-        /// Returns null unless the model is a circular column at an InneredgeEdge, exactly one edge
+        /// Returns null unless the model is a circular column at an Edge, exactly one edge
         /// is set, and its direction is Left or Right.
         /// </summary>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls) {

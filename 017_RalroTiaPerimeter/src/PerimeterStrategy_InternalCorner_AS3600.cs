@@ -16,7 +16,7 @@ namespace RalroTia.Perimeter
 
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
-            // Returns null unless the model is of type TwoEdged with both edges set and one of the
+            // Returns null unless the model is of type WallCorner with both edges set and one of the
             // four direction pairs handled here.
             if (!(model is IColumnInternalCornerModel cModel) || cModel.EdgeType != EColumnLocation.WallCorner)
                 return null;

@@ -34,8 +34,8 @@ namespace RalroTia.Perimeter
             {
                 return CreatePerimeter_CornerTopLeft(m, ls);
             }
-            // The four cases are told apart only by the direction pair (X, Y): Left/Up, Left/Left,
-            // Up/Up and Up/Left.
+            // The four cases are told apart only by the direction pair (X, Y): Positive/Negative, Positive/Positive,
+            // Negative/Negative and Negative/Positive.
             if (m.EdgeX != null && m.EdgeY != null &&
                 m.EdgeX.Direction ==
                 RalroTia.Contracts.EMathDirection.Positive &&

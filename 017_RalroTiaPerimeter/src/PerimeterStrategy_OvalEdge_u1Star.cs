@@ -19,7 +19,7 @@ namespace RalroTia.Perimeter
         }
 
         /// <summary>
-        /// Returns null unless the model is an oval column of type EdgeU1Star with exactly one of
+        /// Returns null unless the model is an oval column of type Edge with exactly one of
         /// EdgeX or EdgeY set. A corner, with both edges set, or an edge with no direction match
         /// also gives null.
         /// </summary>

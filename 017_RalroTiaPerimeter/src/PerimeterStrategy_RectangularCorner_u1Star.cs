@@ -21,7 +21,7 @@ namespace RalroTia.Perimeter
         {
             var modelNoNull = model as IColumnRectangleModel;
 
-            // Returns null unless the model is of type CornerU1Star with both edges set and a
+            // Returns null unless the model is of type Corner with both edges set and a
             // direction pair that matches one of the four corners.
             if (modelNoNull is null || modelNoNull.EdgeType != EColumnLocation.Corner)
                 return null;

@@ -31,7 +31,7 @@ namespace RalroTia.Perimeter
         ///<returns>The perimeter, or null if the model does not fit.</returns>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls)
         {
-            // Returns null for any location other than CornerReentrant, so the caller can try
+            // Returns null for any location other than ReentrantCorner, so the caller can try
             // another strategy.
             if (model == null || model.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;

@@ -14,8 +14,8 @@ namespace RalroTia.Perimeter {
         }
 
         /// <summary>
-        /// Returns null unless the model is a wall-end model at a WallendEdge, exactly one of EdgeX
-        /// or EdgeY is set, and that edge's direction is Left or Right.
+        /// Returns null unless the model is a wall-end model at a WallEnd, exactly one of EdgeX
+        /// or EdgeY is set, and that edge's direction is Positive or Negative.
         /// </summary>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls) {
             if(!(model is IColumnWallendModel m)) {
