@@ -31,24 +31,24 @@ namespace RalroTia.Arrangement
             if (m_model == null)
                 return null;
 
-            if (m_model.EdgeType != EColumnLocation.CORNER)
+            if (m_model.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }
 
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.LEFT && m_model.EdgeY.Direction == EMathDirection.UP)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.LEFT && m_model.EdgeY.Direction == EMathDirection.DOWN)
+            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.RIGHT && m_model.EdgeY.Direction == EMathDirection.UP)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.RIGHT && m_model.EdgeY.Direction == EMathDirection.DOWN)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }
@@ -124,9 +124,9 @@ namespace RalroTia.Arrangement
             // same order.
             list.Sort();
 
-            // With fewer than two X or Y anchors the layout is treated as unusable, and the list
+            // With fewer than two main rails the layout is treated as unusable, and the list
             // comes back empty rather than null.
-            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.Y || n.IsTypeOf == EPositionAndDirection.X) < 2)
+            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) < 2)
             {
                 list.Clear();
             }

@@ -31,24 +31,24 @@ namespace RalroTia.Arrangement
             // Unlike the corner strategy, this reads the edge data from
             // InnerPerimeterAdditionalProperties. Exactly one of EdgeX or EdgeY must be set, or
             // the method returns null.
-            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.EDGE)
+            if (m_model.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
             {
                 return null;
             }
 
-            if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.LEFT)
+            if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_EdgeTop();
             }
-            else if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.RIGHT)
+            else if (m_model.InnerPerimeterAdditionalProperties.EdgeX != null && m_model.InnerPerimeterAdditionalProperties.EdgeY == null && m_model.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_EdgeBottom();
             }
-            else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null && m_model.InnerPerimeterAdditionalProperties.EdgeX == null && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.UP)
+            else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null && m_model.InnerPerimeterAdditionalProperties.EdgeX == null && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_EdgeLeft();
             }
-            else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null && m_model.InnerPerimeterAdditionalProperties.EdgeX == null && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.DOWN)
+            else if (m_model.InnerPerimeterAdditionalProperties.EdgeY != null && m_model.InnerPerimeterAdditionalProperties.EdgeX == null && m_model.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_EdgeRight();
             }
@@ -108,8 +108,8 @@ namespace RalroTia.Arrangement
 
             list.Sort();
 
-            // Fewer than two X or Y anchors empties the list.
-            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.Y || n.IsTypeOf == EPositionAndDirection.X) < 2)
+            // Fewer than two main rails empties the list.
+            if (list.Count(n => n.IsTypeOf == EPositionAndDirection.MainRail) < 2)
             {
                 list.Clear();
             }

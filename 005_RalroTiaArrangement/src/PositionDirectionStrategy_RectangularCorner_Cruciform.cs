@@ -40,16 +40,16 @@ namespace RalroTia.Arrangement
 
             if ((m_model.EdgeX != null) && (m_model.EdgeY != null))
             {
-                // EdgeX Right with EdgeY Up is handled as the top-left corner. The other three
+                // EdgeX Positive with EdgeY Negative is handled as the top-left corner. The other three
                 // direction pairs are mirrors of it. Any other combination, or a missing edge,
                 // falls through to null.
-                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Right) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Up))
+                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Positive) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Negative))
                 {
                     return CreatePositionAndDirection_CornerTopLeft();
                 }
-                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Right) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Down))
+                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Positive) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Positive))
                 {
                     return CreatePositionAndDirection_CornerTopRight();
                 }
@@ -57,13 +57,13 @@ namespace RalroTia.Arrangement
 
             if ((m_model.EdgeY != null) && (m_model.EdgeX != null))
             {
-                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Left) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Up))
+                if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Negative) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Negative))
                 {
                     return CreatePositionAndDirection_CornerBottomLeft();
                 }
-                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Left) &&
-                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Down))
+                else if ((m_model.EdgeX.Direction == Contracts.EMathDirection.Negative) &&
+                    (m_model.EdgeY.Direction == Contracts.EMathDirection.Positive))
                 {
                     return CreatePositionAndDirection_CornerBottomRight();
                 }
@@ -205,31 +205,31 @@ namespace RalroTia.Arrangement
 
             // The diagonal rail sits on the column corner at (-x/2, y/2), pointing at 135 degrees,
             // away from the slab interior in the top-left frame.
-            var p = new PositionAndDirection(position: new Vector2D(-AC, BD), angle: 135)
-            { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+            var p = new PositionAndDirection(position: new Vector2D(-AC, BD), directionDegree: 135)
+            { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(p);
 
             if (drw_dx)
             {
                 // The face rails are placed symmetrically, at plus and minus dx/2, on the bottom
                 // face.
-                p = new PositionAndDirection(position: new Vector2D(-dx / 2.0, -BD), angle: 270)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                p = new PositionAndDirection(position: new Vector2D(-dx / 2.0, -BD), directionDegree: 270)
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
-                p = new PositionAndDirection(position: new Vector2D(dx / 2.0, -BD), angle: 270)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                p = new PositionAndDirection(position: new Vector2D(dx / 2.0, -BD), directionDegree: 270)
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
 
             if (drw_dy)
             {
-                p = new PositionAndDirection(position: new Vector2D(AC, -dy / 2.0), angle: 0)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                p = new PositionAndDirection(position: new Vector2D(AC, -dy / 2.0), directionDegree: 0)
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
 
-                p = new PositionAndDirection(position: new Vector2D(AC, dy / 2.0), angle: 0)
-                { IsTypeOf = EPositionAndDirection.Westernpiled_column };
+                p = new PositionAndDirection(position: new Vector2D(AC, dy / 2.0), directionDegree: 0)
+                { IsTypeOf = EPositionAndDirection.GapPoint };
                 list.Add(p);
             }
 
@@ -287,25 +287,25 @@ namespace RalroTia.Arrangement
                 if (drw_dy)
                 {
                     // With a stepped column (y differs from y1), only points outside the band
-                    // between -BD + BD1 and BD - BD1 become starters. Points inside the band are
-                    // kept only when further rails are allowed, and then they are marked as close
-                    // to an opening.
+                    // between -BD + BD1 and BD - BD1 become main rails. Points inside the band are
+                    // kept only when further rails are allowed, and then they are marked as
+                    // constructive rails.
                     if ( ((v.Y <= 0.0 + R) && (v.Y <= -BD + BD1 + R)) ||
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0)
-                        { IsTypeOf = EPositionAndDirection.Starter });
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0)
+                        { IsTypeOf = EPositionAndDirection.MainRail });
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0)
-                        { IsTypeOf = EPositionAndDirection.Close_To_Opening });
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0)
+                        { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 0.0) 
-                    { IsTypeOf = EPositionAndDirection.Starter });
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 0.0) 
+                    { IsTypeOf = EPositionAndDirection.MainRail });
                 }
             }
 
@@ -313,8 +313,8 @@ namespace RalroTia.Arrangement
             // edge.
             v = new Vector2D(model.x / 2.0, - model.y / 2.0 - m_sr0 - m_sr);
 
-            list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                IsTypeOf = EPositionAndDirection.Close_To_Opening });
+            list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
+                IsTypeOf = EPositionAndDirection.ConstructiveRail });
             
             return list;
         }
@@ -372,27 +372,27 @@ namespace RalroTia.Arrangement
                     if ( (v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R) || 
                          (v.X >= 0.0 - R) && (v.X >= AC - AC1 - R))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0) { 
-                            IsTypeOf = EPositionAndDirection.Starter});
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0) { 
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0)
-                        { IsTypeOf = EPositionAndDirection.Close_To_Opening });
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0)
+                        { IsTypeOf = EPositionAndDirection.ConstructiveRail });
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
-                        IsTypeOf = EPositionAndDirection.Starter});
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){ 
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
             // One extra rail is placed beyond the column corner, offset by sr0 + sr along the free
             // edge.
             v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr, -model.y / 2.0);
-            list.Add(new PositionAndDirection(position: v, angle: 270.0){ 
-                IsTypeOf = EPositionAndDirection.Close_To_Opening});
+            list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){ 
+                IsTypeOf = EPositionAndDirection.ConstructiveRail});
 
             return list;
         }
@@ -446,19 +446,19 @@ namespace RalroTia.Arrangement
                     if ( ((v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R)) ||
                                 ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 270.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 270.0){
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
@@ -479,19 +479,19 @@ namespace RalroTia.Arrangement
                     if ( ((v.Y <= 0.0 + R) && (v.Y <= -BD + BD1 + R)) ||
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                        list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v,angle: 0.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                    list.Add(new PositionAndDirection(position: v,directionDegree: 0.0){
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 
@@ -500,8 +500,8 @@ namespace RalroTia.Arrangement
                 // The corner rails sit one sr outside the column face and step down by sr from the
                 // first offset sr0.
                 v = new Vector2D(model.x / 2.0 + m_sr, -model.y / 2.0 - m_sr0 - m_sr * i);
-                list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                    IsTypeOf = EPositionAndDirection.Corner });
+                list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
+                    IsTypeOf = EPositionAndDirection.SecondaryRail });
             }
 
             return list;
@@ -552,19 +552,19 @@ namespace RalroTia.Arrangement
                     if (((v.X <= 0.0 + R) && (v.X <= -AC + AC1 + R)) || 
                         ((v.X >= 0.0 - R) && (v.X >= AC - AC1 - R)))
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
                
             }
@@ -575,8 +575,8 @@ namespace RalroTia.Arrangement
                 // face.
                 v = new Vector2D(model.x / 2.0 + m_sr0 + m_sr * i, -model.y / 2.0 - m_sr);
                
-                list.Add(new PositionAndDirection(position: v, angle: 270.0){
-                    IsTypeOf = EPositionAndDirection.Corner});
+                list.Add(new PositionAndDirection(position: v, directionDegree: 270.0){
+                    IsTypeOf = EPositionAndDirection.SecondaryRail});
             }
 
             // This row includes both ends, so it divides by n - 1 and reuses h_dY1 for the new
@@ -596,19 +596,19 @@ namespace RalroTia.Arrangement
                                 ((v.Y >= 0.0 - R) && (v.Y >= BD - BD1 - R))
                                )
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Starter});
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
+                            IsTypeOf = EPositionAndDirection.MainRail});
                     }
                     else if (this.m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed == true)
                     {
-                        list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                            IsTypeOf = EPositionAndDirection.Close_To_Opening});
+                        list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
+                            IsTypeOf = EPositionAndDirection.ConstructiveRail});
                     }
                 }
                 else
                 {
-                    list.Add(new PositionAndDirection(position: v, angle: 0.0){
-                        IsTypeOf = EPositionAndDirection.Starter});
+                    list.Add(new PositionAndDirection(position: v, directionDegree: 0.0){
+                        IsTypeOf = EPositionAndDirection.MainRail});
                 }
             }
 

@@ -33,24 +33,24 @@ namespace RalroTia.Arrangement
             if (m_model == null)
                 return null;
 
-            if (m_model.EdgeType != EColumnLocation.CORNER)
+            if (m_model.EdgeType != EColumnLocation.Corner)
             {
                 return null;
             }
 
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.LEFT && m_model.EdgeY.Direction == EMathDirection.UP)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.LEFT && m_model.EdgeY.Direction == EMathDirection.DOWN)
+            else if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.RIGHT && m_model.EdgeY.Direction == EMathDirection.UP)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.RIGHT && m_model.EdgeY.Direction == EMathDirection.DOWN)
+            else if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }
@@ -200,13 +200,13 @@ namespace RalroTia.Arrangement
 
             if (isGrapIncludeX)
             {
-                list.Add(new PositionAndDirection(new Vector2D(-x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.Opening });
-                list.Add(new PositionAndDirection(new Vector2D(x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.Opening });
+                list.Add(new PositionAndDirection(new Vector2D(-x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x1 / 2, -y), 270) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
             if (isGrapIncludeY)
             {
-                list.Add(new PositionAndDirection(new Vector2D(x, -y1 / 2), 0) { IsTypeOf = EPositionAndDirection.Opening });
-                list.Add(new PositionAndDirection(new Vector2D(x, y1 / 2), 0) { IsTypeOf = EPositionAndDirection.Opening });
+                list.Add(new PositionAndDirection(new Vector2D(x, -y1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
+                list.Add(new PositionAndDirection(new Vector2D(x, y1 / 2), 0) { IsTypeOf = EPositionAndDirection.GapPoint });
             }
 
 

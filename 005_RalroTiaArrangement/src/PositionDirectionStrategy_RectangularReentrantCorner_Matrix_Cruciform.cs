@@ -76,7 +76,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial,
+                            IsTypeOf = EPositionAndDirection.MainRail,
                         });
                     }
                     else
@@ -86,7 +86,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 90)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner,
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail,
                             });
                     }
                 }
@@ -94,7 +94,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 90)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial,
+                        IsTypeOf = EPositionAndDirection.MainRail,
                     });
                 }
 
@@ -109,7 +109,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -117,7 +117,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 180)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -125,7 +125,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 180)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -140,7 +140,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -148,7 +148,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 270)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -156,7 +156,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 270)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -169,7 +169,7 @@ namespace RalroTia.Arrangement
                     {
                         list.Add(new PositionAndDirection(vec, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.Radial
+                            IsTypeOf = EPositionAndDirection.MainRail
                         });
                     }
                     else
@@ -177,7 +177,7 @@ namespace RalroTia.Arrangement
                         if (m_model.ArrangementAdditionalProperties.IsFutherRailsAllowed)
                             list.Add(new PositionAndDirection(vec, 0)
                             {
-                                IsTypeOf = EPositionAndDirection.RadialNearCorner
+                                IsTypeOf = EPositionAndDirection.ConstructiveRail
                             });
                     }
                 }
@@ -185,7 +185,7 @@ namespace RalroTia.Arrangement
                 {
                     list.Add(new PositionAndDirection(vec, 0)
                     {
-                        IsTypeOf = EPositionAndDirection.Radial
+                        IsTypeOf = EPositionAndDirection.MainRail
                     });
                 }
             }
@@ -215,43 +215,43 @@ namespace RalroTia.Arrangement
             double x = colRec.x / 2;
             double y = colRec.y / 2;
 
-            // EdgeX pointing Right_Top and EdgeY pointing Left_Top select the top-left corner,
+            // EdgeX Positive and EdgeY Negative select the top-left corner,
             // with a 135° diagonal. Both edges must be non-null; otherwise no corner rail is
             // added.
-            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Right_Top && this.m_model.EdgeY.Direction == EMathDirection.Left_Top)
+            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Positive && this.m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, y), 135)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
-            // Both edges pointing Right_Top select the top-right corner, at 45°.
-            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Right_Top && this.m_model.EdgeY.Direction == EMathDirection.Right_Top)
+            // Both edges Positive select the top-right corner, at 45°.
+            if (this.m_model.EdgeX != null && this.m_model.EdgeY != null && this.m_model.EdgeX.Direction == EMathDirection.Positive && this.m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, y), 45)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
 
             }
-            // Both edges pointing Left_Top select the bottom-left corner, at 225°.
-            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Left_Top && this.m_model.EdgeY.Direction == EMathDirection.Left_Top)
+            // Both edges Negative select the bottom-left corner, at 225°.
+            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Negative && this.m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(-x, -y), 225)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
-            // EdgeX pointing Left_Top and EdgeY pointing Right_Top select the bottom-right corner,
+            // EdgeX Negative and EdgeY Positive select the bottom-right corner,
             // at 315°. The four cases are mutually exclusive, so at most one rail is added.
-            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Left_Top && this.m_model.EdgeY.Direction == EMathDirection.Right_Top)
+            if (this.m_model.EdgeY != null && this.m_model.EdgeX != null && this.m_model.EdgeX.Direction == EMathDirection.Negative && this.m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 PositionAndDirection sr1 = new PositionAndDirection(new Vector2D(x, -y), 315)
                 {
-                    IsTypeOf = EPositionAndDirection.ReentranCorner
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 };
                 list.Add(sr1);
             }
@@ -287,7 +287,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -301,7 +301,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 90)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -315,7 +315,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x + sr0 + i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -327,7 +327,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x - sr0 - i * sr, -y);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 270)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -343,7 +343,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -355,7 +355,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(-x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 180)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -368,7 +368,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, -y - sr0 - i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }
@@ -380,7 +380,7 @@ namespace RalroTia.Arrangement
                         Vector2D pos4 = new Vector2D(x, y + sr0 + i * sr);
                         positionAndDirections.Add(new PositionAndDirection(pos4, 0)
                         {
-                            IsTypeOf = EPositionAndDirection.SR,
+                            IsTypeOf = EPositionAndDirection.SecondaryRail,
                             SubCategory = 4
                         });
                     }

@@ -1,6 +1,5 @@
 using SellaVia.Math;
 using RalroTia.Contracts;
-using RalroTia.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,19 +31,19 @@ namespace RalroTia.Arrangement
             {
                 return null;
             }
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Up)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerTopLeft();
             }
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Down)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerTopRight();
             }
-            if ( m_model.EdgeY != null &&  m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Up)
+            if ( m_model.EdgeY != null &&  m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePositionAndDirection_CornerBottomLeft();
             }
-            if (m_model.EdgeY!=null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Down)
+            if (m_model.EdgeY!=null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePositionAndDirection_CornerBottomRight();
             }
@@ -108,7 +107,7 @@ namespace RalroTia.Arrangement
             Vector2D pos = null;
             Com_list.Add(new PositionAndDirection(new Vector2D(-MyX, MyY), 135)
             {
-                IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                IsTypeOf = EPositionAndDirection.GapPoint
             });
 
             pos = new Vector2D(0, -m_c3);
@@ -119,11 +118,11 @@ namespace RalroTia.Arrangement
             {
                 Com_list.Add(new PositionAndDirection(new Vector2D(-dx / 2, -MyY), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 Com_list.Add(new PositionAndDirection(new Vector2D(dx / 2, -MyY), 270)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
             // The origin is rebuilt before each block so that later steps start from the same
@@ -140,11 +139,11 @@ namespace RalroTia.Arrangement
             {
                 Com_list.Add(new PositionAndDirection(new Vector2D(MyX, -dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
                 Com_list.Add(new PositionAndDirection(new Vector2D(MyX, dy / 2), 0)
                 {
-                    IsTypeOf = EPositionAndDirection.RectangularCorner_Style1
+                    IsTypeOf = EPositionAndDirection.GapPoint
                 });
             }
 

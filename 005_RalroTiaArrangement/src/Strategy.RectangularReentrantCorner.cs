@@ -24,15 +24,15 @@ namespace RalroTia.Arrangement
             // handle a null list.
             if (m_model == null || m_model.EdgeType != EColumnLocation.ReentrantCorner)
             return null;
-            // EdgeX gives the vertical side (Left means the edge is above) and EdgeY the
+            // EdgeX gives the vertical side (Positive means the edge is above) and EdgeY the
             // horizontal side. Any direction pair not listed below falls through to null.
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Right)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerTopLeft();
-            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Left && m_model.EdgeY.Direction == EMathDirection.Left)
+            if (m_model.EdgeX != null && m_model.EdgeY != null && m_model.EdgeX.Direction == EMathDirection.Positive && m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerTopRight();
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Right)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePositionAndDirection_CornerBottomLeft();
-            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Right && m_model.EdgeY.Direction == EMathDirection.Left)
+            if (m_model.EdgeY != null && m_model.EdgeX != null && m_model.EdgeX.Direction == EMathDirection.Negative && m_model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePositionAndDirection_CornerBottomRight();
             return null;
         }
@@ -231,7 +231,7 @@ namespace RalroTia.Arrangement
             // the rails.
             PositionAndDirection PoIC = new PositionAndDirection(new Vector2D(x, y), 135)
             {
-                IsTypeOf = EPositionAndDirection.IcPoint
+                IsTypeOf = EPositionAndDirection.GapPoint
             };
 
             list.Add(PoIC);

@@ -21,10 +21,10 @@ namespace RalroTia.Perimeter
         {
             // 식-(4.5)
             IColumnCircleModel pModel = model as IColumnCircleModel;
-            // Only circular columns at an RE_xm_ym corner are handled. Any other model yields
+            // Only circular columns at a ReentrantCorner are handled. Any other model yields
             // null.
             if (pModel == null ||
-                pModel.EdgeType != EColumnLocation.RE_xm_ym)
+                pModel.EdgeType != EColumnLocation.ReentrantCorner)
                 return null;
 
             // This is stored before dispatching because CreatePerimeterWithLocation reads m_model,
@@ -35,16 +35,16 @@ namespace RalroTia.Perimeter
             // end locations. If neither edge is set, or any other combination occurs, the method
             // returns null.
             if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);       // 1/2
             else if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.RightTop, EPerimeterLocation.TopRight);     // 3/4
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);       // 4/5
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(pModel, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);     // 6/7
 
             return null;
@@ -72,7 +72,7 @@ namespace RalroTia.Perimeter
                 return null;
 
             // 1-1) 벤딩 구간부터 선정
-            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Bending).ToList();
+            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             IPositionAndDirection startPosDir = null;
 
             switch (startLocation)
@@ -257,16 +257,16 @@ namespace RalroTia.Perimeter
         {
             IColumnCircleModel pModel = model as IColumnCircleModel;
             if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation_Case34_TopLeft(pModel, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);       // 1/2
             else if (pModel.EdgeX != null && pModel.EdgeY != null &&
-                pModel.EdgeX.Direction == EMathDirection.X && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Positive && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation_Case34_TopRight(pModel, ls, positionAndDirection, EPerimeterLocation.RightTop, EPerimeterLocation.TopRight);     // 3/4
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.Y)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation_Case34_BottomLeft(pModel, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);       // 4/5
             else if (pModel.EdgeY != null && pModel.EdgeX != null &&
-                pModel.EdgeX.Direction == EMathDirection.Y && pModel.EdgeY.Direction == EMathDirection.X)
+                pModel.EdgeX.Direction == EMathDirection.Negative && pModel.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation_Case34_BottomRight(pModel, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);     // 6/7
 
             return null;
@@ -276,7 +276,7 @@ namespace RalroTia.Perimeter
         {
             IColumnCircleModel pModel = model as IColumnCircleModel;
             // 1-1) 벤딩 구간부터 선정
-            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Bending && n.SubCategory == 0).ToList();
+            var posTemp = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.SubCategory == 0).ToList();
             double Cx = pModel.Radius;
             double Cy = pModel.Radius;
             // Ex and Ey are twice the radius. They bound the search window and enter the threshold

@@ -37,7 +37,7 @@ namespace RalroTia.Perimeter
             m_model = model;
             //Left Top
             if (rectangle.EdgeX != null && rectangle.EdgeY != null 
-                && rectangle.EdgeX.Direction == EMathDirection.Positive&& rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Positive&& rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);
             }
@@ -49,13 +49,13 @@ namespace RalroTia.Perimeter
             }
             //Left Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);
             }
             //Right Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                 && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Positive)
+                 && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Positive)
             {
                return CreatePerimeterWithLocation(rectangle, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);
             }
@@ -246,7 +246,7 @@ namespace RalroTia.Perimeter
 
             // Only vertex rails are kept, and their list order gives the order around the column.
             // The modulo indexing below treats that order as a ring.
-            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Vertex).ToList();
+            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             var first = GetFirstRail(model, rails, startLocation);
             if (first is null) return null;
 
@@ -391,7 +391,7 @@ namespace RalroTia.Perimeter
         {
             IColumnRectangleModel rectangle = model as IColumnRectangleModel;
             if (rectangle.EdgeX != null && rectangle.EdgeY != null
-                && rectangle.EdgeX.Direction == EMathDirection.Positive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Positive && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation_Case34_TopLeft(rectangle, ls, positionAndDirection,  EPerimeterLocation.TopLeft, EPerimeterLocation.LeftTop);
             }
@@ -403,13 +403,13 @@ namespace RalroTia.Perimeter
             }
             //Left Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Negitive)
+                && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeterWithLocation_Case34_BottomLeft(rectangle, ls, positionAndDirection, EPerimeterLocation.LeftBottom, EPerimeterLocation.BottomLeft);
              }
             //Right Bottom
             else if (rectangle.EdgeY != null && rectangle.EdgeX != null
-                 && rectangle.EdgeX.Direction == EMathDirection.Negitive && rectangle.EdgeY.Direction == EMathDirection.Positive)
+                 && rectangle.EdgeX.Direction == EMathDirection.Negative && rectangle.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeterWithLocation_Case34_BottomRight(rectangle, ls, positionAndDirection, EPerimeterLocation.BottomRight, EPerimeterLocation.RightBottom);
             }
@@ -427,7 +427,7 @@ namespace RalroTia.Perimeter
             EPerimeterLocation startLocation, EPerimeterLocation endLocation)
         {
             IColumnRectangleModel rectangle = model as IColumnRectangleModel;
-            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Vertex && n.SubCategory == 0).ToList();
+            var rails = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.SubCategory == 0).ToList();
 
             var a = rectangle.x / 2;
             var b = rectangle.y / 2;

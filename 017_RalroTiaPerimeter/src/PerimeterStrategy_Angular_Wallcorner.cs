@@ -26,14 +26,14 @@ namespace RalroTia.Perimeter
             if (inModel == null)
                 return null;
 
-            if (inModel.EdgeType != EColumnLocation.InternalCorner)
+            if (inModel.EdgeType != EColumnLocation.WallCorner)
                 return null;
 
             //从上至下（从左到右）
             if (inModel.EdgeX != null&&
                 inModel.EdgeY != null&&
-                inModel.EdgeX.Direction == EMathDirection.Backward&&
-                inModel.EdgeY.Direction == EMathDirection.Forward)
+                inModel.EdgeX.Direction == EMathDirection.Positive&&
+                inModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -43,8 +43,8 @@ namespace RalroTia.Perimeter
             //从上至下（从右到左）
             if (inModel.EdgeX != null &&
                 inModel.EdgeY != null &&
-                inModel.EdgeX.Direction == EMathDirection.Backward &&
-                inModel.EdgeY.Direction == EMathDirection.Backward)
+                inModel.EdgeX.Direction == EMathDirection.Positive &&
+                inModel.EdgeY.Direction == EMathDirection.Positive)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -54,8 +54,8 @@ namespace RalroTia.Perimeter
             //从下至上（从右到左）
             if (inModel.EdgeY != null &&
                 inModel.EdgeX != null &&
-                inModel.EdgeX.Direction == EMathDirection.Forward &&
-                inModel.EdgeY.Direction == EMathDirection.Forward)
+                inModel.EdgeX.Direction == EMathDirection.Negative &&
+                inModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -65,8 +65,8 @@ namespace RalroTia.Perimeter
             //从下至上（从左到右）
             if (inModel.EdgeY != null &&
                 inModel.EdgeX != null &&
-                inModel.EdgeX.Direction == EMathDirection.Forward &&
-                inModel.EdgeY.Direction == EMathDirection.Backward)
+                inModel.EdgeX.Direction == EMathDirection.Negative &&
+                inModel.EdgeY.Direction == EMathDirection.Positive)
             {
 
                 return CreatePerimeterWithLocation(inModel, ls, positionAndDirection,
@@ -85,7 +85,7 @@ namespace RalroTia.Perimeter
             // Only nodes marked as perimeter nodes take part; the walk below indexes into this
             // filtered list, not the input list.
             List<IPositionAndDirection> c = positionAndDirection.Where(n =>
-            n.IsTypeOf == EPositionAndDirection.Perimeter).ToList();//确定边缘节点
+            n.IsTypeOf == EPositionAndDirection.MainRail).ToList();//确定边缘节点
 
             // Tolerance in model units for deciding that a node lies on the side of the influence
             // square, so nodes slightly inside the edge still qualify.

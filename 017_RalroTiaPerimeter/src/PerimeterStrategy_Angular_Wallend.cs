@@ -7,7 +7,7 @@ namespace RalroTia.Perimeter
     using System.Linq;
 
     /// <remarks>
-    /// Umfahrung von <see cref="EColumnLocation.Bladeend"/>.
+    /// Umfahrung von <see cref="EColumnLocation.WallEnd"/>.
     /// </remarks>
     internal class PerimeterStrategy_Angular_Wallend : PerimeterStrategy_Angular_Base
     {
@@ -23,18 +23,18 @@ namespace RalroTia.Perimeter
         {
             // Only wall ends are handled here; any other location type returns null so another
             // strategy can take it.
-            if (model == null || model.EdgeType != EColumnLocation.Bladeend)
+            if (model == null || model.EdgeType != EColumnLocation.WallEnd)
                 return null;
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
-                return CreatePerimeterWithLocation(model, ls, positionAndDirection
-                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
             if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
+                    , EPerimeterLocation.LeftTop, EPerimeterLocation.RightTop);
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
+                return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.RightBottom, EPerimeterLocation.LeftBottom);
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.BottomLeft, EPerimeterLocation.TopLeft);
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeterWithLocation(model, ls, positionAndDirection
                     , EPerimeterLocation.TopRight, EPerimeterLocation.BottomRight);
 
@@ -60,7 +60,7 @@ namespace RalroTia.Perimeter
             // and is caught by the null start rail below.
             if (positionAndDirection.Count == 0)
                 return null;
-            var positionAndDirections = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.Rail).ToList();
+            var positionAndDirections = positionAndDirection.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
             // Größen bestimmen
             double eps = 10.00;
             double lwX = wModel.Wallthickness / 2;
@@ -71,8 +71,8 @@ namespace RalroTia.Perimeter
             bool trimY = false;
             // For an edge along Y the wall lies along X, so the half extents swap and trimming
             // moves to the Y axis.
-            if ((wModel.EdgeY != null && wModel.EdgeX == null && wModel.EdgeY.Direction == EMathDirection.Positive)
-                || (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative))
+            if ((wModel.EdgeY != null && wModel.EdgeX == null && wModel.EdgeY.Direction == EMathDirection.Negative)
+                || (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive))
             {
                 lwX = wModel.LengthOfInfluence / 2;
                 lwY = wModel.Wallthickness / 2;

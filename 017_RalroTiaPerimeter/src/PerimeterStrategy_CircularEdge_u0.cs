@@ -14,7 +14,7 @@ namespace RalroTia.Perimeter {
         }
 
         /// <summary>
-        /// Returns null unless the model is a circular column at an InneredgeEdge, exactly one edge
+        /// Returns null unless the model is a circular column at an Edge, exactly one edge
         /// is set, and its direction is Left or Right.
         /// </summary>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls) {
@@ -22,20 +22,20 @@ namespace RalroTia.Perimeter {
                 return null;
             }
 
-            if(m.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.InneredgeEdge) {
+            if(m.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge) {
                 return null;
             }
 
             if(m.InnerPerimeterAdditionalProperties.EdgeX != null && m.InnerPerimeterAdditionalProperties.EdgeY == null) {
-                if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Left) {
+                if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeTop(m, ls);
-                } else if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Right) {
+                } else if(m.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeBottom(m, ls);
                 }
             } else if(m.InnerPerimeterAdditionalProperties.EdgeY != null && m.InnerPerimeterAdditionalProperties.EdgeX == null) {
-                if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Right) {
+                if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeLeft(m, ls);
-                } else if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Left) {
+                } else if(m.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeRight(m, ls);
                 }
             }

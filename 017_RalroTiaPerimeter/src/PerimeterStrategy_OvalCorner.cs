@@ -28,35 +28,35 @@ namespace RalroTia.Perimeter
             }
             if (m.EdgeX != null && m.EdgeY != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Left &&
+                RalroTia.Contracts.EMathDirection.Positive &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Up)
+                RalroTia.Contracts.EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerTopLeft(m, ls);
             }
-            // The four cases are told apart only by the direction pair (X, Y): Left/Up, Left/Left,
-            // Up/Up and Up/Left.
+            // The four cases are told apart only by the direction pair (X, Y): Positive/Negative, Positive/Positive,
+            // Negative/Negative and Negative/Positive.
             if (m.EdgeX != null && m.EdgeY != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Left &&
+                RalroTia.Contracts.EMathDirection.Positive &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Left)
+                RalroTia.Contracts.EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerTopRight(m, ls);
             }
             if (m.EdgeY != null && m.EdgeX != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Up &&
+                RalroTia.Contracts.EMathDirection.Negative &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Up)
+                RalroTia.Contracts.EMathDirection.Negative)
             {
                 return CreatePerimeter_CornerBottomLeft(m, ls);
             }
             if (m.EdgeY != null && m.EdgeX != null &&
                 m.EdgeX.Direction ==
-                RalroTia.Contracts.EMathDirection.Up &&
+                RalroTia.Contracts.EMathDirection.Negative &&
                 m.EdgeY.Direction ==
-                RalroTia.Contracts.EMathDirection.Left)
+                RalroTia.Contracts.EMathDirection.Positive)
             {
                 return CreatePerimeter_CornerBottomRight(m, ls);
             }

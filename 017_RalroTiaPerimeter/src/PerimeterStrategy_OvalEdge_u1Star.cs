@@ -19,7 +19,7 @@ namespace RalroTia.Perimeter
         }
 
         /// <summary>
-        /// Returns null unless the model is an oval column of type EdgeU1Star with exactly one of
+        /// Returns null unless the model is an oval column of type Edge with exactly one of
         /// EdgeX or EdgeY set. A corner, with both edges set, or an edge with no direction match
         /// also gives null.
         /// </summary>
@@ -28,24 +28,24 @@ namespace RalroTia.Perimeter
             var modelNoNull = model as IColumnOvalModel;
             
             if (modelNoNull is null ||
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.EdgeU1Star)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeType != EColumnLocation.Edge)
                 return null;
 
             if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeX != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Plus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeTop(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeX != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeY == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Minus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeX.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeBottom(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeY != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_EdgeLeft(modelNoNull, ls);
             else if (modelNoNull.InnerPerimeterAdditionalProperties.EdgeY != null &&
                 modelNoNull.InnerPerimeterAdditionalProperties.EdgeX == null &&
-                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.InnerPerimeterAdditionalProperties.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_EdgeRight(modelNoNull, ls);
 
             return null;

@@ -21,30 +21,30 @@ namespace RalroTia.Perimeter
         {
             var modelNoNull = model as IColumnRectangleModel;
 
-            // Returns null unless the model is of type CornerU1Star with both edges set and a
+            // Returns null unless the model is of type Corner with both edges set and a
             // direction pair that matches one of the four corners.
-            if (modelNoNull is null || modelNoNull.EdgeType != EColumnLocation.CornerU1Star)
+            if (modelNoNull is null || modelNoNull.EdgeType != EColumnLocation.Corner)
                 return null;
 
             if (modelNoNull.EdgeX != null &&
                 modelNoNull.EdgeY != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Plus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Positive &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerTopLeft(modelNoNull, ls);
             else if (modelNoNull.EdgeX != null &&
                 modelNoNull.EdgeY != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Plus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Positive &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerTopRight(modelNoNull, ls);
             else if (modelNoNull.EdgeY != null &&
                 modelNoNull.EdgeX != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Minus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Minus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Negative &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Negative)
                 return CreatePerimeter_CornerBottomLeft(modelNoNull, ls);
             else if (modelNoNull.EdgeY != null &&
                 modelNoNull.EdgeX != null &&
-                modelNoNull.EdgeX.Direction == EMathDirection.Minus &&
-                modelNoNull.EdgeY.Direction == EMathDirection.Plus)
+                modelNoNull.EdgeX.Direction == EMathDirection.Negative &&
+                modelNoNull.EdgeY.Direction == EMathDirection.Positive)
                 return CreatePerimeter_CornerBottomRight(modelNoNull, ls);
 
             return null;

@@ -14,28 +14,28 @@ namespace RalroTia.Perimeter {
         }
 
         /// <summary>
-        /// Returns null unless the model is a wall-end model at a WallendEdge, exactly one of EdgeX
-        /// or EdgeY is set, and that edge's direction is Left or Right.
+        /// Returns null unless the model is a wall-end model at a WallEnd, exactly one of EdgeX
+        /// or EdgeY is set, and that edge's direction is Positive or Negative.
         /// </summary>
         public override IPerimeter CreatePerimeter(IGeometryModel model, double ls) {
             if(!(model is IColumnWallendModel m)) {
                 return null;
             }
 
-            if(m.EdgeType != EColumnLocation.WallendEdge) {
+            if(m.EdgeType != EColumnLocation.WallEnd) {
                 return null;
             }
 
             if(m.EdgeX != null && m.EdgeY == null) {
-                if(m.EdgeX.Direction == EMathDirection.Left) {
+                if(m.EdgeX.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeTop(m, ls);
-                } else if(m.EdgeX.Direction == EMathDirection.Right) {
+                } else if(m.EdgeX.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeBottom(m, ls);
                 }
             } else if(m.EdgeY != null && m.EdgeX == null) {
-                if(m.EdgeY.Direction == EMathDirection.Right) {
+                if(m.EdgeY.Direction == EMathDirection.Negative) {
                     return CreatePerimeter_EdgeLeft(m, ls);
-                } else if(m.EdgeY.Direction == EMathDirection.Left) {
+                } else if(m.EdgeY.Direction == EMathDirection.Positive) {
                     return CreatePerimeter_EdgeRight(m, ls);
                 }
             }

@@ -37,33 +37,33 @@ namespace RalroTia.Perimeter
             IColumnWallendModel wallendModel = model as IColumnWallendModel;
             // Only wall-end models are used here. Any other model type, or another EdgeType,
             // returns null.
-            if (wallendModel == null || wallendModel.EdgeType != EColumnLocation.Wallend)
+            if (wallendModel == null || wallendModel.EdgeType != EColumnLocation.WallEnd)
                 return null;
 
             // Exactly one of EdgeX and EdgeY must be set and point the right way. Any other
             // combination returns null.
             if (wallendModel.EdgeX != null 
                 && wallendModel.EdgeY == null
-                && wallendModel.EdgeX.Direction == EMathDirection.X_Positive)
+                && wallendModel.EdgeX.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeTop(wallendModel, ls);
             }
             if (wallendModel.EdgeX != null
                 && wallendModel.EdgeY == null
-                && wallendModel.EdgeX.Direction == EMathDirection.X_Negative)
+                && wallendModel.EdgeX.Direction == EMathDirection.Negative)
             {
                 return CreatePerimeter_EdgeBottom(wallendModel, ls);
             }
             if (wallendModel.EdgeY != null
                 && wallendModel.EdgeX == null
-                && wallendModel.EdgeY.Direction == EMathDirection.X_Negative)
+                && wallendModel.EdgeY.Direction == EMathDirection.Negative)
             {
 
                 return CreatePerimeter_EdgeLeft(wallendModel, ls);
             }
             if (wallendModel.EdgeY != null
                 && wallendModel.EdgeX == null
-                && wallendModel.EdgeY.Direction == EMathDirection.X_Positive)
+                && wallendModel.EdgeY.Direction == EMathDirection.Positive)
             {
                 return CreatePerimeter_EdgeRight(wallendModel, ls);
             }
