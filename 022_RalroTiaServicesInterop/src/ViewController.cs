@@ -5,7 +5,7 @@ using System.ComponentModel;
 
 namespace RalroTia.Services.Interop
 {
-    internal class ViewController: IViewController
+    public class ViewController: SellaVia.Common.IViewController, IService, IWorkPlace, INotifyPropertyChanged
     {
         private readonly IViewController m_source;
         private bool m_enabled = true;

@@ -18,6 +18,8 @@ namespace SellaVia.Common
         /// <summary>
         /// Notifies the attached views again about the current model.
         /// </summary>
+        bool Enabled { get; set; }
+
         void Refresh();
     }
 }

@@ -1,3 +1,5 @@
+using SellaVia.Measurement.Unit.Formatting;
+
 namespace SellaVia.Measurement
 {
     /// <summary>
@@ -30,7 +32,7 @@ namespace SellaVia.Measurement
         /// <summary>
         /// Converts a value in this unit to SI.
         /// </summary>
-        internal double ToSI(double value)
+        public double ToSI(double value)
         {
             // Multiplying or dividing by an exact whole factor keeps conversion noise to one rounding.
             if (_divisor == 1)
@@ -47,7 +49,7 @@ namespace SellaVia.Measurement
         /// <summary>
         /// Converts an SI value to this unit.
         /// </summary>
-        internal double FromSI(double valueSI)
+        public double FromSI(double valueSI)
         {
             if (_divisor == 1)
             {
@@ -63,6 +65,14 @@ namespace SellaVia.Measurement
         /// <summary>
         /// The unit symbol.
         /// </summary>
+        /// <summary>
+        /// Formats a value held in SI units in this unit, with the unit's default format.
+        /// </summary>
+        public string ToString(double valueSI, bool withUnit)
+        {
+            return UnitFormatter.Format(FromSI(valueSI), Format, Symbol, withUnit);
+        }
+
         public override string ToString()
         {
             return Symbol;

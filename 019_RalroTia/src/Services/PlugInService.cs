@@ -9,7 +9,7 @@ namespace RalroTia.Services
     /// <summary>
     ///     簡易 IPlugInService Class 實作 (PlugInservice.cs)
     /// </summary>
-    internal class PlugInService : IPlugInService
+    internal class PlugInService : IPlugInService, IService
     {
         private readonly List<IPlugInProxy> m_plugIns;
 

@@ -8,8 +8,6 @@ using SellaVia.Extensions;
 using SellaVia.Formula;
 using SellaVia.Measurement.Unit.Formatting;
 using RalroTia.Contracts;
-using RalroTia.Project.Integration;
-using RalroTia.Project.Resource;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -237,13 +235,13 @@ namespace RalroTia.Project
         /// <returns></returns>
         internal AbstractColumnDimensions GetCurrentDimensions()
         {
-            // Location is checked before Shape. A facing location (EndFacing or MidFacing) maps
-            // only a rectangular shape, to the wall dimensions. Any other shape at a facing
+            // Location is checked before Shape. A wall location (WallEnd or WallCorner) maps
+            // only a rectangular shape, to the wall dimensions. Any other shape at a wall
             // location falls through to null.
             switch (m_location)
             {
-                case EColumnLocation.EndFacing:
-                case EColumnLocation.MidFacing:
+                case EColumnLocation.WallEnd:
+                case EColumnLocation.WallCorner:
                     switch (m_shape)
                     {
                         case EColumnShape.Rectangular:

@@ -42,14 +42,13 @@ namespace RalroTia.Project
                 if (ReferenceEquals(m_position, value)) return;
                 if (m_position != null)
                 {
-                    // The weak event manager is used, so the position does not keep this
-                    // controller alive; the old subscription is removed before the switch.
-                    PropertyChangedEventManager.RemoveHandler(m_position, OnDesignCodeChanged, DesignCodePropertyName);
+                    // The old subscription is removed before the switch.
+                    m_position.PropertyChanged -= OnDesignCodeChanged;
                 }
                 m_position = value;
                 if (m_position != null)
                 {
-                    PropertyChangedEventManager.AddHandler(m_position, OnDesignCodeChanged, DesignCodePropertyName);
+                    m_position.PropertyChanged += OnDesignCodeChanged;
                     // Records the starting code so a later change can be compared against what was
                     // set when the position was attached.
                     OldDesignCode = Position.DesignCode;
@@ -61,6 +60,7 @@ namespace RalroTia.Project
 
         private void OnDesignCodeChanged(object sender, PropertyChangedEventArgs args)
         {
+            if (args.PropertyName != DesignCodePropertyName) return;
             ProcessDesignCodeChange();
             // Updated only after processing, so while the reset runs OldDesignCode still holds the
             // previous code.
@@ -71,8 +71,7 @@ namespace RalroTia.Project
         {
             switch (Position.DesignCode)
             {
-                case EDesignCode.AustraliaMember:
-                case EDesignCode.AustraliaDuctile:
+                case EDesignCode.AS3600:
                     InvalidateReinforcementAustralia();
                     InvalidateConcreteAustralia();
                     break;

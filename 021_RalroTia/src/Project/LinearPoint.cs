@@ -15,7 +15,7 @@ namespace RalroTia.Project
     [Serializable]
     [TypeConverter(typeof (ExpandableObjectConverter))]
     [DebuggerDisplay("X = {X[Linear.m]} m Y = {Y[Linear.m]} m Z = {Z[Linear.m]} m")]
-    public class LinearPoint : AbstractNotifyPropertyChanged, ILinearPoint
+    public class LinearPoint : AbstractNotifyPropertyChanged, ILinearPoint, ICloneable
     {
         #region Constructors
 

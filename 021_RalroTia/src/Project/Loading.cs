@@ -14,7 +14,7 @@ namespace RalroTia.Project
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class Loading : AbstractNotifyPropertyChanged, ILoading
+	public class Loading : AbstractNotifyPropertyChanged, ILoading, ICloneable
 		{
 		public Loading ()
             {

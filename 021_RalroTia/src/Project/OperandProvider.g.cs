@@ -31,16 +31,16 @@ namespace RalroTia.Project
 
             #region HEIGHT
 
-            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "d" });
-            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "d" });
-            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.EC2UK), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.AS3600), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputRatioHeight)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputRatioHeight>(p => p.Reinforcement.Input, EDesignCode.ACI318), new VarnameOperand() { Name = "d" });
 
-            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "d" });
-            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "d" });
-            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.EC2UK), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.AS3600), new VarnameOperand() { Name = "d" });
+            m_core.Add(p => ((IReinforcementInputLayers)p.Reinforcement.Input).EffectiveHeight, SimpleTypePredicate<IReinforcementInputLayers>(p => p.Reinforcement.Input, EDesignCode.ACI318), new VarnameOperand() { Name = "d" });
 
-            m_core.Add(p => p.RalroTia.DistanceToFirstStud, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "s", Index = "r,0" });
-            m_core.Add(p => p.RalroTia.DistanceToFirstStud, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "s", Index = "r,0" });
+            m_core.Add(p => p.RalroTia.DistanceToFirstStud, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "s", Index = "r,0" });
+            m_core.Add(p => p.RalroTia.DistanceToFirstStud, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "s", Index = "r,0" });
 
             #endregion
 
@@ -59,38 +59,38 @@ namespace RalroTia.Project
 
             #region DIMENSION
 
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "y" });
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "x" });
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "x" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EC2UK), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600), new VarnameOperand() { Name = "x" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Width, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.ACI318), new VarnameOperand() { Name = "x" });
 
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "z" });
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "y" });
-            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EC2UK), new VarnameOperand() { Name = "z" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IRectangularColumnDimensions)p.Column.Dimensions).Height, SimpleTypePredicate<IRectangularColumnDimensions>(p => p.Column.Dimensions, EDesignCode.ACI318), new VarnameOperand() { Name = "y" });
 
             m_core.Add(p => ((IWallColumnDimensions)p.Column.Dimensions).Thickness, SimpleTypePredicate<IWallColumnDimensions>(p => p.Column.Dimensions), new VarnameOperand() { Name = "t" });
             m_core.Add(p => ((IWallColumnDimensions)p.Column.Dimensions).EffectiveLength, SimpleTypePredicate<IWallColumnDimensions>(p => p.Column.Dimensions), new VarnameOperand() { Name = "l" });
             m_core.Add(p => ((ICircularColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<ICircularColumnDimensions>(p => p.Column.Dimensions), new VarnameOperand() { Name = "D" });
 
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "y" });
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "x" });
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "x" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EC2UK), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600), new VarnameOperand() { Name = "x" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Diameter, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.ACI318), new VarnameOperand() { Name = "x" });
             
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.GB50010_2010), new VarnameOperand() { Name = "z" });
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600_2009), new VarnameOperand() { Name = "y" });
-            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EN1992_2004), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.EC2UK), new VarnameOperand() { Name = "z" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.AS3600), new VarnameOperand() { Name = "y" });
+            m_core.Add(p => ((IOvalColumnDimensions)p.Column.Dimensions).Length, SimpleTypePredicate<IOvalColumnDimensions>(p => p.Column.Dimensions, EDesignCode.ACI318), new VarnameOperand() { Name = "y" });
 
             #endregion
 
             #region POSITION
 
-            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "a", Index = "e,y" });
-            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "a", Index = "e,z" });
+            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "a", Index = "e,y" });
+            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "a", Index = "e,z" });
 
-            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "a", Index = "e,x" });
-            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "a", Index = "e,y" });
+            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "a", Index = "e,x" });
+            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "a", Index = "e,y" });
 
-            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "a", Index = "e,x" });
-            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "a", Index = "e,y" });
+            m_core.Add(p => p.Column.Edge.Horizontal, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "a", Index = "e,x" });
+            m_core.Add(p => p.Column.Edge.Vertical, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "a", Index = "e,y" });
 
             #endregion
 
@@ -103,30 +103,30 @@ namespace RalroTia.Project
 
             #region COVER
 
-            m_core.Add(p => p.Slab.TopConcreteCover, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "c", Index = "nom,t" });
-            m_core.Add(p => p.Slab.TopConcreteCover, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "c", Index = "nom,t" });
+            m_core.Add(p => p.Slab.TopConcreteCover, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "c", Index = "nom,t" });
+            m_core.Add(p => p.Slab.TopConcreteCover, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "c", Index = "nom,t" });
 
-            m_core.Add(p => p.Slab.BottomConcreteCover, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "c", Index = "nom,b" });
-            m_core.Add(p => p.Slab.BottomConcreteCover, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "c", Index = "nom,b" });
+            m_core.Add(p => p.Slab.BottomConcreteCover, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "c", Index = "nom,b" });
+            m_core.Add(p => p.Slab.BottomConcreteCover, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "c", Index = "nom,b" });
 
             #endregion
 
             #region THICKNESS
 
-            m_core.Add(p => p.Slab.Thickness.Constant, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "h", Index = "" });
-            m_core.Add(p => p.Slab.Thickness.Constant, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "D", Index = "" });
+            m_core.Add(p => p.Slab.Thickness.Constant, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "h", Index = "" });
+            m_core.Add(p => p.Slab.Thickness.Constant, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "D", Index = "" });
 
-            m_core.Add(p => p.Slab.Thickness.Thickness1, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "h", Index = "1" });
-            m_core.Add(p => p.Slab.Thickness.Thickness1, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "D", Index = "1" });
+            m_core.Add(p => p.Slab.Thickness.Thickness1, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "h", Index = "1" });
+            m_core.Add(p => p.Slab.Thickness.Thickness1, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "D", Index = "1" });
 
-            m_core.Add(p => p.Slab.Thickness.Thickness2, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "h", Index = "2" });
-            m_core.Add(p => p.Slab.Thickness.Thickness2, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "D", Index = "2" });
+            m_core.Add(p => p.Slab.Thickness.Thickness2, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "h", Index = "2" });
+            m_core.Add(p => p.Slab.Thickness.Thickness2, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "D", Index = "2" });
 
             #endregion
 
             #region PRESTRESS
 
-            m_core.Add(p => p.Slab.PreCompression.PreCompression, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "f", Index = "pc" });
+            m_core.Add(p => p.Slab.PreCompression.PreCompression, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "f", Index = "pc" });
 
             #endregion
 
@@ -137,17 +137,17 @@ namespace RalroTia.Project
         {
             #region STRUCTURE LOADING
 
-            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "V", Index = "Ed" });
-            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "M", Index = "Ed,y" });
-            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.GB50010_2010, new VarnameOperand() { Name = "M", Index = "Ed,z" });
+            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "V", Index = "Ed" });
+            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "M", Index = "Ed,y" });
+            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.EC2UK, new VarnameOperand() { Name = "M", Index = "Ed,z" });
 
-            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "V*", Index = "" });
-            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "M*", Index = "col,x" });
-            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.AS3600_2009, new VarnameOperand() { Name = "M*", Index = "col,y" });
+            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "V*", Index = "" });
+            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "M*", Index = "col,x" });
+            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.AS3600, new VarnameOperand() { Name = "M*", Index = "col,y" });
 
-            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "V", Index = "u" });
-            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "M", Index = "ux" });
-            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.EN1992_2004, new VarnameOperand() { Name = "M", Index = "uy" });
+            m_core.Add(p => p.Loading.ShearLoad, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "V", Index = "u" });
+            m_core.Add(p => p.Loading.MomentHorizontal, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "M", Index = "ux" });
+            m_core.Add(p => p.Loading.MomentVertical, p => p.DesignCode == EDesignCode.ACI318, new VarnameOperand() { Name = "M", Index = "uy" });
 
             #endregion
         }

@@ -24,11 +24,11 @@ namespace RalroTia.Project
 
         public Position()
         {
-            DesignCode = EDesignCode.AcceptableStress;
+            DesignCode = EDesignCode.EC2UK;
             ERegion region;
-            // The stored setting falls back to CH. If its text does not parse as ERegion, Region
-            // keeps its field default.
-            if (Enum.TryParse(Setting.GetValue("SplashScreen", "Region", ERegion.CH.ToString()).ToString(), out region))
+            // The stored setting falls back to UnitedKingdom. If its text does not parse as ERegion,
+            // Region keeps its field default.
+            if (Enum.TryParse(Setting.GetValue("SplashScreen", "Region", ERegion.UnitedKingdom.ToString()).ToString(), out region))
                 Region = region;
 
             Column = new Column();

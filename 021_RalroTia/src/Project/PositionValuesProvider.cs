@@ -31,12 +31,12 @@ namespace RalroTia.Project
         #region private members
 
         private Position m_position;
-        private static readonly PropertyChangedEventArgs m_shapesArgs = ((IPositionValuesProvider o) => o.Shapes).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_concretesArgs = ((IPositionValuesProvider o) => o.Concretes).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_ralrotiaStudDiametersArgs = ((IPositionValuesProvider o) => o.RalrotiaStudDiameters).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_defaultLoadIncreaseFactorArgs = ((IPositionValuesProvider o) => o.DefaultLoadIncreaseFactor).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_ralrotiaLayoutsArgs = ((IPositionValuesProvider o) => o.RalrotiaLayouts).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_loadIncreaseFactorModesArgs = ((IPositionValuesProvider o) => o.LoadIncreaseFactorModes).CreatePropertyChangedArgs();
+        private static readonly PropertyChangedEventArgs m_shapesArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.Shapes);
+        private static readonly PropertyChangedEventArgs m_concretesArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.Concretes);
+        private static readonly PropertyChangedEventArgs m_ralrotiaStudDiametersArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.RalrotiaStudDiameters);
+        private static readonly PropertyChangedEventArgs m_defaultLoadIncreaseFactorArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.DefaultLoadIncreaseFactor);
+        private static readonly PropertyChangedEventArgs m_ralrotiaLayoutsArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.RalrotiaLayouts);
+        private static readonly PropertyChangedEventArgs m_loadIncreaseFactorModesArgs = EventExtensions.CreatePropertyChangedArgs<IPositionValuesProvider>(o => o.LoadIncreaseFactorModes);
 
         private ObservableCollection<EColumnShape> m_shapes;
         private ObservableCollection<string> m_concretes;
@@ -183,61 +183,42 @@ namespace RalroTia.Project
         #region public bindings
 
         /// <summary>
-        /// Locations without a case of their own get the full shape list, except that the United
-        /// States region drops Square; a null Position is treated as non-US.
+        /// Every location gets the full shape list, except that the Australia region drops Oval; a
+        /// null Position is treated as not Australian.
         /// </summary>
         public ObservableCollection<EColumnShape> GetShapesForLocation(EColumnLocation location)
         {
             switch (location)
             {
-                case EColumnLocation.SideConsoleWithEdgeBeam:
-                    return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular };
-                case EColumnLocation.Line:
-                    return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular };
-                case EColumnLocation.SideConsoleWithoutEdgeBeam:
-                    return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular, EColumnShape.Round };
                 default:
-                    if (this.Position != null && this.Position.Region == ERegion.UnitedStates)
+                    if (this.Position != null && this.Position.Region == ERegion.Australia)
                     {
-                        return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular, EColumnShape.Round };
+                        return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular, EColumnShape.Circular };
                     }
 
-                    return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular, EColumnShape.Round, EColumnShape.Square };
+                    return new ObservableCollection<EColumnShape> { EColumnShape.Rectangular, EColumnShape.Circular, EColumnShape.Oval };
             }
         }
 
-        /// <summary>
-        /// SideConsoleWithoutEdgeBeam leaves out the Default mode because
-        /// GetDefaultLoadIncreaseFactor has no value for that location and returns NaN.
-        /// </summary>
         public ObservableCollection<ELoadIncreaseFactor> GetDefaultLoadIncreaseFactorModes(EColumnLocation location)
         {
-            if (location == EColumnLocation.SideConsoleWithoutEdgeBeam)
-            {
-                return new ObservableCollection<ELoadIncreaseFactor> { ELoadIncreaseFactor.Customizable, ELoadIncreaseFactor.Calculated };
-            }
-
-            return new ObservableCollection<ELoadIncreaseFactor> { ELoadIncreaseFactor.Customizable, ELoadIncreaseFactor.Default, ELoadIncreaseFactor.Calculated };
+            return new ObservableCollection<ELoadIncreaseFactor> { ELoadIncreaseFactor.Input, ELoadIncreaseFactor.Default, ELoadIncreaseFactor.Calculated };
         }
 
         /// <summary>
         /// NaN means the location has no default factor, and callers test for it with double.IsNaN;
-        /// for example Middle gives 1.15 and Corner gives 1.5.
+        /// for example Internal gives 1.15 and Corner gives 1.5.
         /// </summary>
         public double GetDefaultLoadIncreaseFactor(EColumnLocation location)
         {
             switch (location)
             {
-                case EColumnLocation.Middle:
+                case EColumnLocation.Internal:
                     return 1.15d;
-                case EColumnLocation.Free:
+                case EColumnLocation.Edge:
                     return 1.4d;
                 case EColumnLocation.Corner:
                     return 1.5d;
-                case EColumnLocation.SideConsoleWithEdgeBeam:
-                    return 1.5;
-                case EColumnLocation.Line:
-                    return 1.4;
                 default:
                     return double.NaN;
             }
@@ -251,36 +232,36 @@ namespace RalroTia.Project
                     {
                         return new ObservableCollection<ERalrotiaLayout>
                         {
-                            ERalrotiaLayout.Off,
-                            ERalrotiaLayout.Perpendicular,
-                            ERalrotiaLayout.Parallel,
-                            ERalrotiaLayout.Arbitrary
+                            ERalrotiaLayout.auto,
+                            ERalrotiaLayout.Radial_30,
+                            ERalrotiaLayout.Radial_45,
+                            ERalrotiaLayout.Cruciform
                         };
                     }
-                case EColumnShape.Round:
-                case EColumnShape.Square:
-                    // For a Eurocode2 design with the newer arrangement, round and square columns
-                    // may only use Off; this dereferences both m_position and m_geometryService.
-                    if (this.m_position.DesignCode == EDesignCode.Eurocode2 && !this.m_geometryService.UseOldArrangement)
+                case EColumnShape.Circular:
+                case EColumnShape.Oval:
+                    // For an EC2 design with the newer arrangement, circular and oval columns may
+                    // only use auto; this dereferences both m_position and m_geometryService.
+                    if (this.m_position.DesignCode == EDesignCode.EC2UK && !this.m_geometryService.UseOldArrangement)
                     {
                         return new ObservableCollection<ERalrotiaLayout>
                         {
-                            ERalrotiaLayout.Off
+                            ERalrotiaLayout.auto
                         };
                     }
 
                     return new ObservableCollection<ERalrotiaLayout>
                     {
-                        ERalrotiaLayout.Off,
-                        ERalrotiaLayout.Perpendicular,
-                        ERalrotiaLayout.Parallel
+                        ERalrotiaLayout.auto,
+                        ERalrotiaLayout.Radial_30,
+                        ERalrotiaLayout.Radial_45
                     };
                 default:
                     return new ObservableCollection<ERalrotiaLayout>
                     {
-                        ERalrotiaLayout.Off,
-                        ERalrotiaLayout.Perpendicular,
-                        ERalrotiaLayout.Parallel
+                        ERalrotiaLayout.auto,
+                        ERalrotiaLayout.Radial_30,
+                        ERalrotiaLayout.Radial_45
                     };
             }
         }
@@ -365,49 +346,46 @@ namespace RalroTia.Project
         /// </summary>
         protected EColumnEdge GetEdgePositionByLocation(EColumnLocation location, EColumnEdge current)
         {
-            // Middle and any unlisted location yield None, so no edge flags are set.
+            // Internal and any unlisted location yield None, so no edge flags are set.
             var result = EColumnEdge.None;
 
             switch (location)
             {
-                case EColumnLocation.Middle:
+                case EColumnLocation.Internal:
                     result = EColumnEdge.None;
                     break;
-                case EColumnLocation.Free:
-                case EColumnLocation.Line:
+                case EColumnLocation.Edge:
                     // XOR is true only when exactly one of the two sides is set; none set or both
-                    // set is ambiguous, so LeftEdge is used.
-                    if (current.HasFlag(EColumnEdge.LeftEdge) ^ current.HasFlag(EColumnEdge.RightEdge))
+                    // set is ambiguous, so Left is used.
+                    if (current.HasFlag(EColumnEdge.Left) ^ current.HasFlag(EColumnEdge.Right))
                     {
-                        result |= current.HasFlag(EColumnEdge.LeftEdge) ? EColumnEdge.LeftEdge : EColumnEdge.RightEdge;
+                        result |= current.HasFlag(EColumnEdge.Left) ? EColumnEdge.Left : EColumnEdge.Right;
                     }
                     else
                     {
-                        result |= EColumnEdge.LeftEdge;
+                        result |= EColumnEdge.Left;
                     }
 
                     break;
                 case EColumnLocation.Corner:
-                case EColumnLocation.SideConsoleWithoutEdgeBeam:
-                case EColumnLocation.SideConsoleWithEdgeBeam:
-                    if (current.HasFlag(EColumnEdge.LeftEdge) ^ current.HasFlag(EColumnEdge.RightEdge))
+                    if (current.HasFlag(EColumnEdge.Left) ^ current.HasFlag(EColumnEdge.Right))
                     {
-                        result |= current.HasFlag(EColumnEdge.LeftEdge) ? EColumnEdge.LeftEdge : EColumnEdge.RightEdge;
+                        result |= current.HasFlag(EColumnEdge.Left) ? EColumnEdge.Left : EColumnEdge.Right;
                     }
                     else
                     {
-                        result |= EColumnEdge.LeftEdge;
+                        result |= EColumnEdge.Left;
                     }
 
-                    // Corner and console locations also need one slab edge, chosen by the same
-                    // rule as the side, with FrontSlabEdge as the fallback.
-                    if (current.HasFlag(EColumnEdge.FrontSlabEdge) ^ current.HasFlag(EColumnEdge.BackSlabEdge))
+                    // A corner location also needs one slab edge, chosen by the same
+                    // rule as the side, with Down as the fallback.
+                    if (current.HasFlag(EColumnEdge.Down) ^ current.HasFlag(EColumnEdge.Up))
                     {
-                        result |= current.HasFlag(EColumnEdge.FrontSlabEdge) ? EColumnEdge.FrontSlabEdge : EColumnEdge.BackSlabEdge;
+                        result |= current.HasFlag(EColumnEdge.Down) ? EColumnEdge.Down : EColumnEdge.Up;
                     }
                     else
                     {
-                        result |= EColumnEdge.FrontSlabEdge;
+                        result |= EColumnEdge.Down;
                     }
 
                     break;
@@ -423,9 +401,9 @@ namespace RalroTia.Project
         {
             switch (region)
             {
-                case ERegion.UnitedStates:
+                case ERegion.Australia:
                     return new ObservableCollection<string>() { "20", "25", "32", "40", "50" };
-                case ERegion.Europe:
+                case ERegion.UnitedKingdom:
                     return new ObservableCollection<string>() { "C20/25", "C25/30", "C28/35", "C30/37", "C32/40", "C35/45", "C40/50", "C45/55", "C50/60" };
             }
 
@@ -436,10 +414,10 @@ namespace RalroTia.Project
         {
             switch (region)
             {
-                case ERegion.UnitedStates:
+                case ERegion.Australia:
                     // The list begins with 0 in every region, including the fallback list.
                     return new ObservableCollection<double>() { 0, 12, 16, 20, 24 };
-                case ERegion.Europe:
+                case ERegion.UnitedKingdom:
                     return new ObservableCollection<double>() { 0, 10, 12, 16, 20 };
             }
 

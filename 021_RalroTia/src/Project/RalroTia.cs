@@ -47,7 +47,7 @@ namespace RalroTia.Project {
 			// change events are raised before any listener can exist.
 			RalrotiaStudDiameter = new MeasurementProperty<Linear>();
 			DistanceToFirstStud = 0.5;
-			LargeAndElongatedColumns = ERalroTiaColumnType.Square;
+			LargeAndElongatedColumns = ERalroTiaColumnType.BestPractice;
 			IncludeDistributionRails = true;
 		}
 		#endregion

@@ -17,8 +17,8 @@ namespace RalroTia.Project
 
         private INationalAnnexParametersEC2 m_nationalAnnexParametersEc2 = new NationalAnnexParametersEC2();
         private INationalAnnexParametersAs3600 m_nationalAnnexParametersAs3600 = new NationalAnnexParametersAs3600();
-        private static readonly PropertyChangedEventArgs m_nationalAnnexParametersEc2Args = ((RalroTiaData o) => o.NationalAnnexParametersEc2).CreatePropertyChangedArgs();
-        private static readonly PropertyChangedEventArgs m_nationalAnnexParametersAs3600Args = ((RalroTiaData o) => o.NationalAnnexParametersAs3600).CreatePropertyChangedArgs();
+        private static readonly PropertyChangedEventArgs m_nationalAnnexParametersEc2Args = EventExtensions.CreatePropertyChangedArgs<RalroTiaData>(o => o.NationalAnnexParametersEc2);
+        private static readonly PropertyChangedEventArgs m_nationalAnnexParametersAs3600Args = EventExtensions.CreatePropertyChangedArgs<RalroTiaData>(o => o.NationalAnnexParametersAs3600);
 
         #endregion private members
 

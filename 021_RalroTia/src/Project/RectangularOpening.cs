@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using SellaVia.Measurement;
 
 using RalroTia.Contracts;
-using RalroTia.Contracts.Structures;
 
 using SellaVia.Common;
 

@@ -35,7 +35,7 @@ namespace RalroTia.Project
         {
             Layers = new ReinforcementLayerCollection();
             EffectiveHeight = new MeasurementProperty<Linear>();
-            InputMode = EReinforcementLayerInputMode.LayerSpacing;
+            InputMode = EReinforcementLayerInputMode.Spacing;
         }
 
         IReinforcementLayerCollection IReinforcementInputLayers.Layers => m_layers;

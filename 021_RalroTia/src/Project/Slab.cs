@@ -11,7 +11,7 @@ namespace RalroTia.Project
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class Slab : AbstractNotifyPropertyChanged, ISlab
+    public class Slab : AbstractNotifyPropertyChanged, ISlab, ICloneable
     {
         /// <summary>
         /// Event args are built once per type and reused for every change notification, so a setter

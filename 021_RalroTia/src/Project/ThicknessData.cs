@@ -12,7 +12,7 @@ namespace RalroTia.Project
     /// <seealso cref="IThicknessData" />
     [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class ThicknessData : AbstractNotifyPropertyChanged, IThicknessData
+    public class ThicknessData : AbstractNotifyPropertyChanged, IThicknessData, ICloneable
     {
         /// <summary>
         /// Shared args objects, one for each property, reused on every notification.

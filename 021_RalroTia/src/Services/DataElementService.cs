@@ -13,7 +13,7 @@ namespace RalroTia.Services
     /// <summary>
     /// 数据元素服务。
     /// </summary>
-    internal class DataElementService : IDataElementService, SellaVia.Services.IDataElementService
+    internal class DataElementService : IDataElementService, SellaVia.Services.IDataElementService, IDelayLoadService
     {
         /// <summary>
         /// 初始化 DataElementService 类的新实例。

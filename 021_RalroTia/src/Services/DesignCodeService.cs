@@ -12,7 +12,7 @@ namespace RalroTia.Services
 	/// <summary>
 	/// 设计代码服务。
 	/// </summary>
-	internal class DesignCodeService : IService, IDesignCodeService
+	internal class DesignCodeService : IService, IDesignCodeService, IDelayLoadService
 	{
 		#region 构造函数
 		/// <summary>
@@ -98,8 +98,8 @@ namespace RalroTia.Services
 			return new List<IDesignCode>
 			{
 				new DesignCode(EDesignCode.AS3600, "AS 3600 + L&R", 61),
-				new DesignCode(EDesignCode.Aci318, "ACI318", 1),
-				new DesignCode(EDesignCode.Ec2Uk, "EC2 + UK", 44)
+				new DesignCode(EDesignCode.ACI318, "ACI318", 1),
+				new DesignCode(EDesignCode.EC2UK, "EC2 + UK", 44)
 			};
 		}
 		#endregion

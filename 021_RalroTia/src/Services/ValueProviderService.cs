@@ -13,7 +13,7 @@ namespace RalroTia.Services
     /// <summary>
     /// 数值提供服务。
     /// </summary>
-    internal class ValueProviderService : AbstractNotifyPropertyChanged, IValueProviderService
+    internal class ValueProviderService : AbstractNotifyPropertyChanged, IValueProviderService, IService, IDelayLoadService
     {
         #region 静态字段
         private static readonly PropertyChangedEventArgs m_positionValuesArgs = EventExtensions.CreatePropertyChangedArgs<ValueProviderService>(o => o.PositionValues);

@@ -16,7 +16,7 @@ namespace RalroTia.Services
     /// <summary>
     /// 视图控制器服务。
     /// </summary>
-    internal class ViewController : AbstractNotifyPropertyChanged, IViewController
+    internal class ViewController : AbstractNotifyPropertyChanged, IViewController, IDelayLoadService
     {
         #region 静态字段
         private static readonly PropertyChangedEventArgs m_modelArgs = EventExtensions.CreatePropertyChangedArgs<ViewController>(o => o.Model);

@@ -7,6 +7,7 @@ using SellaVia.Data;
 using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Services;
+using IViewController = RalroTia.Services.IViewController;
 
 namespace RalroTia.Project.Commands
 {
@@ -65,9 +66,9 @@ namespace RalroTia.Project.Commands
             string filename = string.Empty;
 
             // A stored region name that is not an ERegion member makes Enum.Parse throw here; a
-            // missing setting defaults to AUS.
-            ERegion region = (ERegion)Enum.Parse(typeof(ERegion), Setting.GetValue("SplashScreen", "Region", ERegion.AUS.ToString()));
-            if (region == ERegion.AUS)
+            // missing setting defaults to UnitedKingdom.
+            ERegion region = (ERegion)Enum.Parse(typeof(ERegion), Setting.GetValue("SplashScreen", "Region", ERegion.UnitedKingdom.ToString()));
+            if (region == ERegion.UnitedKingdom)
             {
                 string templateFileName = "Template.asfx";
 
@@ -78,7 +79,7 @@ namespace RalroTia.Project.Commands
                 // copy is overwritten from the embedded resource.
                 this.CopyTemplateFile("RalroTia.Project." + templateFileName, filename, new DateTime(2018, 8, 3));
             }
-            else if (region == ERegion.AUSFEB2021)
+            else if (region == ERegion.Australia)
             {
                 string templateFileName = "Template.Australia.asfx";
 

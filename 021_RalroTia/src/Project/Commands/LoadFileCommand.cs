@@ -5,6 +5,7 @@ using SellaVia.Data;
 using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Services;
+using IViewController = RalroTia.Services.IViewController;
 
 namespace RalroTia.Project.Commands
 {
@@ -95,6 +96,9 @@ namespace RalroTia.Project.Commands
 
                     if (root is IXmlProvider)
                         xmlCompareService.Xml = (root as IXmlProvider).GetXml();
+
+                    // A template loaded for a new design leaves the project without a file name.
+                    this.Services.GetService<IValueProviderService>().FileName = root.IsCreatingNewPosition ? string.Empty : fileName;
                 }
                 calculationService.Enabled = backupEnabled;
                 // Calculation is not started while a new design is being created from a template.

@@ -57,6 +57,8 @@ namespace RalroTia.Project.Commands
                 if (root is IXmlProvider)
                     xmlCompareService.Xml = (root as IXmlProvider).GetXml();
 
+                this.Services.GetService<IValueProviderService>().FileName = fileName;
+
                 return true;
             }
             catch (Exception ex)
