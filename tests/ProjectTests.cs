@@ -10,6 +10,9 @@ using SellaVia.Data;
 using SellaVia.Measurement;
 using Xunit;
 
+// The tests share the user's settings file and the framework's static state, so they run one by one.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RalroTia.Tests
 {
     /// <summary>
