@@ -191,7 +191,7 @@ namespace RalroTia.Arrangement
 
 
             // A 90° rotation maps the top layout onto the left edge.
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
 
 
@@ -253,7 +253,7 @@ namespace RalroTia.Arrangement
             arrangementModel.maxAnchorCountToEdgeX = lastCx;
 
 
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
             // The 90° rotation is combined with a point reflection, which gives a net 270°, so the
             // layout ends on the right edge.

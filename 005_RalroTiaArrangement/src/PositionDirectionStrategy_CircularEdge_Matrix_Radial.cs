@@ -204,7 +204,7 @@ namespace RalroTia.Arrangement
             model.EdgeX = null;
             model.EdgeY = tmpP_DAndM;
             // Rotate(90) turns (1, 0) into (0, 1), so the 90° rail ends at 180°.
-            var s = new System.Windows.Media.Matrix();   //绕Z轴逆时针旋转90度，进行方向调整
+            var s = System.Windows.Media.Matrix.Identity;   //绕Z轴逆时针旋转90度，进行方向调整
             s.Rotate(90);
             if (pos == null)
                 return null;
@@ -232,7 +232,7 @@ namespace RalroTia.Arrangement
             var pos = CreatePositionAndDirection_EdgeTop(false);
             model.EdgeX = null;
             model.EdgeY = tmpP_DAndM;
-            var s = new System.Windows.Media.Matrix();
+            var s = System.Windows.Media.Matrix.Identity;
             s.Rotate(90);
             // Rotations commute, so this is a 270° turn in all, and the 90° rail ends at 0°, along
             // +X.

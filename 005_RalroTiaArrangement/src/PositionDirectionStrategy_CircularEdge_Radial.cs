@@ -269,7 +269,7 @@ namespace RalroTia.Arrangement
             model.EdgeX = null;
             model.EdgeY = tempEdge;
 
-            Matrix rotationMatrix = new Matrix();
+            Matrix rotationMatrix = Matrix.Identity;
             // Turning the top-case result by 90 degrees gives the left-edge layout.
             rotationMatrix.Rotate(90);
 
@@ -301,7 +301,7 @@ namespace RalroTia.Arrangement
             model.EdgeX = null;
             model.EdgeY = tempEdge;
 
-            Matrix rotationMatrix = new Matrix();
+            Matrix rotationMatrix = Matrix.Identity;
             rotationMatrix.Rotate(90);
             // Rotating 90 degrees and then negating both axes is a net turn of 270 degrees, which
             // gives the right-edge layout.

@@ -337,7 +337,7 @@ namespace RalroTia.Arrangement
             if (oval.x < oval.y)
             {
                 //左右翻转：直径翻转；矩形宽（x）、高(y)翻转；sx跟随x关系而来的不用翻转； sy跟随y关系而来不用翻转
-                Matrix mat2 = new Matrix();
+                Matrix mat2 = Matrix.Identity;
                 mat2.Rotate(90);
                 foreach (IPositionAndDirection pd in allPDs)
                 {

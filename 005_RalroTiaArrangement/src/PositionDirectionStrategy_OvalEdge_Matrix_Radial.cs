@@ -207,7 +207,7 @@ namespace RalroTia.Arrangement
 
             if (upright)
             {
-                Matrix m = new Matrix();
+                Matrix m = Matrix.Identity;
                 m.Rotate(90);
                 foreach (var g in list)
                 {

@@ -476,7 +476,7 @@ namespace RalroTia.Arrangement
 
             model.x = t_y;
             model.x1 = t_y1;
-            var matirx = new System.Windows.Media.Matrix();
+            var matirx = System.Windows.Media.Matrix.Identity;
             // A 90 degree rotation maps the top-edge frame onto the edge side selected as left.
             matirx.Rotate(90);
 
@@ -527,7 +527,7 @@ namespace RalroTia.Arrangement
             model.x = t_y;
             model.x1 = t_y1;
 
-            var matirx = new System.Windows.Media.Matrix();
+            var matirx = System.Windows.Media.Matrix.Identity;
             matirx.Rotate(90);
             // A further point mirror is applied on top of the 90 degree rotation, giving 270
             // degrees in total. This maps the layout onto the opposite side from the left case.

@@ -275,7 +275,7 @@ namespace RalroTia.Arrangement
             // This assumes TransformVector2D changes the vector it is given.
             if (oval.x < oval.y)
             {
-                Matrix m = new Matrix();
+                Matrix m = Matrix.Identity;
                 m.Rotate(90);
                 foreach (var g in list)
                 {

@@ -249,7 +249,7 @@ namespace RalroTia.Arrangement
             // upright column. Only Position and Direction are transformed, in place.
             if (smModel.x < smModel.y)
             {
-                var matrix = new Matrix();
+                var matrix = Matrix.Identity;
                 matrix.Rotate(90);
                 foreach (var posAngle in result)
                 {

@@ -164,9 +164,10 @@ namespace RalroTia.Arrangement
             origin = new Vector2D(model.x / 2 - m_c4, -model.y / 2 + m_c3);
             if (bFirstFlag)
             {
-                // Count = floor((available length - tolerance) / 1.5 dm) + 1, and the length is
-                // split evenly. For example, 100 available with dm 20 gives 4 steps of 25.
-                int length_FirstNewDeltaCount = MathPlus.RoundDown<int>((c1lg + model.EdgeY.r - Mylrdm - TOLERANCE) / (sr0_Factor * model.dm)) + 1;
+                // Count = floor((available length - tolerance) / 1.5 dm) + 1, at least 1 so that a
+                // length of exactly 0 gives a step of 0, not 0/0, and the length is split evenly.
+                // For example, 100 available with dm 20 gives 4 steps of 25.
+                int length_FirstNewDeltaCount = MathPlus.RoundDown<int>(Math.Max(0, c1lg + model.EdgeY.r - Mylrdm - TOLERANCE) / (sr0_Factor * model.dm)) + 1;
                 double length_FirstNewDeltaStep = (c1lg + model.EdgeY.r - Mylrdm) / length_FirstNewDeltaCount;
                 // When the even step would be under 0.75 dm, the run shrinks to the single start
                 // stud, or to none when it is -1.
@@ -236,7 +237,7 @@ namespace RalroTia.Arrangement
             origin = new Vector2D(model.x / 2 - m_c4, -model.y / 2 + m_c3);
             if (bSecondFlag)
             {
-                int length_SecondNewDeltaCount = MathPlus.RoundDown<int>((c2lg + model.EdgeX.r - Mylrdm - TOLERANCE) / (sr0_Factor * model.dm)) + 1;
+                int length_SecondNewDeltaCount = MathPlus.RoundDown<int>(Math.Max(0, c2lg + model.EdgeX.r - Mylrdm - TOLERANCE) / (sr0_Factor * model.dm)) + 1;
                 double length_SecondNewDeltaStep = (c2lg + model.EdgeX.r - Mylrdm) / length_SecondNewDeltaCount;
                 if (length_SecondNewDeltaStep + TOLERANCE < Mylrdm)
                 {

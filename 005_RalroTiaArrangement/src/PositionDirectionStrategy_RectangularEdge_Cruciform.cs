@@ -133,7 +133,7 @@ namespace RalroTia.Arrangement
             model.x = temp;
             model.x1 = temp1;
 
-            Matrix m = new Matrix();
+            Matrix m = Matrix.Identity;
             m.Rotate(90);
 
             if (list == null)
@@ -171,7 +171,7 @@ namespace RalroTia.Arrangement
             model.x = temp;
             model.x1 = temp1;
 
-            Matrix m = new Matrix();
+            Matrix m = Matrix.Identity;
             m.Rotate(90);
             // The vector is first turned 90° and then negated, which amounts to a turn of 270°, so
             // the right edge is the left-edge result rotated the other way.

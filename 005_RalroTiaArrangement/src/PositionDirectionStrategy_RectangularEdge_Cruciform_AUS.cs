@@ -166,7 +166,7 @@ namespace RalroTia.Arrangement
             arrangementModel.offsetX = temp3;
             arrangementModel.maxAnchorCountToEdgeY = arrangementModel.maxAnchorCountToEdgeX;
             arrangementModel.maxAnchorCountToEdgeX = temp4;
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             // Rotating by 90 degrees turns the +y edge of the base layout into the left edge.
             // Positions are only rotated here and never translated.
             matrix.Rotate(90);
@@ -234,7 +234,7 @@ namespace RalroTia.Arrangement
             arrangementModel.maxAnchorCountToEdgeY = arrangementModel.maxAnchorCountToEdgeX;
             arrangementModel.maxAnchorCountToEdgeX = temp4;
 
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
             // The product is the 90 degree rotation combined with the negation, so it amounts to a
             // 270 degree turn.

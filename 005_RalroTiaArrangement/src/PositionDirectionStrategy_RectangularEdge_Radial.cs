@@ -320,7 +320,7 @@ namespace RalroTia.Arrangement
             columnRectangleModel.x = x1;
             columnRectangleModel.y1 = y1;
             // The top-edge result is turned 90 degrees about the origin to give the left edge.
-            var matrix = new System.Windows.Media.Matrix();
+            var matrix = System.Windows.Media.Matrix.Identity;
             matrix.Rotate(90);
             if (r == null)
                 return null;
@@ -352,7 +352,7 @@ namespace RalroTia.Arrangement
             columnRectangleModel.x1 = columnRectangleModel.y1;
             columnRectangleModel.x = x1;
             columnRectangleModel.y1 = y1;
-            var matrix = new System.Windows.Media.Matrix();
+            var matrix = System.Windows.Media.Matrix.Identity;
             matrix.Rotate(90);
             // For the right edge, the 90 degree rotation is combined with a 180 degree turn.
             matrix = new System.Windows.Media.Matrix(-1, 0, 0, -1, 0, 0) * matrix;

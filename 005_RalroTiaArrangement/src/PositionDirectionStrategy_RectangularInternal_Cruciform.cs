@@ -99,7 +99,7 @@ namespace RalroTia.Arrangement
             m.x1 = x1;
             m.y1 = y1;
 
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
             foreach (var item in list)
             {

@@ -350,7 +350,7 @@ namespace RalroTia.Arrangement
             model.EdgeY = edge;
 
             //Matrix zum Umdrehen
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
 
             //Umdrehen
@@ -389,7 +389,7 @@ namespace RalroTia.Arrangement
             model.EdgeY = edge;
 
             //Matrix zum Umdrehen
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
 
             Matrix matrix2 = new Matrix(-1, 0, 0, -1, 0, 0);

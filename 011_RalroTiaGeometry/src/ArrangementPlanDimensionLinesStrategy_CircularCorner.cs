@@ -23,7 +23,7 @@ namespace RalroTia.Geometry
             var dimensionLines = new List<IDimensionLineGeometry>();
             var model = m_Model;
 
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Right(dimensionLines, true, 300);
                 Create_Bottom(dimensionLines, false, 300);
@@ -31,7 +31,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Left(dimensionLines, true, 300);
                 Create_Bottom(dimensionLines, true, 300);
@@ -39,7 +39,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Right(dimensionLines, false, 300);
                 Create_Top(dimensionLines, false, 300);
@@ -47,7 +47,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Left(dimensionLines, false, 300);
                 Create_Top(dimensionLines, true, 300);

@@ -23,28 +23,28 @@ namespace RalroTia.Geometry
             var dimensionLines = new List<IDimensionLineGeometry>();
             var model = m_Model;
 
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
             {
                 Create_Left(dimensionLines, true);
 
                 return dimensionLines;
             }
 
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
             {
                 Create_Left(dimensionLines, false);
 
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Top(dimensionLines, false);
 
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Top(dimensionLines, true);
 

@@ -24,7 +24,7 @@ namespace RalroTia.Geometry
             var dimensionLines = new List<IDimensionLineGeometry>();
             var model = m_Model;
 
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Left(dimensionLines, true);
                 Create_Top(dimensionLines, false);
@@ -32,7 +32,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeX != null && model.EdgeY != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Right(dimensionLines, true);
                 Create_Top(dimensionLines, true);
@@ -40,7 +40,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Left(dimensionLines, false);
                 Create_Bottom(dimensionLines, false);
@@ -48,7 +48,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Right(dimensionLines, false);
                 Create_Bottom(dimensionLines, true);

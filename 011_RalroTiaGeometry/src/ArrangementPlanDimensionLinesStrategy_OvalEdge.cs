@@ -23,7 +23,7 @@ namespace RalroTia.Geometry
             var dimensionLines = new List<IDimensionLineGeometry>();
             var model = m_Model;
 
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
             {
                 Create_Left(dimensionLines, true);
                 Create_Bottom(dimensionLines, true, 300);
@@ -31,7 +31,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Negative)
+            if (model.EdgeX != null && model.EdgeY == null && model.EdgeX.Direction == EMathDirection.Positive)
             {
                 Create_Left(dimensionLines, false);
                 Create_Top(dimensionLines, true, 300);
@@ -39,7 +39,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 Create_Top(dimensionLines, false);
                 Create_Right(dimensionLines, false, 300);
@@ -47,7 +47,7 @@ namespace RalroTia.Geometry
                 return dimensionLines;
             }
 
-            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Positive)
+            if (model.EdgeY != null && model.EdgeX == null && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 Create_Top(dimensionLines, true);
                 Create_Left(dimensionLines, false, 300);

@@ -35,14 +35,14 @@ namespace RalroTia.Geometry
             {
                 // Each of the four Right/Left direction pairs selects its own two sides, and both
                 // calls get 300.
-                if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
+                if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     Create_RightBottom(list, 300);
                     Create_BottomRight(list, 300);
                     return list;
                 }
 
-                if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
+                if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     Create_LeftBottom(list, 300);
                     Create_BottomLeft(list, 300);
@@ -51,14 +51,14 @@ namespace RalroTia.Geometry
 
                 if (model.EdgeY != null && model.EdgeX != null)
                 {
-                    if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
+                    if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
                     {
                         Create_TopRight(list, 300);
                         Create_RightTop(list, 300);
                         return list;
                     }
 
-                    if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
+                    if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
                     {
                         Create_TopLeft(list, 300);
                         Create_LeftTop(list, 300);

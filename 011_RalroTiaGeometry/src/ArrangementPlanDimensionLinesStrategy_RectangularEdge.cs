@@ -32,7 +32,7 @@ namespace RalroTia.Geometry
 
             if (model.EdgeX != null && model.EdgeY == null)
             {
-                if (model.EdgeX.Direction == EMathDirection.Positive)
+                if (model.EdgeX.Direction == EMathDirection.Negative)
                 {
                     // In every branch the first call gets 0 and the second 300, unlike the corner
                     // strategy, which passes 300 to both.
@@ -40,7 +40,7 @@ namespace RalroTia.Geometry
                     Create_BottomLeft(list, 300);
                     return list;
                 }
-                else if (model.EdgeX.Direction == EMathDirection.Negative)
+                else if (model.EdgeX.Direction == EMathDirection.Positive)
                 {
                     Create_LeftTop(list, 0);
                     Create_TopLeft(list, 300);
@@ -50,21 +50,21 @@ namespace RalroTia.Geometry
 
             if (model.EdgeY != null && model.EdgeX == null)
             {
-                if (model.EdgeY.Direction == EMathDirection.Negative)
+                if (model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     Create_TopRight(list, 0);
                     Create_RightBottom(list, 300);
                     return list;
                 }
-                else if (model.EdgeY.Direction == EMathDirection.Positive)
+                else if (model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     Create_TopLeft(list, 0);
                     Create_LeftBottom(list, 300);
                     return list;
                 }
             }
-            // Empty when both edges or neither edge is set, or when the direction is not Negative or
-            // Right.
+            // Empty when both edges or neither edge is set, or when the direction is neither Positive nor
+            // Negative.
             return list;
         }
     }

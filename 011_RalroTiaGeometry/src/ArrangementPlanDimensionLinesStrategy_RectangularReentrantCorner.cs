@@ -33,7 +33,7 @@ namespace RalroTia.Geometry
 
             if (model.EdgeX != null && model.EdgeY != null)
             {
-                if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
+                if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
                 {
                     // The first two calls repeat the outer-corner case for this pair with 300, and
                     // the last two add further sides with 0.
@@ -46,7 +46,7 @@ namespace RalroTia.Geometry
 
                 // Each case starts with the outer-corner pair for its directions, so a change
                 // there should be matched here.
-                if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
+                if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
                 {
                     Create_LeftBottom(list, 300);
                     Create_BottomLeft(list, 300);
@@ -57,7 +57,7 @@ namespace RalroTia.Geometry
 
                 if (model.EdgeY != null && model.EdgeX != null)
                 {
-                    if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Negative)
+                    if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Positive)
                     {
                         Create_TopRight(list, 300);
                         Create_RightTop(list, 300);
@@ -66,7 +66,7 @@ namespace RalroTia.Geometry
                         return list;
                     }
 
-                    if (model.EdgeX.Direction == EMathDirection.Negative && model.EdgeY.Direction == EMathDirection.Positive)
+                    if (model.EdgeX.Direction == EMathDirection.Positive && model.EdgeY.Direction == EMathDirection.Negative)
                     {
                         Create_TopLeft(list, 300);
                         Create_LeftTop(list, 300);

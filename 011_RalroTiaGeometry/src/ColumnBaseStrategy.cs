@@ -42,10 +42,10 @@ namespace RalroTia.Geometry
             // With no slab edge there is nothing to mirror toward, so the geometry stays as built.
             if(geo == null || (m_GeometryModel.EdgeX == null && m_GeometryModel.EdgeY == null))
             {  return; }
-            // An edge at the Y side flips X unless its direction is Positive. An edge at the X side
-            // flips Y unless its direction is Negative. A missing edge never flips its axis.
-            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
-            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
+            // An edge at the Y side flips X unless its direction is Negative. An edge at the X side
+            // flips Y unless its direction is Positive. A missing edge never flips its axis.
+            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? 1 : -1;
+            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? 1 : -1;
             Matrix matrix = new Matrix(x, 0, 0, y, 0, 0);
             foreach(DimensionLine item in geo.DimensionLines)
             {

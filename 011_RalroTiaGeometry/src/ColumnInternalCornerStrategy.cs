@@ -96,8 +96,8 @@ namespace RalroTia.Geometry
             { return; }
             // Same sign rule as TransformDimLines. This method doesn't swap the ends, because a
             // polygon or polyline has no text side.
-            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
-            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
+            int x = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? 1 : -1;
+            int y = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? 1 : -1;
             Matrix matrix = new Matrix(x, 0, 0, y, 0, 0);
             foreach(Vector2D v in geo.Contour.Points)
             {

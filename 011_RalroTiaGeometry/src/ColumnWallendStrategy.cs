@@ -35,18 +35,18 @@ namespace RalroTia.Geometry
             helpline.Points.Add(new Vector2D(x, y + 200));
             geo.HelpLines.Add(helpline);
 
-            // Edge priority: a Positive EdgeX wins and gives 180. Otherwise EdgeY gives 90 for
-            // Positive and -90 for Negative. Only the help lines are rotated.
+            // Edge priority: a Negative EdgeX wins and gives 180. Otherwise EdgeY gives 90 for
+            // Negative and -90 for Positive. Only the help lines are rotated.
             double rotateAngle = 0;
-            if(model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Positive)
+            if(model.EdgeX != null && model.EdgeX.Direction == EMathDirection.Negative)
             {
                 rotateAngle = 180;
             }
-            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Positive)
+            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Negative)
             {
                 rotateAngle = 90;
             }
-            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Negative)
+            else if(model.EdgeY != null && model.EdgeY.Direction == EMathDirection.Positive)
             {
                 rotateAngle = -90;
             }

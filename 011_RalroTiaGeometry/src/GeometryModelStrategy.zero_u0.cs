@@ -204,20 +204,20 @@ namespace RalroTia.Geometry
 				return;
 			}
 
-			// The flags can combine. Right is checked after Left and replaces EdgeX, and Bottom
-			// replaces Top for EdgeY in the same way.
-			if ((position.Column.Edge.EdgePosition & EColumnEdge.Left) > 0)
+			// EdgeX is the slab edge above or below the column (Up/Down, at the Vertical distance),
+			// EdgeY the one right or left of it (Right/Left, at the Horizontal distance); Positive
+			// is the +Y or +X side (see EMathDirection). Up replaces Down and Left replaces Right.
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Down) > 0)
 			{
 				model.EdgeX = new EdgeModel()
 				{
 					Direction = EMathDirection.Negative
 				};
-				// Wall corners and wall ends always get an edge distance of 0. EdgeX takes the
-				// Vertical distance and EdgeY the Horizontal one.
+				// Wall corners and wall ends always get an edge distance of 0.
 				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Vertical[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdge.Right) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Up) > 0)
 			{
 				model.EdgeX = new EdgeModel()
 				{
@@ -226,7 +226,7 @@ namespace RalroTia.Geometry
 				model.EdgeX.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Vertical[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdge.Up) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Right) > 0)
 			{
 				model.EdgeY = new EdgeModel()
 				{
@@ -235,7 +235,7 @@ namespace RalroTia.Geometry
 				model.EdgeY.r = (position.Column.Location == EColumnLocation.WallCorner || position.Column.Location == EColumnLocation.WallEnd) ? 0 : position.Column.Edge.Horizontal[Linear.mm];
 			}
 
-			if ((position.Column.Edge.EdgePosition & EColumnEdge.Down) > 0)
+			if ((position.Column.Edge.EdgePosition & EColumnEdge.Left) > 0)
 			{
 				model.EdgeY = new EdgeModel()
 				{
@@ -666,7 +666,7 @@ namespace RalroTia.Geometry
 
 			if (model.EdgeX != null && CreateNegativeX && model.EdgeX.r < distance)
 			{
-				if (model.EdgeX.Direction == EMathDirection.Negative)
+				if (model.EdgeX.Direction == EMathDirection.Positive)
 				{
 					OpeningModel vX = new OpeningModel(EOpeningShape.Rectangular, ++count);
 					vX.Center = new Vector2D(0, (model.ColumnBounds.Height / 2) + model.EdgeX.r + virtualOpeningWidth / 2);
@@ -691,7 +691,7 @@ namespace RalroTia.Geometry
 			}
 			if (model.EdgeY != null && CreateNegativeY && model.EdgeY.r < distance)
 			{
-				if (model.EdgeY.Direction == EMathDirection.Positive)
+				if (model.EdgeY.Direction == EMathDirection.Negative)
 				{
 					OpeningModel vY = new OpeningModel(EOpeningShape.Rectangular, ++count);
 					vY.Center = new Vector2D(-(model.ColumnBounds.Width / 2) - model.EdgeY.r - virtualOpeningWidth / 2, 0);
@@ -798,7 +798,7 @@ namespace RalroTia.Geometry
 
 			if (model.EdgeX != null && (CreateNegativeX || CreateNegativeY) && model.EdgeX.r < distance)
 			{
-				if (model.EdgeX.Direction == EMathDirection.Negative)
+				if (model.EdgeX.Direction == EMathDirection.Positive)
 				{
 					OpeningModel vX = new OpeningModel(EOpeningShape.Rectangular, ++count);
 					vX.dy = virtualOpeningWidth;
@@ -812,7 +812,7 @@ namespace RalroTia.Geometry
 						// When only the other direction is open, the strip runs from the column
 						// centre to the Y edge, offset to that side.
 						vX.dx = (model.ColumnBounds.Width / 2) + model.EdgeY.r;
-						if (model.EdgeY.Direction == EMathDirection.Negative)
+						if (model.EdgeY.Direction == EMathDirection.Positive)
 						{
 							vX.Center = new Vector2D(vX.dx / 2, (model.ColumnBounds.Height / 2) + model.EdgeX.r + virtualOpeningWidth / 2);
 						}
@@ -837,7 +837,7 @@ namespace RalroTia.Geometry
 					else if (CreateNegativeY)
 					{
 						vX.dx = (model.ColumnBounds.Width / 2) + model.EdgeY.r;
-						if (model.EdgeY.Direction == EMathDirection.Negative)
+						if (model.EdgeY.Direction == EMathDirection.Positive)
 						{
 							vX.Center = new Vector2D(vX.dx / 2, -((model.ColumnBounds.Height / 2) + model.EdgeX.r + virtualOpeningWidth / 2));
 						}
@@ -853,7 +853,7 @@ namespace RalroTia.Geometry
 			}
 			if (model.EdgeY != null && (CreateNegativeX || CreateNegativeY) && model.EdgeY.r < distance)
 			{
-				if (model.EdgeY.Direction == EMathDirection.Positive)
+				if (model.EdgeY.Direction == EMathDirection.Negative)
 				{
 					OpeningModel vY = new OpeningModel(EOpeningShape.Rectangular, ++count);
 					vY.dx = virtualOpeningWidth;
@@ -865,7 +865,7 @@ namespace RalroTia.Geometry
 					else if (CreateNegativeX)
 					{
 						vY.dy = (model.ColumnBounds.Height / 2) + model.EdgeX.r;
-						if (model.EdgeX.Direction == EMathDirection.Negative)
+						if (model.EdgeX.Direction == EMathDirection.Positive)
 						{
 							vY.Center = new Vector2D(-(model.ColumnBounds.Width / 2) - model.EdgeY.r - virtualOpeningWidth / 2, vY.dy / 2);
 						}
@@ -890,7 +890,7 @@ namespace RalroTia.Geometry
 					else if (CreateNegativeX)
 					{
 						vY.dy = (model.ColumnBounds.Height / 2) + model.EdgeX.r;
-						if (model.EdgeX.Direction == EMathDirection.Negative)
+						if (model.EdgeX.Direction == EMathDirection.Positive)
 						{
 							vY.Center = new Vector2D((model.ColumnBounds.Width / 2) + model.EdgeY.r + virtualOpeningWidth / 2, vY.dy / 2);
 						}
@@ -988,8 +988,8 @@ namespace RalroTia.Geometry
 
 			// The strips are built for one orientation and then mirrored by flipping signs to
 			// match the edge directions.
-			int valueX = model.EdgeY == null || model.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
-			int valueY = model.EdgeX == null || model.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
+			int valueX = model.EdgeY == null || model.EdgeY.Direction == EMathDirection.Negative ? 1 : -1;
+			int valueY = model.EdgeX == null || model.EdgeX.Direction == EMathDirection.Positive ? 1 : -1;
 			Matrix matrix = new Matrix(valueX, 0, 0, valueY, 0, 0);
 			if (valueX != 1 || valueY != 1)
 			{

@@ -26,15 +26,15 @@ namespace RalroTia.Geometry
         }
 
         /// <summary>
-        /// Mirrors dimension lines to the actual corner: x flips for a Negative EdgeY and y for a Positive
-        /// EdgeX. A missing edge counts as Positive EdgeY or Negative EdgeX.
+        /// Mirrors dimension lines to the actual corner: x flips for a Positive EdgeY and y for a Negative
+        /// EdgeX. A missing edge counts as Negative EdgeY or Positive EdgeX.
         /// </summary>
         protected void TransformDimLines(RasterPlanGeometry geo)
         {
             if (geo == null || (m_GeometryModel.EdgeX == null && m_GeometryModel.EdgeY == null))
                 return;
-            int factorY = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
-            int factorX = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
+            int factorY = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? 1 : -1;
+            int factorX = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? 1 : -1;
             var mat = new System.Windows.Media.Matrix(factorY, 0, 0, factorX, 0, 0);
             foreach (var dim in geo.DimensionLines)
             {

@@ -30,16 +30,16 @@ namespace RalroTia.Geometry
 			// Both edges must be set; a missing edge or any other direction pair falls through to
 			// null.
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Positive)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_CornerTopLeft();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Negative)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_CornerTopRight();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Positive)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_CornerBottomLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX != null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Positive && geometryModel.EdgeY.Direction == EMathDirection.Negative)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative && geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_CornerBottomRight();
 			else
 				return null;

@@ -39,16 +39,16 @@ namespace RalroTia.Geometry
 				return null;
 
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Negative)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeTop();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Positive)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeBottom();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Positive)
+				geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Negative)
+				geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeRight();
 			else
 				return null;
@@ -152,7 +152,7 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeX = null;
 			geometryModel.EdgeY = temp;
 
-			var rotateMatrix = new Matrix();
+			var rotateMatrix = Matrix.Identity;
 			rotateMatrix.Rotate(90);
 
 			foreach (var item in rasterPlanGeometry.RasterLines)
@@ -192,7 +192,7 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeX = null;
 			geometryModel.EdgeY = temp;
 
-			var rotateMatrix = new Matrix();
+			var rotateMatrix = Matrix.Identity;
 			rotateMatrix.Rotate(90);
 			// Combined half turn and 90 degree rotation for the right edge; the dimensions are
 			// transformed once only.

@@ -19,13 +19,13 @@ namespace RalroTia.Geometry
             if (otm == null || otm.EdgeType != EColumnLocation.WallCorner)
                 return null;
             #endregion
-            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Positive)
+            if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerTopLeft();
-            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Negative)
+            else if (otm.EdgeX != null && otm.EdgeY != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerTopRight();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Positive)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Negative)
                 return CreateRasterPlanGeometry_CornerBottomLeft();
-            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Positive && otm.EdgeY.Direction == EMathDirection.Negative)
+            else if (otm.EdgeY != null && otm.EdgeX != null && otm.EdgeX.Direction == EMathDirection.Negative && otm.EdgeY.Direction == EMathDirection.Positive)
                 return CreateRasterPlanGeometry_CornerBottomRight();
             return null;            
         }

@@ -50,16 +50,16 @@ namespace RalroTia.Geometry
 
 			// Exactly one edge may be set; if both or neither are set, the result is null.
 			if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Negative)
+				geometryModel.EdgeX.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeTop();
 			else if (geometryModel.EdgeX != null && geometryModel.EdgeY == null &&
-				geometryModel.EdgeX.Direction == EMathDirection.Positive)
+				geometryModel.EdgeX.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeBottom();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Positive)
+				geometryModel.EdgeY.Direction == EMathDirection.Negative)
 				return CreateRasterPlanGeometry_EdgeLeft();
 			else if (geometryModel.EdgeY != null && geometryModel.EdgeX == null &&
-				geometryModel.EdgeY.Direction == EMathDirection.Negative)
+				geometryModel.EdgeY.Direction == EMathDirection.Positive)
 				return CreateRasterPlanGeometry_EdgeRight();
 			else
 				return null;
@@ -166,7 +166,7 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeX = null;
 			geometryModel.EdgeY = temp;
 
-			var rotateMatrix = new Matrix();
+			var rotateMatrix = Matrix.Identity;
 			// A 90 degree rotation turns the top layout into the left-edge layout.
 			rotateMatrix.Rotate(90);
 
@@ -206,7 +206,7 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeX = null;
 			geometryModel.EdgeY = temp;
 
-			var rotateMatrix = new Matrix();
+			var rotateMatrix = Matrix.Identity;
 			rotateMatrix.Rotate(90);
 			// The half turn combined with the 90 degree rotation gives the right-edge orientation;
 			// no extra dimension shift is applied.

@@ -75,10 +75,10 @@ namespace RalroTia.Geometry
                 return;
             }
 
-            // kx flips x when EdgeY runs in a direction other than Positive, and ky flips y when
-            // EdgeX runs in a direction other than Negative. A missing edge keeps its axis as it is (factor 1).
-            int kx = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? 1 : -1;
-            int ky = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? 1 : -1;
+            // kx flips x when EdgeY runs in a direction other than Negative, and ky flips y when
+            // EdgeX runs in a direction other than Positive. A missing edge keeps its axis as it is (factor 1).
+            int kx = m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? 1 : -1;
+            int ky = m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? 1 : -1;
 
             // A pure scale matrix with factors of plus or minus one, so it only reflects across
             // the axes and never translates.
@@ -526,7 +526,7 @@ namespace RalroTia.Geometry
 
 
                 if (m_GeometryModel.EdgeX != null
-                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative
+                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive
                         && geo.Edges != null)
                 {
                     double minXPoint = geo.Edges.Points.Min(n => n.X);
@@ -552,10 +552,10 @@ namespace RalroTia.Geometry
                 Vector2D p4 = geo.Contour.Points.Where(n => n.Y < 0).Where(n => n.X >= xPos).OrderBy(n => n.X).ThenBy(n => n.Y).FirstOrDefault();
 
                 end.X = xPos;
-                // The lower end checks EdgeX against direction Positive, the opposite of the upper end,
+                // The lower end checks EdgeX against direction Negative, the opposite of the upper end,
                 // so at most one end of the line snaps to the edge.
                 if (m_GeometryModel.EdgeX != null
-                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive
+                        && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative
                         && geo.Edges != null)
                 {
                     double minXPoint = geo.Edges.Points.Min(n => n.X);
@@ -592,7 +592,7 @@ namespace RalroTia.Geometry
 
                 start.Y = yPos;
                 if (m_GeometryModel.EdgeY != null
-                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive
+                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative
                         && geo.Edges != null)
                 {
                     double minYPoint = geo.Edges.Points.Min(n => n.Y);
@@ -617,7 +617,7 @@ namespace RalroTia.Geometry
 
                 end.Y = yPos;
                 if (m_GeometryModel.EdgeY != null
-                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative
+                        && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive
                         && geo.Edges != null)
                 {
                     double minYPoint = geo.Edges.Points.Min(n => n.Y);

@@ -214,10 +214,10 @@ namespace RalroTia.Geometry
                 return;
             }
 
-            // The contour is mirrored in X unless EdgeY points Right, and in Y unless EdgeX points
-            // Left. A missing edge counts as the default direction.
-            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive) ? 1 : -1;
-            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative) ? 1 : -1;
+            // The contour is mirrored in X unless EdgeY is Negative (left), and in Y unless EdgeX is
+            // Positive (top). A missing edge counts as the default direction.
+            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative) ? 1 : -1;
+            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive) ? 1 : -1;
             var transform = new System.Windows.Media.Matrix(scaleX, 0, 0, scaleY, 0, 0);
             foreach (var item in geo.Contour.Points)
             {

@@ -238,8 +238,8 @@ namespace RalroTia.Geometry
                 return;
             }
 
-            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Positive) ? 1 : -1;
-            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Negative) ? 1 : -1;
+            int scaleX = (m_GeometryModel.EdgeY == null || m_GeometryModel.EdgeY.Direction == EMathDirection.Negative) ? 1 : -1;
+            int scaleY = (m_GeometryModel.EdgeX == null || m_GeometryModel.EdgeX.Direction == EMathDirection.Positive) ? 1 : -1;
             var transform = new System.Windows.Media.Matrix(scaleX, 0, 0, scaleY, 0, 0);
             foreach (var item in geo.Contour.Points)
             {

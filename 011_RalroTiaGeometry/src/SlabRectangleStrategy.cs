@@ -25,12 +25,12 @@ namespace RalroTia.Geometry
       var geometry = new SlabPlanGeometry();
 
       // A free edge replaces the default extent m_dm_x_6 on the side it faces, so each distance is
-      // measured from the column face. EdgeY with Direction Positive sits on the left side and EdgeX
-      // with Direction Negative sits on the top.
-      edgeDistanceLeft = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeY.r : m_dm_x_6;
-      edgeDistanceRight = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeY.r : m_dm_x_6;
-      edgeDistanceTop = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeX.r : m_dm_x_6;
-      edgeDistanceBottom = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeX.r : m_dm_x_6;
+      // measured from the column face. EdgeY with Direction Negative sits on the left side and EdgeX
+      // with Direction Positive sits on the top.
+      edgeDistanceLeft = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeY.r : m_dm_x_6;
+      edgeDistanceRight = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeY.r : m_dm_x_6;
+      edgeDistanceTop = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeX.r : m_dm_x_6;
+      edgeDistanceBottom = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeX.r : m_dm_x_6;
 
       var polygon = new Polygon();
 
@@ -50,7 +50,7 @@ namespace RalroTia.Geometry
     protected List<Vector2D> getEdgePointsBottom()
     {
       double y = -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2f;
-      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive)
+      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative)
       {
         return new List<Vector2D>()
         {
@@ -90,7 +90,7 @@ namespace RalroTia.Geometry
 
     protected List<Vector2D> getEdgePointsRight()
     {
-      if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
+      if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
       {
         // The right side is a free edge. The top and bottom lists already end on its corners, so
         // no extra points are needed.
@@ -128,7 +128,7 @@ namespace RalroTia.Geometry
     protected List<Vector2D> getEdgePointsTop()
     {
       double y = edgeDistanceTop + m_GeometryModel.ColumnBounds.Height / 2f;
-      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative)
+      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive)
       {
         return new List<Vector2D>()
         {
@@ -159,7 +159,7 @@ namespace RalroTia.Geometry
 
     protected List<Vector2D> getEdgePointsLeft()
     {
-      if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
+      if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
       {
         return new List<Vector2D>() { };
       }
@@ -204,21 +204,21 @@ namespace RalroTia.Geometry
 
       if ((m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeY == null) || (m_GeometryModel.EdgeX == null && m_GeometryModel.EdgeY != null))
       {
-        if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative)
+        if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive)
         {
           double y = this.edgeDistanceTop + m_GeometryModel.ColumnBounds.Height / 2;
           polyLine.Points.Add(new Vector2D(this.edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2, y));
           polyLine.Points.Add(new Vector2D(-edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2, y));
           return polyLine;
         }
-        else if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive)
+        else if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative)
         {
           double y = -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2;
           polyLine.Points.Add(new Vector2D(-edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2, y));
           polyLine.Points.Add(new Vector2D(edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2, y));
           return polyLine;
         }
-        else if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
+        else if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
         {
           double x = -edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2;
 
@@ -226,7 +226,7 @@ namespace RalroTia.Geometry
           polyLine.Points.Add(new Vector2D(x, -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2));
           return polyLine;
         }
-        else if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
+        else if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
         {
           double x = edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2;
 
@@ -237,17 +237,17 @@ namespace RalroTia.Geometry
       }
 
       // at least 2 helplines:
-      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative)
+      if (m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive)
       {
         double y = edgeDistanceTop + m_GeometryModel.ColumnBounds.Height / 2;
-        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
+        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
         {
           double x = edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2;
           polyLine.Points.Add(new Vector2D(x, -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2));
         }
         polyLine.Points.Add(new Vector2D(edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2, y));
         polyLine.Points.Add(new Vector2D(-edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2, y));
-        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
+        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
         {
           double x = -edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2;
           polyLine.Points.Add(new Vector2D(x, -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2));
@@ -257,7 +257,7 @@ namespace RalroTia.Geometry
       else
       {
         double y = -edgeDistanceBottom - m_GeometryModel.ColumnBounds.Height / 2;
-        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
+        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
         {
           double x = -edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2;
           polyLine.Points.Add(new Vector2D(x, edgeDistanceTop + m_GeometryModel.ColumnBounds.Height / 2));
@@ -265,7 +265,7 @@ namespace RalroTia.Geometry
         
         polyLine.Points.Add(new Vector2D(-edgeDistanceLeft - m_GeometryModel.ColumnBounds.Width / 2, y));
         polyLine.Points.Add(new Vector2D(edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2, y));
-        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative)
+        if (m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive)
         {
           double x = edgeDistanceRight + m_GeometryModel.ColumnBounds.Width / 2;
           polyLine.Points.Add(new Vector2D(x, edgeDistanceTop + m_GeometryModel.ColumnBounds.Height / 2));

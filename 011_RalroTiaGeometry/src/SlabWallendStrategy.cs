@@ -21,10 +21,10 @@ namespace RalroTia.Geometry
 
             // Left and right are mutually exclusive for a single EdgeY direction, and the same
             // holds for top and bottom with EdgeX. At most one of each pair takes r.
-            edgeDistanceLeft = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeY.r : m_dm_x_6;
-            edgeDistanceRight = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeY.r : m_dm_x_6;
-            edgeDistanceTop = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeX.r : m_dm_x_6;
-            edgeDistanceBottom = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeX.r : m_dm_x_6;
+            edgeDistanceLeft = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeY.r : m_dm_x_6;
+            edgeDistanceRight = m_GeometryModel.EdgeY != null && m_GeometryModel.EdgeY.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeY.r : m_dm_x_6;
+            edgeDistanceTop = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Positive ? m_GeometryModel.EdgeX.r : m_dm_x_6;
+            edgeDistanceBottom = m_GeometryModel.EdgeX != null && m_GeometryModel.EdgeX.Direction == EMathDirection.Negative ? m_GeometryModel.EdgeX.r : m_dm_x_6;
 
             Polygon c = new Polygon();
             var re = getEdgePointsBottom().Concat(getEdgePointsRight());

@@ -146,7 +146,7 @@ namespace RalroTia.Perimeter
             model.EdgeX = null;
             model.EdgeY = edgeModel;
 
-            System.Windows.Media.Matrix matrix = new System.Windows.Media.Matrix();
+            System.Windows.Media.Matrix matrix = System.Windows.Media.Matrix.Identity;
             matrix.Rotate(90);
 
             foreach (var section in p.Sections) {
@@ -178,7 +178,7 @@ namespace RalroTia.Perimeter
             model.EdgeX = null;
             model.EdgeY = edgeModel;
 
-            System.Windows.Media.Matrix matrix = new System.Windows.Media.Matrix();
+            System.Windows.Media.Matrix matrix = System.Windows.Media.Matrix.Identity;
             matrix.Rotate(90);
             // A 90 degree turn followed by a half turn gives 270 degrees, which places the shape
             // on the other side from the left-edge case.

@@ -123,7 +123,7 @@ namespace RalroTia.Perimeter {
         private IPerimeter CreatePerimeter_EdgeLeft(IColumnCircleModel model, double ls) {
             var p = CreatePerimeter_EdgeTop(model, ls);
 
-            var rotM = new Matrix();
+            var rotM = Matrix.Identity;
             // This maps (x, y) to (-y, x), so the arc facing negative y ends up facing positive x.
             rotM.Rotate(90);
             foreach(var s in p.Sections) {
@@ -145,7 +145,7 @@ namespace RalroTia.Perimeter {
         private IPerimeter CreatePerimeter_EdgeRight(IColumnCircleModel model, double ls) {
             var p = CreatePerimeter_EdgeTop(model, ls);
 
-            var rotM = new Matrix();
+            var rotM = Matrix.Identity;
             rotM.Rotate(90);
             // Negating and then turning by 90° is a 270° turn, mapping (x, y) to (y, -x). The arc
             // ends up facing negative x.

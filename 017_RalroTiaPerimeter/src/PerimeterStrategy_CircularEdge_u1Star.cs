@@ -150,7 +150,7 @@ namespace RalroTia.Perimeter
             model.InnerPerimeterAdditionalProperties.EdgeY = temp_y;
 
             // A 90 degree rotation turns the top outline to the left side.
-            Matrix transformMatrix = new Matrix();
+            Matrix transformMatrix = Matrix.Identity;
             transformMatrix.Rotate(90);
 
             foreach (var section in perimeter.Sections)
@@ -185,7 +185,7 @@ namespace RalroTia.Perimeter
             model.InnerPerimeterAdditionalProperties.EdgeX = null;
             model.InnerPerimeterAdditionalProperties.EdgeY = temp_y;
 
-            Matrix transformMatrix = new Matrix();
+            Matrix transformMatrix = Matrix.Identity;
             transformMatrix.Rotate(90);
             // The 180 degree turn comes after the 90 degree rotation, so together they give a 270
             // degree rotation for the right side.

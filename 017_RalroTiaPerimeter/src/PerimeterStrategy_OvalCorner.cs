@@ -112,7 +112,7 @@ namespace RalroTia.Perimeter
             {
                 // Rotate by 90 degrees, then flip Y. Together these reflect across the diagonal,
                 // undoing the x/y swap made for the drawing.
-                var matrix = new Matrix();
+                var matrix = Matrix.Identity;
                 matrix.Rotate(90);
                 matrix *= new Matrix(1, 0, 0, -1, 0, 0);
                 foreach (var section in perimeter.Sections)

@@ -92,7 +92,7 @@ namespace RalroTia.Perimeter
             // Do some switcharoo math to get this to work.
             if (model.y > model.x)
             {
-                var m = new Matrix();
+                var m = Matrix.Identity;
                 m.Rotate(90d);
                 var m2 = new Matrix(1, 0, 0, -1, 0, 0);
                 m = m * m2;

@@ -83,7 +83,7 @@ namespace RalroTia.Perimeter {
             // For a column that is taller than it is wide, the X-built outline is rotated by 90
             // degrees and then mirrored, which puts the long axis along Y.
             if (model.y > model.x) {
-                var mat = new System.Windows.Media.Matrix();
+                var mat = System.Windows.Media.Matrix.Identity;
                 mat.Rotate(90);
                 mat *= new System.Windows.Media.Matrix(1, 0, 0, -1, 0, 0);
 

@@ -407,7 +407,7 @@ namespace RalroTia.Perimeter
 
             // The outline was built as if the edge were on top; rotating it by 90 degrees moves it
             // to the left-edge orientation.
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
             foreach (var item in p0.Sections)
             {
@@ -456,7 +456,7 @@ namespace RalroTia.Perimeter
             model.x = x;
             model.x1 = x1;
 
-            Matrix matrix = new Matrix();
+            Matrix matrix = Matrix.Identity;
             matrix.Rotate(90);
             // The point reflection (-1,-1) is applied on top of the 90 degree rotation, so the net
             // turn is 270 degrees and the top-edge outline lands on the right edge.

@@ -220,7 +220,7 @@ namespace RalroTia.Perimeter
             model.x1 = b;
 
             // Switcheroo.
-            var m2 = new Matrix();
+            var m2 = Matrix.Identity;
             // A 90 degree rotation moves the top-edge result onto the left edge.
             m2.Rotate(90d);
             foreach (var item in p.Sections)
@@ -258,7 +258,7 @@ namespace RalroTia.Perimeter
             model.x = a;
             model.x1 = b;
 
-            var m2 = new Matrix();
+            var m2 = Matrix.Identity;
             m2.Rotate(90d);
 
             // The 180 degree rotation is added to the 90 degree rotation, which places the result

@@ -256,7 +256,7 @@ namespace RalroTia.Perimeter
             model.x = x;
             model.x1 = x1;
 
-            var matrix = new Matrix();
+            var matrix = Matrix.Identity;
             matrix.Rotate(90);
             foreach (var section in perimeter.Sections)
             {
@@ -305,7 +305,7 @@ namespace RalroTia.Perimeter
             model.x = x;
             model.x1 = x1;
 
-            var matrix = new Matrix();
+            var matrix = Matrix.Identity;
             matrix.Rotate(90);
             // This is a 90-degree rotation followed by a point reflection, which gives a net
             // rotation of 270 degrees. That places the outline on the side opposite to the

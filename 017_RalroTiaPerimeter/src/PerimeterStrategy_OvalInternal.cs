@@ -150,7 +150,7 @@ namespace RalroTia.Perimeter
             // sections must already be in the perimeter list.
             if (obj.y > obj.x)
             {
-                var transform = new Matrix();
+                var transform = Matrix.Identity;
                 transform.Rotate(90d);
 
                 foreach (var section in perimeter.Sections)

@@ -236,7 +236,7 @@ namespace RalroTia.Perimeter
             // The rotation is applied after all sections have been built, so every section is
             // expressed in the frame of the unrotated sketch. The corner cut then uses the model's
             // original rx and ry.
-            var matrix = new System.Windows.Media.Matrix();
+            var matrix = System.Windows.Media.Matrix.Identity;
             matrix.Rotate(90);
             foreach (var section in geom.Sections)
             {

@@ -169,7 +169,7 @@ namespace RalroTia.Perimeter
 
             #endregion
 
-            var m = new System.Windows.Media.Matrix();
+            var m = System.Windows.Media.Matrix.Identity;
             // Rotating 90 degrees turns the layout's open top side so that it faces the free edge
             // on this side.
             m.Rotate(90);
@@ -224,7 +224,7 @@ namespace RalroTia.Perimeter
 
             #endregion
 
-            var m = new System.Windows.Media.Matrix();
+            var m = System.Windows.Media.Matrix.Identity;
             m.Rotate(90);
 
             // This flips the result through 180 degrees on top of the 90 degree rotation, so the

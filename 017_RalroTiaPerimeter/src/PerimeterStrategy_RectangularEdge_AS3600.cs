@@ -147,7 +147,7 @@ namespace RalroTia.Perimeter
             model.y1 = model.x1;
             model.x = temp;
             model.x1 = temp1;
-            var matrix = new Matrix();
+            var matrix = Matrix.Identity;
             // A 90° rotation carries the swapped top layout back into the frame of the left edge.
             matrix.Rotate(90);
             foreach (var section in perimeter.Sections)
@@ -185,7 +185,7 @@ namespace RalroTia.Perimeter
             model.y1 = model.x1;
             model.x = temp;
             model.x1 = temp1;
-            var matrix = new Matrix();
+            var matrix = Matrix.Identity;
             matrix.Rotate(90);
             // The extra 180° turn, giving 270° in total, puts the layout on the right edge instead
             // of the left.

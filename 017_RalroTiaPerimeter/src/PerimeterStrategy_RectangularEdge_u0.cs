@@ -129,7 +129,7 @@ namespace RalroTia.Perimeter
             model.x1 = mX1;
             model.x1_u0 = mX1_0;
             // Rotationsmatrix um 90°
-            var mMatrix = new Matrix();
+            var mMatrix = Matrix.Identity;
             // Rotates the top-edge result by 90 degrees so it lands on the left side.
             mMatrix.Rotate(90);
             foreach (var mS in mP.Sections)
@@ -174,7 +174,7 @@ namespace RalroTia.Perimeter
             model.x1 = mX1;
             model.x1_u0 = mX1_0;
             // Rotationsmatrix um 90°
-            var mMatrix = new Matrix();
+            var mMatrix = Matrix.Identity;
             mMatrix.Rotate(90);
             // und jetzt noch spiegeln
             mMatrix = new Matrix(-1, 0, 0, -1, 0, 0) * mMatrix;

@@ -220,7 +220,7 @@ namespace RalroTia.Perimeter
             model.x1 = tempx1Measure;
 
             // rotate
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             // A +90° rotation moves the free edge from +y to −x, which is the left side.
             mat.Rotate(90.0);
             foreach (ISection section in perimeter.Sections)
@@ -274,7 +274,7 @@ namespace RalroTia.Perimeter
             model.x1 = tempx1Measure;
 
             // rotate
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             mat.Rotate(90.0);
             // The 180° turn is applied on top of the 90° rotation, giving 270° in total, so the
             // free edge ends up at +x, the right side.

@@ -118,7 +118,7 @@ namespace RalroTia.Perimeter {
         private IPerimeter CreatePerimeter_EdgeLeft(IColumnWallendModel model, double ls) {
             var p = CreatePerimeter_EdgeTop(model, ls);
 
-            var rotM = new Matrix();
+            var rotM = Matrix.Identity;
             // Matrix.Rotate(90) maps (x, y) to (-y, x), so the part that lay at negative y ends up
             // at positive x.
             rotM.Rotate(90);
@@ -141,7 +141,7 @@ namespace RalroTia.Perimeter {
         private IPerimeter CreatePerimeter_EdgeRight(IColumnWallendModel model, double ls) {
             var p = CreatePerimeter_EdgeTop(model, ls);
 
-            var rotM = new Matrix();
+            var rotM = Matrix.Identity;
             rotM.Rotate(90);
             // Negating and then turning by 90° is a 270° turn, mapping (x, y) to (y, -x). This
             // puts the part at negative x.

@@ -141,7 +141,7 @@ namespace RalroTia.Perimeter
         {
             IPerimeter p = CreatePerimeter_EdgeTop(model, ls);
 
-            System.Windows.Media.Matrix mx = new System.Windows.Media.Matrix();
+            System.Windows.Media.Matrix mx = System.Windows.Media.Matrix.Identity;
             // The left case is the top layout rotated 90°.
             mx.Rotate(90);
 
@@ -173,7 +173,7 @@ namespace RalroTia.Perimeter
         {
             IPerimeter p = CreatePerimeter_EdgeTop(model, ls);
 
-            System.Windows.Media.Matrix mx = new System.Windows.Media.Matrix();
+            System.Windows.Media.Matrix mx = System.Windows.Media.Matrix.Identity;
             mx.Rotate(90);
             // The right case is a 90° rotation followed by a 180° rotation, 270° in total.
             mx *= new System.Windows.Media.Matrix(-1, 0, 0, -1, 0, 0);

@@ -187,7 +187,7 @@ namespace RalroTia.Perimeter
             IPerimeter perimeter = CreatePerimeter_EdgeTop(model, ls);
 
             // rotate
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             mat.Rotate(90.0);
             foreach (ISection section in perimeter.Sections)
             {
@@ -221,7 +221,7 @@ namespace RalroTia.Perimeter
             IPerimeter perimeter = CreatePerimeter_EdgeTop(model, ls);
 
             // rotate
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             mat.Rotate(90.0);
             // The 180° turn combined with the 90° rotation gives 270° in total, which places the
             // free edge on the right side.
