@@ -136,11 +136,15 @@ namespace RalroTia.Geometry
 			model.dm = statich;
 
 
-			// The perimeter offset ls_u1 is 2*d under EC2. Any other code leaves it unset.
+			// The perimeter offset ls_u1 is 2*d under EC2 and 0.5*d under AS3600 and ACI 318.
 			switch (model.DesignCode)
 			{
 				case EDesignCode.EC2UK:
 					model.ls_u1 = 2 * statich;
+					break;
+				case EDesignCode.AS3600:
+				case EDesignCode.ACI318:
+					model.ls_u1 = 0.5 * statich;
 					break;
 			}
 

@@ -30,6 +30,7 @@ namespace RalroTia
             yield return new XmlCompareServiceFactory();
             yield return new CalculationServiceFactory();
             yield return new ValueProviderServiceFactory();
+            yield return new LoadIncreaseServiceFactory();
             yield return new TestWriterServiceFactory();
             yield return new PlugInServiceFactory();
         }

@@ -114,9 +114,9 @@ namespace RalroTia.LoadIncrease
                     return Calculation_Formular_644_Edge();   //6.44
                 case EColumnLocation.Corner:
                     return Calculation_Formular_646_Corner(); //6.46
-                case EColumnLocation.InternalCorner:
+                case EColumnLocation.WallCorner:
                     return Calculation_Formular_646_Corner(); //使用clause6.4.3(6)外部角柱数据
-                case EColumnLocation.Wallend:
+                case EColumnLocation.WallEnd:
                     return Calculation_Formular_644_Edge();   //使用clause6.4.3(4)边柱数据
                 default:
                     return 0;
@@ -282,7 +282,7 @@ namespace RalroTia.LoadIncrease
             EColumnShape shape = this.Position.Column.Shape;
             switch (shape)
             {
-                case EColumnShape.Rectangle:
+                case EColumnShape.Rectangular:
                 case EColumnShape.Oval:
                     var location = Position.Column.Location;
                     switch (location)
@@ -290,12 +290,12 @@ namespace RalroTia.LoadIncrease
                         case EColumnLocation.Internal:
                         case EColumnLocation.Edge:
                         case EColumnLocation.Corner:
-                        case EColumnLocation.WallCorner:
+                        case EColumnLocation.ReentrantCorner:
                             IColumnRectangleModel md = this.GeometryModel as IColumnRectangleModel;
                             _ky = Getk(md.x, md.y);
                             _kx = Getk(md.y, md.x);
                             break;
-                        case EColumnLocation.Wallend:
+                        case EColumnLocation.WallEnd:
                             IColumnWallendModel mw = this.GeometryModel as IColumnWallendModel;
                             // The wall direction decides which of kx and ky uses thickness over
                             // length.
@@ -311,7 +311,7 @@ namespace RalroTia.LoadIncrease
                             }
 
                             break;
-                        case EColumnLocation.InternalCorner:
+                        case EColumnLocation.WallCorner:
                             IColumnInternalCornerModel mi = this.GeometryModel as IColumnInternalCornerModel;
                             _ky = Getk(mi.LengthOfInfluence, mi.LengthOfInfluence);
                             _kx = _ky;
@@ -319,7 +319,7 @@ namespace RalroTia.LoadIncrease
                         default: break;
                     }
                     break;
-                case EColumnShape.Circle:
+                case EColumnShape.Circular:
                     IColumnCircleModel mc = this.GeometryModel as IColumnCircleModel;
                     _ky = Getk(mc.d, mc.d);
                     _kx = _ky;
@@ -351,7 +351,7 @@ namespace RalroTia.LoadIncrease
             var shape = this.GeometryModel.ColumnType;
             switch (shape)
             {
-                case EColumnShape.Rectangle:
+                case EColumnShape.Rectangular:
                     IColumnRectangleModel md = this.GeometryModel as IColumnRectangleModel;
                     if (md.EdgeY != null)
                     {
@@ -381,7 +381,7 @@ namespace RalroTia.LoadIncrease
                         b + Math.Min(md.y, 3 * md.dm) + 2 * Math.PI * md.dm;
                     }
                     break;
-                case EColumnShape.Circle:
+                case EColumnShape.Circular:
                     IColumnCircleModel mc = this.GeometryModel as IColumnCircleModel;
                     u1Starx =
                         Math.PI / 4 * (mc.d + 4 * mc.dm) +
@@ -393,7 +393,7 @@ namespace RalroTia.LoadIncrease
                     double cmax = Math.Max(mo.ColumnBounds.Width, mo.ColumnBounds.Height);
                     double a = Math.Min(Math.Min(cmax - cmin, 3 * cmin), 3 * mo.dm);
                     // Large and elongated columns drop the 3 dm cap on the straight part.
-                    if (Position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.LargeAndElongated)
+                    if (Position.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2)
                     {
                         a = Math.Min(cmax - cmin, 3 * cmin);
                     }
@@ -450,7 +450,7 @@ namespace RalroTia.LoadIncrease
             var shape = this.GeometryModel.ColumnType;
             switch (shape)
             {
-                case EColumnShape.Rectangle:
+                case EColumnShape.Rectangular:
                     IColumnRectangleModel md = this.GeometryModel as IColumnRectangleModel;
                     double max = Math.Max(md.x, md.y);
                     double min = Math.Min(md.x, md.y);
@@ -462,7 +462,7 @@ namespace RalroTia.LoadIncrease
                         (a + b) / 2 +
                         Math.PI * md.dm;
                     break;
-                case EColumnShape.Circle:
+                case EColumnShape.Circular:
                     IColumnCircleModel mc = this.GeometryModel as IColumnCircleModel;
                     u1Starx =
                         Math.Min(Math.PI / 4 * (mc.d + 4 * mc.dm), 3 * mc.dm);

@@ -59,7 +59,7 @@ namespace RalroTia.Services
             switch (e.PropertyName)
             {
                 case nameof(m_viewController.Model):
-                case nameof(IRalroTia.DesignCode):
+                case nameof(IPosition.DesignCode):
                 // Matches the dotted path raised for a nested change of the loading's input
                 // choice.
                 case nameof(IPosition.Loading) + "." + nameof(ILoading.LoadIncreaseFactorInput):
@@ -71,7 +71,7 @@ namespace RalroTia.Services
         }
 
         /// <summary>
-        /// Clears the old strategy first, so any input other than Formular_643ff leaves no strategy
+        /// Clears the old strategy first, so any input other than Calculated leaves no strategy
         /// and Results becomes null.
         /// </summary>
         private void SetStrategy()
@@ -81,14 +81,16 @@ namespace RalroTia.Services
             m_LoadIncreaseFactorStrategy = null;
             if (position == null) { return; }
             var enumValue = position.Loading.LoadIncreaseFactorInput;
-            if (enumValue == ELoadIncreaseFactor.Formular_643ff)
+            if (enumValue == ELoadIncreaseFactor.Calculated)
             {
                 LoadIncreaseFactorStrategy_EC2 strategy = new LoadIncreaseFactorStrategy_EC2();
                 m_LoadIncreaseFactorStrategy = strategy;
-                // The geometry model is not set here; it arrives with the next geometry change,
-                // and Run returns early until then.
+                // The geometry service sees the same change first, so its model is already the
+                // position's; the strategy runs on it at once and again on each geometry change.
                 strategy.Position = position;
                 strategy.PerimeterService = m_perimeterService;
+                strategy.GeometryModel = m_geometryService?.GeometryModel;
+                strategy.Run();
             }
         }
 

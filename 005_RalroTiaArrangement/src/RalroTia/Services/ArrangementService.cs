@@ -286,12 +286,13 @@ namespace RalroTia.Services
 
         private PositionDirectionStrategy_Base Get_Strategy_Cruciform(IArrangementModel model)
         {
-            // Only EC2 and AS3600 have cruciform strategies. Any other code gives null.
+            // ACI 318 takes the AS3600 strategies: its arrangement model is an IAUSArrangementModel.
             switch (model.GeometryModel.DesignCode)
             {
                 case EDesignCode.EC2UK:
                     return Get_Strategy_Cruciform_EC2(model);
                 case EDesignCode.AS3600:
+                case EDesignCode.ACI318:
                     return Get_Strategy_Cruciform_AUS(model);
             }
             return null;
