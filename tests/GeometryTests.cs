@@ -22,7 +22,7 @@ namespace RalroTia.Tests
     {
         private const double TwoPiTwoD = 2 * Math.PI * 416; // the four corner arcs of u1
 
-        private static (ServiceContainer, Position) Column(EColumnLocation location, EColumnEdge edge = EColumnEdge.None, double horizontal = 0, double vertical = 0)
+        internal static (ServiceContainer, Position) Column(EColumnLocation location, EColumnEdge edge = EColumnEdge.None, double horizontal = 0, double vertical = 0)
         {
             ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
             Position position = ProjectTests.Current(services);
@@ -46,13 +46,13 @@ namespace RalroTia.Tests
             return (services, position);
         }
 
-        private static IGeometryModel Model(ServiceContainer services, Position position)
+        internal static IGeometryModel Model(ServiceContainer services, Position position)
         {
             return services.GetService<IGeometryService>().CreateGeometryModel(position);
         }
 
         /// <summary>u1 as CalculationStrategy_Base.Init takes it: the minimum perimeter at 2d.</summary>
-        private static IPerimeter U1(ServiceContainer services, IGeometryModel model)
+        internal static IPerimeter U1(ServiceContainer services, IGeometryModel model)
         {
             return services.GetService<IPerimeterService>().Get_u1(model, 2 * model.dm, true, true);
         }

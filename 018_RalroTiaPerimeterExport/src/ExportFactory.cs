@@ -49,10 +49,10 @@ namespace RalroTia.Perimeter.Export
         {
             switch (model.ColumnType)
             {
-                case EColumnShape.rectangle:
+                case EColumnShape.Rectangular:
                     switch (model.EdgeType)
                     {
-                        case EColumnLocation.internalCorner:
+                        case EColumnLocation.WallCorner:
                             IColumnInternalCornerModel icicm = model as IColumnInternalCornerModel;
                             if (icicm == null) return;
                             vp_Polygon korner = new vp_Polygon();
@@ -67,25 +67,25 @@ namespace RalroTia.Perimeter.Export
                             korner.NewPointDelta(-icicm.Wallthickness, 0);
                             korner.NewPointDelta(0, -icicm.LengthOfInfluence + icicm.Wallthickness);
                             korner.NewPointDelta(-icicm.LengthOfInfluence + icicm.Wallthickness, 0);
-                            // The L is rotated to face the slab edges; the combination negative X
-                            // with positive Y keeps the unrotated orientation.
-                            if (icicm.EdgeX.Direction == EMathDirection.positiv && icicm.EdgeY.Direction == EMathDirection.positiv)
+                            // The L is rotated to face the slab edges; the combination positive X
+                            // with negative Y keeps the unrotated orientation.
+                            if (icicm.EdgeX.Direction == EMathDirection.Negative && icicm.EdgeY.Direction == EMathDirection.Negative)
                             {
                                 korner.Drive(new vp_Point(), 90);
                                 break;
                             }
-                            else if (icicm.EdgeX.Direction == EMathDirection.positiv && icicm.EdgeY.Direction == EMathDirection.negativ)
+                            else if (icicm.EdgeX.Direction == EMathDirection.Negative && icicm.EdgeY.Direction == EMathDirection.Positive)
                             {
                                 korner.Drive(new vp_Point(), 180);
                                 break;
                             }
-                            else if (icicm.EdgeX.Direction == EMathDirection.negativ && icicm.EdgeY.Direction == EMathDirection.negativ)
+                            else if (icicm.EdgeX.Direction == EMathDirection.Positive && icicm.EdgeY.Direction == EMathDirection.Positive)
                             {
                                 korner.Drive(new vp_Point(), 270);
                                 break;
                             }
                             break;
-                        case EColumnLocation.wallend:
+                        case EColumnLocation.WallEnd:
                             IColumnWallendModel wem = model as IColumnWallendModel;
                             if (wem == null) return;
                             vp_Rectangle rectangone = new vp_Rectangle();
@@ -95,17 +95,17 @@ namespace RalroTia.Perimeter.Export
                             rectangone.SetValueC(-wem.Wallthickness / 2, -wem.LengthOfInfluence / 2, wem.Wallthickness, wem.LengthOfInfluence);
                             rectangone.DXFColor = 5;
                             // An X edge takes precedence over a Y edge when both are set.
-                            if (wem.EdgeX != null && wem.EdgeX.Direction == EMathDirection.positiv)
+                            if (wem.EdgeX != null && wem.EdgeX.Direction == EMathDirection.Negative)
                             {
                                 rectangone.Drive(new vp_Point(), 180);
                                 break;
                             }
-                            else if (wem.EdgeY != null && wem.EdgeY.Direction == EMathDirection.positiv)
+                            else if (wem.EdgeY != null && wem.EdgeY.Direction == EMathDirection.Negative)
                             {
                                 rectangone.Drive(new vp_Point(), 90);
                                 break;
                             }
-                            else if (wem.EdgeY != null && wem.EdgeY.Direction == EMathDirection.negativ)
+                            else if (wem.EdgeY != null && wem.EdgeY.Direction == EMathDirection.Positive)
                             {
                                 rectangone.Drive(new vp_Point(), -90);
                                 break;
@@ -121,7 +121,7 @@ namespace RalroTia.Perimeter.Export
                             break;
                     }
                     break;
-                case EColumnShape.circle:
+                case EColumnShape.Circular:
                     IColumnCircleModel ircm = model as IColumnCircleModel;
                     if (ircm == null) { return; }
                     vp_Circle circle = new vp_Circle();
@@ -129,7 +129,7 @@ namespace RalroTia.Perimeter.Export
                     circle.SetValue(0, 0, ircm.Radius);
                     circle.DXFColor = 5;
                     break;
-                case EColumnShape.oval:
+                case EColumnShape.Oval:
                     vp_Polygon oval = new vp_Polygon();
                     IColumnOvalModel irom = model as IColumnOvalModel;
 
@@ -199,10 +199,10 @@ namespace RalroTia.Perimeter.Export
                 // before it is rotated and shifted.
                 hel.SetValue(_Plan.Bounds.X - 500, 0, _Plan.Bounds.X + _Plan.Bounds.Width + 500, 0);
                 hel.Drive(new vp_Point(), model.EdgeX.Angle);
-                // A negative edge direction puts the edge on the positive Y side; the offset is
+                // A positive edge direction puts the edge on the positive Y side; the offset is
                 // half the column height plus the edge distance r, e.g. height 40 and r 30 give
                 // 50.
-                double yydis = (model.EdgeX.Direction == EMathDirection.negativ) ? model.ColumnBounds.Height / 2 + model.EdgeX.r : -(model.ColumnBounds.Height / 2 + model.EdgeX.r);
+                double yydis = (model.EdgeX.Direction == EMathDirection.Positive) ? model.ColumnBounds.Height / 2 + model.EdgeX.r : -(model.ColumnBounds.Height / 2 + model.EdgeX.r);
                 hel.Move(0, yydis);
             };
             Action verticalEdge = () =>
@@ -212,14 +212,14 @@ namespace RalroTia.Perimeter.Export
                 vel.SetValue(0, _Plan.Bounds.Y - 500, 0, _Plan.Bounds.Y + _Plan.Bounds.Height + 500);
                 vel.Drive(new vp_Point(), model.EdgeY.Angle);
                 // Same rule as the horizontal edge on the X axis: half the column width plus r,
-                // with the sign flipped for a positive direction.
-                double xxdis = (model.EdgeY.Direction == EMathDirection.negativ) ? model.ColumnBounds.Width / 2 + model.EdgeY.r : -(model.ColumnBounds.Width / 2 + model.EdgeY.r);
+                // with the sign flipped for a negative direction.
+                double xxdis = (model.EdgeY.Direction == EMathDirection.Positive) ? model.ColumnBounds.Width / 2 + model.EdgeY.r : -(model.ColumnBounds.Width / 2 + model.EdgeY.r);
                 vel.Move(xxdis, 0);
             };
             Action twoEdge = () =>
             {
-                double xxdis = (model.EdgeY.Direction == EMathDirection.negativ) ? model.ColumnBounds.Width / 2 + model.EdgeY.r : -(model.ColumnBounds.Width / 2 + model.EdgeY.r);
-                double yydis = (model.EdgeX.Direction == EMathDirection.negativ) ? model.ColumnBounds.Height / 2 + model.EdgeX.r : -(model.ColumnBounds.Height / 2 + model.EdgeX.r);
+                double xxdis = (model.EdgeY.Direction == EMathDirection.Positive) ? model.ColumnBounds.Width / 2 + model.EdgeY.r : -(model.ColumnBounds.Width / 2 + model.EdgeY.r);
+                double yydis = (model.EdgeX.Direction == EMathDirection.Positive) ? model.ColumnBounds.Height / 2 + model.EdgeX.r : -(model.ColumnBounds.Height / 2 + model.EdgeX.r);
                 Vector2D cp = new Vector2D(0, yydis);
                 Vector2D vx = new Vector2D(1, 0);
                 vx.Rotate(model.EdgeX.Angle);
@@ -270,7 +270,7 @@ namespace RalroTia.Perimeter.Export
             this._Plan.Reset();
             // Inner corners draw their walls as part of the column outline, so no separate slab
             // edges are added.
-            if (model.EdgeType == EColumnLocation.internalCorner) { return; }
+            if (model.EdgeType == EColumnLocation.WallCorner) { return; }
             // Only one edge gives an infinite-looking line; two edges give two rays meeting at
             // their corner; no edge draws nothing.
             if (model.EdgeX != null && model.EdgeY == null)
