@@ -7,6 +7,7 @@ using SellaVia.Common;
 using RalroTia.Contracts;
 using RalroTia.Services;
 using Telerik.Windows.Controls;
+using IViewController = RalroTia.Services.IViewController;
 
 namespace RalroTia.Windows.Commands
 {
@@ -84,14 +85,14 @@ namespace RalroTia.Windows.Commands
 		public void OnPrintExecuted(object sender, ExecutedRoutedEventArgs e) {
 			// The calculation runs first so the printed report reflects the current model.
 			m_serviceProvider.GetService<ICalculationService>().Start();
-			m_serviceProvider.GetService<IPrintingService>().Print(EPrintSubject.CommonReport);
+			m_serviceProvider.GetService<IPrintingService>().Print(EPrintSubject.PrintingResults);
 		}
 
 		[Obsolete("Nur public als Workaround da eigene Commandbindings nicht funktionieren")]
 		public void OnPrintPreviewExecuted(object sender, ExecutedRoutedEventArgs e) {
 			// Same order as printing: calculate, then show the preview.
 			m_serviceProvider.GetService<ICalculationService>().Start();
-			m_serviceProvider.GetService<IPrintingService>().PreView(EPrintSubject.CommonReport);
+			m_serviceProvider.GetService<IPrintingService>().PreView(EPrintSubject.PrintingResults);
 		}
     }
 }

@@ -5,7 +5,13 @@ namespace RalroTia.Contracts
     /// </summary>
     public enum EPrintSubject
     {
-        Result,
-        PartList
+        /// <summary>
+        /// The results report of the current position.
+        /// </summary>
+        PrintingResults,
+        /// <summary>
+        /// The parts list.
+        /// </summary>
+        PrintingPartsList
     }
 }

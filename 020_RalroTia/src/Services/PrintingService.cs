@@ -97,7 +97,7 @@ namespace RalroTia.Services
         /// <summary>
         /// Method initiates the preview form.
         /// </summary>
-        /// <param name="subject">info subject eg. EPrintSubject.PartsList</param>
+        /// <param name="subject">info subject eg. EPrintSubject.PrintingPartsList</param>
         public void PreView(EPrintSubject subject)
         {
             // Uses whichever position the controller last reported, which may be null.
@@ -107,7 +107,7 @@ namespace RalroTia.Services
         /// <summary>
         /// Method initiates the printing process.
         /// </summary>
-        /// <param name="subject">info subject eg. EPrintSubject.PartsList</param>
+        /// <param name="subject">info subject eg. EPrintSubject.PrintingPartsList</param>
         public void Print(EPrintSubject subject)
         {
             m_printingItem.Print(subject, m_position, m_ServiceProvider);
