@@ -3,7 +3,7 @@ using RalroTia.Windows.Controls.ProjectExplorer.ImportWizard;
 
 namespace RalroTia.Windows.Controls.ProjectExplorer
 {
-    internal interface IItemStateManager
+    internal interface IItemStateManager : ImportWizard.IItemStateManager
     {
         /// <summary>
         /// Exposes the currently checked tree items to the owner of the tree.

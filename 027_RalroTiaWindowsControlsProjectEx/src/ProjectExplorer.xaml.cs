@@ -599,7 +599,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
                 // tree show a different order from the data.
                 var targetElementParent = ((StructureElement)targetItem.Element).Parent as StructureComponent;
                 var selectedElement = (StructureElement)selectedItem.Element;
-                ((StructureElement)selectedItem.Element).Parent.List.Remove(selectedItem.Element);
+                ((StructureElement)selectedItem.Element).Parent.List.Remove(selectedElement);
                 selectedItem.Parent.Items.Remove(selectedItem);
 
                 // The index is read only after the dragged item has been removed, so it reflects
@@ -624,7 +624,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             {
                 var targetElement = (StructureComponent)targetItem.Element;
                 var selectedElement = (StructureElement)selectedItem.Element;
-                ((StructureElement)selectedItem.Element).Parent.List.Remove(selectedItem.Element);
+                ((StructureElement)selectedItem.Element).Parent.List.Remove(selectedElement);
 
                 targetElement.Add(selectedElement);
                 selectedItem.Parent.Items.Remove(selectedItem);

@@ -658,7 +658,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
 
                         // Data and tree both insert before the selected entry, so their orders
                         // stay in step, and each clone lands after the ones inserted before it.
-                        parentComponent.Insert(parentComponent.List.IndexOf(selectedItem.Element), newItem);
+                        parentComponent.Insert(parentComponent.List.IndexOf((StructureElement)selectedItem.Element), newItem);
                         InsertDataTreeNode(selectedItem, newItem);
                     }
                 }

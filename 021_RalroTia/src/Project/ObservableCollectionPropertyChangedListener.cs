@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -7,12 +8,16 @@ namespace RalroTia.Project
     /// <summary>
     /// Follows the items of a collection, also those added later, and passes on their property
     /// changes with the item as sender. An empty property name passes on every change, else only
-    /// the changes of that property.
+    /// the changes of that property. Serializable because the serializable Openings and
+    /// ReinforcementInputLayers hold one (the explorer's clipboard copies positions with a
+    /// BinaryFormatter); like the model's other events, its subscribers are not serialized.
     /// </summary>
+    [Serializable]
     public class ObservableCollectionPropertyChangedListener<T> : INotifyPropertyChanged where T : INotifyPropertyChanged
     {
         private readonly string m_propertyName;
 
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public ObservableCollectionPropertyChangedListener(ObservableCollection<T> collection, string propertyName)

@@ -59,7 +59,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer.ImportWizard
 
                         // Also detaches the element from its parent's list, so the removal reaches
                         // the data and not only the tree.
-                        element.Parent?.List?.Remove(item.Items[i].Element);
+                        element.Parent?.List?.Remove(element);
 
                         item.Items.Remove(item.Items[i]);
                         // The children of a removed node go with it and need no further check.
