@@ -1,3 +1,4 @@
+using RalroTia.PartsList.Services;
 using System.ComponentModel.Design;
 using System.Windows;
 
@@ -13,7 +14,9 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            Services = ServiceComposition.Create();
+            // The parts list opens WPF windows, so the program passes its service in rather than the
+            // composition creating it.
+            Services = ServiceComposition.Create(new PartsListServiceFactory());
         }
     }
 }

@@ -224,8 +224,8 @@ namespace RalroTia.PartsList.PartsList
         {
             List<EPartslistFootnotes> footnotes = new List<EPartslistFootnotes>();
 
-            // Footnotes apply only to Germany with the EC2 design code.
-            if (position.Region == ERegion.Germany && position.DesignCode == EDesignCode.EC2)
+            // Footnotes apply only to the United Kingdom with the EC2 design code.
+            if (position.Region == ERegion.UnitedKingdom && position.DesignCode == EDesignCode.EC2UK)
             {
                 if (rail != null)
                 {
@@ -240,7 +240,7 @@ namespace RalroTia.PartsList.PartsList
                         || (Math.Abs(rail.AnchorDiameter - 25.0) < limit && rail.AnchorHeight > 1095.001)
                         )
                     {
-                        footnotes.Add(EPartslistFootnotes.BergTBTM);
+                        footnotes.Add(EPartslistFootnotes.The_required_stud_length_cannot_be_manufactured_by_Meldator_within_the_UK);
                     }
                 }
             }

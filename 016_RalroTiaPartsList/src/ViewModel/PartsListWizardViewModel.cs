@@ -134,6 +134,7 @@ namespace RalroTia.PartsList.ViewModel
                 {
                     // Accepted is raised before Finished, so accept handlers run before finish
                     // handlers.
+                    Result = EWizardResult.Print;
                     fireAccepted();
                     fireFinished();
                 }

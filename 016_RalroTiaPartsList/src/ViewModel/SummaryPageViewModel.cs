@@ -165,7 +165,7 @@ namespace RalroTia.PartsList.ViewModel
                         // raised for the separator value.
                         separator = string.Empty;
                     }
-                    else if (separator.Length == 0)
+                    else if (string.IsNullOrEmpty(separator))
                     {
                         Separator = ".";
                     }
@@ -189,7 +189,7 @@ namespace RalroTia.PartsList.ViewModel
                 {
                     separator = value;
 
-                    firePropertyChangedEvent("Separator_Value");
+                    firePropertyChangedEvent("Separator");
                 }
             }
         }
