@@ -1,3 +1,4 @@
+using RalroTia.Services;
 using System.ComponentModel.Design;
 using System.Windows;
 
@@ -13,7 +14,9 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            Services = ServiceComposition.Create();
+            // The printing (020) opens WPF and WinForms dialogs, so the program, not the
+            // composition, brings its factories.
+            Services = ServiceComposition.Create(new PrintingServiceFactory(), new MergePrintingHelperFactory());
         }
     }
 }

@@ -18,7 +18,7 @@ namespace RalroTia.Tests
     /// </summary>
     public class CalculationTests
     {
-        private static Position NewPosition(ServiceContainer services, EColumnLocation location, string concrete, double shearKN)
+        internal static Position NewPosition(ServiceContainer services, EColumnLocation location, string concrete, double shearKN)
         {
             Position position = ProjectTests.Current(services);
             IPosition p = position;

@@ -326,8 +326,8 @@ namespace RalroTia.Printing
             {
                 switch (item)
                 {
-                    // Only the Ten_Mm mark has a warning text; other marks print nothing here.
-                    case EPartslistFootnotes.Ten_Mm:
+                    // Only the stud-length mark has a warning text; other marks print nothing here.
+                    case EPartslistFootnotes.The_required_stud_length_cannot_be_manufactured_by_Meldator_within_the_UK:
                         {
                             // Same shifted name as the table marks, so the note matches its mark.
                             this.PageFrame.OutTextRowf(g, string.Format("</TOP/{0})/>", (EPartslistFootnotes)((int)item + 1)));
@@ -347,7 +347,7 @@ namespace RalroTia.Printing
         private void PrintHeader(System.Drawing.Graphics g, int Page)
         {
             // Throws when the entry assembly is null, as in some hosted runs.
-            var _version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileVersion;
+            var _version = FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location).FileVersion;
 
            
             var _item = this.ServiceProvider.GetService<ICalculationService>();

@@ -11,7 +11,7 @@ namespace RalroTia.Services
     /// <summary>
     /// Internal Service for the printing of Ralrotia
     /// </summary>
-    internal class MergePrintingHelper : IMergePrintingHelper
+    internal class MergePrintingHelper : IMergePrintingHelper, SellaVia.Common.IService, IDelayLoadService
     {
         /// <summary>
         /// Private servive provider

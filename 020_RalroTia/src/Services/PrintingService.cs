@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 namespace RalroTia.Services
 {
-    internal class PrintingService : IPrintingService
+    internal class PrintingService : IPrintingService, IDelayLoadService, IView
     {
         /// <summary>
         /// Stays null until OnContainerLoadFinished runs; PreView and Print pass it on as it is.

@@ -86,7 +86,7 @@ namespace RalroTia.Printing.Common
             g.PageUnit = GraphicsUnit.Millimeter;
             g.PageScale = 1;
 
-            if (Printer.PrintDocument.DefaultPageSettings.Landscape)
+            if (IsLandscape(Printer.PrintDocument))
             { 
                 // Rotation comes before the clip, so the clip rectangle applies in the rotated
                 // coordinate space.
@@ -97,6 +97,21 @@ namespace RalroTia.Printing.Common
             Draw(g, page);
             // Computed after drawing, from the row the frame reached.
             PageCount = PageFrame.get_PageOfRow(PageFrame.Row);
+        }
+
+        /// <summary>
+        /// Without an installed printer the page settings cannot be read; the page is then upright.
+        /// </summary>
+        private static bool IsLandscape(System.Drawing.Printing.PrintDocument document)
+        {
+            try
+            {
+                return document.DefaultPageSettings.Landscape;
+            }
+            catch (System.Drawing.Printing.InvalidPrinterException)
+            {
+                return false;
+            }
         }
 
         #endregion

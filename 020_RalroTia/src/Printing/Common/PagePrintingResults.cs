@@ -38,7 +38,7 @@ namespace RalroTia.Printing.Common
             // same frame, tab stop and position.
             switch (position.DesignCode)
             {
-                case EDesignCode.EC2:
+                case EDesignCode.EC2UK:
                     _specificPrinting = new SpecificPrintingEC2();
                     break;
                 case EDesignCode.AS3600:
@@ -131,10 +131,11 @@ namespace RalroTia.Printing.Common
         {
             PageFrame pf = PageFrame;
 
-            ValidationResult result = this.m_ValidationService.Result as ValidationResult;
+            // Without a validation service (024 is not in the build yet) there are no messages.
+            ValidationResult result = this.m_ValidationService?.Result as ValidationResult;
 
             // With no failures nothing is printed, not even the blank rows.
-            if (result.Errors.Count > 0)
+            if (result != null && result.Errors.Count > 0)
             {
                 pf.OutTextRow(false);
                 foreach (ValidationFailure item in result.Errors)

@@ -72,7 +72,29 @@ namespace RalroTia.Printing.Common
 		/// </summary>
 		private Print_PHYSICAL m_printer = new Print_PHYSICAL();
 
-        private readonly System.Windows.Media.ImageSource m_IconImageSource = new System.Windows.Media.ImageSourceConverter().ConvertFromString("pack://application:,,,/RalroTia.Windows.Controls;component/Images/RalroTia.ico") as System.Windows.Media.ImageSource;
+        private System.Windows.Media.ImageSource m_IconImageSource;
+
+        /// <summary>
+        /// The preview window's icon, loaded when the first preview opens; the window keeps its
+        /// default icon when the assembly that holds it is not there.
+        /// </summary>
+        private System.Windows.Media.ImageSource IconImageSource
+        {
+            get
+            {
+                if (m_IconImageSource == null)
+                {
+                    try
+                    {
+                        m_IconImageSource = new System.Windows.Media.ImageSourceConverter().ConvertFromString("pack://application:,,,/RalroTia.Windows.Controls;component/Images/RalroTia.ico") as System.Windows.Media.ImageSource;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                return m_IconImageSource;
+            }
+        }
 
 
         private EPrintSubject PrintAction{
@@ -133,7 +155,7 @@ namespace RalroTia.Printing.Common
 			var dialog = new WPFPrintPreviewDialog();
 			dialog.Document = m_printDocument;
 			dialog.Zoom = m_PreviewZoom;
-			dialog.Icon = m_IconImageSource;
+			dialog.Icon = IconImageSource;
 			dialog.ShowInTaskbar = false;
 			dialog.Owner = System.Windows.Application.Current.MainWindow;
 			// The preview renders through the same BeginPrint, PrintPage and EndPrint handlers as

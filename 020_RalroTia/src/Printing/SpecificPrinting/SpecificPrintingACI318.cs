@@ -6,9 +6,7 @@ using SellaVia.Math;
 using SellaVia.Measurement;
 using SellaVia.Printing;
 using SellaVia.Structure;
-using RalroTia.Assemblies;
 using RalroTia.Contracts;
-using RalroTia.Extensions;
 using RalroTia.Printing.Common;
 using RalroTia.Services;
 using System;
@@ -187,7 +185,7 @@ namespace RalroTia.Printing.SpecificPrinting
         }
         public void PrintHeader(Graphics g, int Page)
         {
-            var _version = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).FileVersion;
+            var _version = FileVersionInfo.GetVersionInfo((System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).Location).FileVersion;
 
             var results = _serviceProvider.GetService<ICalculationService>();
             var iValue = (IValueProviderService)_serviceProvider.GetService<IValueProviderService>();
@@ -290,7 +288,7 @@ namespace RalroTia.Printing.SpecificPrinting
                     break;
 
                 case EColumnLocation.Corner:
-                case EColumnLocation.ReEntrantCorner:
+                case EColumnLocation.ReentrantCorner:
                     _pageFrame.OutTextRowf(g, _format.Tab(_tabStopLeft) + "Edge distance:", false);
                     _pageFrame.Formulas.OutTextRow(g, _tabStopInputValue, @"a_x = \text{" + _position.Column.Edge.Horizontal.ToString(Linear.mm, true) + "}");
                     _pageFrame.Formulas.OutTextRow(g, _tabStopInputValue, @"a_y = \text{" + _position.Column.Edge.Vertical.ToString(Linear.mm, true) + "}");
@@ -870,7 +868,7 @@ namespace RalroTia.Printing.SpecificPrinting
                     return Ressources.PrintingRessource.Edge;
                 case EColumnLocation.Corner:
                     return Ressources.PrintingRessource.Corner;
-                case EColumnLocation.ReEntrantCorner:
+                case EColumnLocation.ReentrantCorner:
                     return Ressources.PrintingRessource.ReEntrantCorner;
                 case EColumnLocation.WallCorner:
                     return Ressources.PrintingRessource.WallCorner;

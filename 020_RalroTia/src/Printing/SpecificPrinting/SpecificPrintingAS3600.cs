@@ -13,7 +13,6 @@ using SellaVia.Math;
 using SellaVia.Measurement;
 using RalroTia.Contracts;
 using RalroTia.Contracts.Results;
-using RalroTia.Extensions;
 using RalroTia.Printing.Common;
 using RalroTia.Printing.Interfaces;
 using RalroTia.Printing.Ressources;
@@ -101,6 +100,11 @@ namespace RalroTia.Printing.SpecificPrinting
         }
 
         /// <summary>
+        /// PrintGraphicInfoText writes nothing, so it takes no rows.
+        /// </summary>
+        public int GraphicInfoTextRowCount => 0;
+
+        /// <summary>
         /// Prints the result graphics, the rail summary, the warnings and then the verifications.
         /// All of this is skipped when there are no AS3600 results.
         /// </summary>
@@ -169,7 +173,7 @@ namespace RalroTia.Printing.SpecificPrinting
                 }
 
                 // Only warnings are listed here; other states are not printed in this section.
-                var warnings = this.m_results.ValidationStates.Where(n => n.State == EValidationStatus.warning);
+                var warnings = this.m_results.ValidationStates.Where(n => n.State == EValidationStatus.Warning);
                 if (warnings.Any())
                 {
                     _pageFrame.OutTextRowf(g, "</UNL/Warning/>");
@@ -198,7 +202,7 @@ namespace RalroTia.Printing.SpecificPrinting
 
         public void PrintHeader(Graphics g, int Page)
         {
-            String fileVersion = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileVersion;
+            String fileVersion = FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location).FileVersion;
             var calcService = _serviceProvider.GetService<ICalculationService>();
             var valueProviderService = _serviceProvider.GetService<IValueProviderService>();
             var project = _serviceProvider.GetService<IDataElementService>().Root.Project;
@@ -298,18 +302,18 @@ namespace RalroTia.Printing.SpecificPrinting
 
             switch (this._position.Column.Location)
             {
-                case EColumnLocation.edge:
+                case EColumnLocation.Edge:
                     switch (this._position.Column.Edge.EdgePosition)
                     {
-                        case EColumnEdge.up:
-                        case EColumnEdge.down:
+                        case EColumnEdge.Up:
+                        case EColumnEdge.Down:
                             _pageFrame.OutTextRowf(g, _format.Tab(_tabStopLeft) + "Edge distance:", false);
                             this._pageFrame.Formulas.OutTextRow(g, this._tabStopInputValue,
                                 "a_y = \\text{" + this._position.Column.Edge.Vertical.ToString(Linear.mm, true) +
                                 "}");
                             break;
-                        case EColumnEdge.left:
-                        case EColumnEdge.right:
+                        case EColumnEdge.Left:
+                        case EColumnEdge.Right:
                             _pageFrame.OutTextRowf(g, _format.Tab(_tabStopLeft) + "Edge distance:", false);
                             this._pageFrame.Formulas.OutTextRow(g, this._tabStopInputValue,
                                 "a_x = \\text{" + this._position.Column.Edge.Horizontal.ToString(Linear.mm, true) +
@@ -319,8 +323,8 @@ namespace RalroTia.Printing.SpecificPrinting
 
                     break;
 
-                case EColumnLocation.corner:
-                case EColumnLocation.reentrantCorner:
+                case EColumnLocation.Corner:
+                case EColumnLocation.ReentrantCorner:
                     _pageFrame.OutTextRowf(g, _format.Tab(_tabStopLeft) + "Edge distance:", false);
                     this._pageFrame.Formulas.OutTextRow(g, this._tabStopInputValue,
                         "a_x = \\text{" + this._position.Column.Edge.Horizontal.ToString(Linear.mm, true) + "}");
@@ -1190,15 +1194,15 @@ namespace RalroTia.Printing.SpecificPrinting
             {
                 case EColumnLocation.Internal:
                     return PrintingRessource.Internal;
-                case EColumnLocation.edge:
+                case EColumnLocation.Edge:
                     return PrintingRessource.Edge;
-                case EColumnLocation.corner:
+                case EColumnLocation.Corner:
                     return PrintingRessource.Corner;
-                case EColumnLocation.reentrantCorner:
+                case EColumnLocation.ReentrantCorner:
                     return PrintingRessource.ReEntrantCorner;
-                case EColumnLocation.wallCorner:
+                case EColumnLocation.WallCorner:
                     return PrintingRessource.WallCorner;
-                case EColumnLocation.wallEnd:
+                case EColumnLocation.WallEnd:
                     return PrintingRessource.WallEnd;
                 default:
                     return "";
@@ -1211,13 +1215,13 @@ namespace RalroTia.Printing.SpecificPrinting
             {
                 case EColumnEdge.None:
                     return "None";
-                case EColumnEdge.up:
+                case EColumnEdge.Up:
                     return "Up";
-                case EColumnEdge.down:
+                case EColumnEdge.Down:
                     return "Down";
-                case EColumnEdge.left:
+                case EColumnEdge.Left:
                     return "Left";
-                case EColumnEdge.right:
+                case EColumnEdge.Right:
                     return "Right";
                 default:
                     return "";

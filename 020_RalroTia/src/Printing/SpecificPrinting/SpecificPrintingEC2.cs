@@ -100,7 +100,7 @@ namespace RalroTia.Printing.SpecificPrinting
                 var results = (calculationService.Results as IEC2Results);
                 // When the position failed on the maximum-shear error, the whole design solution
                 // section, including drawings and formulas, is left out.
-                if (results.ErrorID == Contracts.EErrorID.PositionMaxShear)
+                if (results.ErrorID == Contracts.EErrorID.EC2_vEd0_GT_vRd_max)
                 {
                     return;
                 }
@@ -252,6 +252,25 @@ namespace RalroTia.Printing.SpecificPrinting
             }
         }
 
+        /// <summary>
+        /// Prints the input: the sketch of the column, the reinforcement layers, the openings,
+        /// the load increase factor and the national annex parameters that differ from their
+        /// defaults.
+        /// </summary>
+        public void PrintInput(Graphics g, int Page)
+        {
+            ICalculationService calculationService = _serviceProvider.GetService<ICalculationService>();
+            IEC2Results results = calculationService.Results as IEC2Results;
+
+            this._pageFrame.OutTextRowf(g, $"{_format.Bold(PrintingRessource.Input)}:", true);
+            this.PrintInputGraphic(g, Page);
+            this.PrintReinforcementTable(g, Page);
+            this.PrintOpenings(g, Page);
+            this.PrintLoadIncreaseFactor(g, Page, results);
+            this.PrintNationalAnnexParameters(g, Page, results);
+            this._pageFrame.OutTextRow(false);
+        }
+
         public void PrintGraphicCutInfoText(Graphics g, int Page)
         {
         }
@@ -263,8 +282,8 @@ namespace RalroTia.Printing.SpecificPrinting
         public void PrintHeader(Graphics g, int Page)
         {
             // The version shown in the header is the file version of the entry assembly, not of
-            // this library.
-            string version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileVersion;
+            // this library (this library's when there is no entry assembly, as in a test host).
+            string version = FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location).FileVersion;
             
             ICalculationService calculationService = _serviceProvider
                 .GetService<ICalculationService>();
@@ -758,7 +777,7 @@ namespace RalroTia.Printing.SpecificPrinting
                     return PrintingRessource.Edge;
                 case EColumnLocation.Corner:
                     return PrintingRessource.Corner;
-                case EColumnLocation.ReEntrantCorner:
+                case EColumnLocation.ReentrantCorner:
                     return PrintingRessource.ReEntrantCorner;
                 case EColumnLocation.WallCorner:
                     return PrintingRessource.WallCorner;
