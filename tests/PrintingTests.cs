@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using FentaVan.Extensions;
 using RalroTia.Contracts;
+using RalroTia.Printing;
 using RalroTia.Printing.Common;
 using RalroTia.Printing.Interfaces;
 using RalroTia.Project;
@@ -80,6 +81,9 @@ namespace RalroTia.Tests
                 {
                     g.Clear(Color.White);
                     frame.Page = page;
+                    // The letterhead of the merged print run, with its logo from the resources.
+                    var args = new PrintPageEventArgs(g, printer.MarginBounds, new Rectangle(0, 0, 210, 297), new PageSettings());
+                    Outsource.DrawLayout(args, page, frame.Header_Height, frame.Font, printer.MarginBounds);
                     report.Draw(g, page);
                     Assert.True(Inked(sheet), $"page {page} is blank");
                 }
