@@ -19,12 +19,11 @@ namespace SellaVia
         private static readonly Size DefaultPaper = new Size(827, 1169);
 
         private readonly Margins m_margins = new Margins(25, 10, 10, 20);
-        private Rectangle m_marginBounds;
+        private Size m_paper = DefaultPaper;
         private PrintDocument m_printDocument;
 
         public Print_PHYSICAL()
         {
-            m_marginBounds = Bounds(DefaultPaper, false);
         }
 
         /// <summary>
@@ -36,11 +35,12 @@ namespace SellaVia
         }
 
         /// <summary>
-        /// The area inside the margins, in millimetres from the top left corner of the paper.
+        /// The area inside the margins, in millimetres from the top left corner of the paper: the
+        /// paper of the document set by SetMarginBounds (A4 before), the margins as they are now.
         /// </summary>
         public Rectangle MarginBounds
         {
-            get { return m_marginBounds; }
+            get { return Bounds(m_paper); }
         }
 
         /// <summary>
@@ -58,7 +58,6 @@ namespace SellaVia
         {
             m_printDocument = printDocument;
             Size paper = DefaultPaper;
-            bool landscape = false;
             try
             {
                 PageSettings settings = printDocument.DefaultPageSettings;
@@ -67,13 +66,12 @@ namespace SellaVia
                 {
                     paper = new Size(settings.PaperSize.Width, settings.PaperSize.Height);
                 }
-                landscape = settings.Landscape;
             }
             catch (InvalidPrinterException)
             {
                 // No printer installed: the report is laid out on A4.
             }
-            m_marginBounds = Bounds(paper, landscape);
+            m_paper = paper;
         }
 
         /// <summary>
@@ -81,30 +79,16 @@ namespace SellaVia
         /// </summary>
         public void Drive270(ref Graphics g)
         {
-            // In landscape the sheet's width is the upright page's height.
-            float sheetHeight = MmOf(PaperOf().Width);
+            // The landscape sheet is as high as the upright page is wide.
+            float sheetHeight = MmOf(System.Math.Min(m_paper.Width, m_paper.Height));
             g.TranslateTransform(0, sheetHeight);
             g.RotateTransform(270);
-        }
-
-        private Size PaperOf()
-        {
-            try
-            {
-                PaperSize size = m_printDocument?.DefaultPageSettings.PaperSize;
-                if (size != null && size.Width > 0)
-                    return new Size(size.Width, size.Height);
-            }
-            catch (InvalidPrinterException)
-            {
-            }
-            return DefaultPaper;
         }
 
         /// <summary>
         /// The upright page's area inside the margins, in millimetres.
         /// </summary>
-        private Rectangle Bounds(Size paper, bool landscape)
+        private Rectangle Bounds(Size paper)
         {
             // Landscape pages are drawn upright and turned by Drive270, so the layout is always
             // portrait.
