@@ -1,4 +1,5 @@
 using RalroTia.PartsList.Services;
+using RalroTia.Services;
 using System.ComponentModel.Design;
 using System.Windows;
 
@@ -14,9 +15,9 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            // The parts list opens WPF windows, so the program passes its service in rather than the
-            // composition creating it.
-            Services = ServiceComposition.Create(new PartsListServiceFactory());
+            // The printing (020) and the parts list open WPF and WinForms windows, so the program,
+            // not the composition, brings their factories.
+            Services = ServiceComposition.Create(new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory());
         }
     }
 }
