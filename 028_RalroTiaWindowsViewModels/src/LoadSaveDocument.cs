@@ -6,6 +6,7 @@ namespace RalroTia.Windows.ViewModels
     using SellaVia.Data;
     using RalroTia.Contracts;
     using RalroTia.Services;
+    using IViewController = RalroTia.Services.IViewController;
     using RalroTia.Windows.ViewModels.Host;
     using System;
 

@@ -51,41 +51,5 @@ namespace RalroTia.Windows.ViewModels
             double.TryParse(text, out value);
             return value;
         }
-
-        /// <summary>
-        /// Swiss input accepts decimals, German input only integers; onlyPositive picks the
-        /// positive-only variant.
-        /// </summary>
-        public static ValueTypeOf RegionToNumberTypeConverter(ERegion region, bool onlyPositive)
-        {
-            switch (region)
-            {
-                case ERegion.Switzerland:
-                    return onlyPositive ? ValueTypeOf.DoublePositive : ValueTypeOf.Double;
-                case ERegion.Germany:
-                    return onlyPositive ? ValueTypeOf.IntPossitive : ValueTypeOf.Int;
-                default:
-                    throw new ArgumentException("Invalid region", nameof(region));
-            }
-        }
-
-        /// <summary>
-        /// Swiss values must be digits only across the whole text; the German pattern, like C30/37,
-        /// is unanchored and may match inside longer text.
-        /// </summary>
-        public static Regex GetConcreteValuePattern(ERegion region)
-        {
-            switch (region)
-            {
-                case ERegion.Switzerland:
-                    return new Regex(@"\A(\d+)\Z", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                case ERegion.Germany:
-                    return new Regex(@"(C)(\d+)(\/)(\d+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                default:
-                    // Unknown regions return null rather than throwing, unlike the other region
-                    // switches, so callers must handle null.
-                    return null;
-            }
-        }
     }
 }

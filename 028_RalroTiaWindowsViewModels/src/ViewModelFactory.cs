@@ -11,7 +11,6 @@ namespace RalroTia.Windows.ViewModels
     using FentaVan.Bindings;
     using System.Collections.Generic;
     using FentaVan.WPF.Controls;
-    using RalroTia.Windows.ViewModels.ProjectExplorer;
     using RalroTia.Windows.Controls;
     using FentaVan.Extensions;
     using FentaVan.Windows.ViewModels;
@@ -295,7 +294,7 @@ namespace RalroTia.Windows.ViewModels
                     return new ColumnEdgePositionWallEndViewModel(model);
                 // Undefined location has no edge position view model; every other location not
                 // listed uses the general one.
-                case EColumnLocation.Undefined:
+                case EColumnLocation.None:
                     return null;
                 default:
                     return new ColumnEdgePositionViewModel(model);

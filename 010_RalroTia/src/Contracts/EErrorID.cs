@@ -54,6 +54,16 @@ namespace RalroTia.Contracts
         UnableToFitAnchorsInside = 29,
         UnableToFitAnchorsWithSpacing = 30,
         UnableToFitSomeAnchorsInside = 31,
+        /// <summary>
+        /// The studs had to be set closer than required to stay within the manufacturing limits;
+        /// the design still holds.
+        /// </summary>
+        EC2_StudSpacingBelowRequired_ManufacturingLimit = 32,
+        /// <summary>
+        /// The studs had to be made higher than required to stay within the manufacturing limits;
+        /// the design still holds.
+        /// </summary>
+        EC2_StudHeightAboveRequired_ManufacturingLimit = 33,
 
     }
 }

@@ -57,7 +57,7 @@ namespace RalroTia.Windows.ViewModels.DockPanels
       NewPosition.CommandParameter = m_serviceProvider;
       // Toolbar command forwards to the same button command and parameter, so both entry points
       // behave the same.
-      ProjectExplorer.ToolBarCommands.NewPosition =
+      ToolBarCommands.NewPosition =
         new DelegateCommand(p => NewPosition.Command.Execute(NewPosition.CommandParameter));
     }
 
@@ -142,7 +142,7 @@ namespace RalroTia.Windows.ViewModels.DockPanels
 
       // Rewired after loading so the toolbar command uses the current button command and
       // parameter.
-      ProjectExplorer.ToolBarCommands.NewPosition =
+      ToolBarCommands.NewPosition =
         new DelegateCommand(p => NewPosition.Command.Execute(NewPosition.CommandParameter));
 
       // Setting the command to null keeps later Loaded events from running this start-up again.

@@ -31,9 +31,9 @@ namespace RalroTia.Windows.ViewModels.Host
 
         public AboutViewModel()
         {
-            // The stored region defaults to "UnitedStates". If the setting does not parse as
+            // The stored region defaults to "UnitedKingdom". If the setting does not parse as
             // ERegion, both addresses stay null. TryParse also accepts numeric strings.
-            var validRegionInSettings = Enum.TryParse((string)Setting.GetValue("SplashScreen", "Region", ERegion.UnitedStates.ToString()), out ERegion region);
+            var validRegionInSettings = Enum.TryParse((string)Setting.GetValue("SplashScreen", "Region", ERegion.UnitedKingdom.ToString()), out ERegion region);
             if (validRegionInSettings)
             {
                 SetRegion(region);
@@ -52,7 +52,7 @@ namespace RalroTia.Windows.ViewModels.Host
                     WebAdress = "https://au.vendor.example/";
                     EmailAdress = "support.au@vendor.example";
                     break;
-                case ERegion.UnitedStates:
+                case ERegion.UnitedKingdom:
                     WebAdress = "https://uk.vendor.example/";
                     EmailAdress = "info.uk@vendor.example";
                     break;

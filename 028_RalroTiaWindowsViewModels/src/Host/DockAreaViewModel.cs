@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
 using SellaVia.WPF.Controlls;
-using RalroTia.Factories;
 using System;
 
 namespace RalroTia.Windows.ViewModels.Host
@@ -28,7 +27,7 @@ namespace RalroTia.Windows.ViewModels.Host
         // support variables.
         private ObservableCollection<IDockingPaneViewModel> m_panes;
         private ProjektExplorerViewModel m_projectExplorer;
-        private InputViewModel m_input;
+        private DockPanels.InputViewModel m_input;
 
         /// <summary>
         /// Used without a service provider, for example by a designer. Panes is a private
@@ -39,7 +38,7 @@ namespace RalroTia.Windows.ViewModels.Host
             m_panes = new ObservableCollection<IDockingPaneViewModel>();
 
             ProjectExplorer = new ProjektExplorerViewModel();
-            Input = new InputViewModel();
+            Input = new DockPanels.InputViewModel();
 
             // Create Panes.
             createPanes();
@@ -56,7 +55,7 @@ namespace RalroTia.Windows.ViewModels.Host
                 m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
 
                 ProjectExplorer = new ProjektExplorerViewModel(serviceProvider);
-                Input = new InputViewModel(serviceProvider);
+                Input = new DockPanels.InputViewModel(serviceProvider);
 
                 // Bind panes to docking manager.
                 var dockingService = serviceProvider.GetService<IDockingService>();
@@ -119,7 +118,7 @@ namespace RalroTia.Windows.ViewModels.Host
             }
         }
 
-        public InputViewModel Input
+        public DockPanels.InputViewModel Input
         {
             get => m_input;
             set

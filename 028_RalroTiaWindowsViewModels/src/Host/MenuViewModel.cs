@@ -671,6 +671,11 @@ namespace RalroTia.Windows.ViewModels.Host
 				return System.Windows.Visibility.Collapsed;
 			}
 		}
+		public MenuViewModel(IServiceProvider serviceProvider) : this()
+		{
+			m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+		}
+
 		/// <summary>
 		/// Reads the entry assembly's description attribute as the version text. Throws if there is
 		/// no managed entry assembly or it has no such attribute, since element 0 is taken

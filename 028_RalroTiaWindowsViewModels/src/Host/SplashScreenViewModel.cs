@@ -140,7 +140,7 @@ namespace RalroTia.Windows.ViewModels.Host
       }
       else if (IsUnitedKingdomChecked)
       {
-        Region = ERegion.UK;
+        Region = ERegion.UnitedKingdom;
       }
 
       DialogResult = true;

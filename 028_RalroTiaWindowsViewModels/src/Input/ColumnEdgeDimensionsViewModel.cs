@@ -3,7 +3,6 @@ using FentaVan.WPF.Bindings;
 using SellaVia.Data;
 using SellaVia.Measurement;
 using RalroTia.Contracts;
-using RalroTia.Windows.ViewModels.Contracts;
 using FentaVan.Windows.ViewModels;
 
 namespace RalroTia.Windows.ViewModels.Input

@@ -161,17 +161,17 @@ namespace RalroTia.Windows.ViewModels.Input
                 {
                     // An interior column has no edge, so any click clears the position and
                     // SetEdgeInputFromEnum then unticks every box.
-                    case EColumnLocation.Interior:
+                    case EColumnLocation.Internal:
                         edgeFromHome = None;
                         break;
-                    case EColumnLocation.Exterior:
+                    case EColumnLocation.Edge:
                     // These locations have a single edge, so the clicked direction replaces the
                     // whole value and the other boxes get unticked.
                     case EColumnLocation.WallEnd:
                         edgeFromHome = checkBox;
                         break;
                     case EColumnLocation.Corner:
-                    case EColumnLocation.ReEntrantCorner:
+                    case EColumnLocation.ReentrantCorner:
                     case EColumnLocation.WallCorner:
                         // At a corner only one of each pair may be set. If the vertical pair is
                         // present, the click swaps Up and Down; a horizontal click leaves it as it

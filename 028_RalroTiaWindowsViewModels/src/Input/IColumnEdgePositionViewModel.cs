@@ -5,7 +5,7 @@ namespace RalroTia.Windows.ViewModels.Input {
 	/// <summary>
 	/// 锚边距输入
 	/// </summary>
-	public interface IColumnEdgePositionViewModel : IControlViewModel {
+	public interface IColumnEdgePositionViewModel : IControlViewModel, System.IDisposable {
 		/// <summary>
 		/// 位置
 		/// </summary>

@@ -45,6 +45,12 @@ namespace RalroTia.Windows.ViewModels.Input
         private InputViewModel<HeaderViewModel, TwoWayTextViewModel<double>> m_minimumMomentX;
         private InputViewModel<HeaderViewModel, TwoWayTextViewModel<double>> m_minimumMomentY;
 
+        public LoadingViewModel(IServiceProvider serviceProvider)
+            : this()
+        {
+            m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+        }
+
         public LoadingViewModel()
         {
             // Create Properties

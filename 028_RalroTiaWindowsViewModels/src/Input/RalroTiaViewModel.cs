@@ -61,6 +61,12 @@ namespace RalroTia.Windows.ViewModels.Input
 
         #region Constructors
 
+        public RalroTiaViewModel(IServiceProvider serviceProvider)
+            : this()
+            {
+            m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+            }
+
         /// <summary>
         /// All inputs are built here, so no input property is ever null after construction. The
         /// display converters are passed in, so every value in each list must be handled by its
@@ -230,9 +236,9 @@ namespace RalroTia.Windows.ViewModels.Input
             switch (layout)
                 {
                 // Automatic is shown in lower case, like the "auto" diameter.
-                case ERalrotiaLayout.Automatic: return "auto";
-                case ERalrotiaLayout.RadialDegree30: return "Radial 30°";
-                case ERalrotiaLayout.RadialDegree45: return "Radial 45°";
+                case ERalrotiaLayout.auto: return "auto";
+                case ERalrotiaLayout.Radial_30: return "Radial 30°";
+                case ERalrotiaLayout.Radial_45: return "Radial 45°";
                 case ERalrotiaLayout.Cruciform: return "Cruciform";
                 default: throw new ArgumentException("Unbekannter Enum-Wert");
                 }
@@ -258,8 +264,8 @@ namespace RalroTia.Windows.ViewModels.Input
             {
             switch (railPlacing)
                 {
-                case ERailPlacing.TopDown: return "Top down";
-                case ERailPlacing.BottomUp: return "Bottom up";
+                case ERailPlacing.Top: return "Top down";
+                case ERailPlacing.Bottom: return "Bottom up";
                 default: throw new ArgumentException("Unbekannter Enum-Wert");
                 }
             }
@@ -270,15 +276,15 @@ namespace RalroTia.Windows.ViewModels.Input
             return $"{distance}d";
             }
         /// <summary>
-        /// The s600 member is shown to the user as "Best practice"; the text, not the member name,
+        /// The BestPractice member is shown to the user as "Best practice"; the text, not the member name,
         /// is what appears.
         /// </summary>
         private string ConvertToString(ERalroTiaColumnType columnType)
             {
             switch (columnType)
                 {
-                case ERalroTiaColumnType.s600: return "Best practice";
-                case ERalroTiaColumnType.EC2: return "EC2";
+                case ERalroTiaColumnType.BestPractice: return "Best practice";
+                case ERalroTiaColumnType.Ec2: return "EC2";
                 default: throw new ArgumentException("Unbekannter Enum-Wert");
                 }
             }

@@ -11,7 +11,8 @@ using RalroTia.Contracts;
 using FentaVan.Windows.Bindings;
 using FentaVan.WPF.Controls;
 
-namespace RalroTia.Windows.ViewModels.Input;
+namespace RalroTia.Windows.ViewModels.Input
+{
 
 public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
 {
@@ -102,7 +103,7 @@ public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
         NumbersOfBarsPerMeterColumnHeader =ViewModelFactory.CreateHeader("number of bars", "[/m]" ,"", "");
         InputMode = ViewModelFactory.CreateInput<HeaderViewModel, ComboBoxViewModel<EReinforcementLayerInputMode>>(
             () => ViewModelFactory.CreateHeader("heading of third column", "", "", ""),
-            () => ViewModelFactory.CreateComboBox(layerInputMode => ConvertToString(layerInputMode)));
+            () => ViewModelFactory.CreateComboBox<EReinforcementLayerInputMode>(layerInputMode => ConvertToString(layerInputMode)));
 
         m_ratio           = ViewModelFactory.CreateInput<HeaderViewModel, TwoWayTextViewModel<double>>(() => ViewModelFactory.CreateHeader("Reinforcement ratio", "[%]", "ρ", "l"),
                                                                                             () => ViewModelFactory.CreateTwoWayText<double>());
@@ -147,7 +148,7 @@ public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
                   .ForceTargetUpdate();
         m_bindings.AddOneWay(() => layers.InputMode,
                                           () => NumbersOfBarsPerMeterColumnHeader.IsVisible,
-                                          m => m == EReinforcementLayerInputMode.NumbersOfBarsPerMeter,
+                                          m => m == EReinforcementLayerInputMode.NumberOfBarsPerMeter,
                                           false)
                   .ForceTargetUpdate();
         // The ratio is display-only here. If the source cannot be read, the field shows 0.
@@ -329,8 +330,8 @@ public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
     /// </summary>
     public EReinforcementLayerDirection[] Directions => new[]
     {
-        EReinforcementLayerDirection.Longitudinal, 
-        EReinforcementLayerDirection.Transversal
+        EReinforcementLayerDirection.Horizontal, 
+        EReinforcementLayerDirection.Vertical
     };
 
     public InputViewModel<HeaderViewModel, TwoWayTextViewModel<double>> Ratio => m_ratio;
@@ -362,7 +363,7 @@ public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
         {
             case EReinforcementLayerInputMode.Spacing:
                 return "spacing";
-            case EReinforcementLayerInputMode.NumbersOfBarsPerMeter:
+            case EReinforcementLayerInputMode.NumberOfBarsPerMeter:
                 return "number of bars per metre";
             default: throw new ArgumentException("Unbekannter Enum-Wert");
         }
@@ -462,4 +463,5 @@ public class ReinforcementInputLayersViewModel: AbstractBindableViewModel
         LayersSource.Clear();
     }
     #endregion
+}
 }

@@ -85,8 +85,8 @@ namespace RalroTia.Windows.ViewModels.Input
                 {
                     // Only the first two layers are exposed; any further layers have no proxy
                     // property.
-                    Layer0 = (Layers.Layers.Count > 0) ? Layers.Layers[0] : null;
-                    Layer1 = (Layers.Layers.Count > 1) ? Layers.Layers[1] : null;
+                    Layer0 = (Layers.Layers.Count > 0) ? (IReinforcementLayer)Layers.Layers[0] : null;
+                    Layer1 = (Layers.Layers.Count > 1) ? (IReinforcementLayer)Layers.Layers[1] : null;
                 }
             }, "Layers");
 
@@ -98,11 +98,12 @@ namespace RalroTia.Windows.ViewModels.Input
             // One way only: replacing RatioHeight on the proxy does not change the position's
             // input object.
             PositionManager.AddOneWay(p => p.Reinforcement.Input, () => RatioHeight, modelData => modelData as IReinforcementInputRatioHeight, null);
-            // Two way: toggling the flag writes Manual or Automatic back into the position. The
-            // final argument is the value used when there is no position.
+            // Two way: toggling the flag writes RatioHeight (effective height typed in) or Layers
+            // back into the position. The final argument is the value used when there is no
+            // position.
             PositionManager.AddTwoWay(p => p.Reinforcement.InputMode, () => IsEffectiveHeightManual,
-                modelData => modelData == EReinforcementInput.Manual,
-                (viewmodelData) => viewmodelData == true ? EReinforcementInput.Manual : EReinforcementInput.Automatic,
+                modelData => modelData == EReinforcementInput.RatioHeight,
+                (viewmodelData) => viewmodelData == true ? EReinforcementInput.RatioHeight : EReinforcementInput.Layers,
                 false
                 );
         }

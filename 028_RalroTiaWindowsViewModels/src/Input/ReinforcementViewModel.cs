@@ -1,6 +1,5 @@
 using FentaVan.Extensions;
 using FentaVan.Windows.ViewModels;
-using RalroTia.Windows.ViewModels.Contracts;
 using System.ComponentModel;
 
 namespace RalroTia.Windows.ViewModels.Input

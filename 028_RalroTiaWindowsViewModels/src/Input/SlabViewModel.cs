@@ -5,8 +5,6 @@ using FentaVan.WPF.Controls;
 using SellaVia.Measurement;
 using SellaVia.WPF.Controlls;
 using RalroTia.Contracts;
-using RalroTia.Factories;
-using RalroTia.Windows.ViewModels.Contracts;
 using System;
 using static FentaVan.Extensions.EventExtensions;
 

@@ -57,7 +57,7 @@ namespace RalroTia.Windows.ViewModels.Ressources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Calulation Failed.
+        ///   Looks up a localized string similar to Calculation failed.
         /// </summary>
         internal static string CalulationFailed {
             get {

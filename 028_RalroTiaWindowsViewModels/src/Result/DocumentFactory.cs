@@ -3,16 +3,10 @@ using FentaVan.Documents.Model;
 using FentaVan.Extensions;
 using FentaVan.Formula;
 using SellaVia.Measurement;
-using RalroTia.Commands.Input;
 using RalroTia.Contracts;
 using RalroTia.Contracts.Results;
-using RalroTia.Extensions;
-using RalroTia.Formula;
-using RalroTia.Formula.Extensions;
-using RalroTia.Formula.Primitives;
 using RalroTia.Services;
 using RalroTia.Validation;
-using RalroTia.ViewModels;
 using RalroTia.Windows.ViewModels.Ressources;
 using System;
 using System.CodeDom.Compiler;
@@ -83,7 +77,7 @@ namespace RalroTia.Windows.ViewModels.Result
 
             if (result.IsShearreinforcement_necessary == false)
             {
-                if (result.ErrorID == EErrorID.NoError)
+                if (result.ErrorID == EErrorID.None)
                 {
                     // Shown only when there is no error. With an error, only the red error line
                     // below is printed.
@@ -93,27 +87,27 @@ namespace RalroTia.Windows.ViewModels.Result
                 // This error chain runs even when the design finished without error. In that case
                 // the final else prints the finished message, so the finished line appears only
                 // once in this branch.
-                if (result.ErrorID == EErrorID.NoArrangementFound)
+                if (result.ErrorID == EErrorID.ACI318_Arrangement_not_found)
                 {
                     paragraph.AddLine("No arrangement found, it is recommended to increase the slab thickness.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.TensionAtOuterPerimeterIsToBIG)
+                else if (result.ErrorID == EErrorID.ACI318_vu_out_GT_Phi_x_vc_out)
                 {
                     paragraph.AddLine("The tension at the outer perimeter is greater than the maximal allowed tension", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.MaxResultante)
+                else if (result.ErrorID == EErrorID.ACI318_vu_GT_vmax)
                 {
                     paragraph.AddLine("The design load is larger than the maximal possible punching strength. Please increase the slab thickness or the column size.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.missing_value_lx1)
+                else if (result.ErrorID == EErrorID.ACI318_NoLength_lx1)
                 {
                     paragraph.AddLine("lx1 = 0 : No punching shear verification can be performed. Please consider this situation as one-way shear.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.missing_value_ly1)
+                else if (result.ErrorID == EErrorID.ACI318_NoLength_ly1)
                 {
                     paragraph.AddLine("ly1 = 0 : No punching shear verification can be performed. Please consider this situation as one-way shear.", Color.Red, true);
                 }
-                else if (result.ErrorID != EErrorID.NoError)
+                else if (result.ErrorID != EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.CalulationFailed, Color.Red, true);
                 }
@@ -142,33 +136,33 @@ namespace RalroTia.Windows.ViewModels.Result
                 paragraph.AddLine("Punching shear reinforcement is required. Slab shear capacity at critical shear perimeter, b0, is inadequate without punching shear reinforcment");
                 paragraph.AddLine();
 
-                if (result.ErrorID == EErrorID.NoArrangementFound)
+                if (result.ErrorID == EErrorID.ACI318_Arrangement_not_found)
                 {
                     paragraph.AddLine("No arrangement found, it is recommended to increase the slab thickness.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.TensionAtOuterPerimeterIsToBIG)
+                else if (result.ErrorID == EErrorID.ACI318_vu_out_GT_Phi_x_vc_out)
                 {
                     paragraph.AddLine("The tension at the outer perimeter is greater than the maximal allowed tension", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.MaxResultante)
+                else if (result.ErrorID == EErrorID.ACI318_vu_GT_vmax)
                 {
                     paragraph.AddLine("The design load is larger than the maximal possible punching strength. Please increase the slab thickness or the column size.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.missing_value_lx1)
+                else if (result.ErrorID == EErrorID.ACI318_NoLength_lx1)
                 {
                     paragraph.AddLine("lx1 = 0 : No punching shear verification can be performed. Please consider this situation as one-way shear.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.missing_value_ly1)
+                else if (result.ErrorID == EErrorID.ACI318_NoLength_ly1)
                 {
                     paragraph.AddLine("ly1 = 0 : No punching shear verification can be performed. Please consider this situation as one-way shear.", Color.Red, true);
                 }
-                else if (result.ErrorID != EErrorID.NoError)
+                else if (result.ErrorID != EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.CalulationFailed, Color.Red, true);
                 }
                 // Any error ends the document here, before rails and outer-perimeter values are
                 // listed. Those values are only printed for error-free designs.
-                if (result.ErrorID != EErrorID.NoError)
+                if (result.ErrorID != EErrorID.None)
                 {
                     return new Document(paragraph);
                 }
@@ -228,7 +222,7 @@ namespace RalroTia.Windows.ViewModels.Result
 
                 // This point is reached only when ErrorID is NoError, because any error returned
                 // above. The check is therefore always true here.
-                if (result.ErrorID == EErrorID.NoError)
+                if (result.ErrorID == EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.DesignFinished, Color.Green, true);
                 }
@@ -270,23 +264,23 @@ namespace RalroTia.Windows.ViewModels.Result
                 paragraph.AddLine("No punching shear reinforcement required. Slab shear capacity at critical shear perimeter, u, is adequate without punching shear reinforcment");
                 paragraph.AddLine();
 
-                if (result.ErrorID == EErrorID.NoArrangementFound)
+                if (result.ErrorID == EErrorID.AS3600_Arrangement_not_found)
                 {
                     paragraph.AddLine("No arrangement found, it is recommended to increase the slab thickness.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.TensionAtOuterPerimeterIsToBIG)
+                else if (result.ErrorID == EErrorID.AS3600_VEd_GT_Phi_x_Vu0_out)
                 {
                     paragraph.AddLine("The tension at the outer perimeter is greater than the maximal allowed tension", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.MaxResultante)
+                else if (result.ErrorID == EErrorID.AS3600_V_GT_PhiVu_max)
                 {
                     paragraph.AddLine("The design load is larger than the maximal possible punching strength. Please increase the slab thickness or the column size.", Color.Red, true);
                 }
-                else if (result.ErrorID != EErrorID.NoError)
+                else if (result.ErrorID != EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.CalulationFailed, Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.NoError)
+                else if (result.ErrorID == EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.DesignFinished, Color.Green, true);
                 }
@@ -311,19 +305,19 @@ namespace RalroTia.Windows.ViewModels.Result
                 paragraph.AddLine("Punching shear reinforcement is required. Slab shear capacity at critical shear perimeter, u, is inadequate without punching shear reinforcment");
                 paragraph.AddLine();
 
-                if (result.ErrorID == EErrorID.NoArrangementFound)
+                if (result.ErrorID == EErrorID.AS3600_Arrangement_not_found)
                 {
                     paragraph.AddLine("No arrangement found, it is recommended to increase the slab thickness.", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.TensionAtOuterPerimeterIsToBIG)
+                else if (result.ErrorID == EErrorID.AS3600_VEd_GT_Phi_x_Vu0_out)
                 {
                     paragraph.AddLine("The tension at the outer perimeter is greater than the maximal allowed tension", Color.Red, true);
                 }
-                else if (result.ErrorID == EErrorID.MaxResultante)
+                else if (result.ErrorID == EErrorID.AS3600_V_GT_PhiVu_max)
                 {
                     paragraph.AddLine("The design load is larger than the maximal possible punching strength. Please increase the slab thickness or the column size.", Color.Red, true);
                 }
-                else if (result.ErrorID != EErrorID.NoError)
+                else if (result.ErrorID != EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.CalulationFailed, Color.Red, true);
                 }
@@ -331,7 +325,7 @@ namespace RalroTia.Windows.ViewModels.Result
                 // As in the ACI318 report, an error stops the document before the peripheral line,
                 // outer perimeter and rails. This early return also skips the manufacturing-limit
                 // checks at the end of the method.
-                if (result.ErrorID != EErrorID.NoError)
+                if (result.ErrorID != EErrorID.None)
                 {
                     return new Document(paragraph);
                 }
@@ -360,20 +354,21 @@ namespace RalroTia.Windows.ViewModels.Result
 
 
                 paragraph.AddLine();
-                if (result.ErrorID == EErrorID.NoError)
+                if (result.ErrorID == EErrorID.None)
                 {
                     paragraph.AddLine(ResultRessources.DesignFinished, Color.Green, true);
                 }
             }
 
             // These validation states are checked only when the method was not left early. Only
-            // BeyondMeldatorManufacturingLimit prints text; other errors add just a blank line.
+            // AS3600_NumberOfStud_Greater_12 (more studs on a rail than are made) prints text;
+            // other errors add just a blank line.
             foreach (IValidationState validationState in result.ValidationStates)
             {
-                if (validationState.ErrorId.ClassifyAs<EErrorID>() != EErrorID.NoError)
+                if (validationState.ErrorId.ClassifyAs<EErrorID>() != EErrorID.None)
                 {
                     paragraph.AddLine();
-                    if (validationState.ErrorId.ClassifyAs<EErrorID>() == EErrorID.BeyondMeldatorManufacturingLimit)
+                    if (validationState.ErrorId.ClassifyAs<EErrorID>() == EErrorID.AS3600_NumberOfStud_Greater_12)
                     {
                         paragraph.AddLine("This design exceeds normal manufacturing limits. Please speak to Meldator.", Color.Red, true);
                     }
@@ -393,7 +388,7 @@ namespace RalroTia.Windows.ViewModels.Result
 
             // A zero u0 ends the document before any stress values. Those values are shear per
             // unit of perimeter, so they have no meaning when u0 is 0.
-            if (result.ErrorID == EErrorID.ZeroPerimeterU0)
+            if (result.ErrorID == EErrorID.EC2_u0_EQ_0)
             {
                 paragraph.AddLine();
                 paragraph.AddLine("Calculation failed because u0 = 0. Please reconsider the location and size of the opening(s).", Color.Red, true);
@@ -489,13 +484,13 @@ namespace RalroTia.Windows.ViewModels.Result
                         // Stud-limit errors that are still acceptable get their own red line.
                         // Because they are not NoError, the generic failure line is printed as
                         // well.
-                        if (result.ErrorID == EErrorID.ProvidedOuterPerimeterIsSmallerThanTheRequiredOuterPerimeter)
+                        if (result.ErrorID == EErrorID.EC2_u_out_prov_LT_out_req)
                         {
                             paragraph.AddLine(ResultRessources.ProvidedOuterPerimeterIsSmallerThanTheRequiredOuterPerimeter, Color.Red, true);
                             paragraph.AddLine();
                         }
-                        else if ((result.ErrorID == EErrorID.MeldatorLimiteReachedStudSpacingIsSmallerThanRequiredButStillOk) ||
-                            (result.ErrorID == EErrorID.MeldatorLimiteReachedStudHightIsBiggerThanRequiredButStillOk))
+                        else if ((result.ErrorID == EErrorID.EC2_StudSpacingBelowRequired_ManufacturingLimit) ||
+                            (result.ErrorID == EErrorID.EC2_StudHeightAboveRequired_ManufacturingLimit))
                         {
                             paragraph.AddLine(ResultRessources.TheRequiredStudLengthIsBeyondNormalMeldatorManufacturingCapabilitiesPleaseContactMeldatorForMoreInformation, Color.Red, true);
                             paragraph.AddLine();
@@ -503,11 +498,11 @@ namespace RalroTia.Windows.ViewModels.Result
 
                         // Any error in this branch, including the two specific ones above, also
                         // prints the generic failure line. Only NoError prints the finished line.
-                        if (result.ErrorID != EErrorID.NoError)
+                        if (result.ErrorID != EErrorID.None)
                         {
                             paragraph.AddLine(ResultRessources.CalulationFailed, Color.Red, true);
                         }
-                        else if (result.ErrorID == EErrorID.NoError)
+                        else if (result.ErrorID == EErrorID.None)
                         {
                             paragraph.AddLine(ResultRessources.DesignFinished, Color.Green, true);
                         }
@@ -517,7 +512,7 @@ namespace RalroTia.Windows.ViewModels.Result
 
             // This runs after every branch except the u0 = 0 return. When it matches, the
             // validation states are not listed.
-            if (result.ErrorID == EErrorID.StudDiameterHigherThanMeldatorLimit)
+            if (result.ErrorID == EErrorID.Arrangement_no_design_proof_possible_with_diameter_smaller_25mm)
             {
                 paragraph.AddLine();
                 paragraph.AddLine("The required stud diameter is beyond normal Meldator manufacturing capabilities. Please contact Meldator for more information.", Color.Red, true);
@@ -526,12 +521,12 @@ namespace RalroTia.Windows.ViewModels.Result
             {
                 foreach (IValidationState validationState in result.ValidationStates)
                 {
-                    if (validationState.ErrorId.ClassifyAs<EErrorID>() != EErrorID.NoError)
+                    if (validationState.ErrorId.ClassifyAs<EErrorID>() != EErrorID.None)
                     {
                         paragraph.AddLine();
                         // Only this validation error prints text. Other non-NoError states add
                         // just a blank line.
-                        if (validationState.ErrorId.ClassifyAs<EErrorID>() == EErrorID.MeldatorLimiteReachedStudLengthTooBigButExternalProductionPossible)
+                        if (validationState.ErrorId.ClassifyAs<EErrorID>() == EErrorID.The_required_stud_length_cannot_be_manufactured_by_Meldator_within_the_UK)
                         {
                             paragraph.AddLine("The required stud length cannot be manufactured by Meldator within the UK but may be possible at a Meldator facility outside of the UK. Please contact Meldator for more information: info@manufacturer.example", Color.Red, true);
                         }

@@ -24,6 +24,11 @@ namespace FentaVan.IO
         void Load();
 
         /// <summary>
+        /// Loads the given file (for example one named on the command line).
+        /// </summary>
+        void Load(string fileName);
+
+        /// <summary>
         /// Saves under <see cref="FileName"/>, or asks for a name first when there is none.
         /// </summary>
         void Save();

@@ -46,10 +46,28 @@ namespace FentaVan.Windows.ViewModels
             }
         }
 
+        /// <summary>
+        /// Gets or sets the parameter passed to <see cref="Command"/>; null for none.
+        /// </summary>
+        public object CommandParameter
+        {
+            get { return m_commandParameter; }
+            set
+            {
+                if (!ReferenceEquals(m_commandParameter, value))
+                {
+                    m_commandParameter = value;
+                    firePropertyChangedEvent(m_commandParameterArgs);
+                }
+            }
+        }
+
         private object m_content;
         private ICommand m_command;
+        private object m_commandParameter;
 
         private static readonly PropertyChangedEventArgs m_contentArgs = EventExtensions.CreatePropertyChangedArgs<ButtonViewModel>(o => o.Content);
         private static readonly PropertyChangedEventArgs m_commandArgs = EventExtensions.CreatePropertyChangedArgs<ButtonViewModel>(o => o.Command);
+        private static readonly PropertyChangedEventArgs m_commandParameterArgs = EventExtensions.CreatePropertyChangedArgs<ButtonViewModel>(o => o.CommandParameter);
     }
 }

@@ -1,0 +1,10 @@
+namespace FentaVan.Forms.Validations
+{
+    /// <summary>
+    /// Validation of form input. The tree only names it (an alias in 028's ColumnViewModel), so it
+    /// has no members yet.
+    /// </summary>
+    public class Validation
+    {
+    }
+}
