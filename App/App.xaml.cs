@@ -15,9 +15,9 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            // The printing (020) and the parts list open WPF and WinForms windows, so the program,
-            // not the composition, brings their factories.
-            Services = ServiceComposition.Create(new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory());
+            // The printing (020) and the parts list open WPF and WinForms windows, and the 3D view
+            // (013) builds a WPF pane, so the program, not the composition, brings their factories.
+            Services = ServiceComposition.Create(new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
         }
     }
 }

@@ -1,0 +1,47 @@
+// Stand-in for devDept Eyeshot (devDept.Graphics), third party that can't be had, written from 013's
+// callers: only what they use. The 3D viewport of this stand-in shows nothing.
+using System.Drawing;
+
+namespace devDept.Graphics
+{
+    /// <summary>
+    /// How shadows are drawn; 013 switches them off.
+    /// </summary>
+    public enum shadowType
+    {
+        None,
+    }
+
+    /// <summary>
+    /// A material, referenced by the name under which it is kept in the viewport's table. Holds what it
+    /// is given; nothing draws it.
+    /// </summary>
+    public class Material
+    {
+        public Material(Color diffuse)
+        {
+            Diffuse = diffuse;
+        }
+
+        public Material(Color diffuse, Color specular, float shininess, float reflectivity, Bitmap texture)
+        {
+            Diffuse = diffuse;
+            Specular = specular;
+            Shininess = shininess;
+            Reflectivity = reflectivity;
+            Texture = texture;
+        }
+
+        public Color Diffuse { get; set; }
+
+        public Color Specular { get; set; }
+
+        public float Shininess { get; set; }
+
+        public float Reflectivity { get; set; }
+
+        public Bitmap Texture { get; set; }
+
+        public double Density { get; set; }
+    }
+}
