@@ -15,9 +15,10 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            // The printing (020) and the parts list open WPF and WinForms windows, so the program,
-            // not the composition, brings their factories.
-            Services = ServiceComposition.Create(new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory());
+            // The 2D view (012), the printing (020) and the parts list open WPF and WinForms windows,
+            // so the program, not the composition, brings their factories; the 2D graphics come
+            // before the printing, which draws its sketches through them.
+            Services = ServiceComposition.Create(new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory());
         }
     }
 }

@@ -22,32 +22,51 @@ namespace RalroTia.Tests
     public class PrintingTests
     {
         /// <summary>
-        /// Stands in for the 2D graphics of 012 (not in the build): every sketch is a frame that
-        /// counts how often it is drawn.
+        /// The program's 2D graphics (012), each sketch wrapped so that the test counts how often
+        /// it is drawn.
         /// </summary>
-        private class Graphic2DStandIn : IGraphic2DService, IGraphicForGraphics
+        private class CountingGraphic2D : IGraphic2DService
         {
+            private readonly IGraphic2DService m_Graphic2D;
+
             public int Drawn;
+
+            public CountingGraphic2D(IGraphic2DService graphic2D)
+            {
+                m_Graphic2D = graphic2D;
+            }
 
             public string Name => GetType().FullName;
 
-            public RectangleF Bounds => new RectangleF(0, 0, 100, 80);
+            public IGraphicForGraphics CreateInputGraphic(IPosition position) => new Counted(this, m_Graphic2D.CreateInputGraphic(position));
 
-            public void Draw(Graphics g, Rectangle rect)
+            public IGraphicForGraphics CreatePlanResultGraphic(IPosition position) => new Counted(this, m_Graphic2D.CreatePlanResultGraphic(position));
+
+            public IGraphicForGraphics CreateSectionResultGraphic(IPosition position) => new Counted(this, m_Graphic2D.CreateSectionResultGraphic(position));
+
+            public vp_PartPicture CreateResultGraphicForDXF(IPosition position, vp_Viewport viewport) => m_Graphic2D.CreateResultGraphicForDXF(position, viewport);
+
+            public vp_PartPicture Create2DGraphicForDXF(IPosition position, vp_Viewport viewport) => m_Graphic2D.Create2DGraphicForDXF(position, viewport);
+
+            private class Counted : IGraphicForGraphics
             {
-                Drawn++;
-                g.DrawLine(Pens.Black, rect.Left, rect.Top, rect.Right, rect.Bottom);
+                private readonly CountingGraphic2D m_Owner;
+                private readonly IGraphicForGraphics m_Graphic;
+
+                public Counted(CountingGraphic2D owner, IGraphicForGraphics graphic)
+                {
+                    m_Owner = owner;
+                    m_Graphic = graphic;
+                }
+
+                public RectangleF Bounds => m_Graphic.Bounds;
+
+                public void Draw(Graphics g, Rectangle rect)
+                {
+                    m_Owner.Drawn++;
+                    m_Graphic.Draw(g, rect);
+                }
             }
-
-            public IGraphicForGraphics CreateInputGraphic(IPosition position) => this;
-
-            public IGraphicForGraphics CreatePlanResultGraphic(IPosition position) => this;
-
-            public IGraphicForGraphics CreateSectionResultGraphic(IPosition position) => this;
-
-            public vp_PartPicture CreateResultGraphicForDXF(IPosition position, vp_Viewport viewport) => null;
-
-            public vp_PartPicture Create2DGraphicForDXF(IPosition position, vp_Viewport viewport) => null;
         }
 
         [Theory]
@@ -58,7 +77,7 @@ namespace RalroTia.Tests
             // The printing service itself holds WPF types (the preview's icon), which Mono cannot
             // load, so the report is drawn from its page without the service.
             ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
-            var sketches = new Graphic2DStandIn();
+            var sketches = new CountingGraphic2D(Graphic2DTests.CreateService(services));
             services.AddService(typeof(IGraphic2DService), sketches);
 
             Position position = CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", shearKN);

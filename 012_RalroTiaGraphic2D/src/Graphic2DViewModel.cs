@@ -32,7 +32,7 @@ namespace RalroTia.Graphic2D
         IServiceProvider m_serviceProvider;
         Graphic2DController m_Graphic2DController;
         IGeometryService m_geometryService;
-        IViewController m_ViewController;
+        RalroTia.Services.IViewController m_ViewController;
         Visibility calculationInformation_Visibility = Visibility.Collapsed; 
         #endregion
 
@@ -180,7 +180,7 @@ namespace RalroTia.Graphic2D
                 // The geometry service is resolved before Attach, so it is already available to
                 // any Show*_IsChecked binding read after attaching.
                 m_geometryService = m_serviceProvider.GetService<IGeometryService>();
-                m_ViewController = m_serviceProvider.GetService<IViewController>();
+                m_ViewController = m_serviceProvider.GetService<RalroTia.Services.IViewController>();
                 m_ViewController.Attach(this);
             }
         }
@@ -526,24 +526,20 @@ namespace RalroTia.Graphic2D
             switch (position.DesignCode)
             {
                 // ACI shows U0 and virtual openings and hides the other three options.
-                case EDesignCode.ACI:
+                case EDesignCode.ACI318:
                     ShowU1Star_Visibility = Visibility.Collapsed;
                     ShowU0_Visibility = Visibility.Visible;
                     ShowVirtualOpenings_Visibility = Visibility.Visible;
                     ShowAnchorPerimeterLines_Visibility = Visibility.Collapsed;
                     ShowShearstress_Visibility = Visibility.Collapsed;
                     break;
-                // ETAG, fib and any other code share this branch. fib shows only the anchor
-                // perimeter lines, ETAG shows only shear stress, and any other code hides all
-                // five. U1Star is hidden for every code.
-                case EDesignCode.ETAG:
-                case EDesignCode.fib:
+                // Every other code hides all five options. U1Star is hidden for every code.
                 default:
                     ShowU1Star_Visibility = Visibility.Collapsed;
                     ShowU0_Visibility = Visibility.Collapsed;
                     ShowVirtualOpenings_Visibility = Visibility.Collapsed;
-                    ShowAnchorPerimeterLines_Visibility = (position.DesignCode == EDesignCode.fib ? Visibility.Visible : Visibility.Collapsed);
-                    ShowShearstress_Visibility = (position.DesignCode == EDesignCode.ETAG ? Visibility.Visible : Visibility.Collapsed);
+                    ShowAnchorPerimeterLines_Visibility = Visibility.Collapsed;
+                    ShowShearstress_Visibility = Visibility.Collapsed;
                     break;
             }
         }

@@ -190,13 +190,13 @@ namespace RalroTia.Graphic2D
 
             // Only eU1 perimeters pass this filter. The switch below therefore never reaches
             // eAussen, and every perimeter drawn uses the u1 colour with no dash pattern.
-            foreach (var p in perimeter.Perimeters.Where(n => n.ID == EIdentifier.eU1))
+            foreach (var p in perimeter.Perimeters.Where(n => n.ID == EIdentifier.u1))
             {
                 Color color = RalroTiaColor.Perimeteru1LineColor;
                 float[] pattern = null;
                 switch (p.ID)
                 {
-                    case EIdentifier.eAussen:
+                    case EIdentifier.uOut:
                         color = RalroTiaColor.PerimeteruOutLineColor;
                         pattern = m_lineDashPattern;
                         break;

@@ -302,12 +302,7 @@ namespace RalroTia.Graphic2D
                         lineThickness = 2;
                         break;
 
-                    case EIdentifier.uc0:
-                        colo = RalroTiaColor.Perimeteru0LineColor;
-                        lineThickness = 2;
-                        break;
-
-                    case EIdentifier.uout:
+                    case EIdentifier.uOut:
                         colo = RalroTiaColor.PerimeteruOutLineColor;
                         dash = new float[] { 5, 5 };
                         lineThickness = 1;
@@ -351,13 +346,10 @@ namespace RalroTia.Graphic2D
 
             for (int i = 0; i < positionAndDirection.Count; i++)
             {
-                // Position markers are blue, ShearWallSupport markers are green, and every other
-                // type is red.
+                // Main rail markers are blue, and every other type is red.
                 Color
-                    c = positionAndDirection[i].IsTypeOf == EPositionAndDirection.Position ? Color.Blue : Color.Red;
+                    c = positionAndDirection[i].IsTypeOf == EPositionAndDirection.MainRail ? Color.Blue : Color.Red;
 
-                if (positionAndDirection[i].IsTypeOf == EPositionAndDirection.ShearWallSupport)
-                    c = Color.Green;
 
 
 
@@ -537,9 +529,9 @@ namespace RalroTia.Graphic2D
                 Add(d);
 
                 d.Distance = l.Distance;
-                // The grid spacing label depends on the direction: rx uses "ax=" and every other
+                // The grid spacing label depends on the direction: ax uses "ax=" and every other
                 // ID uses "ay=".
-                d.SetValue(l.Start.X, l.Start.Y, l.End.X, l.End.Y, l.ID==EIdentifier.rx ? "ax=": "ay=");
+                d.SetValue(l.Start.X, l.Start.Y, l.End.X, l.End.Y, l.ID==EIdentifier.ax ? "ax=": "ay=");
                 d.LineColor = RalroTiaColor.DimLineColor;
             }
         }
@@ -620,13 +612,13 @@ namespace RalroTia.Graphic2D
 
 
                 vp_Text
-                    t = new vp_Text();
+                    maxText = new vp_Text();
 
-                Add(t);
+                Add(maxText);
 
-                t.SetValue(perimeter.MaxValue.Point.X, perimeter.MaxValue.Point.Y, perimeter.MaxValue.Text);
+                maxText.SetValue(perimeter.MaxValue.Point.X, perimeter.MaxValue.Point.Y, perimeter.MaxValue.Text);
 
-                t.Angle_DEG = ((Vector2D)perimeter.MaxValue.Direction).AngleMod360;
+                maxText.Angle_DEG = ((Vector2D)perimeter.MaxValue.Direction).AngleMod360;
             }
         }
 

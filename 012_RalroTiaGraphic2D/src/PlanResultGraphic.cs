@@ -213,18 +213,18 @@ namespace RalroTia.Graphic2D
 
             // Only the reduced u1 perimeter and the outside-of-area line are drawn. The reduced u1
             // perimeter takes the default u1 colour. Only the outside line is dashed.
-            foreach (var geo in perimeter.Perimeters.Where(n=>n.ID == EIdentifier.Perimeteru1Reduced 
-            || n.ID == EIdentifier.OutsideOfRalroTiaArea))
+            foreach (var geo in perimeter.Perimeters.Where(n=>n.ID == EIdentifier.u1 
+            || n.ID == EIdentifier.uOut))
             {
                 var lineColor = RalroTiaColor.Perimeteru1LineColor;
                 float[] dashPatten = null;
 
                 switch (geo.ID)
                 {
-                    case EIdentifier.Perimeteru1:
+                    case EIdentifier.u1:
                         lineColor = RalroTiaColor.Perimeteru1LineColor;
                         break;
-                    case EIdentifier.OutsideOfRalroTiaArea:
+                    case EIdentifier.uOut:
                         lineColor = RalroTiaColor.PerimeteruOutLineColor;
                         dashPatten = m_lineDashPattern;
                         break;
@@ -268,15 +268,15 @@ namespace RalroTia.Graphic2D
 
                switch (rail.IsTypeOf)
                {
-                   case EPositionAndDirection.Main:
+                   case EPositionAndDirection.MainRail:
                        railPolygon.LineColor = RalroTiaColor.MainRailLineColor;
                        railPolygon.FillColor = RalroTiaColor.MainRailFillColor;
                        break;
-                   case EPositionAndDirection.Secondary:
+                   case EPositionAndDirection.SecondaryRail:
                        railPolygon.LineColor = RalroTiaColor.SecondaryRailLineColor;
                        railPolygon.FillColor = RalroTiaColor.SecondaryRailFillColor;
                        break;
-                   case EPositionAndDirection.Constructive:
+                   case EPositionAndDirection.ConstructiveRail:
                        railPolygon.LineColor = RalroTiaColor.ConstructiveRailLineColor;
                        railPolygon.FillColor = RalroTiaColor.ConstructiveRailFillColor;
                        break;

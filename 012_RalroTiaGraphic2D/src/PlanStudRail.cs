@@ -44,15 +44,15 @@ namespace RalroTia.Graphic2D
 
             switch (rail.IsTypeOf)
             {
-                case EPositionAndDirection.Main:
+                case EPositionAndDirection.MainRail:
                     polygon.LineColor = RalroTiaColor.MainRailLineColor;
                     polygon.FillColor = RalroTiaColor.MainRailFillColor;
                     break;
-                case EPositionAndDirection.Secondary:
+                case EPositionAndDirection.SecondaryRail:
                     polygon.LineColor = RalroTiaColor.SecondaryRailLineColor;
                     polygon.FillColor = RalroTiaColor.SecondaryRailFillColor;
                     break;
-                case EPositionAndDirection.Constructive:
+                case EPositionAndDirection.ConstructiveRail:
                     polygon.LineColor = RalroTiaColor.ConstructiveRailLineColor;
                     polygon.FillColor = RalroTiaColor.ConstructiveRailFillColor;
                     break;
@@ -183,15 +183,15 @@ namespace RalroTia.Graphic2D
             vp_Polygon polygon = (vp_Polygon)Collection.OfType<vp_Polygon>().FirstOrDefault();
             switch (rail.IsTypeOf)
             {
-                case EPositionAndDirection.Main:
+                case EPositionAndDirection.MainRail:
                     polygon.LineColor = RalroTiaColor.MainRailLineColor;
                     polygon.FillColor = RalroTiaColor.MainRailFillColor;
                     break;
-                case EPositionAndDirection.Secondary:
+                case EPositionAndDirection.SecondaryRail:
                     polygon.LineColor = RalroTiaColor.SecondaryRailLineColor;
                     polygon.FillColor = RalroTiaColor.SecondaryRailFillColor;
                     break;
-                case EPositionAndDirection.Constructive:
+                case EPositionAndDirection.ConstructiveRail:
                     polygon.LineColor = RalroTiaColor.ConstructiveRailLineColor;
                     polygon.FillColor = RalroTiaColor.ConstructiveRailFillColor;
                     break;

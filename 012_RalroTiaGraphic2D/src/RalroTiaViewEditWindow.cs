@@ -109,8 +109,7 @@ namespace RalroTia.Graphic2D
                 case "Model":
                 case "DesignCode":
                     {
-                        // Axis labels depend on the design code: EC3 uses y/z, every other code
-                        // uses x/y.
+                        // Axis labels depend on the design code: every RalroTia code uses x/y.
                         var viewControllerService = m_serviceProvider.GetService<RalroTia.Services.IViewController>();
                         if (viewControllerService?.Model == null)
                             return;
@@ -118,10 +117,6 @@ namespace RalroTia.Graphic2D
                         var m_Position = viewControllerService.Model as IPosition;
                         switch (m_Position.DesignCode)
                         {
-                            case EDesignCode.EC3:
-                                coordinateSystem.DrawStringH = "y";
-                                coordinateSystem.DrawStringV = "z";
-                                break;
                             default:
                                 coordinateSystem.DrawStringH = "x";
                                 coordinateSystem.DrawStringV = "y";

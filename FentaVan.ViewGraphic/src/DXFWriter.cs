@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -21,11 +23,22 @@ namespace FentaVan.ViewGraphic
         private readonly StreamWriter m_Writer;
         private readonly string m_Layer;
 
-        public DXFWriter(string fileName, string layer)
+        public DXFWriter(string fileName, string layer, vp_Viewport viewport = null)
         {
             m_Writer = new StreamWriter(fileName, false, Encoding.ASCII) { NewLine = "\r\n" };
             m_Layer = layer;
+            Viewport = viewport;
         }
+
+        /// <summary>
+        /// The viewport of the picture written (its font and units), if any.
+        /// </summary>
+        public vp_Viewport Viewport { get; }
+
+        /// <summary>
+        /// Transformation of the group being written, applied to the entities' points; null: none.
+        /// </summary>
+        public Matrix Transform { get; set; }
 
         /// <summary>
         /// HEADER with the version and the drawing's extent, TABLES, and the start of ENTITIES.
@@ -91,25 +104,72 @@ namespace FentaVan.ViewGraphic
         /// A closed POLYLINE through the points, with its VERTEX entities and SEQEND. A last point on
         /// top of the first is left out, as closing the outline joins them.
         /// </summary>
-        public void Polyline(List<vp_Point> points, int color)
+        public void Polyline(List<vp_Point> points, int color, bool closed = true)
         {
             int count = points.Count;
-            if (count > 1 && Math.Abs(points[count - 1].X - points[0].X) < 1e-9 && Math.Abs(points[count - 1].Y - points[0].Y) < 1e-9)
+            if (closed && count > 1 && Math.Abs(points[count - 1].X - points[0].X) < 1e-9 && Math.Abs(points[count - 1].Y - points[0].Y) < 1e-9)
             {
                 count--;
             }
             Entity("POLYLINE", color);
             Integer(66, 1);
             Point(10, 0, 0);
-            Integer(70, 1);
+            Integer(70, closed ? 1 : 0);
             for (int i = 0; i < count; i++)
             {
                 Text(0, "VERTEX");
                 Text(8, m_Layer);
-                Point(10, points[i].X, points[i].Y);
+                WorldPoint(10, points[i].X, points[i].Y);
             }
             Text(0, "SEQEND");
             Text(8, m_Layer);
+        }
+
+        /// <summary>
+        /// A LINE from (x1, y1) to (x2, y2).
+        /// </summary>
+        public void Line(double x1, double y1, double x2, double y2, int color)
+        {
+            Entity("LINE", color);
+            WorldPoint(10, x1, y1);
+            WorldPoint(11, x2, y2);
+        }
+
+        /// <summary>
+        /// A TEXT of the given height at (x, y), rotated by angleDeg; horizontal 0 left, 1 centre,
+        /// 2 right; vertical 0 baseline, 1 bottom, 2 middle, 3 top.
+        /// </summary>
+        public void TextEntity(double x, double y, double height, string text, double angleDeg, int horizontal, int vertical, int color)
+        {
+            Entity("TEXT", color);
+            WorldPoint(10, x, y);
+            Value(40, height);
+            Text(1, text ?? string.Empty);
+            if (angleDeg != 0)
+            {
+                Value(50, angleDeg);
+            }
+            if (horizontal != 0 || vertical != 0)
+            {
+                Integer(72, horizontal);
+                WorldPoint(11, x, y);
+                Integer(73, vertical);
+            }
+        }
+
+        /// <summary>
+        /// A point of an entity, through Transform.
+        /// </summary>
+        public void WorldPoint(int code, double x, double y)
+        {
+            if (Transform != null)
+            {
+                PointF[] p = { new PointF((float)x, (float)y) };
+                Transform.TransformPoints(p);
+                x = p[0].X;
+                y = p[0].Y;
+            }
+            Point(code, x, y);
         }
 
         /// <summary>

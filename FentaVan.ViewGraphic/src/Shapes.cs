@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace FentaVan.ViewGraphic
 {
     /// <summary>
-    /// A point in world units; added to a picture it is drawn as a point (DXF POINT).
+    /// A point in world units; added to a picture it is drawn as a small cross (DXF POINT).
     /// </summary>
     public class vp_Point : vp_Object
     {
@@ -20,6 +22,24 @@ namespace FentaVan.ViewGraphic
         public double X { get; set; }
 
         public double Y { get; set; }
+
+        /// <summary>
+        /// The point on the surface drawn on, as the viewport's TransformPoint last found it.
+        /// </summary>
+        public float XDraw { get; internal set; }
+
+        public float YDraw { get; internal set; }
+
+        public override void Draw(ref Graphics g)
+        {
+            Viewport.TransformPoint(this);
+            float r = Viewport.PenWidth(LineWidth) * 2;
+            using (Pen pen = CreatePen())
+            {
+                g.DrawLine(pen, XDraw - r, YDraw, XDraw + r, YDraw);
+                g.DrawLine(pen, XDraw, YDraw - r, XDraw, YDraw + r);
+            }
+        }
 
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
         {
@@ -43,7 +63,12 @@ namespace FentaVan.ViewGraphic
         internal override void WriteDXF(DXFWriter writer)
         {
             writer.Entity("POINT", DXFColor);
-            writer.Point(10, X, Y);
+            writer.WorldPoint(10, X, Y);
+        }
+
+        internal PointF Device()
+        {
+            return Viewport.ToDevice(X, Y);
         }
     }
 
@@ -61,6 +86,14 @@ namespace FentaVan.ViewGraphic
             m_Start.Y = y1;
             m_End.X = x2;
             m_End.Y = y2;
+        }
+
+        public override void Draw(ref Graphics g)
+        {
+            using (Pen pen = CreatePen())
+            {
+                g.DrawLine(pen, Viewport.ToDevice(m_Start.X, m_Start.Y), Viewport.ToDevice(m_End.X, m_End.Y));
+            }
         }
 
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
@@ -83,9 +116,7 @@ namespace FentaVan.ViewGraphic
 
         internal override void WriteDXF(DXFWriter writer)
         {
-            writer.Entity("LINE", DXFColor);
-            writer.Point(10, m_Start.X, m_Start.Y);
-            writer.Point(11, m_End.X, m_End.Y);
+            writer.Line(m_Start.X, m_Start.Y, m_End.X, m_End.Y, DXFColor);
         }
     }
 
@@ -102,6 +133,23 @@ namespace FentaVan.ViewGraphic
             m_Center.X = x;
             m_Center.Y = y;
             m_Radius = r;
+        }
+
+        public override void Draw(ref Graphics g)
+        {
+            PointF c = Viewport.ToDevice(m_Center.X, m_Center.Y);
+            float r = Viewport.ToDeviceLength(m_Radius);
+            if (FillColor.A != 0)
+            {
+                using (SolidBrush brush = new SolidBrush(Viewport.FillColor(FillColor)))
+                {
+                    g.FillEllipse(brush, c.X - r, c.Y - r, 2 * r, 2 * r);
+                }
+            }
+            using (Pen pen = CreatePen())
+            {
+                g.DrawEllipse(pen, c.X - r, c.Y - r, 2 * r, 2 * r);
+            }
         }
 
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
@@ -123,7 +171,7 @@ namespace FentaVan.ViewGraphic
         internal override void WriteDXF(DXFWriter writer)
         {
             writer.Entity("CIRCLE", DXFColor);
-            writer.Point(10, m_Center.X, m_Center.Y);
+            writer.WorldPoint(10, m_Center.X, m_Center.Y);
             writer.Value(40, m_Radius);
         }
     }
@@ -146,6 +194,30 @@ namespace FentaVan.ViewGraphic
             m_Radius = r;
             m_StartAngle = startAngle;
             m_EndAngle = endAngle;
+        }
+
+        /// <summary>
+        /// Drawn as a polyline of short chords, so that it follows the group's transformation.
+        /// </summary>
+        public override void Draw(ref Graphics g)
+        {
+            double start = Normalize(m_StartAngle);
+            double sweep = Normalize(m_EndAngle - m_StartAngle);
+            if (sweep == 0)
+            {
+                sweep = 360;
+            }
+            int segments = System.Math.Max(4, (int)(sweep / 5));
+            PointF[] points = new PointF[segments + 1];
+            for (int i = 0; i <= segments; i++)
+            {
+                double rad = (start + sweep * i / segments) * System.Math.PI / 180.0;
+                points[i] = Viewport.ToDevice(m_Center.X + m_Radius * System.Math.Cos(rad), m_Center.Y + m_Radius * System.Math.Sin(rad));
+            }
+            using (Pen pen = CreatePen())
+            {
+                g.DrawLines(pen, points);
+            }
         }
 
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
@@ -182,7 +254,7 @@ namespace FentaVan.ViewGraphic
         internal override void WriteDXF(DXFWriter writer)
         {
             writer.Entity("ARC", DXFColor);
-            writer.Point(10, m_Center.X, m_Center.Y);
+            writer.WorldPoint(10, m_Center.X, m_Center.Y);
             writer.Value(40, m_Radius);
             writer.Value(50, Normalize(m_StartAngle));
             writer.Value(51, Normalize(m_EndAngle));
@@ -205,11 +277,57 @@ namespace FentaVan.ViewGraphic
     }
 
     /// <summary>
-    /// A closed outline through its vertices, in the order they were added.
+    /// A closed outline through its vertices, in the order they were added, filled with FillColor.
     /// </summary>
     public class vp_Polygon : vp_Object
     {
         private readonly List<vp_Point> m_Points = new List<vp_Point>();
+
+        /// <summary>
+        /// The vertices.
+        /// </summary>
+        public List<vp_Point> mPoint
+        {
+            get { return m_Points; }
+        }
+
+        public vp_Point this[int index]
+        {
+            get
+            {
+                vp_Point p = m_Points[index];
+                p.Viewport = Viewport;
+                return p;
+            }
+        }
+
+        /// <summary>
+        /// Opacity of the drawing, 0 (invisible) to 255 (opaque, the default).
+        /// </summary>
+        public double Transparent { get; set; } = 255;
+
+        /// <summary>
+        /// The width of the outline on the surface being drawn.
+        /// </summary>
+        public float CurrentLineWith
+        {
+            get { return Viewport.PenWidth(LineWidth); }
+        }
+
+        public DashStyle LineStyle { get; set; } = DashStyle.Solid;
+
+        /// <summary>
+        /// A brush that fills the polygon instead of FillColor; null: FillColor.
+        /// </summary>
+        public Brush Brush { get; set; }
+
+        /// <summary>
+        /// The fill colour as drawn (grey in black and white).
+        /// </summary>
+        public Color GetFillColor
+        {
+            get { return Viewport == null ? FillColor : Viewport.FillColor(FillColor); }
+        }
 
         public void NewPoint(double x, double y)
         {
@@ -250,6 +368,46 @@ namespace FentaVan.ViewGraphic
             }
         }
 
+        /// <summary>
+        /// Fill (FillColor or Brush, at the Transparent opacity), then the outline.
+        /// </summary>
+        public override void Draw(ref Graphics g)
+        {
+            if (m_Points.Count < 2)
+            {
+                return;
+            }
+            PointF[] points = m_Points.ConvertAll(p => Viewport.ToDevice(p.X, p.Y)).ToArray();
+            int alpha = (int)System.Math.Max(0, System.Math.Min(255, Transparent));
+            if (m_Points.Count > 2)
+            {
+                if (Brush != null)
+                {
+                    g.FillPolygon(Brush, points);
+                }
+                else
+                {
+                    Color fill = GetFillColor;
+                    if (fill.A != 0)
+                    {
+                        using (SolidBrush brush = new SolidBrush(Color.FromArgb(fill.A * alpha / 255, fill)))
+                        {
+                            g.FillPolygon(brush, points);
+                        }
+                    }
+                }
+            }
+            using (Pen pen = CreatePen())
+            {
+                pen.Color = Color.FromArgb(pen.Color.A * alpha / 255, pen.Color);
+                if (LineDashPattern.Length == 0)
+                {
+                    pen.DashStyle = LineStyle;
+                }
+                g.DrawPolygon(pen, points);
+            }
+        }
+
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
         {
             m_Points.ForEach(p => p.Rotate(cx, cy, cos, sin, angleDeg));
@@ -282,6 +440,55 @@ namespace FentaVan.ViewGraphic
     }
 
     /// <summary>
+    /// An open line through its vertices, in the order they were added.
+    /// </summary>
+    public class vp_PolyLine : vp_Object
+    {
+        private readonly List<vp_Point> m_Points = new List<vp_Point>();
+
+        public void NewPoint(double x, double y)
+        {
+            m_Points.Add(new vp_Point(x, y));
+        }
+
+        public override void Draw(ref Graphics g)
+        {
+            if (m_Points.Count < 2)
+            {
+                return;
+            }
+            PointF[] points = m_Points.ConvertAll(p => Viewport.ToDevice(p.X, p.Y)).ToArray();
+            using (Pen pen = CreatePen())
+            {
+                g.DrawLines(pen, points);
+            }
+        }
+
+        internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
+        {
+            m_Points.ForEach(p => p.Rotate(cx, cy, cos, sin, angleDeg));
+        }
+
+        internal override void Translate(double dx, double dy)
+        {
+            m_Points.ForEach(p => p.Translate(dx, dy));
+        }
+
+        internal override void AddTo(Extent extent)
+        {
+            m_Points.ForEach(p => p.AddTo(extent));
+        }
+
+        internal override void WriteDXF(DXFWriter writer)
+        {
+            if (m_Points.Count > 1)
+            {
+                writer.Polyline(m_Points, DXFColor, false);
+            }
+        }
+    }
+
+    /// <summary>
     /// A rectangle, written as a closed four-sided outline so that it keeps its corners when
     /// rotated.
     /// </summary>
@@ -299,6 +506,16 @@ namespace FentaVan.ViewGraphic
             m_Outline.NewPoint(x + w, y);
             m_Outline.NewPoint(x + w, y + h);
             m_Outline.NewPoint(x, y + h);
+        }
+
+        public override void Draw(ref Graphics g)
+        {
+            m_Outline.Viewport = Viewport;
+            m_Outline.LineColor = LineColor;
+            m_Outline.FillColor = FillColor;
+            m_Outline.LineWidth = LineWidth;
+            m_Outline.LineDashPattern = LineDashPattern;
+            m_Outline.Draw(ref g);
         }
 
         internal override void Rotate(double cx, double cy, double cos, double sin, double angleDeg)
