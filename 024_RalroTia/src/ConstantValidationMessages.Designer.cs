@@ -48,7 +48,7 @@ namespace RalroTia {
         }
         
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die {0} ähnelt.
+        ///   Looks up a localized string similar to A minimum slab depth of 200 mm is required.
         /// </summary>
         internal static string MinSlabThicknessWarning {
             get {
@@ -57,7 +57,7 @@ namespace RalroTia {
         }
         
         /// <summary>
-        ///   Sucht eine lokalisierte Zeichenfolge, die Step {0}, {1} uses a tappered slab height, the origin can not be identified anymore. {0} is not considered in the design. ähnelt.
+        ///   Looks up a localized string similar to The step of the slab lies outside the column, so the origin of the tapered slab depth cannot be identified. The step is not considered in the design.
         /// </summary>
         internal static string StepInSlabIsOutside {
             get {

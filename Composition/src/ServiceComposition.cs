@@ -31,6 +31,7 @@ namespace RalroTia
             yield return new CalculationServiceFactory();
             yield return new ValueProviderServiceFactory();
             yield return new LoadIncreaseServiceFactory();
+            yield return new ValidationServiceFactory();
             yield return new TestWriterServiceFactory();
             yield return new PlugInServiceFactory();
         }

@@ -112,21 +112,15 @@ namespace RalroTia.Services
             // services registered below are visible only through this service's container.
             m_container = new ServiceContainer(container.ThrowIfNull(nameof(container)));
             IDockingService dockingService = m_container.GetService<IDockingService>();
-            ValidationView view = new ValidationView();
 
             ValidationViewModel = new ValidationViewModel();
-            view.DataContext = ValidationViewModel;
-            DockingPaneViewModel = new DockingPaneViewModel
-            {
-                Content = view,
-                SerializationTag = "InfoValidation",
-                Tag = DockContainerTags.Info,
-                Header = "Validation",
-            };
 
-            // Without a docking service the pane view model is still created and bound but is
-            // never shown.
-            dockingService?.Manager.Panes.Add(DockingPaneViewModel);
+            // Without a docking service the pane is never shown, so neither it nor its view is
+            // created; the view model is still bound.
+            if (dockingService != null)
+            {
+                AddPane(dockingService);
+            }
 
             // Registered before CreateBackground because the background receives this container
             // and may request the position validator from it.
@@ -140,10 +134,28 @@ namespace RalroTia.Services
             m_bindings.AddOneWay(() => Result.Errors,
                                  () => HasError,
                                  errors => errors.Where(failure => failure.CustomState != null && typeof(IValidationState).IsAssignableFrom(failure.CustomState.GetType()))
-                                                 .Any(failure => ((IValidationState)failure.CustomState).State == EValidationStatus.None));
+                                                 .Any(failure => ((IValidationState)failure.CustomState).State == EValidationStatus.Error));
 
             // Keeps the pane's view model showing the latest result published by this service.
             m_bindings.AddOneWay(() => Result, () => ValidationViewModel.Result);
+        }
+
+        /// <summary>
+        /// Adds the validation pane, whose view shows the ValidationViewModel. Kept apart, so that
+        /// without a docking service (the tests under Mono) no WPF type is loaded.
+        /// </summary>
+        private void AddPane(IDockingService dockingService)
+        {
+            ValidationView view = new ValidationView();
+            view.DataContext = ValidationViewModel;
+            DockingPaneViewModel = new DockingPaneViewModel
+            {
+                Content = view,
+                SerializationTag = "InfoValidation",
+                Tag = DockContainerTags.Info,
+                Header = "Validation",
+            };
+            dockingService.Manager.Panes.Add(DockingPaneViewModel);
         }
 
         /// <summary>

@@ -38,12 +38,12 @@ namespace RalroTia.Validation
         /// <param name="status">The status.</param>
         /// <param name="errorId">The error identifier.</param>
         /// <returns></returns>
-        public static ValidationFailure AddFailure(this CustomContext context, string msg, IOpeningModel opening, EValidationStatus status = EValidationStatus.Failure, int errorId = 0)
+        public static ValidationFailure AddFailure<T>(this ValidationContext<T> context, string msg, IOpeningModel opening, EValidationStatus status = EValidationStatus.Error, int errorId = 0)
         {
             string message = string.Empty;
             switch (status)
             {
-                case EValidationStatus.Failure:
+                case EValidationStatus.Error:
                     // The format arguments are the opening's index, its shape and the detail text,
                     // for example "Failure for the 2. Circle opening: ...".
                     message = "Failure for the {0}. {1} opening: {2}";
@@ -51,7 +51,7 @@ namespace RalroTia.Validation
                 case EValidationStatus.Warning:
                 // Warnings and hints share the information text; only the icon, taken from the
                 // state, tells them apart.
-                case EValidationStatus.Info:
+                case EValidationStatus.Hint:
                 default:
                     message = "Information about the {0}. {1} opening: {2}";
                     break;
@@ -74,7 +74,7 @@ namespace RalroTia.Validation
         /// <param name="status">The status.</param>
         /// <param name="errorId">The error identifier.</param>
         /// <returns></returns>
-        public static ValidationFailure AddFailure(this CustomContext context, string msg, EValidationStatus status, int errorId = 0)
+        public static ValidationFailure AddFailure<T>(this ValidationContext<T> context, string msg, EValidationStatus status, int errorId = 0)
         {
             ValidationFailure failure = new ValidationFailure("", msg);
             failure.CustomState = new ValidationState(status, errorId);

@@ -12,7 +12,6 @@ namespace RalroTia.Validation
     using FluentValidation.Validators;
     using Hardcodet.Util.Dependencies;
     using System.Linq.Expressions;
-    using FluentValidation.Attributes;
 
     /// <summary>
     /// Validates the position model whenever it changes.

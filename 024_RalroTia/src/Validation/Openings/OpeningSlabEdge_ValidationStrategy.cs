@@ -23,25 +23,18 @@ namespace RalroTia.Validation.Openings
             if (geometryModel == null || geometryModel.Openings.Count == 0) return;
 
             // Openings of type Column are skipped and keep whatever result they already have.
-            var openings = geometryModel.Openings.Where(n => n.OpeningType != EOpeningType.Column).ToList();
+            var openings = geometryModel.Openings.Where(n => n.OpeningType != EOpeningType.Virtual).ToList();
 
             if (openings.Count == 0) return;
 
             switch (geometryModel.EdgeType)
             {
-                case EColumnLocation.Interior:
-                // TopEdge openings are always marked inside, but BottomEdge openings are checked
-                // like EdgeY.
-                case EColumnLocation.TopEdge:
+                case EColumnLocation.Internal:
                     foreach (var opening in openings)
                         opening.Validation.LocationToSlab = EOpeningLocation.Inside;
                     break;
-                case EColumnLocation.EdgeY:
-                case EColumnLocation.BottomEdge:
-                    foreach (var opening in openings)
-                        opening.Validation.LocationToSlab = CheckSlabEdge_OR(geometryModel, opening);
-                    break;
-                case EColumnLocation.EdgeX:
+                // An edge column has one free edge, EdgeX or EdgeY.
+                case EColumnLocation.Edge:
                     foreach (var opening in openings)
                         opening.Validation.LocationToSlab = CheckSlabEdge_OR(geometryModel, opening);
                     break;
@@ -63,7 +56,7 @@ namespace RalroTia.Validation.Openings
             {
                 if (x == EOpeningLocation.Outside || y == EOpeningLocation.Outside)
                     return EOpeningLocation.Outside;
-                return EOpeningLocation.Partial;
+                return EOpeningLocation.PartlyOutside;
             }
 
             return EOpeningLocation.Inside;
@@ -89,7 +82,7 @@ namespace RalroTia.Validation.Openings
                         return EOpeningLocation.Inside;
                 }
                 
-                return EOpeningLocation.Partial;
+                return EOpeningLocation.PartlyOutside;
             }
 
             return EOpeningLocation.Inside;
@@ -99,16 +92,16 @@ namespace RalroTia.Validation.Openings
         {
             if (geometryModel.EdgeX == null) return EOpeningLocation.Inside;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
 
             switch (geometryModel.EdgeX.Direction)
             {
-                case EMathDirection.Up:
+                case EMathDirection.Positive:
                     // The edge offset uses the column size and r, not the opening size, because
                     // the edge line is placed relative to the column.
                     mat.Translate(0D, -(geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     break;
-                case EMathDirection.Down:
+                case EMathDirection.Negative:
                     mat.Translate(0D, (geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     mat.Rotate(180.0D);
                     break;
@@ -123,15 +116,17 @@ namespace RalroTia.Validation.Openings
         {
             if (geometryModel.EdgeY == null) return EOpeningLocation.Inside;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
 
+            // Positive is the edge on the +X side (right), Negative the one on the -X side
+            // (EMathDirection); the edge is turned onto y = 0 with the slab below it.
             switch (geometryModel.EdgeY.Direction)
             {
-                case EMathDirection.Left:
+                case EMathDirection.Positive:
                     mat.Translate(-(geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     mat.Rotate(90.0D);
                     break;
-                case EMathDirection.Right:
+                case EMathDirection.Negative:
                     mat.Translate((geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     mat.Rotate(270.0D);
                     break;
@@ -190,7 +185,7 @@ namespace RalroTia.Validation.Openings
             // touches the edge is not flagged.
             if (count == 0 || pts.Max(p => p.Y) < 0.0001)
                 return EOpeningLocation.Inside;
-            return EOpeningLocation.Partial;
+            return EOpeningLocation.PartlyOutside;
         }
 
         private EOpeningLocation CheckOpening_Circular(IOpeningModel opening, Matrix mat)
@@ -207,7 +202,7 @@ namespace RalroTia.Validation.Openings
             if (Math.Round(pt.Y, 5) >= radius)
                 return EOpeningLocation.Outside;
 
-            return EOpeningLocation.Partial;
+            return EOpeningLocation.PartlyOutside;
         }
 
         /// <summary>
@@ -218,18 +213,18 @@ namespace RalroTia.Validation.Openings
         {
             if (geometryModel.EdgeX == null || geometryModel.EdgeY == null) return true;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             Matrix reverseMat = new Matrix(1D, 0D, 0D, 1D, 0D, 0D);
 
             double radius = opening.dx / 2d;
 
             switch (geometryModel.EdgeX.Direction)
             {
-                case EMathDirection.Up:
+                case EMathDirection.Positive:
                     mat.Translate(0D, -(geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     reverseMat.M22 = -1D;
                     break;
-                case EMathDirection.Down:
+                case EMathDirection.Negative:
                     mat.Translate(0D, (geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     break;
                 default:
@@ -238,11 +233,11 @@ namespace RalroTia.Validation.Openings
 
             switch (geometryModel.EdgeY.Direction)
             {
-                case EMathDirection.Left:
+                case EMathDirection.Positive:
                     mat.Translate(-(geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     reverseMat.M11 = -1D;
                     break;
-                case EMathDirection.Right:
+                case EMathDirection.Negative:
                     mat.Translate((geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     break;
                 default:

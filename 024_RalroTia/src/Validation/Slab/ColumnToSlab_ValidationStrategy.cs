@@ -24,17 +24,13 @@ namespace RalroTia.Validation.Slab
 
             switch (geometryModel.EdgeType)
             {
-                case EColumnLocation.Interior:
-                case EColumnLocation.TopEdge:
-                case EColumnLocation.BottomEdge:
-                    // These positions are not checked against an edge and are always reported as
+                case EColumnLocation.Internal:
+                    // An interior column is not checked against an edge and is always reported as
                     // inside.
                     geometryModel.Slab.Validation.LocationColumnToSlab = EColumnToSlabLocation.Inside;
                     break;
-                case EColumnLocation.EdgeY:
-                    geometryModel.Slab.Validation.LocationColumnToSlab = CheckSlabEdge_OR(geometryModel);
-                    break;
-                case EColumnLocation.EdgeX:
+                // An edge column has one free edge, EdgeX or EdgeY.
+                case EColumnLocation.Edge:
                     geometryModel.Slab.Validation.LocationColumnToSlab = CheckSlabEdge_OR(geometryModel);
                     break;
                 case EColumnLocation.Corner:
@@ -60,7 +56,7 @@ namespace RalroTia.Validation.Slab
             {
                 if (x == EColumnToSlabLocation.Outside || y == EColumnToSlabLocation.Outside)
                     return EColumnToSlabLocation.Outside;
-                return EColumnToSlabLocation.Partial;
+                return EColumnToSlabLocation.PartlyOutside;
             }
 
             return EColumnToSlabLocation.Inside;
@@ -97,7 +93,7 @@ namespace RalroTia.Validation.Slab
                 }
 
                 // Rectangular columns get no corner-distance check, so they stay Partial here.
-                return EColumnToSlabLocation.Partial;
+                return EColumnToSlabLocation.PartlyOutside;
             }
 
             return EColumnToSlabLocation.Inside;
@@ -112,16 +108,16 @@ namespace RalroTia.Validation.Slab
             // With no x edge there is nothing to cross.
             if (geometryModel.EdgeX == null) return EColumnToSlabLocation.Inside;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
 
             switch (geometryModel.EdgeX.Direction)
             {
-                case EMathDirection.Up:
+                case EMathDirection.Positive:
                     // The edge lies r beyond the column face, so the offset is half the column
                     // height plus r; for example, height 400 and r 100 give 300.
                     mat.Translate(0D, -(geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     break;
-                case EMathDirection.Down:
+                case EMathDirection.Negative:
                     mat.Translate(0D, (geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     // Down edges are rotated half a turn so that outside is again positive Y.
                     mat.Rotate(180.0D);
@@ -141,15 +137,17 @@ namespace RalroTia.Validation.Slab
         {
             if (geometryModel.EdgeY == null) return EColumnToSlabLocation.Inside;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
 
+            // Positive is the edge on the +X side (right), Negative the one on the -X side
+            // (EMathDirection); the edge is turned onto y = 0 with the slab below it.
             switch (geometryModel.EdgeY.Direction)
             {
-                case EMathDirection.Left:
+                case EMathDirection.Positive:
                     mat.Translate(-(geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     mat.Rotate(90.0D);
                     break;
-                case EMathDirection.Right:
+                case EMathDirection.Negative:
                     mat.Translate((geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     mat.Rotate(270.0D);
                     break;
@@ -173,7 +171,6 @@ namespace RalroTia.Validation.Slab
                     return CheckColumn_Circular(geometryModel, mat);
                 case EColumnShape.Oval:
                     return CheckColumn_Oval(geometryModel, mat);
-                case EColumnShape.Trapezoidal:
                 default:
                     break;
             }
@@ -217,7 +214,7 @@ namespace RalroTia.Validation.Slab
             // touches the edge.
             if (count == 0 || pts.Max(p => p.Y) < 0.0001)
                 return EColumnToSlabLocation.Inside;
-            return EColumnToSlabLocation.Partial;
+            return EColumnToSlabLocation.PartlyOutside;
         }
 
         /// <summary>
@@ -241,7 +238,7 @@ namespace RalroTia.Validation.Slab
             if (Math.Round(pt.Y, 5) >= circleRadius)
                 return EColumnToSlabLocation.Outside;
             
-            return EColumnToSlabLocation.Partial;
+            return EColumnToSlabLocation.PartlyOutside;
         }
 
         /// <summary>
@@ -264,7 +261,7 @@ namespace RalroTia.Validation.Slab
                     return EColumnToSlabLocation.Outside;
                 if (slabLocLeft == EColumnToSlabLocation.Inside && slabLocRight == EColumnToSlabLocation.Inside)
                     return EColumnToSlabLocation.Inside;
-                return EColumnToSlabLocation.Partial;
+                return EColumnToSlabLocation.PartlyOutside;
             }
             else
             {
@@ -278,7 +275,7 @@ namespace RalroTia.Validation.Slab
                     return EColumnToSlabLocation.Outside;
                 if (slabLocLeft == EColumnToSlabLocation.Inside && slabLocRight == EColumnToSlabLocation.Inside)
                     return EColumnToSlabLocation.Inside;
-                return EColumnToSlabLocation.Partial;
+                return EColumnToSlabLocation.PartlyOutside;
             }
         }
 
@@ -292,7 +289,7 @@ namespace RalroTia.Validation.Slab
             if (geometryModel.EdgeX == null || geometryModel.EdgeY == null)
                 return true;
 
-            Matrix mat = new Matrix();
+            Matrix mat = Matrix.Identity;
             // Starts as identity; reflections below flip axes so the corner quadrant lands on
             // positive X and Y.
             Matrix reverseMat = new Matrix(1D, 0D, 0D, 1D, 0D, 0D);
@@ -301,11 +298,11 @@ namespace RalroTia.Validation.Slab
 
             switch (geometryModel.EdgeX.Direction)
             {
-                case EMathDirection.Up:
+                case EMathDirection.Positive:
                     mat.Translate(0D, -(geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     reverseMat.M22 = -1D;
                     break;
-                case EMathDirection.Down:
+                case EMathDirection.Negative:
                     mat.Translate(0D, (geometryModel.ColumnBounds.Height / 2.0f + geometryModel.EdgeX.r));
                     break;
                 default:
@@ -314,11 +311,11 @@ namespace RalroTia.Validation.Slab
 
             switch (geometryModel.EdgeY.Direction)
             {
-                case EMathDirection.Left:
+                case EMathDirection.Positive:
                     mat.Translate(-(geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     reverseMat.M11 = -1D;
                     break;
-                case EMathDirection.Right:
+                case EMathDirection.Negative:
                     mat.Translate((geometryModel.ColumnBounds.Width / 2.0f + geometryModel.EdgeY.r), 0D);
                     break;
                 default:

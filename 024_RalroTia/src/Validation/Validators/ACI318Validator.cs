@@ -2,6 +2,7 @@ namespace RalroTia.Validation.Validators
 {
     using System;
     using FentaVan.Extensions;
+    using FluentValidation;
     using SellaVia.Measurement;
     using System.Linq.Expressions;
     using SellaVia.Math;
@@ -49,7 +50,7 @@ namespace RalroTia.Validation.Validators
                         continue;
                     }
 
-                    if (opening.OpeningType == EOpeningType.E)
+                    if (opening.OpeningType == EOpeningType.Noncritical)
                     {
                         // Type E openings only produce a warning; they never block the design.
                         context.AddFailure("This opening is further away than 4h form the column face. It might not be required in the verification.", opening, EValidationStatus.Warning);

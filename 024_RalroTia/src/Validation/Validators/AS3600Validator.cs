@@ -9,7 +9,6 @@ using SellaVia.Math;
 using SellaVia.Measurement;
 using RalroTia.Contracts;
 using RalroTia.Services;
-using RalroTia.Validation.Extensions;
 using RalroTia.Windows.ViewModels;
 using System;
 
@@ -167,7 +166,7 @@ namespace RalroTia.Validation.Validators
 						// Only T2 openings that carry a `Validation` object are reported. The
 						// failure is attached to the opening itself, so it can be shown against
 						// that opening.
-						if (opening.Validation != null && opening.OpeningType == EOpeningType.T2)
+						if (opening.Validation != null && opening.OpeningType == EOpeningType.Noncritical)
 						{
 							context.AddFailure("This opening is further away than 2.5b0 form the control perimeter at the column face. It might not be required in the verification.", opening, EValidationStatus.Warning);
 						}

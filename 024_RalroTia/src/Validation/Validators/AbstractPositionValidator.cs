@@ -37,7 +37,7 @@ namespace RalroTia.Validation.Validators
         /// <param name="must">Defines the functino to proof.</param>
         /// <param name="formatErrorMessage">The format error message.</param>
         /// <param name="state">The state.</param>
-        protected void RuleFor<T>(Expression<Func<IPosition, T>> expression, Func<T, bool> must, string formatErrorMessage, EValidationStatus state = EValidationStatus.Failure)
+        protected void RuleFor<T>(Expression<Func<IPosition, T>> expression, Func<T, bool> must, string formatErrorMessage, EValidationStatus state = EValidationStatus.Error)
         {
             // The selector is retyped to return object so it can be passed to the operand
             // provider; this relies on the body's type, and a value-type body may not convert

@@ -4,8 +4,6 @@ using SellaVia.Measurement;
 using FentaVan.Windows.ViewModels;
 using RalroTia.Contracts;
 using RalroTia.Services;
-using RalroTia.Validation.Extensions;
-using RalroTia.Validation.Specifications;
 using System;
 using System.Linq;
 
@@ -45,7 +43,7 @@ namespace RalroTia.Validation.Validators
                 RuleFor(p => p.Slab.Thickness.Thickness1).Must(thickness => thickness[Linear.mm] >= 200).WithMessage(ConstantValidationMessages.MinSlabThicknessWarning).WithState(EValidationStatus.Error);
                 RuleFor(p => p.Slab.Thickness.Thickness2).Must(thickness => thickness[Linear.mm] >= 200).WithMessage(ConstantValidationMessages.MinSlabThicknessWarning).WithState(EValidationStatus.Error);
 
-                When(p => p.Slab.Thickness.Direction == ESlabThicknessSplitDirection.AlongX && geometrieService.GeometryModel != null, () =>
+                When(p => p.Slab.Thickness.Direction == ESlabThicknessSplitDirection.Horizontal && geometrieService.GeometryModel != null, () =>
                 {
                     // The step position is measured in millimetres and must lie within 0 and the
                     // column bounds height when the step runs along X. Both limits are inclusive.
@@ -53,7 +51,7 @@ namespace RalroTia.Validation.Validators
                     RuleFor(p => p.Slab.Thickness.DistanceCeiling).Must((position, distance) => distance[Linear.mm] <= geometrieService.GeometryModel.ColumnBounds.Height && distance[Linear.mm] >= 0).WithMessage(ConstantValidationMessages.StepInSlabIsOutside).WithState(EValidationStatus.Error);
                 });
 
-                When(p => p.Slab.Thickness.Direction == ESlabThicknessSplitDirection.AlongY && geometrieService.GeometryModel != null, () =>
+                When(p => p.Slab.Thickness.Direction == ESlabThicknessSplitDirection.Vertical && geometrieService.GeometryModel != null, () =>
                 {
                     // Along Y the same check uses the column bounds width instead of the height.
                     RuleFor(p => p.Slab.Thickness.DistanceCeiling).Must((position, distance) => distance[Linear.mm] <= geometrieService.GeometryModel.ColumnBounds.Width && distance[Linear.mm] >= 0).WithMessage(ConstantValidationMessages.StepInSlabIsOutside).WithState(EValidationStatus.Error);
@@ -63,17 +61,17 @@ namespace RalroTia.Validation.Validators
             // Covers below 20 mm only inform and do not block the calculation.
             RuleFor(p => p.Slab.TopConcreteCover).Must(cover => cover[Linear.mm] >= 20).
                 WithMessage(GetFormatOperandMessage("The recommended minimum top concrete cover {0} is 20 mm.", p=>p.Slab.TopConcreteCover)).
-                WithState(EValidationStatus.Information);
+                WithState(EValidationStatus.Hint);
 
             RuleFor(p => p.Slab.BottomConcreteCover).Must(cover => cover[Linear.mm] >= 20).
                 WithMessage(GetFormatOperandMessage("The recommended minimum bottom concrete cover {0} is 20 mm.", p => p.Slab.BottomConcreteCover)).
-                WithState(EValidationStatus.Information);
+                WithState(EValidationStatus.Hint);
             
             // Applies only when the input exposes layers; the cast inside Must relies on that
             // condition. An input with no layers at all, or with layers in just one direction,
             // fails as an error.
-            RuleFor(p => p.Reinforcement.Input).Must(input => ((IReinforcementInputLayers)input).Layers.Any(n => n.Direction == EReinforcementLayerDirection.X) &&
-             ((IReinforcementInputLayers)input).Layers.Any(n => n.Direction == EReinforcementLayerDirection.Y)).
+            RuleFor(p => p.Reinforcement.Input).Must(input => ((IReinforcementInputLayers)input).Layers.Any(n => n.Direction == EReinforcementLayerDirection.Horizontal) &&
+             ((IReinforcementInputLayers)input).Layers.Any(n => n.Direction == EReinforcementLayerDirection.Vertical)).
              WithMessage("There must be at least one layer per reinforcement direction.").
              WithState(EValidationStatus.Error).
              When(p => typeof(IReinforcementInputLayers).IsAssignableFrom(p.Reinforcement.Input.GetType()));

@@ -31,7 +31,7 @@ namespace RalroTia.Validation.Validators
 
             // Only one of these code-specific validators is included per position, because each
             // condition tests a different DesignCode value.
-            When(p => p.DesignCode == EDesignCode.EC2_UK, () =>
+            When(p => p.DesignCode == EDesignCode.EC2UK, () =>
             {
                 Include(new EC2UKValidator(provider));
             });
@@ -47,7 +47,7 @@ namespace RalroTia.Validation.Validators
             // Info only, so it never blocks a design. The rule passes only on an exact 0.5 match.
             RuleFor(p => p.RalroTia.DistanceToFirstStud).Must(distance => distance == 0.5d)
                 .WithMessage(GetFormatOperandMessage("The recommended distance to first stud {0} is 0.5d.",
-                    p => p.RalroTia.DistanceToFirstStud)).WithState(EValidationStatus.Info, 0);
+                    p => p.RalroTia.DistanceToFirstStud)).WithState(EValidationStatus.Hint, 0);
 
             // Reinforcement input comes in two shapes that both carry an effective height. Each
             // rule casts only after its When confirms the type, so an input of the other shape
@@ -93,7 +93,7 @@ namespace RalroTia.Validation.Validators
                             {
                                 context.AddFailure($"The opening is located outside the slab. The program cannot ignore the perimeter reductions associated with this opening.", opening, EValidationStatus.Error, 0);
                             }
-                            else if (opening.Validation.LocationToSlab == EOpeningLocation.Partial)
+                            else if (opening.Validation.LocationToSlab == EOpeningLocation.PartlyOutside)
                             {
                                 context.AddFailure($"The opening is located partially outside of the slab. The program cannot ignore the perimeter reductions associated with this opening.", opening, EValidationStatus.Error, 0);
                             }
@@ -122,7 +122,7 @@ namespace RalroTia.Validation.Validators
                         {
                             context.AddFailure($"The column is located outside of the slab.", EValidationStatus.Error, 0);
                         }
-                        else if (geometryModel.Slab.Validation.LocationColumnToSlab == EColumnToSlabLocation.Partial)
+                        else if (geometryModel.Slab.Validation.LocationColumnToSlab == EColumnToSlabLocation.PartlyOutside)
                         {
                             context.AddFailure($"The column is located partially outside of the slab.", EValidationStatus.Error, 0);
                         }
@@ -172,7 +172,7 @@ namespace RalroTia.Validation.Validators
             // The length limit applies only when the effective length is entered by hand, not when
             // it is computed automatically. For a normal column the limit is min(2·t, 1.5·d). With
             // t = 200 mm and d = 180 mm that is min(400, 270) = 270 mm.
-            When(p => p.Column.Dimensions != null && typeof(IWallColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()) && !((IWallColumnDimensions)p.Column.Dimensions).IsAutoEffectiveLength && p.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.NormalColumn, () =>
+            When(p => p.Column.Dimensions != null && typeof(IWallColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()) && !((IWallColumnDimensions)p.Column.Dimensions).IsAutoEffectiveLength && p.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.BestPractice, () =>
             {
                 RuleFor(p => ((IWallColumnDimensions)p.Column.Dimensions).EffectiveLength).Must((position, effectiveLength) =>
                 {
@@ -202,7 +202,7 @@ namespace RalroTia.Validation.Validators
             });
             // For large and elongated columns only the 2·t limit applies. With t = 200 mm, any
             // length up to 400 mm passes.
-            When(p => p.Column.Dimensions != null && typeof(IWallColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()) && !((IWallColumnDimensions)p.Column.Dimensions).IsAutoEffectiveLength && p.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.LargeElongatedColumns, () =>
+            When(p => p.Column.Dimensions != null && typeof(IWallColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()) && !((IWallColumnDimensions)p.Column.Dimensions).IsAutoEffectiveLength && p.RalroTia.LargeAndElongatedColumns == ERalroTiaColumnType.Ec2, () =>
             {
                 RuleFor(p => ((IWallColumnDimensions)p.Column.Dimensions).EffectiveLength).Must((position, effectiveLength) =>
                 {

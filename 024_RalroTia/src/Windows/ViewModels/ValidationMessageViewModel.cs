@@ -80,11 +80,11 @@ namespace RalroTia.Windows.ViewModels
 
             switch (state.State)
             {
-                case EValidationStatus.Failure:
+                case EValidationStatus.Error:
                     return @"/RalroTia.Validation;component/Windows/Images/error.png";
                 case EValidationStatus.Warning:
                     return @"/RalroTia.Validation;component/Windows/Images/warning.png";
-                case EValidationStatus.Info:
+                case EValidationStatus.Hint:
                     return @"/RalroTia.Validation;component/Windows/Images/hint.png";
                 default:
                     // Any status beyond the three handled ones makes constructing the message view
