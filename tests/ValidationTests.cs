@@ -38,6 +38,22 @@ namespace RalroTia.Tests
             return opening;
         }
 
+        /// <summary>
+        /// The model open when the service finishes loading is validated at once, and its result
+        /// reaches HasError and the pane without waiting for an edit.
+        /// </summary>
+        [Fact]
+        public void ModelOpenAtLoadIsValidatedAtOnce()
+        {
+            ServiceContainer services = ServiceComposition.Create();
+            ValidationService validation = services.GetService<ValidationService>();
+
+            Assert.NotNull(validation.Result);
+            Assert.Same(validation.Result, validation.ValidationViewModel.Result);
+            Assert.Equal(validation.ValidationViewModel.Messages.Count, validation.Result.Errors.Count);
+            Assert.Equal(Messages(services, EValidationStatus.Error).Any(), validation.HasError);
+        }
+
         [Fact]
         public void OpeningOverTheColumnCentreIsAnErrorAndTheCalculationDoesNotStart()
         {

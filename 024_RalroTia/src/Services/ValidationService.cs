@@ -130,14 +130,15 @@ namespace RalroTia.Services
             // fills first.
             CreateBackground();
 
-            // Create the binding for has error
+            // Create the binding for has error. A new binding transfers nothing, so the result of
+            // the model open now is handed on at once.
             m_bindings.AddOneWay(() => Result.Errors,
                                  () => HasError,
                                  errors => errors.Where(failure => failure.CustomState != null && typeof(IValidationState).IsAssignableFrom(failure.CustomState.GetType()))
-                                                 .Any(failure => ((IValidationState)failure.CustomState).State == EValidationStatus.Error));
+                                                 .Any(failure => ((IValidationState)failure.CustomState).State == EValidationStatus.Error)).ForceTargetUpdate();
 
             // Keeps the pane's view model showing the latest result published by this service.
-            m_bindings.AddOneWay(() => Result, () => ValidationViewModel.Result);
+            m_bindings.AddOneWay(() => Result, () => ValidationViewModel.Result).ForceTargetUpdate();
         }
 
         /// <summary>
