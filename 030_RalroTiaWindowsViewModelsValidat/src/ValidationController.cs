@@ -8,6 +8,7 @@ using RalroTia.Validation;
 using System.Linq;
 using RalroTia.Windows.ViewModels.Input;
 using FentaVan.WPF.Controls;
+using FentaVan.Windows.ViewModels;
 
 namespace RalroTia.Windows.ViewModels.Validation {
     /// <summary>
