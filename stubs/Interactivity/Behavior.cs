@@ -1,5 +1,5 @@
-// Stand-in for System.Windows.Interactivity (Blend SDK behaviours), written from 013's callers: only
-// what they use.
+// Stand-in for System.Windows.Interactivity (Blend SDK behaviours), written from 013's and 026's callers:
+// only what they use.
 using System;
 
 namespace System.Windows.Interactivity
@@ -8,9 +8,11 @@ namespace System.Windows.Interactivity
     /// A piece of behaviour attached to one element of type T. It is a Freezable, so its dependency
     /// properties report their changes through OnPropertyChanged.
     /// </summary>
-    public abstract class Behavior<T> : Freezable
+    public abstract class Behavior<T> : Freezable, IAttachedObject
         where T : DependencyObject
     {
+        DependencyObject IAttachedObject.AssociatedObject => AssociatedObject;
+
         protected T AssociatedObject { get; private set; }
 
         /// <summary>
