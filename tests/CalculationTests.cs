@@ -117,12 +117,13 @@ namespace RalroTia.Tests
             Assert.Equal(646.239029, results.Phi_x_Vu0[Pointload.kN], 6);
             // Rails at most min(600, h) = 250 apart: 3 per 400 face -> 12 rails, Ø12.
             // s = min(0.75d, 0.7·(h - covers), 500) = 140, sr0 = 0.5d = 100.
-            // Outer perimeter: u_out >= V*/(φ·0.17√32·d) = 5942.1; u_out(n) = 1600 + 4√2·(sr0 +
-            // (n - 1)·s + d/2): n = 5 gives 5899.2, n = 6 gives 6691.2 -> 6 studs.
+            // Outer perimeter: u_out >= V*/(φ·0.17√32·d) = 5942.1; with ls = sr0 + (n - 1)·s + d/2 and
+            // kd = d/2 it joins the rail points at ls - kd, moved out by kd: u_out(n) = 1600 +
+            // 4√2·(ls - kd) + 16·tan(22.5°)·kd: n = 4 gives 5204.3, n = 5 gives 5996.3 -> 5 studs.
             // Each row: k = Av·fvy/(fcv·s·a) = 3·113.1·500/(1.9233·140·600) = 1.050,
             // φVu = 0.7·Vuo·(0.75 + k) = 1163 kN >= 800 kN.
-            Assert.Equal(6691.168825, results.u_out_prov[Linear.mm], 6);
-            AssertRails(position, 12, 6, 12, 100, 140);
+            Assert.Equal(5996.265504, results.u_out_prov[Linear.mm], 6);
+            AssertRails(position, 12, 5, 12, 100, 140);
         }
 
         [Fact]
@@ -143,12 +144,13 @@ namespace RalroTia.Tests
             Assert.Equal(1.666667, results.vu[Distributedload.N_mm2], 6);
             Assert.Equal(1.400071, results.phi_x_vc[Distributedload.N_mm2], 6);
             // Rails at most 2d = 400 apart: one at each end of a face -> 8 rails, Ø12.
-            // Outer perimeter: b_out >= Vu/(φ·0.17√32·d) = 5545.9; b_out(n) = 1600 + 4√2·(sr0 +
-            // (n - 1)·s + d/2), sr0 = 0.5d: n = 4 gives 5277.0, n = 5 gives 6125.5 -> 5 studs.
+            // Outer perimeter: b_out >= Vu/(φ·0.17√32·d) = 5545.9; b_out(n) = 1600 + 4√2·(ls - kd) +
+            // 16·tan(22.5°)·kd, ls = sr0 + (n - 1)·s + d/2, sr0 = kd = 0.5d: n = 4 gives 5374.0,
+            // n = 5 gives 6222.5 -> 5 studs.
             // vs = 8·113.1·500/(b0·s) = 1.25664; φ(0.25√32 + vs) = 2.00314 >= vu;
             // Av/s = 6.03 >= 0.17√32·b0/500 = 4.62.
             Assert.Equal(1.256637, results.vs[Distributedload.N_mm2], 6);
-            Assert.Equal(6125.483400, results.u_out_prov[Linear.mm], 6);
+            Assert.Equal(6222.539674, results.u_out_prov[Linear.mm], 6);
             AssertRails(position, 8, 5, 12, 100, 150);
         }
 

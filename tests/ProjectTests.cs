@@ -95,6 +95,14 @@ namespace RalroTia.Tests
 
             Assert.Same(position, Assert.Single(Positions(services)));
             Assert.Equal(string.Empty, services.GetService<IValueProviderService>().FileName);
+            // The position stays current and an edit is calculated.
+            Assert.Same(position, Current(services));
+            Assert.True(services.GetService<IViewController>().Enabled);
+            ICalculationService calculation = services.GetService<ICalculationService>();
+            Assert.True(calculation.Enabled);
+            CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", 800);
+            calculation.Start();
+            Assert.True(calculation.Results.IsSuccessful);
         }
 
         [Fact]
@@ -103,6 +111,9 @@ namespace RalroTia.Tests
             ServiceContainer services = StartNewProject(ERegion.UnitedKingdom);
             Position original = Current(services);
             original.Loading.ShearLoad[Pointload.kN] = 700;
+            original.RalroTia.DistanceToFirstStud = 0.35;
+            original.RalroTia.StudYieldCapacity = 420;
+            original.RalroTia.RailPlacing = ERailPlacing.Bottom;
 
             services.GetService<IDataElementService>().CopyDataElement();
             services.GetService<IDataElementService>().CopyDataElement();
@@ -111,6 +122,9 @@ namespace RalroTia.Tests
             Assert.NotSame(original, copy);
             Assert.Equal(new[] { "1", "1 (1)", "1 (2)" }, Positions(services).Select(p => p.Text));
             Assert.Equal(700, copy.Loading.ShearLoad[Pointload.kN], 6);
+            Assert.Equal(0.35, copy.RalroTia.DistanceToFirstStud);
+            Assert.Equal(420, copy.RalroTia.StudYieldCapacity);
+            Assert.Equal(ERailPlacing.Bottom, copy.RalroTia.RailPlacing);
             copy.Loading.ShearLoad[Pointload.kN] = 100;
             Assert.Equal(700, original.Loading.ShearLoad[Pointload.kN], 6);
         }

@@ -161,6 +161,10 @@ namespace RalroTia.Geometry
 					// factor.
 					model.kd = s.NationalAnnexParametersEc2.FactorOfDistance * statich; 
 					break;
+				case EDesignCode.AS3600:
+				case EDesignCode.ACI318:
+					model.kd = 0.5 * statich; 
+					break;
 			}
 			model.co = position.Slab.TopConcreteCover[Linear.mm];
 			model.cu = position.Slab.BottomConcreteCover[Linear.mm];

@@ -14,11 +14,13 @@ namespace RalroTia.Geometry
     {
         private readonly IGeometryModel m_Model;
         private readonly IServiceProvider m_ServiceProvider;
+        private readonly ERailPlacing m_RailPlacing;
 
-        public SectionGeometry(IGeometryModel model, IServiceProvider serviceProvider)
+        public SectionGeometry(IGeometryModel model, IServiceProvider serviceProvider, ERailPlacing railPlacing)
         {
             m_Model = model;
             m_ServiceProvider = serviceProvider;
+            m_RailPlacing = railPlacing;
         }
 
         public IColumnSectionGeometry Column { get; private set; }
@@ -46,8 +48,9 @@ namespace RalroTia.Geometry
 
         /// <summary>
         /// Shows the rail whose direction is nearest to +X, its positions measured along its own
-        /// direction from the column axis. The flat steel lies on the bottom cover and the anchors
-        /// reach AnchorHeight up from it.
+        /// direction from the column axis. Placed at the bottom, the flat steel lies on the bottom
+        /// cover and the anchors reach AnchorHeight up from it; placed at the top, it hangs from the
+        /// top cover and the anchors reach down, as in Arrangement3DStrategy.
         /// </summary>
         private IArrangementSectionGeometry CreateArrangement(IArrangement arrangement)
         {
@@ -56,19 +59,20 @@ namespace RalroTia.Geometry
             Func<Vector2D, double> along = p => p.X * direction.X + p.Y * direction.Y;
 
             var geometry = new ArrangementSectionGeometry();
-            double bottom = -m_Model.h + m_Model.cu;
+            double sign = m_RailPlacing == ERailPlacing.Top ? -1 : 1;
+            double bottom = m_RailPlacing == ERailPlacing.Top ? -m_Model.co : -m_Model.h + m_Model.cu;
             double start = along(rail.StartPoint);
             double end = along(rail.EndPoint);
             var sheet = new Polygon();
             sheet.Points.Add(new Vector2D(start, bottom));
             sheet.Points.Add(new Vector2D(end, bottom));
-            sheet.Points.Add(new Vector2D(end, bottom + Arrangement3DStrategy.SheetThickness));
-            sheet.Points.Add(new Vector2D(start, bottom + Arrangement3DStrategy.SheetThickness));
+            sheet.Points.Add(new Vector2D(end, bottom + sign * Arrangement3DStrategy.SheetThickness));
+            sheet.Points.Add(new Vector2D(start, bottom + sign * Arrangement3DStrategy.SheetThickness));
             geometry.SheetContour = sheet;
 
             double radius = rail.AnchorDiameter / 2;
             double headRadius = Arrangement3DStrategy.HeadFactor * radius;
-            double top = bottom + rail.AnchorHeight;
+            double top = bottom + sign * rail.AnchorHeight;
             double previous = m_Model.ColumnBounds.Width / 2;
             foreach (Vector2D position in rail.AnchorPositions)
             {

@@ -8,9 +8,9 @@ namespace RalroTia.Geometry
     /// </summary>
     internal class SectionResultGraphicFactory
     {
-        public ISectionResultGraphicGeometry CreateSectionGeometry(IGeometryModel model, IServiceProvider serviceProvider)
+        public ISectionResultGraphicGeometry CreateSectionGeometry(IGeometryModel model, IServiceProvider serviceProvider, ERailPlacing railPlacing)
         {
-            var geometry = new SectionGeometry(model, serviceProvider);
+            var geometry = new SectionGeometry(model, serviceProvider, railPlacing);
             geometry.Create();
             return geometry;
         }

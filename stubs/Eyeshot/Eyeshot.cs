@@ -314,10 +314,6 @@ namespace devDept.Eyeshot.Entities
 
         public textureMappingType? TextureMapping { get; private set; }
 
-        public double TextureScaleU { get; private set; } = 1;
-
-        public double TextureScaleV { get; private set; } = 1;
-
         public static Mesh CreateCylinder(double radius, double height, int slices)
         {
             return CreateCone(radius, radius, height, slices);
@@ -339,8 +335,6 @@ namespace devDept.Eyeshot.Entities
         {
             MaterialName = materialName;
             TextureMapping = mappingType;
-            TextureScaleU = scaleU;
-            TextureScaleV = scaleV;
         }
 
         public Solid ConvertToSolid()

@@ -10,10 +10,6 @@ namespace devDept.Geometry
     /// </summary>
     public class Point3D
     {
-        public Point3D()
-        {
-        }
-
         public Point3D(double x, double y, double z)
         {
             X = x;
@@ -51,15 +47,12 @@ namespace devDept.Geometry
     /// </summary>
     public class Plane
     {
-        public static Plane XY => new Plane(new Point3D(0, 0, 0), Vector3D.AxisZ);
+        public static Plane XY => new Plane(Vector3D.AxisZ);
 
-        public Plane(Point3D origin, Vector3D axisZ)
+        public Plane(Vector3D axisZ)
         {
-            Origin = origin;
             AxisZ = axisZ;
         }
-
-        public Point3D Origin { get; }
 
         public Vector3D AxisZ { get; }
     }

@@ -13,8 +13,8 @@ namespace devDept.Graphics
     }
 
     /// <summary>
-    /// A material, referenced by the name under which it is kept in the viewport's table. Holds what it
-    /// is given; nothing draws it.
+    /// A material, referenced by the name under which it is kept in the viewport's table. Keeps only
+    /// what 013 sets; nothing draws it.
     /// </summary>
     public class Material
     {
@@ -26,21 +26,9 @@ namespace devDept.Graphics
         public Material(Color diffuse, Color specular, float shininess, float reflectivity, Bitmap texture)
         {
             Diffuse = diffuse;
-            Specular = specular;
-            Shininess = shininess;
-            Reflectivity = reflectivity;
-            Texture = texture;
         }
 
         public Color Diffuse { get; set; }
-
-        public Color Specular { get; set; }
-
-        public float Shininess { get; set; }
-
-        public float Reflectivity { get; set; }
-
-        public Bitmap Texture { get; set; }
 
         public double Density { get; set; }
     }

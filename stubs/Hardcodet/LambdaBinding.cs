@@ -24,14 +24,6 @@ namespace Hardcodet.Util.Dependencies
         }
 
         /// <summary>
-        /// Binds the target member to the source member one way through the converter.
-        /// </summary>
-        public static LambdaBinding BindOneWay<TSource, TTarget>(Expression<Func<TSource>> source, Expression<Func<TTarget>> target, Func<TSource, TTarget> converter)
-        {
-            return new NodeBinding(new BindingCollection().AddOneWay(source, target, converter));
-        }
-
-        /// <summary>
         /// Detaches the binding from source and target.
         /// </summary>
         public abstract void Dispose();

@@ -202,6 +202,12 @@ namespace RalroTia.Project
 
         public ObservableCollection<ELoadIncreaseFactor> GetDefaultLoadIncreaseFactorModes(EColumnLocation location)
         {
+            // Default is offered only where the location has a default factor.
+            if (double.IsNaN(this.GetDefaultLoadIncreaseFactor(location)))
+            {
+                return new ObservableCollection<ELoadIncreaseFactor> { ELoadIncreaseFactor.Input, ELoadIncreaseFactor.Calculated };
+            }
+
             return new ObservableCollection<ELoadIncreaseFactor> { ELoadIncreaseFactor.Input, ELoadIncreaseFactor.Default, ELoadIncreaseFactor.Calculated };
         }
 

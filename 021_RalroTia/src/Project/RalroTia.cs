@@ -154,9 +154,8 @@ namespace RalroTia.Project {
 
 		public RalroTia Clone() {
 			// The diameter's Value is copied into the instance the constructor creates, so the
-			// copy has its own subscribed object. Properties not listed keep their constructor or
-			// initializer values: 0.5, 500 and the enum defaults.
-			return new RalroTia { RalrotiaStudDiameter = { Value = RalrotiaStudDiameter.Value }, RalrotiaLayout = RalrotiaLayout, LargeAndElongatedColumns = LargeAndElongatedColumns, IncludeDistributionRails = IncludeDistributionRails };
+			// copy has its own subscribed object.
+			return new RalroTia { RalrotiaStudDiameter = { Value = RalrotiaStudDiameter.Value }, RalrotiaLayout = RalrotiaLayout, LargeAndElongatedColumns = LargeAndElongatedColumns, IncludeDistributionRails = IncludeDistributionRails, RailPlacing = RailPlacing, DistanceToFirstStud = DistanceToFirstStud, StudYieldCapacity = StudYieldCapacity };
 		}
 		#endregion
 	}

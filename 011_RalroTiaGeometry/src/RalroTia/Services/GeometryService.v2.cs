@@ -375,7 +375,7 @@ namespace RalroTia.Services
 
         private void CreateSection()
         {
-            var section = new RalroTia.Geometry.SectionGeometry(this.GeometryModel, this.m_serviceProvider);
+            var section = new RalroTia.Geometry.SectionGeometry(this.GeometryModel, this.m_serviceProvider, (this.m_viewController?.Model as IPosition)?.RalroTia.RailPlacing ?? ERailPlacing.Bottom);
             section.Create();
             this.m_Section = section;
         }
@@ -636,7 +636,7 @@ namespace RalroTia.Services
             var strategy = new SectionResultGraphicFactory();
             var geometryModel = this.CreateGeometryModel(position);
 
-            return strategy.CreateSectionGeometry(geometryModel, this.m_serviceProvider);
+            return strategy.CreateSectionGeometry(geometryModel, this.m_serviceProvider, position.RalroTia.RailPlacing);
         }
 
         /// <summary>
@@ -656,7 +656,7 @@ namespace RalroTia.Services
 
         public ISectionGeometry CreateSectionGeometry(IPosition position)
         {
-            var geometry = new RalroTia.Geometry.SectionGeometry(this.CreateGeometryModel(position), this.m_serviceProvider);
+            var geometry = new RalroTia.Geometry.SectionGeometry(this.CreateGeometryModel(position), this.m_serviceProvider, position.RalroTia.RailPlacing);
             geometry.Create();
             return geometry;
         }

@@ -63,15 +63,15 @@ namespace RalroTia.Project.Commands
 
         bool LoadFile(string fileName, IViewController viewController, IDataElementService dataElementService, ICalculationService calculationService, IXmlCompareService xmlCompareService)
         {
+            // Calculation is paused during loading so partly loaded data does not trigger
+            // recalculation; the previous state is restored afterwards.
+            bool backupEnabled = calculationService.Enabled;
+            IModel backupModel = viewController.Model;
             try
             {
-                // Calculation is paused during loading so partly loaded data does not trigger
-                // recalculation; the previous state is restored afterwards.
-                bool backupEnabled = calculationService.Enabled;
                 calculationService.Enabled = false;
                 {
                     StructureData root = dataElementService.Root;
-                    IModel backupModel = viewController.Model;
 
                     viewController.Enabled = false;
                     // The model is cleared so a model assigned during Load can be detected; if
@@ -110,6 +110,12 @@ namespace RalroTia.Project.Commands
             catch (Exception ex)
             {
                 Console.Error.WriteLine(ex.Message);
+                // A refused file leaves the project as it was: the previous model is put back and
+                // the view and the calculation are enabled again.
+                if (viewController.Model == null)
+                    viewController.Model = backupModel;
+                viewController.Enabled = true;
+                calculationService.Enabled = backupEnabled;
             }
 
             return false;
