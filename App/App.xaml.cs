@@ -12,14 +12,18 @@ namespace RalroTia
     {
         public ServiceContainer Services { get; private set; }
 
+        partial void RegisterWindowServices(ServiceContainer services);
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
             // The 2D view (012), the printing (020) and the parts list open WPF and WinForms windows,
             // and the 3D view (013) builds a WPF pane, so the program, not the composition, brings
             // their factories; the 2D graphics come before the printing, which draws its sketches
-            // through them.
-            Services = ServiceComposition.Create(new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
+            // through them. The validation, 2D and 3D services add their panes to the docking
+            // service (a view factory too, as it would show WPF views in the tests) as they finish loading.
+            Services = ServiceComposition.Create(new DockingServiceFactory(), new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
+            RegisterWindowServices(Services);
         }
     }
 }

@@ -671,9 +671,52 @@ namespace RalroTia.Windows.ViewModels.Host
 				return System.Windows.Visibility.Collapsed;
 			}
 		}
+		/// <summary>
+		/// Creates the buttons with their handlers, builds the three choice lists, which write the
+		/// choice into the current position, follows the view controller's model and finds the
+		/// calculation selector among the plug-ins.
+		/// </summary>
 		public MenuViewModel(IServiceProvider serviceProvider) : this()
 		{
 			m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+
+			CalculationButton = createButton(Text.Calculation, p => m_serviceProvider.GetService<ICalculationService>().Start());
+			// The dialogs edit the parameters the value provider holds when the button is pressed.
+			NationalAnnexParametersEc2Button = createButton("EC2 parameters", p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersEc2));
+			NationalAnnexParametersAs3600Button = createButton("AS 3600 parameters", p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersAs3600));
+			PartsListButton = createButton("Parts list", showPartsList);
+			PrintRunButton = createButton("Print run", showPrintRunWizard);
+			DXFRunButton = createButton("DXF run", showDXFRunWizard);
+			OldArrangementButton = createButton("Old arrangement", setOldArrangement);
+			NewArrangementButton = createButton("New arrangement", setNewArrangement);
+			CalculationSelectorButton = createButton("Calculation selector", showCalculationSelector);
+			SaveLayout = createButton("Save layout", p => m_serviceProvider.GetService<IDockingService>().SaveLayout());
+			LoadLayout = createButton("Load layout", p => m_serviceProvider.GetService<IDockingService>().LoadLayout());
+			LoadDefaultLayout = createButton("Default layout", p => m_serviceProvider.GetService<IDockingService>().ResetLayout());
+
+			var designCodes = m_serviceProvider.GetService<IDesignCodeService>();
+			var positionValues = m_serviceProvider.GetService<IValueProviderService>().PositionValues;
+			DesignCode = ViewModelFactory.CreateComboBox(code => code.Name, designCodes.ToList());
+			// None stands for no location and is not offered.
+			ColumnLocation = ViewModelFactory.CreateComboBox(location => location.ToString(),
+				Enum.GetValues(typeof(EColumnLocation)).Cast<EColumnLocation>().Where(location => location != EColumnLocation.None));
+			ColumnShape = ViewModelFactory.CreateComboBox(shape => shape.ToString(), positionValues.GetShapesForLocation(EColumnLocation.Internal));
+
+			var viewController = m_serviceProvider.GetService<RalroTia.Services.IViewController>();
+			m_bindings.AddOneWay(() => viewController.Model, () => Position, model => model as IPosition).ForceTargetUpdate();
+			// The shapes offered follow the column's location; the lists write the choice into the
+			// position and show the position's values.
+			m_bindings.AddOneWay(() => Position.Column.Location, () => ColumnShape.Items, location => (IEnumerable<EColumnShape>)positionValues.GetShapesForLocation(location)).ForceTargetUpdate();
+			m_bindings.AddTwoWay(() => Position.DesignCode, () => DesignCode.SelectedItem, code => designCodes[code], item => item.Id).ForceTargetUpdate();
+			m_bindings.AddTwoWay(() => Position.Column.Location, () => ColumnLocation.SelectedItem).ForceTargetUpdate();
+			m_bindings.AddTwoWay(() => Position.Column.Shape, () => ColumnShape.SelectedItem).ForceTargetUpdate();
+
+			CreatePlugInMenuItems(m_serviceProvider.GetService<IPlugInService>(), m_serviceProvider.GetService<IApplicationServices>());
+		}
+
+		private static ButtonViewModel createButton(string content, Action<object> handler)
+		{
+			return new ButtonViewModel { Content = content, Command = new FentaVan.WPF.Controls.DelegateCommand(handler) };
 		}
 
 		/// <summary>
