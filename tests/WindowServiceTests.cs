@@ -1,0 +1,68 @@
+using System;
+using System.ComponentModel.Design;
+using System.IO;
+using FentaVan.IO;
+using RalroTia.Contracts;
+using RalroTia.Services;
+using RalroTia.Windows.ViewModels;
+using RalroTia.Windows.ViewModels.DockPanels;
+using Xunit;
+
+namespace RalroTia.Tests
+{
+    /// <summary>
+    /// The services the start registers for its window, as far as they run without WPF: saving
+    /// and the unsaved-changes question (J5, J6), the docking layout (J34).
+    /// </summary>
+    public class WindowServiceTests
+    {
+        [Fact]
+        public void SaveWritesTheProjectAndLeavesNothingToAskAbout()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
+            var loadSave = new LoadSaveService(new LoadSaveDocument(services), "RalroTia project (*.asfx)|*.asfx");
+            services.AddService(typeof(ILoadSaveService), loadSave);
+            ((IPosition)ProjectTests.Current(services)).Column.Location = EColumnLocation.Edge;
+            Assert.True(new LoadSaveDocument(services).DataChanged());
+            string file = Path.GetTempFileName();
+            File.Delete(file);
+
+            loadSave.FileName = file;
+            loadSave.Save();
+
+            Assert.True(File.Exists(file));
+            // Asking would open a message box, which cannot run here.
+            Assert.True(loadSave.SecurityQuestion());
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void LayoutKeepsWhichPanesAreShownAndResetShowsThemAll()
+        {
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RalroTia"));
+            var docking = (IDockingService)new DockingServiceFactory().CreateService();
+            var input = new DockingPaneViewModel { SerializationTag = SerializationTags.Input };
+            var view2D = new DockingPaneViewModel { SerializationTag = SerializationTags.View2D };
+            docking.Manager.Panes.Add(input);
+            docking.Manager.Panes.Add(view2D);
+            input.IsVisible = false;
+
+            docking.SaveLayout();
+            docking.ResetLayout();
+            Assert.True(input.IsVisible);
+            docking.LoadLayout();
+
+            Assert.False(input.IsVisible);
+            Assert.True(view2D.IsVisible);
+
+            // At the next start the window hands over its docking control, and a pane whose view
+            // loads later is shown as the layout says.
+            var next = (IDockingService)new DockingServiceFactory().CreateService();
+            next.DockSource = new object();
+            var laterInput = new DockingPaneViewModel { SerializationTag = SerializationTags.Input };
+            next.Manager.Panes.Add(laterInput);
+            next.ElementLoadedCommand.Execute(laterInput);
+            Assert.False(laterInput.IsVisible);
+        }
+    }
+}
