@@ -1,12 +1,18 @@
+using RalroTia.Contracts;
 using RalroTia.PartsList.Services;
 using RalroTia.Services;
+using RalroTia.Windows.ViewModels.Host;
+using RalroTia.Windows.ViewModels.Validation;
+using SellaVia;
+using System;
 using System.ComponentModel.Design;
 using System.Windows;
 
 namespace RalroTia
 {
     /// <summary>
-    /// The program's start: builds the service container that every part of the program uses.
+    /// The program's start: asks for the region, builds the service container that every part of
+    /// the program uses and shows the main window.
     /// </summary>
     public partial class App : Application
     {
@@ -15,11 +21,72 @@ namespace RalroTia
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The splash window closes before the main window opens, which must not end the program.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            // The region is read by every new position, so it is written before the container
+            // makes the first one.
+            ERegion? region = ShowSplashScreen();
+            if (region == null)
+            {
+                Shutdown();
+                return;
+            }
+            Setting.SetValue("SplashScreen", "Region", region.ToString());
+
             // The 2D view (012), the printing (020) and the parts list open WPF and WinForms windows,
             // and the 3D view (013) builds a WPF pane, so the program, not the composition, brings
             // their factories; the 2D graphics come before the printing, which draws its sketches
             // through them.
             Services = ServiceComposition.Create(new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
+            Services.AddService(typeof(Application), this);
+            RegisterWindowServices(Services);
+
+            var mainWindowViewModel = new MainWindowViewModel(Services);
+            Services.AddService(typeof(MainWindowViewModel), mainWindowViewModel);
+            new Windows.Commands.ApplicationCommands(Services);
+            // Reads the position of the Input pane, so it comes after the main window's view model.
+            new ValidationController(Services);
+
+            // The first load runs when the Project Explorer pane is loaded (its LoadedCommand).
+            MainWindow = new MainWindow { DataContext = mainWindowViewModel };
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            MainWindow.Show();
+        }
+
+        /// <summary>
+        /// Creates and registers the services of the window: the dialog helper, the load/save
+        /// service, the docking service and the application services.
+        /// </summary>
+        partial void RegisterWindowServices(ServiceContainer services);
+
+        /// <summary>
+        /// Shows the splash screen in a small window until Start is pressed; returns the region
+        /// chosen, or null when the window was closed without one. The region of the last start
+        /// is chosen beforehand.
+        /// </summary>
+        private static ERegion? ShowSplashScreen()
+        {
+            var splashScreen = new SplashScreenViewModel();
+            if (Enum.TryParse(Setting.GetValue("SplashScreen", "Region", string.Empty), out ERegion lastRegion))
+            {
+                splashScreen.Region = lastRegion;
+            }
+            var window = new Window
+            {
+                Content = splashScreen,
+                Title = "RalroTia",
+                SizeToContent = SizeToContent.WidthAndHeight,
+                ResizeMode = ResizeMode.NoResize,
+                WindowStartupLocation = WindowStartupLocation.CenterScreen
+            };
+            splashScreen.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == nameof(SplashScreenViewModel.DialogResult))
+                {
+                    window.DialogResult = splashScreen.DialogResult;
+                }
+            };
+            return window.ShowDialog() == true ? splashScreen.Region : null;
         }
     }
 }

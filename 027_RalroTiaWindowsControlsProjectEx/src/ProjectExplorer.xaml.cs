@@ -47,9 +47,6 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
 
         internal ProjectExplorer()
         {
-            // NewPosition must be assigned before InitializeComponent, because XAML parsing may
-            // read ToolBarCommands.
-            ToolBarCommands.NewPosition = new DelegateCommand(newPosition_Executed, new_CanExecute);
             this.InitializeComponent();
 
             m_languageChangedEventHandler = OnLanguageChanged;

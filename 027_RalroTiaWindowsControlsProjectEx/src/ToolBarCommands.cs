@@ -35,7 +35,8 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
 
         public static readonly RoutedUICommand NewComponent;
         /// <summary>
-        /// Not created in the static constructor, so it stays null until something assigns it.
+        /// Not created in the static constructor: the program's Project Explorer pane view model
+        /// assigns it, a copy of the current position (the "new calculation" button).
         /// </summary>
         public static ICommand NewPosition
         {

@@ -11,7 +11,7 @@ namespace RalroTia.Windows.Behaviors
     /// Hands the attached RadDocking control to the
     /// IDockingService of the ServiceProvider.
     /// </summary>
-    internal class RadDockingDistributionBehavior: Behavior<RadDocking>
+    public class RadDockingDistributionBehavior: Behavior<RadDocking>
     {
         public static readonly DependencyProperty ServiceProviderProperty =
            DependencyProperty.Register("ServiceProvider", typeof(IServiceProvider), typeof(RadDockingDistributionBehavior), new PropertyMetadata());
