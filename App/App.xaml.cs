@@ -19,7 +19,7 @@ namespace RalroTia
             // and the 3D view (013) builds a WPF pane, so the program, not the composition, brings
             // their factories; the 2D graphics come before the printing, which draws its sketches
             // through them.
-            Services = ServiceComposition.Create(new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
+            Services = ServiceComposition.Create(new Graphic2DServiceFactory(), new PrintingServiceFactory(), new MergePrintingHelperFactory(), new MergedPrintingServiceFactory(), new MergedDXFServiceFactory(), new PartsListServiceFactory(), new Graphic3DServiceFactory());
         }
     }
 }

@@ -66,15 +66,13 @@ namespace RalroTia.Tests
             try
             {
                 picture.DXF(file);
-                string[] lines = File.ReadAllLines(file);
-                string[] texts = lines.Select((line, i) => new { line, i }).Where(x => x.line.Trim() == "TEXT" && lines[x.i - 1].Trim() == "0")
-                    .Select(x => TextOf(lines, x.i)).ToArray();
+                string[] texts = DxfTexts(file);
 
                 Assert.Contains("Column C7", texts);
                 IRailResults main = Assert.Single(results.MainRails);
                 Assert.Equal(rails, main.RailCount);
                 Assert.Contains($"{main.Marking} Main rails: {main.RailCount} No. {main.SystemReference}", texts);
-                Assert.Equal("EOF", lines.Last());
+                Assert.Equal("EOF", File.ReadAllLines(file).Last());
             }
             finally
             {
@@ -126,6 +124,16 @@ namespace RalroTia.Tests
                         yield return innerPart;
                 }
             }
+        }
+
+        /// <summary>
+        /// The strings of the TEXT entities of a DXF file.
+        /// </summary>
+        internal static string[] DxfTexts(string file)
+        {
+            string[] lines = File.ReadAllLines(file);
+            return lines.Select((line, i) => new { line, i }).Where(x => x.line.Trim() == "TEXT" && lines[x.i - 1].Trim() == "0")
+                .Select(x => TextOf(lines, x.i)).ToArray();
         }
 
         /// <summary>
