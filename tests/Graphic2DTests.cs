@@ -9,7 +9,9 @@ using RalroTia.Contracts;
 using RalroTia.Graphic2D;
 using RalroTia.Project;
 using RalroTia.Services;
+using SellaVia;
 using SellaVia.Common;
+using SellaVia.Measurement;
 using Xunit;
 
 namespace RalroTia.Tests
@@ -113,6 +115,47 @@ namespace RalroTia.Tests
                 // Fitted, so it spans most of the rectangle one way at least.
                 Assert.True(Math.Max(inked.Width, inked.Height) > 0.8 * rect.Width * perMm);
             }
+        }
+
+        /// <summary>
+        /// J28: a click on the column-width dimension of the plan in the 2D pane picks the column
+        /// width (caption from its operand, value in mm); a text that is no number is refused, a
+        /// number in mm becomes the width, the old results go and the position is calculated again
+        /// with it (u1 = 2·(c1 + c2) + 2π·2d grows by 2·50).
+        /// </summary>
+        [Fact]
+        public void ColumnWidthTypedIntoItsDimensionLineIsCalculatedAgain()
+        {
+            // As in the program, the pane's edit controller is there before a project is opened.
+            Setting.SetValue("SplashScreen", "Region", ERegion.UnitedKingdom.ToString());
+            ServiceContainer services = ServiceComposition.Create();
+            var edit = new EditController { ServiceProvider = services };
+            services.GetService<RalroTia.Services.IViewController>().NewModelCommand.Execute(null);
+            Position position = CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", 800);
+            IPosition p = position;
+            ICalculationService calculation = services.GetService<ICalculationService>();
+            calculation.Start(position);
+            double u1 = ((IEC2Results)calculation.Results).u1[Linear.mm];
+
+            var plan = new Plan(new vp_Viewport());
+            plan.Refresh(services.GetService<IGeometryService>().Plan);
+            Dimensional_Line line = Parts(plan).OfType<Dimensional_Line>().Single(n => n.ID == nameof(EIdentifier.ColumnWidth));
+            edit.SetDimensionLine((EIdentifier)Enum.Parse(typeof(EIdentifier), line.ID), line.Tag);
+            Assert.Equal("y =", edit.GetCaption());
+            Assert.Equal("400", edit.GetValue());
+            Assert.Equal("mm", edit.GetUnitSymbol());
+
+            Assert.False(edit.SetValue("4oo"));
+            Assert.True(edit.HasError);
+            Assert.Equal("Wrong number format", edit.Message);
+            Assert.NotNull(p.Results.Arrangement);
+
+            Assert.True(edit.SetValue("450"));
+            Assert.False(edit.HasError);
+            Assert.Equal(450, ((IRectangularColumnDimensions)p.Column.Dimensions).Width[Linear.mm], 6);
+            Assert.Null(p.Results.Arrangement);
+            calculation.Start();
+            Assert.Equal(u1 + 100, ((IEC2Results)calculation.Results).u1[Linear.mm], 6);
         }
 
         private static System.Collections.Generic.IEnumerable<vp_Object> Parts(vp_PartPicture group)

@@ -160,8 +160,16 @@ namespace RalroTia.Graphic2D
                 ViewBox.Cursor = Cursors.Hand;
         }
 
+        /// <summary>
+        /// Comes before the edit window asks for the value, so the edit controller has picked
+        /// what the clicked dimension line measures by then.
+        /// </summary>
         void IMouseClickObserver.MouseClick(object sender, MouseClickEventArgs e)
         {
+            var dimensionLine = e.ClickedObject as vp_Dimensional_Line;
+            EIdentifier id;
+            if (dimensionLine != null && dimensionLine.allowEdit && Enum.TryParse(dimensionLine.ID, out id))
+                (EditController as EditController).SetDimensionLine(id, dimensionLine.Tag);
         }
 
         /// <summary>
