@@ -1,6 +1,9 @@
 // Stand-in for System.Windows.Interactivity (Blend SDK behaviours): Interaction.GetBehaviors and the
-// BehaviorCollection it returns, which 026's TextBoxValueTypeOfStyleBehavior adds to and removes from.
-using System.Collections.ObjectModel;
+// BehaviorCollection it returns, which 026's TextBoxValueTypeOfStyleBehavior adds to and removes from and
+// 013's viewport XAML fills.
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 
 namespace System.Windows.Interactivity
 {
@@ -18,43 +21,36 @@ namespace System.Windows.Interactivity
 
     /// <summary>
     /// The behaviours of one element: a behaviour added is attached to the element, one removed is
-    /// detached from it.
+    /// detached from it. As the real one, it is a Freezable collection held in a property of the
+    /// element, so its behaviours take the element as their inheritance context and bindings on
+    /// their properties find the element's DataContext.
     /// </summary>
-    public class BehaviorCollection : Collection<IAttachedObject>
+    public class BehaviorCollection : FreezableCollection<Freezable>
     {
         private readonly DependencyObject m_owner;
+        private readonly List<IAttachedObject> m_attached = new List<IAttachedObject>();
 
         internal BehaviorCollection(DependencyObject owner)
         {
             m_owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        protected override void InsertItem(int index, IAttachedObject item)
+        /// <summary>
+        /// Clear names no old items, so the behaviours held are compared with those attached.
+        /// </summary>
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            base.InsertItem(index, item);
-            item.Attach(m_owner);
-        }
-
-        protected override void SetItem(int index, IAttachedObject item)
-        {
-            this[index].Detach();
-            base.SetItem(index, item);
-            item.Attach(m_owner);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].Detach();
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (IAttachedObject item in this)
+            foreach (IAttachedObject item in m_attached.Except(this.OfType<IAttachedObject>()).ToList())
             {
+                m_attached.Remove(item);
                 item.Detach();
             }
-            base.ClearItems();
+            foreach (IAttachedObject item in this.OfType<IAttachedObject>().Except(m_attached).ToList())
+            {
+                m_attached.Add(item);
+                item.Attach(m_owner);
+            }
         }
     }
 
