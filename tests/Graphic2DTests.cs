@@ -158,6 +158,40 @@ namespace RalroTia.Tests
             Assert.Equal(u1 + 100, ((IEC2Results)calculation.Results).u1[Linear.mm], 6);
         }
 
+        /// <summary>
+        /// Openings are numbered per shape, so the lines of an opening find it by the shape their ID
+        /// names and by their Tag: here the first rectangle shares its number with the circle.
+        /// </summary>
+        [Fact]
+        public void OpeningDimensionLineEditsItsOwnOpening()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
+            var edit = new EditController { ServiceProvider = services };
+            services.GetService<IDataElementService>().CopyDataElement();
+            Position position = CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", 800);
+            CircularOpening circle = position.Openings.CircularOpenings.AddNew();
+            circle.Diameter[Linear.mm] = 300;
+            circle.Center.X[Linear.mm] = 900;
+            RectangularOpening[] rectangles = { position.Openings.RectangularOpenings.AddNew(), position.Openings.RectangularOpenings.AddNew() };
+            for (int i = 0; i < 2; i++)
+            {
+                rectangles[i].Width[Linear.mm] = rectangles[i].Height[Linear.mm] = 100 * (i + 1);
+                rectangles[i].Center.X[Linear.mm] = -900;
+                rectangles[i].Center.Y[Linear.mm] = 900 * (2 * i - 1);
+            }
+
+            var plan = new Plan(new vp_Viewport());
+            plan.Refresh(services.GetService<IGeometryService>().Plan);
+            foreach (var click in new[] { (EIdentifier.RectangularOpeningDistanceHorizontal, 1, "-900"), (EIdentifier.OpeningWidth, 2, "200") })
+            {
+                Dimensional_Line line = Parts(plan).OfType<Dimensional_Line>().Single(n => n.ID == click.Item1.ToString() && Equals(n.Tag, click.Item2));
+                edit.SetDimensionLine(click.Item1, line.Tag);
+                Assert.Equal(click.Item3, edit.GetValue());
+            }
+            Assert.True(edit.SetValue("250"));
+            Assert.Equal(new[] { 100, 250.0 }, rectangles.Select(n => Math.Round(n.Width[Linear.mm], 6)));
+        }
+
         private static System.Collections.Generic.IEnumerable<vp_Object> Parts(vp_PartPicture group)
         {
             foreach (vp_Object part in group.Collection)
