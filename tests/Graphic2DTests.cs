@@ -9,7 +9,9 @@ using RalroTia.Contracts;
 using RalroTia.Graphic2D;
 using RalroTia.Project;
 using RalroTia.Services;
+using SellaVia;
 using SellaVia.Common;
+using SellaVia.Measurement;
 using Xunit;
 
 namespace RalroTia.Tests
@@ -111,6 +113,81 @@ namespace RalroTia.Tests
                 // Fitted, so it spans most of the rectangle one way at least.
                 Assert.True(Math.Max(inked.Width, inked.Height) > 0.8 * rect.Width * perMm);
             }
+        }
+
+        /// <summary>
+        /// J28: a click on the column-width dimension of the plan in the 2D pane picks the column
+        /// width (caption from its operand, value in mm); a text that is no number is refused, a
+        /// number in mm becomes the width, the old results go and the position is calculated again
+        /// with it (u1 = 2·(c1 + c2) + 2π·2d grows by 2·50).
+        /// </summary>
+        [Fact]
+        public void ColumnWidthTypedIntoItsDimensionLineIsCalculatedAgain()
+        {
+            // As in the program, the pane's edit controller is there before a project is opened.
+            Setting.SetValue("SplashScreen", "Region", ERegion.UnitedKingdom.ToString());
+            ServiceContainer services = ServiceComposition.Create();
+            var edit = new EditController { ServiceProvider = services };
+            services.GetService<RalroTia.Services.IViewController>().NewModelCommand.Execute(null);
+            Position position = CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", 800);
+            IPosition p = position;
+            ICalculationService calculation = services.GetService<ICalculationService>();
+            calculation.Start(position);
+            double u1 = ((IEC2Results)calculation.Results).u1[Linear.mm];
+
+            var plan = new Plan(new vp_Viewport());
+            plan.Refresh(services.GetService<IGeometryService>().Plan);
+            Dimensional_Line line = Parts(plan).OfType<Dimensional_Line>().Single(n => n.ID == nameof(EIdentifier.ColumnWidth));
+            edit.SetDimensionLine((EIdentifier)Enum.Parse(typeof(EIdentifier), line.ID), line.Tag);
+            Assert.Equal("y =", edit.GetCaption());
+            Assert.Equal("400", edit.GetValue());
+            Assert.Equal("mm", edit.GetUnitSymbol());
+
+            Assert.False(edit.SetValue("4oo"));
+            Assert.True(edit.HasError);
+            Assert.Equal("Wrong number format", edit.Message);
+            Assert.NotNull(p.Results.Arrangement);
+
+            Assert.True(edit.SetValue("450"));
+            Assert.False(edit.HasError);
+            Assert.Equal(450, ((IRectangularColumnDimensions)p.Column.Dimensions).Width[Linear.mm], 6);
+            Assert.Null(p.Results.Arrangement);
+            calculation.Start();
+            Assert.Equal(u1 + 100, ((IEC2Results)calculation.Results).u1[Linear.mm], 6);
+        }
+
+        /// <summary>
+        /// Openings are numbered per shape, so the lines of an opening find it by the shape their ID
+        /// names and by their Tag: here the first rectangle shares its number with the circle.
+        /// </summary>
+        [Fact]
+        public void OpeningDimensionLineEditsItsOwnOpening()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
+            var edit = new EditController { ServiceProvider = services };
+            services.GetService<IDataElementService>().CopyDataElement();
+            Position position = CalculationTests.NewPosition(services, EColumnLocation.Internal, "C30/37", 800);
+            CircularOpening circle = position.Openings.CircularOpenings.AddNew();
+            circle.Diameter[Linear.mm] = 300;
+            circle.Center.X[Linear.mm] = 900;
+            RectangularOpening[] rectangles = { position.Openings.RectangularOpenings.AddNew(), position.Openings.RectangularOpenings.AddNew() };
+            for (int i = 0; i < 2; i++)
+            {
+                rectangles[i].Width[Linear.mm] = rectangles[i].Height[Linear.mm] = 100 * (i + 1);
+                rectangles[i].Center.X[Linear.mm] = -900;
+                rectangles[i].Center.Y[Linear.mm] = 900 * (2 * i - 1);
+            }
+
+            var plan = new Plan(new vp_Viewport());
+            plan.Refresh(services.GetService<IGeometryService>().Plan);
+            foreach (var click in new[] { (EIdentifier.RectangularOpeningDistanceHorizontal, 1, "-900"), (EIdentifier.OpeningWidth, 2, "200") })
+            {
+                Dimensional_Line line = Parts(plan).OfType<Dimensional_Line>().Single(n => n.ID == click.Item1.ToString() && Equals(n.Tag, click.Item2));
+                edit.SetDimensionLine(click.Item1, line.Tag);
+                Assert.Equal(click.Item3, edit.GetValue());
+            }
+            Assert.True(edit.SetValue("250"));
+            Assert.Equal(new[] { 100, 250.0 }, rectangles.Select(n => Math.Round(n.Width[Linear.mm], 6)));
         }
 
         private static System.Collections.Generic.IEnumerable<vp_Object> Parts(vp_PartPicture group)
