@@ -300,5 +300,22 @@ namespace RalroTia.Windows.ViewModels
                     return new ColumnEdgePositionViewModel(model);
             }
         }
+
+        /// <summary>
+        /// Binds a number field both ways to a value the model holds in SI units; the field shows
+        /// it in the given unit, as the column dimension view models do.
+        /// </summary>
+        public static IAdvancedBindingNode BindValueSI<MeasurementType>(
+            FentaVan.Bindings.Storage.BindingCollection bindings,
+            System.Linq.Expressions.Expression<Func<double>> modelValue,
+            System.Linq.Expressions.Expression<Func<double>> fieldValue,
+            MeasurementUnit<MeasurementType> unit)
+            where MeasurementType : MeasurementBase<MeasurementType, MeasurementUnit<MeasurementType>>, new()
+        {
+            var converter = new ValueSIConverter();
+            return bindings.AddTwoWay(modelValue, fieldValue,
+                modelData => converter.FromValueSI(modelData, unit),
+                viewModelData => converter.ToValueSI(viewModelData, unit));
+        }
     }
 }

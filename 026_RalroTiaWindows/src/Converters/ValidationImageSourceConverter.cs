@@ -17,7 +17,7 @@ namespace RalroTia.Windows.Converters
     /// Turns a field's validation errors into the pack URI of the icon to show. Binding is one-way.
     /// </summary>
     [ValueConversion(typeof(ReadOnlyCollection<ValidationError>), typeof(System.Windows.Media.ImageSource))]
-    internal class ValidationImageSourceConverter : IValueConverter
+    public class ValidationImageSourceConverter : IValueConverter
     {
         /// <summary>
         /// The defaults point at images built into the RalroTia.Validation assembly. The setters

@@ -25,6 +25,7 @@ namespace RalroTia.Windows.ViewModels.Input
         /// expression each time.
         /// </summary>
         private static readonly PropertyChangedEventArgs m_headerArgs = ((Expression<Func<AustraliaSlabViewModel, object>>)(o => o.Header)).CreatePropertyChangedArgs();
+        private static readonly PropertyChangedEventArgs m_positionArgs = ((Expression<Func<AustraliaSlabViewModel, object>>)(o => o.Position)).CreatePropertyChangedArgs();
         private static readonly PropertyChangedEventArgs m_isPreCompressionVisibleArgs = ((Expression<Func<AustraliaSlabViewModel, object>>)(o => o.IsPreCompressionVisible)).CreatePropertyChangedArgs();
 
         private readonly ValueSIConverter m_valueConverter;
@@ -32,6 +33,7 @@ namespace RalroTia.Windows.ViewModels.Input
         private string m_header;
         private bool m_isPreCompressionVisible;
         private bool m_proxyIsPositionChanging;
+        private IPosition m_position;
 
         public AustraliaSlabViewModel()
         {
@@ -252,6 +254,43 @@ namespace RalroTia.Windows.ViewModels.Input
             // not rebind.
             ReinforcementProxy.PositionManager.PropertyChanging += OnPositionManagerPropertyChanging;
             PropertyChangedEventManager.AddHandler(ReinforcementProxy.PositionManager, OnPositionManagerPropertyChanged, "Source");
+
+            // The slab fields follow the slab of Position.
+            m_bindings.NewBindingMode = BindingMode.TwoWay;
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.Thickness.Constant.Value, () => SlabDepth.Content.Value, Linear.mm);
+            m_bindings.AddTwoWay(() => Position.Slab.ConcreteGrade, () => ConcreteStrength.Content.Text);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.TopConcreteCover.Value, () => TopConcreteCover.Content.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.BottomConcreteCover.Value, () => BottomConcreteCover.Content.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompressionV.Value, () => PreCompressionVerticalCritical.Content.Value, Pointload.kN);
+            BindPreCompression();
+        }
+
+        /// <summary>
+        /// The position whose slab the fields show; the reinforcement proxy follows it.
+        /// </summary>
+        public IPosition Position
+        {
+            get { return m_position; }
+            set
+            {
+                if (m_position != value)
+                {
+                    m_position = value;
+                    ReinforcementProxy.PositionManager.Source = value;
+                    firePropertyChangedEvent(m_positionArgs);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Binds the pre-compression inputs to the slab of Position; a derived tab that replaces
+        /// them calls it again.
+        /// </summary>
+        protected void BindPreCompression()
+        {
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompressionX.Value, () => PreCompressionHorizontal.Content.Value, Distributedload.MPa);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompressionY.Value, () => PreCompressionVertical.Content.Value, Distributedload.MPa);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompression.Value, () => PreCompressionAverage.Content.Value, Distributedload.MPa);
         }
 
         #region Header
@@ -337,8 +376,8 @@ namespace RalroTia.Windows.ViewModels.Input
 
         #region PreCompressionHorizontal
         /// <summary>
-        /// The setter is protected, so a derived tab may replace these inputs. Any replacement is
-        /// not wired to the bindings made in the constructor.
+        /// The setter is protected, so a derived tab may replace these inputs; it binds the
+        /// replacements with BindPreCompression.
         /// </summary>
         public InputViewModel<HeaderViewModel, TwoWayTextViewModel<double>> PreCompressionHorizontal { get; protected set; }
         #endregion

@@ -26,7 +26,7 @@ namespace RalroTia.Windows.ViewModels.Input
     /// Tab page for a column's identity, shape-dependent dimensions and edge orientation. The
     /// dimension editor shown is picked from the type of ColumnDimensions rather than set directly.
     /// </summary>
-    public class ColumnViewModel : AbstractControlViewModel, ITabItemViewModel
+    public class ColumnViewModel : AbstractBindableViewModel, ITabItemViewModel
     {
         private string m_header = string.Empty;
         private InputViewModel<HeaderViewModel, TextViewModel> m_positionName;
@@ -47,6 +47,7 @@ namespace RalroTia.Windows.ViewModels.Input
         /// Starts null, so Dimensions also stays null until a dimensions object is assigned.
         /// </summary>
         private IColumnDimensions m_columnDimensions = null;
+        private IPosition m_position;
 
         /// <summary>
         /// One editor per shape is created once and reused. Switching shapes only swaps which
@@ -79,6 +80,17 @@ namespace RalroTia.Windows.ViewModels.Input
 
             // Register PropertyChanged
             this.AddHandler(OnColumnDimensionsChanged, m_columnDimensionsArgs.PropertyName);
+
+            // The fields follow the column of Position; its dimensions pick the shape editor and
+            // its location the edge view model, made again on each change.
+            m_bindings.AddTwoWay(() => Position.Name, () => PositionName.Content.Text);
+            m_bindings.AddTwoWay(() => Position.Column.FloorLevel, () => FloorLevel.Content.Text);
+            m_bindings.AddTwoWay(() => Position.Column.ColumnCount, () => ColumnCount.Content.Value);
+            m_bindings.AddOneWay(() => Position.Column.Dimensions, () => ColumnDimensions);
+            m_bindings.AddOneWay(() => Position.Column.Location, () => EdgePosition,
+                location => ViewModelFactory.CreateColumnEdgePositionViewModel(Position.Column, EdgePosition));
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Column.Edge.Horizontal.Value, () => EdgeDimensions.ContentHorizontal.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Column.Edge.Vertical.Value, () => EdgeDimensions.ContentVertical.Value, Linear.mm);
         }
 
         /// <summary>
@@ -123,6 +135,9 @@ namespace RalroTia.Windows.ViewModels.Input
         /// Setting this property runs OnColumnDimensionsChanged through the handler registered in
         /// the constructor. Dimensions therefore follows it automatically.
         /// </summary>
+        public IPosition Position { get => m_position; set { if (m_position != value) { m_position = value; firePropertyChangedEvent(m_positionArgs); } } }
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.Position);
+
         public IColumnDimensions ColumnDimensions { get => m_columnDimensions; set { if (m_columnDimensions != value) { m_columnDimensions = value; firePropertyChangedEvent(m_columnDimensionsArgs); } } }
         private static readonly PropertyChangedEventArgs m_columnDimensionsArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.ColumnDimensions);
 

@@ -129,13 +129,21 @@ namespace RalroTia.Windows.ViewModels.Input
             // again, including checking ApplyMinimumMoments.
             MinimumMomentX.Content.IsEnabled = false;
             MinimumMomentY.Content.IsEnabled = false;
+
+            // The inputs follow the loading of Position.
+            m_bindings.AddTwoWay(() => Position.Loading.LoadIncreaseFactorInput, () => LoadIncreaseFactorMode.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.Loading.LoadIncreaseFactor, () => LoadIncreaseFactor.Value);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Loading.ShearLoad.Value, () => ShearLoad.Content.Value, Pointload.kN);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Loading.MomentHorizontal.Value, () => MomentsHorizontal.Content.Value, PointMoment.kNm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Loading.MomentVertical.Value, () => MomentsVertical.Content.Value, PointMoment.kNm);
+            m_bindings.AddTwoWay(() => Position.Loading.ApplyMinimumMoments, () => ApplyMinimumMoments.IsChecked);
         }
 
         public string Header { get => m_header; set { if (!String.Equals(m_header, value)) { m_header = value; firePropertyChangedEvent(m_headerArgs); } } }
         private static readonly PropertyChangedEventArgs m_headerArgs = EventExtensions.CreatePropertyChangedArgs<LoadingViewModel>(o => o.Header);
 
         /// <summary>
-        /// Setting this only raises PropertyChanged. None of the load inputs here read from it.
+        /// The position whose loading the inputs show and edit.
         /// </summary>
         public IPosition Position { get => m_position; set { if (m_position != value) { m_position = value; firePropertyChangedEvent(m_positionArgs); } } }
         private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<LoadingViewModel>(o => o.Position);

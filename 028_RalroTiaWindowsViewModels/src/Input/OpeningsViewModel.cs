@@ -19,6 +19,7 @@ namespace RalroTia.Windows.ViewModels.Input
     public class OpeningsViewModel : AbstractBindableViewModel, ITabItemViewModel
     {
         private static readonly PropertyChangedEventArgs m_headerArgs = EventExtensions.CreatePropertyChangedArgs<OpeningsViewModel>(o => o.Header);
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<OpeningsViewModel>(o => o.Position);
         protected static readonly PropertyChangedEventArgs m_unitArgs = EventExtensions.CreatePropertyChangedArgs<OpeningsViewModel>(o => o.Unit);
         private static readonly PropertyChangedEventArgs m_rectangularSourceArgs = EventExtensions.CreatePropertyChangedArgs<OpeningsViewModel>(o => o.RectangularSource);
         private static readonly PropertyChangedEventArgs m_circularSourceArgs = EventExtensions.CreatePropertyChangedArgs<OpeningsViewModel>(o => o.CircularSource);
@@ -55,6 +56,7 @@ namespace RalroTia.Windows.ViewModels.Input
         private HeaderViewModel m_diameterColumnHeader;
         private IBindingNode m_rectangularSourceBinding;
         private IBindingNode m_circularSourceBinding;
+        private IPosition m_position;
        
         public OpeningsViewModel()
         {
@@ -158,6 +160,24 @@ namespace RalroTia.Windows.ViewModels.Input
             m_bindings.AddOneWay(() => CenterYColumnHeader.Description,
                                  () => CenterHint.Description,
                                  (string header) => getCenterHint());
+
+            // The lists follow the openings of Position.
+            m_bindings.NewBindingMode = BindingMode.OneWay;
+            m_bindings.AddOneWay(() => Position.Openings.RectangularOpenings, () => RectangularSource);
+            m_bindings.AddOneWay(() => Position.Openings.CircularOpenings, () => CircularSource);
+        }
+
+        public IPosition Position
+        {
+            get { return m_position; }
+            set
+            {
+                if (m_position != value)
+                {
+                    m_position = value;
+                    firePropertyChangedEvent(m_positionArgs);
+                }
+            }
         }       
 
         public string Header

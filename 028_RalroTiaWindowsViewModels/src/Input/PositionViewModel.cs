@@ -1,3 +1,4 @@
+using FentaVan.Bindings.Storage;
 using FentaVan.Extensions;
 using FentaVan.Windows.ViewModels;
 using FentaVan.WPF.Controls;
@@ -19,6 +20,8 @@ namespace RalroTia.Windows.ViewModels.Input
         private ButtonViewModel m_back;
         private ButtonViewModel m_design;
         private ButtonViewModel m_next;
+        private IPosition m_position;
+        private readonly BindingCollection m_bindings = new BindingCollection();
 
         /// <summary>
         /// Without a service provider, Loading and RalroTia are built without services and no
@@ -57,6 +60,11 @@ namespace RalroTia.Windows.ViewModels.Input
                 Content = "Next",
                 Command = new DelegateCommand(p => MoveNext(p), p => CanMoveNext(p))
             };
+
+            // Of the slab pages only the one of the position's design code is shown.
+            m_bindings.AddOneWay(() => Position.DesignCode, () => Slab.IsVisible, code => code == EDesignCode.EC2UK, false);
+            m_bindings.AddOneWay(() => Position.DesignCode, () => AustraliaSlab.IsVisible, code => code == EDesignCode.AS3600, false);
+            m_bindings.AddOneWay(() => Position.DesignCode, () => UnitedStatesSlab.IsVisible, code => code == EDesignCode.ACI318, false);
         }
         public PositionViewModel(IServiceProvider serviceProvider)
             : this()
@@ -96,6 +104,45 @@ namespace RalroTia.Windows.ViewModels.Input
                 };
             }
 
+            // The pages show the view controller's model while it is a position.
+            var viewController = m_serviceProvider.GetService<IViewController>();
+            if (viewController != null)
+            {
+                m_bindings.AddOneWay(() => viewController.Model, () => Position, model => model as IPosition).ForceTargetUpdate();
+            }
+
+        }
+
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<PositionViewModel>(o => o.Position);
+        /// <summary>
+        /// The position every page is bound to; Design calculates it.
+        /// </summary>
+        public IPosition Position
+        {
+            get
+            {
+                return m_position;
+            }
+            set
+            {
+                if (m_position != value)
+                {
+                    m_position = value;
+                    Column.Position = value;
+                    Slab.Position = value;
+                    AustraliaSlab.Position = value;
+                    UnitedStatesSlab.Position = value;
+                    Reinforcement.Position = value;
+                    Loading.Position = value;
+                    Openings.Position = value;
+                    RalroTia.Position = value;
+                    if (Design != null)
+                    {
+                        Design.CommandParameter = value;
+                    }
+                    firePropertyChangedEvent(m_positionArgs);
+                }
+            }
         }
 
         public ColumnViewModel Column { get; }

@@ -107,6 +107,14 @@ namespace RalroTia.Windows.ViewModels.Input
             // With a single option, auto-selecting the first entry on an invalid value keeps 500
             // selected instead of leaving the box empty.
             StudYieldCapacity.Content.IsAutoSelectFirstOnInvalid = true;
+
+            // The inputs follow the stud-rail options of Position.
+            m_bindings.AddTwoWay(() => Position.RalroTia.RalrotiaLayout, () => RalrotiaLayout.Content.SelectedItem);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.RalroTia.RalrotiaStudDiameter.Value, () => RalroTiaStudDiameter.Content.SelectedItem, Linear.mm);
+            m_bindings.AddTwoWay(() => Position.RalroTia.RailPlacing, () => RailPlacing.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.RalroTia.DistanceToFirstStud, () => DistanceToFirstStud.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.RalroTia.LargeAndElongatedColumns, () => LargeAndElongatedColumns.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.RalroTia.IncludeDistributionRails, () => IncludeDistributionRails.Content.SelectedItem);
             }
 
         #endregion Constructors

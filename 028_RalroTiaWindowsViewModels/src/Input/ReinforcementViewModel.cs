@@ -1,5 +1,6 @@
 using FentaVan.Extensions;
 using FentaVan.Windows.ViewModels;
+using RalroTia.Contracts;
 using System.ComponentModel;
 
 namespace RalroTia.Windows.ViewModels.Input
@@ -8,7 +9,7 @@ namespace RalroTia.Windows.ViewModels.Input
     /// Tab content for reinforcement; two radio buttons choose between layer and ratio input, and
     /// Input holds the view model for the chosen mode.
     /// </summary>
-    public class ReinforcementViewModel : AbstractControlViewModel, ITabItemViewModel
+    public class ReinforcementViewModel : AbstractBindableViewModel, ITabItemViewModel
     {
         private string m_header;
 
@@ -24,11 +25,12 @@ namespace RalroTia.Windows.ViewModels.Input
         /// placed here.
         /// </summary>
         private AbstractControlViewModel m_input;
+        private IPosition m_position;
 
         #region Constructors
         /// <summary>
-        /// Sets the tab header and buttons only; neither button is checked here and Input stays
-        /// null.
+        /// Neither button is checked and Input stays null until Position is set; then the buttons
+        /// follow its input mode and Input is made again for each input of its reinforcement.
         /// </summary>
         public ReinforcementViewModel()
         {
@@ -45,6 +47,15 @@ namespace RalroTia.Windows.ViewModels.Input
                 Content = "Ratio input",
                 GroupName = "Reinforcement Input"
             };
+
+            m_bindings.AddTwoWay(() => Position.Reinforcement.InputMode, () => LayerButton.IsChecked,
+                mode => mode == EReinforcementInput.Layers,
+                isChecked => isChecked ? EReinforcementInput.Layers : EReinforcementInput.RatioHeight);
+            m_bindings.AddTwoWay(() => Position.Reinforcement.InputMode, () => RatioButton.IsChecked,
+                mode => mode == EReinforcementInput.RatioHeight,
+                isChecked => isChecked ? EReinforcementInput.RatioHeight : EReinforcementInput.Layers);
+            m_bindings.AddOneWay(() => Position.Reinforcement.Input, () => Input,
+                input => ViewModelFactory.CreateReinforcementInputViewModel(input, () => Position.DesignCode, Input));
         }
         #endregion
 
@@ -90,6 +101,21 @@ namespace RalroTia.Windows.ViewModels.Input
                 {
                     m_ratioButton = value;
                     firePropertyChangedEvent(m_ratioButtonArgs);
+                }
+            }
+        }
+
+        // Position
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<ReinforcementViewModel>(o => o.Position);
+        public IPosition Position
+        {
+            get => m_position;
+            set
+            {
+                if (!ReferenceEquals(m_position, value))
+                {
+                    m_position = value;
+                    firePropertyChangedEvent(m_positionArgs);
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace RalroTia.Windows.ViewModels.Input
     /// Tab page holding the slab input fields. Each field pairs a header with an editor and is
     /// built once in the constructor, so bindings never see a null field.
     /// </summary>
-    public class SlabViewModel : AbstractControlViewModel, ITabItemViewModel
+    public class SlabViewModel : AbstractBindableViewModel, ITabItemViewModel
     {
         // property arguments.
         private static readonly System.ComponentModel.PropertyChangedEventArgs m_headerArgs =
@@ -65,12 +65,15 @@ namespace RalroTia.Windows.ViewModels.Input
         private static readonly System.ComponentModel.PropertyChangedEventArgs m_preCompressionYArgs =
             CreatePropertyChangedArgs<SlabViewModel>(o => o.PreCompressionY);
 
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_positionArgs =
+            CreatePropertyChangedArgs<SlabViewModel>(o => o.Position);
+
         // support variables.
         private string m_header = string.Empty;
+        private IPosition m_position;
 
         /// <summary>
-        /// Starts false. Nothing in this class changes it, so the view or its owner decides between
-        /// constant depth and the two-depth fields.
+        /// Starts false; it follows the slab thickness of Position.
         /// </summary>
         private bool m_isConstantThickness;
         private InputViewModel<HeaderViewModel, TwoWayTextViewModel<double>> m_constantThickness;
@@ -164,6 +167,40 @@ namespace RalroTia.Windows.ViewModels.Input
             PreCompressionY = ViewModelFactory.CreateInput<HeaderViewModel, TwoWayTextViewModel<double>>(
                 () => ViewModelFactory.CreateHeader("Pre-compression", Distributedload.MPa, "σ", "cz"),
                 () => ViewModelFactory.CreateTwoWayText<double>());
+
+            // The fields follow the slab of Position.
+            m_bindings.AddTwoWay(() => Position.Slab.Thickness.IsConstant, () => IsConstantThickness);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.Thickness.Constant.Value, () => ConstantThickness.Content.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.Thickness.Thickness1.Value, () => Thickness1.Content.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.Thickness.Thickness2.Value, () => Thickness2.Content.Value, Linear.mm);
+            m_bindings.AddTwoWay(() => Position.Slab.Thickness.Direction, () => ThicknessSplitDirectionVertical.IsChecked,
+                direction => direction == ESlabThicknessSplitDirection.Vertical,
+                isChecked => isChecked ? ESlabThicknessSplitDirection.Vertical : ESlabThicknessSplitDirection.Horizontal);
+            m_bindings.AddTwoWay(() => Position.Slab.Thickness.Direction, () => ThicknessSplitDirectionHorizontal.IsChecked,
+                direction => direction == ESlabThicknessSplitDirection.Horizontal,
+                isChecked => isChecked ? ESlabThicknessSplitDirection.Horizontal : ESlabThicknessSplitDirection.Vertical);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.Thickness.DistanceCeiling.Value, () => DistanceCeiling.Content.Value, Linear.mm);
+            m_bindings.AddTwoWay(() => Position.Slab.Thickness.StepSurface, () => StepSurface.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.Slab.ConcreteGrade, () => ConcreteGrade.Content.Text);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.TopConcreteCover.Value, () => TopConcreteCover.Content.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.BottomConcreteCover.Value, () => BottomConcreteCover.Content.Value, Linear.mm);
+            m_bindings.AddTwoWay(() => Position.Slab.PreCompression.IsSplitted, () => IsPreCompressionSplitted);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompression.Value, () => PreCompression.Content.Value, Distributedload.MPa);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompressionX.Value, () => PreCompressionX.Content.Value, Distributedload.MPa);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Slab.PreCompression.PreCompressionY.Value, () => PreCompressionY.Content.Value, Distributedload.MPa);
+        }
+
+        public IPosition Position
+        {
+            get => m_position;
+            set
+            {
+                if (m_position != value)
+                {
+                    m_position = value;
+                    firePropertyChangedEvent(m_positionArgs);
+                }
+            }
         }
 
         /// <summary>
@@ -425,6 +462,7 @@ namespace RalroTia.Windows.ViewModels.Input
             // PreCompressionVerticalCritical comes from the base class and must already exist
             // here, or this line throws NullReferenceException.
             PreCompressionVerticalCritical.Header.IsVisible = true;
+            BindPreCompression();
         }
     }
 }
