@@ -131,13 +131,13 @@ namespace RalroTia.Windows.ViewModels.Input
         public IColumnEdgePositionViewModel EdgePosition { get => m_edgePosition; set { if (m_edgePosition != value) { m_edgePosition = value; firePropertyChangedEvent(m_edgePositionArgs); } } }
         private static readonly PropertyChangedEventArgs m_edgePositionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.EdgePosition);
 
+        public IPosition Position { get => m_position; set { if (m_position != value) { m_position = value; firePropertyChangedEvent(m_positionArgs); } } }
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.Position);
+
         /// <summary>
         /// Setting this property runs OnColumnDimensionsChanged through the handler registered in
         /// the constructor. Dimensions therefore follows it automatically.
         /// </summary>
-        public IPosition Position { get => m_position; set { if (m_position != value) { m_position = value; firePropertyChangedEvent(m_positionArgs); } } }
-        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.Position);
-
         public IColumnDimensions ColumnDimensions { get => m_columnDimensions; set { if (m_columnDimensions != value) { m_columnDimensions = value; firePropertyChangedEvent(m_columnDimensionsArgs); } } }
         private static readonly PropertyChangedEventArgs m_columnDimensionsArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.ColumnDimensions);
 

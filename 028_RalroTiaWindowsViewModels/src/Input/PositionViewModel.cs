@@ -111,6 +111,13 @@ namespace RalroTia.Windows.ViewModels.Input
                 m_bindings.AddOneWay(() => viewController.Model, () => Position, model => model as IPosition).ForceTargetUpdate();
             }
 
+            // The concrete grades offered follow the region.
+            var valueService = m_serviceProvider.GetService<IValueProviderService>();
+            if (valueService != null)
+            {
+                m_bindings.AddOneWay(() => valueService.PositionValues.Concretes, () => Slab.ConcreteGrade.Content.Items).ForceTargetUpdate();
+            }
+
         }
 
         private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<PositionViewModel>(o => o.Position);

@@ -65,6 +65,14 @@ namespace RalroTia.Windows.ViewModels.Input
             : this()
             {
             m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+
+            // The layouts offered follow the column's shape, the stud diameters the region.
+            var valueService = m_serviceProvider.GetService<IValueProviderService>();
+            if (valueService != null)
+                {
+                m_bindings.AddOneWay(() => Position.Column.Shape, () => RalrotiaLayout.Content.Items, GetRalroTiaLayouts, RalrotiaLayout.Content.Items);
+                m_bindings.AddOneWay<IEnumerable<double>>(() => valueService.PositionValues.RalrotiaStudDiameters, () => RalroTiaStudDiameter.Content.Items, RalroTiaStudDiameter.Content.Items).ForceTargetUpdate();
+                }
             }
 
         /// <summary>
@@ -298,13 +306,12 @@ namespace RalroTia.Windows.ViewModels.Input
             }
 
         /// <summary>
-        /// The layouts offered depend on the shape of the current position's column, so Position
-        /// and its Column must be set first.
+        /// The layouts offered depend on the shape of the current position's column.
         /// </summary>
-        private IEnumerable<ERalrotiaLayout> GetRalroTiaLayouts(bool modelData)
+        private IEnumerable<ERalrotiaLayout> GetRalroTiaLayouts(EColumnShape shape)
             {
             var valueService = m_serviceProvider.GetService<IValueProviderService>();
-            return valueService.PositionValues.GetRalroTiaLayouts(Position.Column.Shape);
+            return valueService.PositionValues.GetRalroTiaLayouts(shape);
             }
 
         #endregion Methods
