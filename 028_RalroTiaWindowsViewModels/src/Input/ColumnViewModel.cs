@@ -26,7 +26,7 @@ namespace RalroTia.Windows.ViewModels.Input
     /// Tab page for a column's identity, shape-dependent dimensions and edge orientation. The
     /// dimension editor shown is picked from the type of ColumnDimensions rather than set directly.
     /// </summary>
-    public class ColumnViewModel : AbstractControlViewModel, ITabItemViewModel
+    public class ColumnViewModel : AbstractBindableViewModel, ITabItemViewModel
     {
         private string m_header = string.Empty;
         private InputViewModel<HeaderViewModel, TextViewModel> m_positionName;
@@ -47,6 +47,7 @@ namespace RalroTia.Windows.ViewModels.Input
         /// Starts null, so Dimensions also stays null until a dimensions object is assigned.
         /// </summary>
         private IColumnDimensions m_columnDimensions = null;
+        private IPosition m_position;
 
         /// <summary>
         /// One editor per shape is created once and reused. Switching shapes only swaps which
@@ -79,6 +80,17 @@ namespace RalroTia.Windows.ViewModels.Input
 
             // Register PropertyChanged
             this.AddHandler(OnColumnDimensionsChanged, m_columnDimensionsArgs.PropertyName);
+
+            // The fields follow the column of Position; its dimensions pick the shape editor and
+            // its location the edge view model, made again on each change.
+            m_bindings.AddTwoWay(() => Position.Name, () => PositionName.Content.Text);
+            m_bindings.AddTwoWay(() => Position.Column.FloorLevel, () => FloorLevel.Content.Text);
+            m_bindings.AddTwoWay(() => Position.Column.ColumnCount, () => ColumnCount.Content.Value);
+            m_bindings.AddOneWay(() => Position.Column.Dimensions, () => ColumnDimensions);
+            m_bindings.AddOneWay(() => Position.Column.Location, () => EdgePosition,
+                location => ViewModelFactory.CreateColumnEdgePositionViewModel(Position.Column, EdgePosition));
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Column.Edge.Horizontal.Value, () => EdgeDimensions.ContentHorizontal.Value, Linear.mm);
+            ViewModelFactory.BindValueSI(m_bindings, () => Position.Column.Edge.Vertical.Value, () => EdgeDimensions.ContentVertical.Value, Linear.mm);
         }
 
         /// <summary>
@@ -118,6 +130,9 @@ namespace RalroTia.Windows.ViewModels.Input
 
         public IColumnEdgePositionViewModel EdgePosition { get => m_edgePosition; set { if (m_edgePosition != value) { m_edgePosition = value; firePropertyChangedEvent(m_edgePositionArgs); } } }
         private static readonly PropertyChangedEventArgs m_edgePositionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.EdgePosition);
+
+        public IPosition Position { get => m_position; set { if (m_position != value) { m_position = value; firePropertyChangedEvent(m_positionArgs); } } }
+        private static readonly PropertyChangedEventArgs m_positionArgs = EventExtensions.CreatePropertyChangedArgs<ColumnViewModel>(o => o.Position);
 
         /// <summary>
         /// Setting this property runs OnColumnDimensionsChanged through the handler registered in
