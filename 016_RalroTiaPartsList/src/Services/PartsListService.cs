@@ -53,6 +53,7 @@ namespace RalroTia.PartsList.Services
             PartsListWizardViewModel viewModel = new PartsListWizardViewModel(parameter, m_container);
             wizard.DataContext = viewModel;
             wizard.Init();
+            wizard.Owner = System.Windows.Application.Current?.MainWindow;
 
             if (wizard.ShowDialog() == true && viewModel.Result == EWizardResult.Print)
             {
