@@ -91,7 +91,8 @@ namespace RalroTia.Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "<html><body>no project</body></html>");
 
-            services.GetService<IViewController>().LoadModelCommand.Execute(file);
+            // The open learns of the refusal, so the refused file does not become the project's.
+            Assert.ThrowsAny<System.Exception>(() => services.GetService<IViewController>().LoadModelCommand.Execute(file));
 
             Assert.Same(position, Assert.Single(Positions(services)));
             Assert.Equal(string.Empty, services.GetService<IValueProviderService>().FileName);

@@ -37,6 +37,22 @@ namespace RalroTia.Tests
         }
 
         [Fact]
+        public void SaveThatFailsIsNotTakenForSaved()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.UnitedKingdom);
+            var document = new LoadSaveDocument(services);
+            services.AddService(typeof(ILoadSaveService), new LoadSaveService(document, "RalroTia project (*.asfx)|*.asfx")
+            {
+                FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "project.asfx")
+            });
+            ((IPosition)ProjectTests.Current(services)).Column.Location = EColumnLocation.Edge;
+
+            // A save that fails lets the unsaved-changes question cancel the close.
+            Assert.False(document.SaveFile());
+            Assert.True(document.DataChanged());
+        }
+
+        [Fact]
         public void LayoutKeepsWhichPanesAreShownAndResetShowsThemAll()
         {
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RalroTia"));

@@ -111,11 +111,13 @@ namespace RalroTia.Project.Commands
             {
                 Console.Error.WriteLine(ex.Message);
                 // A refused file leaves the project as it was: the previous model is put back and
-                // the view and the calculation are enabled again.
+                // the view and the calculation are enabled again. The caller learns of the refusal
+                // (the open keeps the current file name, a new project falls back to a cleared one).
                 if (viewController.Model == null)
                     viewController.Model = backupModel;
                 viewController.Enabled = true;
                 calculationService.Enabled = backupEnabled;
+                throw;
             }
 
             return false;

@@ -63,9 +63,10 @@ namespace RalroTia.Project.Commands
             }
             catch (Exception ex)
             {
-                // Failures are only logged; Execute ignores the return value, so a failed save is
-                // not reported to the caller.
+                // A failed save is logged and handed on, so the caller does not take it for saved
+                // (the unsaved-changes question then cancels the close).
                 Console.Error.WriteLine(ex.Message);
+                throw;
             }
 
             return false;
