@@ -14,9 +14,9 @@ namespace RalroTia
     {
         /// <summary>
         /// The file filter of the open and save dialogs: the project files (.asfx, as the
-        /// templates of new projects).
+        /// templates of new projects); also that of the Project Explorer's import.
         /// </summary>
-        private const string ProjectFileFilter = "RalroTia project (*.asfx)|*.asfx";
+        internal const string ProjectFileFilter = "RalroTia project (*.asfx)|*.asfx";
 
         partial void RegisterWindowServices(ServiceContainer services)
         {

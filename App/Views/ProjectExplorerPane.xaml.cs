@@ -18,7 +18,7 @@ namespace RalroTia.Views
         {
             InitializeComponent();
             var dataElementService = ((App)Application.Current).Services.GetService<IDataElementService>();
-            ExplorerHost.Content = new ProjectExplorer(dataElementService.Root);
+            ExplorerHost.Content = new ProjectExplorer(dataElementService.Root) { FilterForFileDialog = App.ProjectFileFilter };
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

@@ -712,6 +712,12 @@ namespace RalroTia.Windows.ViewModels.Host
 			m_bindings.AddTwoWay(() => Position.Column.Shape, () => ColumnShape.SelectedItem).ForceTargetUpdate();
 
 			CreatePlugInMenuItems(m_serviceProvider.GetService<IPlugInService>(), m_serviceProvider.GetService<IApplicationServices>());
+
+			// The contact links are the addresses of the region, as About gives them.
+			var about = new AboutViewModel();
+			WebsiteText = WebsiteUri = about.WebAdress;
+			EmailText = about.EmailAdress;
+			EmailUri = "mailto:" + about.EmailAdress;
 		}
 
 		private static ButtonViewModel createButton(string content, Action<object> handler)
