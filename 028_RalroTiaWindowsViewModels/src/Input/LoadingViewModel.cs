@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 
 using FentaVan.Bindings;
@@ -13,6 +14,7 @@ using SellaVia.Measurement;
 using SellaVia.Templates;
 
 using RalroTia.Contracts;
+using RalroTia.Services;
 
 using IOperand = FentaVan.Formula.IOperand;
 using IConstant = FentaVan.Formula.IConstant;
@@ -49,6 +51,13 @@ namespace RalroTia.Windows.ViewModels.Input
             : this()
         {
             m_serviceProvider = serviceProvider.ThrowIfNull(nameof(serviceProvider));
+
+            // The modes offered follow the column's location: Default only where it has a default factor.
+            var valueService = m_serviceProvider.GetService<IValueProviderService>();
+            if (valueService != null)
+            {
+                m_bindings.AddOneWay<IEnumerable<ELoadIncreaseFactor>>(() => valueService.PositionValues.LoadIncreaseFactorModes, () => LoadIncreaseFactorMode.Content.Items, LoadIncreaseFactorMode.Content.Items).ForceTargetUpdate();
+            }
         }
 
         public LoadingViewModel()
