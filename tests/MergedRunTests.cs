@@ -154,7 +154,7 @@ namespace RalroTia.Tests
             Directory.CreateDirectory(folder);
             try
             {
-                run.Write(new[] { c1, c2 }, folder, EDXFRunOutput.Multiple);
+                run.Write(new[] { c1, c2 }, folder);
 
                 Assert.Equal(2, Directory.GetFiles(folder).Length);
                 var rails = new List<string[]>();
@@ -169,6 +169,37 @@ namespace RalroTia.Tests
                     Assert.Equal(rails.Last(), texts.Where(text => text.Contains("Main rails")));
                 }
                 Assert.NotEqual(rails[0], rails[1]);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// C3, current, has an opening over the column centre (an Error): each run position is
+        /// calculated under its own validation, and C3 is current again after each run.
+        /// </summary>
+        [Fact]
+        public void RunsCalculateEachPositionUnderItsOwnValidation()
+        {
+            ServiceContainer services = TwoPositions(1000, out IPosition c1, out IPosition c2);
+            services.GetService<IDataElementService>().CopyDataElement();
+            Position c3 = ProjectTests.Current(services);
+            ValidationTests.AddOpening(c3, 0, 0);
+            var positions = new IPosition[] { c1, c3, c2 };
+
+            PrintOnSheets(((MergedPrintingService)services.GetService<IMergedPrintingService>()).CreateDocument(positions));
+            Assert.Equal(new[] { true, false, true }, positions.Select(position => position.Results.Arrangement != null));
+            Assert.Same(c3, ProjectTests.Current(services));
+
+            string folder = Path.Combine(Path.GetTempPath(), "RalroTia-" + System.Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                ((MergedDXFService)services.GetService<IMergedDXFService>()).Write(positions, folder);
+                Assert.Equal(new[] { true, false, true }, positions.Select(position => Graphic2DTests.DxfTexts(Path.Combine(folder, $"Position {position.Name}.dxf")).Any(text => text.Contains("Main rails"))));
+                Assert.Same(c3, ProjectTests.Current(services));
             }
             finally
             {

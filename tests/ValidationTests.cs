@@ -28,7 +28,7 @@ namespace RalroTia.Tests
                                           .Select(failure => failure.ErrorMessage).ToArray();
         }
 
-        private static RectangularOpening AddOpening(Position position, double x, double y)
+        internal static RectangularOpening AddOpening(Position position, double x, double y)
         {
             RectangularOpening opening = position.Openings.RectangularOpenings.AddNew();
             opening.Width[Linear.mm] = 100;

@@ -2,6 +2,7 @@ using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Windows;
 using SellaVia.Common;
+using SellaVia.Data;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -52,15 +53,19 @@ namespace RalroTia.Services
         }
 
         /// <summary>
-        /// The print job of the positions. Each position is calculated (the report reads the
-        /// calculation's results) and set on the helper, whose pages follow, numbered from 1, while
-        /// it has more for the position; then the next position. At the end the current position
-        /// is calculated again if it was calculated before, so that the results on show are its own.
+        /// The print job of the positions. Each position is selected as the project tree selects
+        /// it, so that the validation (which the calculation and the report read) is its own,
+        /// calculated (the report reads the calculation's results) and set on the helper, whose
+        /// pages follow, numbered from 1, while it has more for the position; then the next
+        /// position. At the end the current position is current again and calculated again if it
+        /// was calculated before, so that the results on show are its own.
         /// </summary>
         internal PrintDocument CreateDocument(IList<IPosition> positions)
         {
             IMergePrintingHelper helper = m_container.GetService<IMergePrintingHelper>();
             ICalculationService calculation = m_container.GetService<ICalculationService>();
+            IViewController viewController = m_container.GetService<IViewController>();
+            StructureData root = m_container.GetService<IDataElementService>().Root;
             PrintDocument document = new PrintDocument();
             document.DocumentName = "RalroTia";
             // The page frame on the document's paper, with the font the printing item uses.
@@ -69,15 +74,23 @@ namespace RalroTia.Services
 
             int index = 0;
             int page = 1;
-            bool calculated = false;
+            bool calculated = false, enabled = false;
+            IModel current = null;
+            DataElement selected = null;
             Action<IPosition> select = position =>
             {
+                root.SelectedElement = (DataElement)position;
                 calculation.Start(position);
                 helper.Position = position;
             };
             document.BeginPrint += (s, e) =>
             {
                 calculated = calculation.Results != null;
+                current = viewController.Model;
+                selected = root.SelectedElement;
+                // The selection calculates nothing, as the run calculates each position itself.
+                enabled = calculation.Enabled;
+                calculation.Enabled = false;
                 index = 0;
                 page = 1;
                 select(positions[0]);
@@ -100,6 +113,9 @@ namespace RalroTia.Services
             };
             document.EndPrint += (s, e) =>
             {
+                root.SelectedElement = selected;
+                viewController.Model = current;
+                calculation.Enabled = enabled;
                 if (calculated)
                     calculation.Start();
                 else
