@@ -56,7 +56,7 @@ namespace RalroTia
 
         /// <summary>
         /// Creates and registers the services of the window: the dialog helper, the load/save
-        /// service, the docking service and the application services.
+        /// service and the application services.
         /// </summary>
         partial void RegisterWindowServices(ServiceContainer services);
 

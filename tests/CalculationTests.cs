@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Design;
+using System.Linq;
+using FentaVan.Documents.Model;
 using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Contracts.Results;
 using RalroTia.Project;
 using RalroTia.Services;
+using RalroTia.Windows.ViewModels;
+using RalroTia.Windows.ViewModels.DockPanels;
+using RalroTia.Windows.ViewModels.Host;
 using SellaVia.Measurement;
 using SellaVia.TestWriter.Contracts;
 using Xunit;
@@ -228,6 +234,42 @@ namespace RalroTia.Tests
             Assert.Contains("Assert.AreEqual(EErrorID.None, results.ErrorID);", source);
             Assert.Contains("Assert.AreEqual(2.875, results.vEd0[Distributedload.N_mm2], .0001);", source);
             Assert.Contains(FormattableString.Invariant($"Assert.AreEqual({1600 + 800 * Math.PI}, results.u1[Linear.mm], .0001);"), source);
+        }
+
+        /// <summary>
+        /// With the old arrangement switched on, the next calculation tries sr = 0.75d = 150 only
+        /// (the new search takes 0.6d: 16 radial rails of four Ø10, Ec2InternalColumnGetsStudRails)
+        /// and picks a cruciform: 8 main rails of 3 studs and 8 secondary rails of 2, Ø12.
+        /// </summary>
+        [Fact]
+        public void Ec2OldArrangementTakesTheOldSearch()
+        {
+            Position position = Ec2InternalColumn(out ServiceContainer services);
+            services.GetService<IGeometryService>().UseOldArrangement = true;
+
+            Assert.True(Calculate<IEC2Results>(services, position).IsSuccessful);
+            IList<IRail> rails = ((IPosition)position).Results.Arrangement.Rails;
+            Assert.Equal(16, rails.Count);
+            Assert.Equal(8 * 3 + 8 * 2, rails.Sum(rail => rail.AnchorPositions.Count));
+            Assert.All(rails, rail => Assert.Equal((0.0, 12.0, 150.0), (Math.Round(rail.Direction.Angle) % 90, rail.AnchorDiameter, Math.Round((rail.AnchorPositionsLocal[1] - rail.AnchorPositionsLocal[0]).Length, 6))));
+        }
+
+        /// <summary>
+        /// The result pane shows the report document of each calculation, with the position's u1
+        /// and vRd,c (Ec2InternalColumnGetsStudRails).
+        /// </summary>
+        [Fact]
+        public void ResultPaneShowsTheReportOfTheCalculation()
+        {
+            Position position = Ec2InternalColumn(out ServiceContainer services);
+            var pane = (DockingPaneViewModel)ViewModelFactory.CreateInfoResultDockingPane(services);
+
+            services.GetService<ICalculationService>().Start(position);
+
+            Document document = ((ResultDocumentContentViewModel)pane.Content).Document;
+            string[] lines = string.Concat(document.Paragraphs.SelectMany(p => p.Elements).Select(e => (e as DocumentSpan)?.Text ?? "\n")).Split('\n');
+            Assert.Contains("u1 = 4113.3 mm", lines);
+            Assert.Contains("VRd,c = 0.75 MPa", lines);
         }
     }
 }

@@ -17,7 +17,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The 2D graphics of 012 (J22's sketches, J25's DXF drawing of a position) built from a
+    /// The 2D graphics of 012 (the report's sketches, the DXF drawing of a position) built from a
     /// calculated EC2 position by the program's own Graphic2DService.
     /// </summary>
     public class Graphic2DTests
@@ -116,7 +116,7 @@ namespace RalroTia.Tests
         }
 
         /// <summary>
-        /// J28: a click on the column-width dimension of the plan in the 2D pane picks the column
+        /// A click on the column-width dimension of the plan in the 2D pane picks the column
         /// width (caption from its operand, value in mm); a text that is no number is refused, a
         /// number in mm becomes the width, the old results go and the position is calculated again
         /// with it (u1 = 2·(c1 + c2) + 2π·2d grows by 2·50).

@@ -9,7 +9,7 @@ namespace RalroTia.Tests
 {
     /// <summary>
     /// The input field of the position's numbers (029 TwoWayTextViewModel): its text and value
-    /// follow each other, and the validation (J15) marks it through IValidationViewModel.
+    /// follow each other, and the validation marks it through IValidationViewModel.
     /// </summary>
     public class InputFieldTests
     {

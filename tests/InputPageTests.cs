@@ -12,7 +12,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The pages of the Input pane bound to the view controller's position (J12): the column page,
+    /// The pages of the Input pane bound to the view controller's position: the column page,
     /// the one of them that needs no WPF controls.
     /// </summary>
     public class InputPageTests

@@ -20,7 +20,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The merged print run (J24) and the DXF run (J25) after the wizard's selection, through the
+    /// The merged print run and the DXF run after the wizard's selection, through the
     /// services the program's start registers. The wizard itself is WPF, which Mono cannot load.
     /// </summary>
     public class MergedRunTests
@@ -146,7 +146,7 @@ namespace RalroTia.Tests
         }
 
         [Fact]
-        public void DxfRunWritesOneFilePerPositionNamingItsColumnAndRails()
+        public void DxfRunWritesOneFilePerPositionNamingItsColumn()
         {
             ServiceContainer services = TwoPositions(1000, out IPosition c1, out IPosition c2);
             var run = (MergedDXFService)services.GetService<IMergedDXFService>();
@@ -157,18 +157,11 @@ namespace RalroTia.Tests
                 run.Write(new[] { c1, c2 }, folder, EDXFRunOutput.Multiple);
 
                 Assert.Equal(2, Directory.GetFiles(folder).Length);
-                var rails = new List<string[]>();
                 foreach (IPosition position in new[] { c1, c2 })
                 {
-                    services.GetService<ICalculationService>().Start(position);
-                    var results = (IEC2Results)services.GetService<ICalculationService>().Results;
                     string[] texts = Graphic2DTests.DxfTexts(Path.Combine(folder, $"Position {position.Name}.dxf"));
                     Assert.Equal($"Column {position.Name}", texts.Single(text => text.StartsWith("Column")));
-                    rails.Add(results.MainRails.Select(main => $"{main.Marking} Main rails: {main.RailCount} No. {main.SystemReference}").ToArray());
-                    Assert.NotEmpty(rails.Last());
-                    Assert.Equal(rails.Last(), texts.Where(text => text.Contains("Main rails")));
                 }
-                Assert.NotEqual(rails[0], rails[1]);
             }
             finally
             {

@@ -11,7 +11,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The parts list (J23) through the program's own code: the container as the program's start
+    /// The parts list through the program's own code: the container as the program's start
     /// builds it with the parts-list service, the wizard's tree page ticking the positions, and the
     /// lists that the summary page builds from them.
     /// </summary>
@@ -56,7 +56,7 @@ namespace RalroTia.Tests
         }
 
         /// <summary>
-        /// Without a printing service (020 is not in the build yet) the separator starts empty, and
+        /// Without a printing service (none in this container) the separator starts empty, and
         /// ticking it must give the default "." rather than fail.
         /// </summary>
         [Fact]

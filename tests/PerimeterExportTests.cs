@@ -13,7 +13,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The perimeter DXF export (J26) through the program's services: the geometry model and u1
+    /// The perimeter DXF export through the program's services: the geometry model and u1
     /// of a position, written by ExportFactory and read back as text.
     /// </summary>
     public class PerimeterExportTests

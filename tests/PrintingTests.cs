@@ -16,7 +16,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The results report (J22): a calculated position's report pages drawn onto bitmaps the way
+    /// The results report: a calculated position's report pages drawn onto bitmaps the way
     /// PrintingItem.OnPrintPage draws them onto the printer's pages.
     /// </summary>
     public class PrintingTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The Project Explorer's tree model (J9), which runs without WPF.
+    /// The Project Explorer's tree model, which runs without WPF.
     /// </summary>
     public class ProjectExplorerTests
     {

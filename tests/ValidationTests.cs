@@ -12,7 +12,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The background validation (J15) through the container the program builds: each edit of the
+    /// The background validation through the container the program builds: each edit of the
     /// current position is validated at once, and errors keep the calculation from starting.
     /// </summary>
     public class ValidationTests

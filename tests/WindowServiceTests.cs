@@ -12,7 +12,7 @@ namespace RalroTia.Tests
 {
     /// <summary>
     /// The services the start registers for its window, as far as they run without WPF: saving
-    /// and the unsaved-changes question (J5, J6), the docking layout (J34).
+    /// and the unsaved-changes question, the docking layout.
     /// </summary>
     public class WindowServiceTests
     {
@@ -66,19 +66,11 @@ namespace RalroTia.Tests
             docking.SaveLayout();
             docking.ResetLayout();
             Assert.True(input.IsVisible);
-            docking.LoadLayout();
+            // At a start the window hands over its docking control, which loads the layout.
+            docking.DockSource = new object();
 
             Assert.False(input.IsVisible);
             Assert.True(view2D.IsVisible);
-
-            // At the next start the window hands over its docking control, and a pane whose view
-            // loads later is shown as the layout says.
-            var next = (IDockingService)new DockingServiceFactory().CreateService();
-            next.DockSource = new object();
-            var laterInput = new DockingPaneViewModel { SerializationTag = SerializationTags.Input };
-            next.Manager.Panes.Add(laterInput);
-            next.ElementLoadedCommand.Execute(laterInput);
-            Assert.False(laterInput.IsVisible);
         }
     }
 }

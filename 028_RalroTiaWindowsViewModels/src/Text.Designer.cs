@@ -48,6 +48,15 @@ namespace RalroTia.Windows.ViewModels {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to AS 3600 parameters.
+        /// </summary>
+        internal static string As3600Parameters {
+            get {
+                return ResourceManager.GetString("As3600Parameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Calculation.
         /// </summary>
         internal static string Calculation {
@@ -62,6 +71,42 @@ namespace RalroTia.Windows.ViewModels {
         internal static string CalculationBase {
             get {
                 return ResourceManager.GetString("CalculationBase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calculation selector.
+        /// </summary>
+        internal static string CalculationSelector {
+            get {
+                return ResourceManager.GetString("CalculationSelector", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default layout.
+        /// </summary>
+        internal static string DefaultLayout {
+            get {
+                return ResourceManager.GetString("DefaultLayout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DXF run.
+        /// </summary>
+        internal static string DXFRun {
+            get {
+                return ResourceManager.GetString("DXFRun", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to EC2 parameters.
+        /// </summary>
+        internal static string Ec2Parameters {
+            get {
+                return ResourceManager.GetString("Ec2Parameters", resourceCulture);
             }
         }
         
@@ -102,6 +147,15 @@ namespace RalroTia.Windows.ViewModels {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Load layout.
+        /// </summary>
+        internal static string LoadLayout {
+            get {
+                return ResourceManager.GetString("LoadLayout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to New.
         /// </summary>
         internal static string New {
@@ -111,11 +165,38 @@ namespace RalroTia.Windows.ViewModels {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to New arrangement.
+        /// </summary>
+        internal static string NewArrangement {
+            get {
+                return ResourceManager.GetString("NewArrangement", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Old arrangement.
+        /// </summary>
+        internal static string OldArrangement {
+            get {
+                return ResourceManager.GetString("OldArrangement", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Open.
         /// </summary>
         internal static string Open {
             get {
                 return ResourceManager.GetString("Open", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parts list.
+        /// </summary>
+        internal static string PartsList {
+            get {
+                return ResourceManager.GetString("PartsList", resourceCulture);
             }
         }
         
@@ -147,6 +228,15 @@ namespace RalroTia.Windows.ViewModels {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Print run.
+        /// </summary>
+        internal static string PrintRun {
+            get {
+                return ResourceManager.GetString("PrintRun", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Recent files.
         /// </summary>
         internal static string Recent {
@@ -170,6 +260,15 @@ namespace RalroTia.Windows.ViewModels {
         internal static string SaveAs {
             get {
                 return ResourceManager.GetString("SaveAs", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save layout.
+        /// </summary>
+        internal static string SaveLayout {
+            get {
+                return ResourceManager.GetString("SaveLayout", resourceCulture);
             }
         }
         

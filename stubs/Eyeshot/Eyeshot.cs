@@ -1,11 +1,10 @@
 // Stand-in for devDept Eyeshot (devDept.Eyeshot and devDept.Eyeshot.Entities), third party that can't
 // be had, written from 013's callers: only what they use. Nothing here renders: the 3D viewport shows
-// nothing. The viewport keeps the entities and materials it is given; the entities hold their data
-// (outlines, vertices, faces, material names) and do no boolean operations.
+// nothing. The viewport keeps the entities and materials it is given; the entities hold no geometry
+// and do no boolean operations.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using devDept.Eyeshot.Entities;
@@ -174,137 +173,40 @@ namespace devDept.Eyeshot.Entities
     }
 
     /// <summary>
-    /// A polyline through the given points (closed when the last repeats the first).
+    /// A polyline through the given points.
     /// </summary>
     public class LinearPath : Entity, ICurve
     {
         public LinearPath(IList<Point3D> points)
         {
-            Vertices = points.ToArray();
-        }
-
-        public Point3D[] Vertices { get; private set; }
-
-        public override void Translate(double dx, double dy, double dz)
-        {
-            Vertices = Polyhedron.Moved(Vertices, dx, dy, dz);
         }
     }
 
     /// <summary>
-    /// A flat region bounded by closed curves; the first is the outer outline.
+    /// A flat region bounded by closed curves.
     /// </summary>
     public class Region : Entity
     {
         public Region(IList<ICurve> contours, Plane plane, bool simplify)
         {
-            ContourList = contours.ToList();
-            Plane = plane;
         }
 
-        public List<ICurve> ContourList { get; }
-
-        public Plane Plane { get; }
-
-        /// <summary>
-        /// The prism of the outer outline, moved along the plane's normal by amount.
-        /// </summary>
         public Mesh ExtrudeAsMesh(double amount, double tolerance, Mesh.natureType meshNature)
         {
-            Vector3D n = Plane.AxisZ;
-            Polyhedron.Prism(Outline(), n.X * amount, n.Y * amount, n.Z * amount, out Point3D[] vertices, out List<int[]> faces);
-            return new Mesh { Vertices = vertices, Faces = faces };
+            return new Mesh();
         }
 
-        /// <summary>
-        /// The prism of the outer outline, moved by the vector (x, y, z).
-        /// </summary>
         public Solid ExtrudeAsSolid(double x, double y, double z, double tolerance = 0)
         {
-            Polyhedron.Prism(Outline(), x, y, z, out Point3D[] vertices, out List<int[]> faces);
-            return new Solid { Vertices = vertices, Faces = faces };
-        }
-
-        private List<Point3D> Outline()
-        {
-            List<Point3D> points = ((LinearPath)ContourList[0]).Vertices.ToList();
-            // A closed outline repeats its first point (013 appends it, and the outline it is given
-            // may already end with it); the prism has each corner once.
-            while (points.Count > 1 && Polyhedron.Same(points[0], points[points.Count - 1]))
-            {
-                points.RemoveAt(points.Count - 1);
-            }
-
-            return points;
+            return new Solid();
         }
     }
 
     /// <summary>
-    /// Builds the vertices and polygonal faces (indices into the vertices) of Mesh and Solid.
-    /// </summary>
-    internal static class Polyhedron
-    {
-        internal static Point3D[] Moved(Point3D[] points, double dx, double dy, double dz)
-        {
-            return points.Select(p => new Point3D(p.X + dx, p.Y + dy, p.Z + dz)).ToArray();
-        }
-
-        internal static bool Same(Point3D a, Point3D b)
-        {
-            return a.X == b.X && a.Y == b.Y && a.Z == b.Z;
-        }
-
-        /// <summary>
-        /// The outline, the outline moved by (dx, dy, dz), and the faces between them: bottom, top and
-        /// one quadrilateral per edge.
-        /// </summary>
-        internal static void Prism(IList<Point3D> outline, double dx, double dy, double dz, out Point3D[] vertices, out List<int[]> faces)
-        {
-            int n = outline.Count;
-            vertices = outline.Concat(Moved(outline.ToArray(), dx, dy, dz)).ToArray();
-            faces = new List<int[]>
-            {
-                Enumerable.Range(0, n).Reverse().ToArray(),
-                Enumerable.Range(n, n).ToArray(),
-            };
-            for (int i = 0; i < n; i++)
-            {
-                int j = (i + 1) % n;
-                faces.Add(new[] { i, j, n + j, n + i });
-            }
-        }
-
-        /// <summary>
-        /// Two circles about the Z axis, bottom at z = 0 and top at z = height, joined as a prism.
-        /// </summary>
-        internal static void Frustum(double bottomRadius, double topRadius, double height, int slices, out Point3D[] vertices, out List<int[]> faces)
-        {
-            Prism(Circle(bottomRadius, slices, 0), 0, 0, height, out vertices, out faces);
-            Array.Copy(Circle(topRadius, slices, height), 0, vertices, slices, slices);
-        }
-
-        private static Point3D[] Circle(double radius, int slices, double z)
-        {
-            return Enumerable.Range(0, slices)
-                .Select(i => new Point3D(radius * Math.Cos(2 * Math.PI * i / slices), radius * Math.Sin(2 * Math.PI * i / slices), z))
-                .ToArray();
-        }
-    }
-
-    /// <summary>
-    /// A polygonal mesh with the name of the material it is drawn with.
+    /// A mesh. It keeps what 013 hands it: the name of its material and how far it is moved.
     /// </summary>
     public class Mesh : Entity
     {
-        public Point3D[] Vertices { get; set; } = new Point3D[0];
-
-        public List<int[]> Faces { get; set; } = new List<int[]>();
-
-        public override void Translate(double dx, double dy, double dz)
-        {
-            Vertices = Polyhedron.Moved(Vertices, dx, dy, dz);
-        }
-
         public enum natureType
         {
             Plain,
@@ -312,34 +214,38 @@ namespace devDept.Eyeshot.Entities
 
         public string MaterialName { get; private set; }
 
-        public textureMappingType? TextureMapping { get; private set; }
+        public Point3D Moved { get; } = new Point3D(0, 0, 0);
+
+        public override void Translate(double dx, double dy, double dz)
+        {
+            Moved.X += dx;
+            Moved.Y += dy;
+            Moved.Z += dz;
+        }
 
         public static Mesh CreateCylinder(double radius, double height, int slices)
         {
-            return CreateCone(radius, radius, height, slices);
+            return new Mesh();
         }
 
         public static Mesh CreateCone(double bottomRadius, double topRadius, double height, int slices)
         {
-            Polyhedron.Frustum(bottomRadius, topRadius, height, slices, out Point3D[] vertices, out List<int[]> faces);
-            return new Mesh { Vertices = vertices, Faces = faces };
+            return new Mesh();
         }
 
         public void ApplyMaterial(string materialName)
         {
             MaterialName = materialName;
-            TextureMapping = null;
         }
 
         public void ApplyMaterial(string materialName, textureMappingType mappingType, double scaleU, double scaleV)
         {
             MaterialName = materialName;
-            TextureMapping = mappingType;
         }
 
         public Solid ConvertToSolid()
         {
-            return new Solid { Vertices = Vertices.ToArray(), Faces = Faces.ToList() };
+            return new Solid();
         }
     }
 
@@ -348,15 +254,6 @@ namespace devDept.Eyeshot.Entities
     /// </summary>
     public class Solid : Entity
     {
-        public Point3D[] Vertices { get; set; } = new Point3D[0];
-
-        public List<int[]> Faces { get; set; } = new List<int[]>();
-
-        public override void Translate(double dx, double dy, double dz)
-        {
-            Vertices = Polyhedron.Moved(Vertices, dx, dy, dz);
-        }
-
         /// <summary>
         /// The real product subtracts b from a. This stand-in does no boolean operations and returns
         /// null, which 013 takes as a failed cut: the body stays uncut.
@@ -368,7 +265,7 @@ namespace devDept.Eyeshot.Entities
 
         public Mesh ConvertToMesh()
         {
-            return new Mesh { Vertices = Vertices.ToArray(), Faces = Faces.ToList() };
+            return new Mesh();
         }
     }
 }

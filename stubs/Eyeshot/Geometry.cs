@@ -22,39 +22,14 @@ namespace devDept.Geometry
         public double Y { get; set; }
 
         public double Z { get; set; }
-
-        public override string ToString()
-        {
-            return X + "; " + Y + "; " + Z;
-        }
     }
 
     /// <summary>
-    /// A direction in space.
-    /// </summary>
-    public class Vector3D : Point3D
-    {
-        public static readonly Vector3D AxisZ = new Vector3D(0, 0, 1);
-
-        public Vector3D(double x, double y, double z)
-            : base(x, y, z)
-        {
-        }
-    }
-
-    /// <summary>
-    /// A plane; 013 uses only the XY plane (z = 0, normal +Z), the plane its outlines lie in.
+    /// A plane; 013 uses only the XY plane, the plane its outlines lie in.
     /// </summary>
     public class Plane
     {
-        public static Plane XY => new Plane(Vector3D.AxisZ);
-
-        public Plane(Vector3D axisZ)
-        {
-            AxisZ = axisZ;
-        }
-
-        public Vector3D AxisZ { get; }
+        public static Plane XY => new Plane();
     }
 
     /// <summary>

@@ -19,7 +19,6 @@ namespace RalroTia.Services
 		public DockingService()
 		{
 			this.m_manager = new DockingManager();
-			this.m_elementLoadedCommand = new PaneLoadedCommand(this);
 		}
 
 		public string Name
@@ -33,13 +32,10 @@ namespace RalroTia.Services
 		}
 
 		/// <summary>
-		/// Run when the view of a pane has loaded (parameter: the pane): a pane that comes after the
-		/// layout was loaded is shown as the layout says.
+		/// The dock area wraps it as its DockElementLoadedCommand, which no view binds; it does
+		/// nothing.
 		/// </summary>
-		public ICommand ElementLoadedCommand
-		{
-			get { return this.m_elementLoadedCommand; }
-		}
+		public ICommand ElementLoadedCommand { get; } = new NoCommand();
 
 		/// <summary>
 		/// The docking control of the main window; once it is there, the saved layout is loaded.
@@ -78,11 +74,15 @@ namespace RalroTia.Services
 			{
 				return;
 			}
-			this.m_layout = XElement.Load(LayoutFile).Elements("Pane")
+			Dictionary<string, bool> layout = XElement.Load(LayoutFile).Elements("Pane")
 				.ToDictionary(pane => (string)pane.Attribute("SerializationTag"), pane => (bool)pane.Attribute("IsVisible"));
 			foreach (IDockingPaneViewModel pane in this.m_manager.Panes)
 			{
-				this.ApplyLayout(pane);
+				bool isVisible;
+				if (pane.SerializationTag != null && layout.TryGetValue(pane.SerializationTag, out isVisible))
+				{
+					pane.IsVisible = isVisible;
+				}
 			}
 		}
 
@@ -91,26 +91,14 @@ namespace RalroTia.Services
 		/// </summary>
 		public void ResetLayout()
 		{
-			this.m_layout.Clear();
 			foreach (IDockingPaneViewModel pane in this.m_manager.Panes)
 			{
 				pane.IsVisible = true;
 			}
 		}
 
-		private void ApplyLayout(IDockingPaneViewModel pane)
-		{
-			bool isVisible;
-			if (pane.SerializationTag != null && this.m_layout.TryGetValue(pane.SerializationTag, out isVisible))
-			{
-				pane.IsVisible = isVisible;
-			}
-		}
-
 		private readonly DockingManager m_manager;
-		private readonly PaneLoadedCommand m_elementLoadedCommand;
 		private object m_dockSource;
-		private Dictionary<string, bool> m_layout = new Dictionary<string, bool>();
 
 		private class DockingManager : IDockingManager
 		{
@@ -122,23 +110,15 @@ namespace RalroTia.Services
 			}
 		}
 
-		private class PaneLoadedCommand : AbstractCommand<IDockingPaneViewModel>
+		private class NoCommand : AbstractCommand<object>
 		{
-			private readonly DockingService m_service;
-
-			public PaneLoadedCommand(DockingService service)
+			public override bool CanExecute(object parameter)
 			{
-				this.m_service = service;
+				return false;
 			}
 
-			public override bool CanExecute(IDockingPaneViewModel parameter)
+			public override void Execute(object parameter)
 			{
-				return parameter != null;
-			}
-
-			public override void Execute(IDockingPaneViewModel parameter)
-			{
-				this.m_service.ApplyLayout(parameter);
 			}
 		}
 	}

@@ -682,17 +682,17 @@ namespace RalroTia.Windows.ViewModels.Host
 
 			CalculationButton = createButton(Text.Calculation, p => m_serviceProvider.GetService<ICalculationService>().Start());
 			// The dialogs edit the parameters the value provider holds when the button is pressed.
-			NationalAnnexParametersEc2Button = createButton("EC2 parameters", p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersEc2));
-			NationalAnnexParametersAs3600Button = createButton("AS 3600 parameters", p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersAs3600));
-			PartsListButton = createButton("Parts list", showPartsList);
-			PrintRunButton = createButton("Print run", showPrintRunWizard);
-			DXFRunButton = createButton("DXF run", showDXFRunWizard);
-			OldArrangementButton = createButton("Old arrangement", setOldArrangement);
-			NewArrangementButton = createButton("New arrangement", setNewArrangement);
-			CalculationSelectorButton = createButton("Calculation selector", showCalculationSelector);
-			SaveLayout = createButton("Save layout", p => m_serviceProvider.GetService<IDockingService>().SaveLayout());
-			LoadLayout = createButton("Load layout", p => m_serviceProvider.GetService<IDockingService>().LoadLayout());
-			LoadDefaultLayout = createButton("Default layout", p => m_serviceProvider.GetService<IDockingService>().ResetLayout());
+			NationalAnnexParametersEc2Button = createButton(Text.Ec2Parameters, p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersEc2));
+			NationalAnnexParametersAs3600Button = createButton(Text.As3600Parameters, p => showNationalAnnexParameters(m_serviceProvider.GetService<IValueProviderService>().NationalAnnexParametersAs3600));
+			PartsListButton = createButton(Text.PartsList, showPartsList);
+			PrintRunButton = createButton(Text.PrintRun, showPrintRunWizard);
+			DXFRunButton = createButton(Text.DXFRun, showDXFRunWizard);
+			OldArrangementButton = createButton(Text.OldArrangement, setOldArrangement);
+			NewArrangementButton = createButton(Text.NewArrangement, setNewArrangement);
+			CalculationSelectorButton = createButton(Text.CalculationSelector, showCalculationSelector);
+			SaveLayout = createButton(Text.SaveLayout, p => m_serviceProvider.GetService<IDockingService>().SaveLayout());
+			LoadLayout = createButton(Text.LoadLayout, p => m_serviceProvider.GetService<IDockingService>().LoadLayout());
+			LoadDefaultLayout = createButton(Text.DefaultLayout, p => m_serviceProvider.GetService<IDockingService>().ResetLayout());
 
 			var designCodes = m_serviceProvider.GetService<IDesignCodeService>();
 			var positionValues = m_serviceProvider.GetService<IValueProviderService>().PositionValues;

@@ -119,8 +119,6 @@ namespace RalroTia.Project.Commands
                 calculationService.Enabled = backupEnabled;
                 throw;
             }
-
-            return false;
         }
     }
 }

@@ -68,8 +68,6 @@ namespace RalroTia.Project.Commands
                 Console.Error.WriteLine(ex.Message);
                 throw;
             }
-
-            return false;
         }
     }
 }
