@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel.Design;
 using FentaVan.Extensions;
 using RalroTia.Contracts;
@@ -12,8 +13,8 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The pages of the Input pane bound to the view controller's position (J12): the column page,
-    /// the one of them that needs no WPF controls.
+    /// The pages of the Input pane bound to the view controller's position: the column, the AS 3600
+    /// slab and the openings pages, those of them that need no WPF controls.
     /// </summary>
     public class InputPageTests
     {
@@ -33,6 +34,35 @@ namespace RalroTia.Tests
             calculation.Start(position);
             // u1 = 2·(500 + 400) + 2π·2d, d = 200
             Assert.Equal(1800 + 800 * Math.PI, ((IEC2Results)calculation.Results).u1[Linear.mm], 6);
+        }
+
+        [Fact]
+        public void DiameterAndDepthTypedOnTheAustralianSlabPageReachThePosition()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.Australia);
+            IPosition position = ProjectTests.Current(services);
+            var page = new AustraliaSlabViewModel { Position = position };
+            // A layer added after the page shows the position, as the reinforcement page's Add does.
+            IReinforcementLayer layer = ((IReinforcementInputLayers)position.Reinforcement.Input).Layers.AddNew();
+
+            page.TopReinforcement1.Content.Text = "20";
+            Assert.Equal(20, layer.BarDiameter[Linear.mm], 9);
+
+            page.EffectiveDepthManual.IsChecked = true;
+            page.EffectiveDepth.Content.Text = "180";
+            Assert.Equal(180, ((IReinforcementInputRatioHeight)position.Reinforcement.Input).EffectiveHeight[Linear.mm], 9);
+        }
+
+        [Fact]
+        public void OpeningRowsAreNumberedFromOneAfterARemoval()
+        {
+            var page = new OpeningsViewModel { Position = ProjectTests.Current(ProjectTests.StartNewProject(ERegion.UnitedKingdom)) };
+            page.AddRectangular.Command.Execute(null);
+            page.AddRectangular.Command.Execute(null);
+
+            page.RemoveRectangular.Command.Execute(new ObservableCollection<object> { page.RectangularOpenings[0] });
+
+            Assert.Equal(1, Assert.Single(page.RectangularOpenings).VisualIndex);
         }
 
         [Fact]

@@ -6,7 +6,8 @@ namespace FentaVan.Bindings
     /// </summary>
     public enum BindingMode
     {
-        /// <summary>Source changes are written to the target.</summary>
+        /// <summary>Source changes are written to the target; a binding made two-way (AddTwoWay) also
+        /// writes target changes to the source.</summary>
         OneWay,
 
         /// <summary>Source changes are written to the target and target changes to the source.</summary>
@@ -18,7 +19,8 @@ namespace FentaVan.Bindings
         /// <summary>Target changes are written to the source.</summary>
         OneWayToSource,
 
-        /// <summary>Target changes are written to the source (same as <see cref="OneWayToSource"/>).</summary>
+        /// <summary>Target changes are written to the source and source changes to the target (as
+        /// <see cref="TwoWay"/>).</summary>
         TargetToSource,
 
         /// <summary>Suspended: nothing is transferred automatically, ForceTargetUpdate still works.</summary>

@@ -85,10 +85,9 @@ namespace RalroTia.Windows.ViewModels.Input
         }
 
         /// <summary>
-        /// Still used for display order; the attribute marks that it has to be renumbered when an
-        /// opening is removed.
+        /// The row's number in its list, 1, 2, …; OpeningsViewModel renumbers the rows when an
+        /// opening is added or removed.
         /// </summary>
-        [Obsolete("Update on Remove")]
         public int VisualIndex
         {
             get

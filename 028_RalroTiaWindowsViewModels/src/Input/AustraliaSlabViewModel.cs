@@ -215,8 +215,8 @@ namespace RalroTia.Windows.ViewModels.Input
 
             // The bindings reattach when the proxy replaces Layers or RatioHeight.
             // SetProxyBindings then restores the mode that matches the manual-depth checkbox.
-            PropertyChangedEventManager.AddHandler(ReinforcementProxy, (o, e) => SetProxyBindings(), "Layers");
-            PropertyChangedEventManager.AddHandler(ReinforcementProxy, (o, e) => SetProxyBindings(), "RatioHeight");
+            ReinforcementProxy.AddHandler((o, e) => SetProxyBindings(), "Layers");
+            ReinforcementProxy.AddHandler((o, e) => SetProxyBindings(), "RatioHeight");
 
             // # TopReinforcement1
             ProxyBindings.Add("TopReinforcement1", m_bindings
@@ -253,7 +253,7 @@ namespace RalroTia.Windows.ViewModels.Input
             // the Source swap so that Layers and RatioHeight notifications raised in between do
             // not rebind.
             ReinforcementProxy.PositionManager.PropertyChanging += OnPositionManagerPropertyChanging;
-            PropertyChangedEventManager.AddHandler(ReinforcementProxy.PositionManager, OnPositionManagerPropertyChanged, "Source");
+            ReinforcementProxy.PositionManager.AddHandler(OnPositionManagerPropertyChanged, "Source");
 
             // The slab fields follow the slab of Position.
             m_bindings.NewBindingMode = BindingMode.TwoWay;
@@ -418,11 +418,12 @@ namespace RalroTia.Windows.ViewModels.Input
 
         /// <summary>
         /// Switches the four proxy bindings between the two effective-depth modes. With manual
-        /// depth checked, bar sizes and the calculated depth only push to the model, and the
-        /// entered depth is read from RatioHeight. Otherwise the entered depth only pushes to the
-        /// model, and bar sizes and the calculated depth are read from the layers. Each binding is
-        /// turned to read only when its model object is non-null, so a null RatioHeight or Layer
-        /// leaves that binding in its previous mode.
+        /// depth checked, the entered depth shows RatioHeight's and writes into it, and the bar
+        /// sizes and the calculated depth stop reading from the layers. Otherwise the bar sizes
+        /// show and write the layers' diameters, the calculated depth is shown, and the entered
+        /// depth stops reading from RatioHeight. Each binding is turned to OneWay only when its
+        /// model object is non-null, so a null RatioHeight or Layer leaves that binding in its
+        /// previous mode.
         /// </summary>
         private void SetProxyBindings()
         {
@@ -448,9 +449,8 @@ namespace RalroTia.Windows.ViewModels.Input
             }
             else
             {
-                // This is set before the read-only bindings below. Otherwise the calculated depth
-                // written into EffectiveDepth.Content.Value would not be held back from reaching
-                // RatioHeight by this binding while it still read from the model.
+                // The field stops reading from RatioHeight, so RatioHeight turning null does not
+                // overwrite the calculated depth written into it below.
                 ProxyBindings["EffectiveDepth"].Mode = BindingMode.OneWayToSource;
 
                 if (ReinforcementProxy.Layer0 != null)

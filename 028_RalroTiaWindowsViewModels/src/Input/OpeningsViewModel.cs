@@ -253,6 +253,7 @@ namespace RalroTia.Windows.ViewModels.Input
                         m_rectangularOpenings.DetachSource();
                     }
                     m_rectangularOpenings = value;
+                    if (value != null) { NumberRows(value); value.CollectionChanged += (s, e) => NumberRows(value); }
                     firePropertyChangedEvent(m_rectangularOpeningsArgs);
                 }
             }
@@ -273,6 +274,7 @@ namespace RalroTia.Windows.ViewModels.Input
                         m_circularOpenings.DetachSource();
                     }
                     m_circularOpenings = value;
+                    if (value != null) { NumberRows(value); value.CollectionChanged += (s, e) => NumberRows(value); }
                     firePropertyChangedEvent(m_circularOpeningsArgs);
                 }
             }
@@ -422,6 +424,19 @@ namespace RalroTia.Windows.ViewModels.Input
         }
 
         public HeaderViewModel CenterHint { get; }
+
+        /// <summary>
+        /// Numbers the rows 1, 2, … in list order; the list setters call it for a new list and
+        /// whenever an opening is added or removed.
+        /// </summary>
+        private static void NumberRows<OpeningType>(IEnumerable<AbstractOpeningViewModel<OpeningType>> rows) where OpeningType : IOpening
+        {
+            var index = 0;
+            foreach (var row in rows)
+            {
+                row.VisualIndex = ++index;
+            }
+        }
 
         protected RectangularOpeningViewModel Create(IRectangularOpening opening)
         {

@@ -123,6 +123,7 @@ namespace RalroTia.Windows.ViewModels.Input
             m_bindings.AddTwoWay(() => Position.RalroTia.DistanceToFirstStud, () => DistanceToFirstStud.Content.SelectedItem);
             m_bindings.AddTwoWay(() => Position.RalroTia.LargeAndElongatedColumns, () => LargeAndElongatedColumns.Content.SelectedItem);
             m_bindings.AddTwoWay(() => Position.RalroTia.IncludeDistributionRails, () => IncludeDistributionRails.Content.SelectedItem);
+            m_bindings.AddTwoWay(() => Position.RalroTia.StudYieldCapacity, () => StudYieldCapacity.Content.SelectedItem);
             }
 
         #endregion Constructors

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
@@ -75,10 +76,10 @@ namespace RalroTia.Windows.ViewModels.Input
         public ReinforcementProxy()
         {
             // Auto maintain layer0 and layer1 properties
-            PropertyChangedEventManager.AddHandler(this, (o, e) =>
+            this.AddHandler((o, e) =>
             {
-                // Runs only for changes of Layers, so Layer0 and Layer1 always follow the current
-                // layer list. A null list or a missing entry gives a null layer.
+                // Runs for changes of Layers and of its layer list, so Layer0 and Layer1 always
+                // follow the current layer list. A null list or a missing entry gives a null layer.
                 if (Layers == null)
                 { Layer0 = null; Layer1 = null; }
                 else
@@ -118,10 +119,12 @@ namespace RalroTia.Windows.ViewModels.Input
         public IReinforcementInputLayers Layers
         {
             get { return m_layers; }
-            // Changing Layers triggers the handler in the constructor, which refreshes Layer0 and
-            // Layer1.
-            set { if (m_layers != value) { m_layers = value; firePropertyChangedEvent(m_layersArgs); } }
+            // Changing Layers, or adding or removing one of its layers, triggers the handler in the
+            // constructor, which refreshes Layer0 and Layer1.
+            set { if (m_layers != value) { m_layers?.Layers.RemoveHandler(OnLayersChanged); m_layers = value; m_layers?.Layers.AddHandler(OnLayersChanged); firePropertyChangedEvent(m_layersArgs); } }
         }
+
+        private void OnLayersChanged(object sender, NotifyCollectionChangedEventArgs e) => firePropertyChangedEvent(m_layersArgs);
 
         /// <see cref="Layers"/>
         private static readonly PropertyChangedEventArgs m_layersArgs = EventExtensions.CreatePropertyChangedArgs<ReinforcementProxy>(o => o.Layers);

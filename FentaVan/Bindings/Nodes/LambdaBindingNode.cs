@@ -7,11 +7,12 @@ namespace FentaVan.Bindings.Nodes
 {
     /// <summary>
     /// Binding node built from a <see cref="LambdaBindingDescriptor{TSource, TTarget}"/>. It
-    /// listens to PropertyChanged of every object along the source path, and in OneWay and TwoWay
-    /// mode writes the converted source value into the target when the source or an object on
-    /// its way changes. In TwoWay, OneWayToSource and TargetToSource mode a change of the target
-    /// member is converted back and written into the source. Creating the node transfers
-    /// nothing; call <see cref="ForceTargetUpdate"/> for the first transfer.
+    /// listens to PropertyChanged of every object along the source path, and in OneWay, TwoWay and
+    /// TargetToSource mode writes the converted source value into the target when the source or an
+    /// object on its way changes. In TwoWay, OneWayToSource and TargetToSource mode, and in OneWay
+    /// mode when the node is made two-way, a change of the target member is converted back and
+    /// written into the source. Creating the node transfers nothing; call
+    /// <see cref="ForceTargetUpdate"/> for the first transfer.
     /// </summary>
     public class LambdaBindingNode<TSource, TTarget> : IAdvancedBindingNode
     {
@@ -48,6 +49,12 @@ namespace FentaVan.Bindings.Nodes
         public BindingMode Mode { get; set; }
 
         /// <summary>
+        /// True for a node made two-way (AddTwoWay), which writes its target's changes back in
+        /// OneWay mode too.
+        /// </summary>
+        internal bool IsTwoWay { get; set; }
+
+        /// <summary>
         /// Reads the source now and writes it to the target, whatever the mode. When the source
         /// cannot be read, the target receives the descriptor's default value if it asks for one.
         /// Does nothing after <see cref="Dispose"/>.
@@ -75,12 +82,12 @@ namespace FentaVan.Bindings.Nodes
 
         private bool WritesTarget
         {
-            get { return Mode == BindingMode.OneWay || Mode == BindingMode.TwoWay; }
+            get { return Mode == BindingMode.OneWay || Mode == BindingMode.TwoWay || Mode == BindingMode.TargetToSource; }
         }
 
         private bool WritesSource
         {
-            get { return Mode == BindingMode.TwoWay || Mode == BindingMode.OneWayToSource || Mode == BindingMode.TargetToSource; }
+            get { return Mode == BindingMode.TwoWay || Mode == BindingMode.OneWayToSource || Mode == BindingMode.TargetToSource || (Mode == BindingMode.OneWay && IsTwoWay); }
         }
 
         private void OnSourceChanged(bool isLast)

@@ -136,7 +136,8 @@ namespace FentaVan.Bindings.Storage
             var descriptor = new LambdaBindingDescriptor<TSource, TTarget>(source, target, true, defaultValue, convertToTarget, convertToSource);
             var node = new LambdaBindingNode<TSource, TTarget>(descriptor)
             {
-                Mode = m_newBindingMode ?? mode
+                Mode = m_newBindingMode ?? mode,
+                IsTwoWay = mode == BindingMode.TwoWay
             };
             m_nodes.Add(node);
             return node;
