@@ -71,6 +71,8 @@ namespace RalroTia
             if (Enum.TryParse(Setting.GetValue("SplashScreen", "Region", string.Empty), out ERegion lastRegion))
             {
                 splashScreen.Region = lastRegion;
+                splashScreen.IsAustraliaChecked = lastRegion == ERegion.Australia;
+                splashScreen.IsUnitedKingdomChecked = lastRegion == ERegion.UnitedKingdom;
             }
             var window = new Window
             {

@@ -25,7 +25,7 @@ namespace RalroTia.Tests
         }
 
         [Fact]
-        public void CheckedPositionsPasteAsNumberedCopies()
+        public void CheckedPositionsPasteAsNumberedCopiesWhoseNodesFollowRenames()
         {
             var data = new StructureData(null, string.Empty);
             data.RootComponent.Add(new Item { Text = "C1" });
@@ -41,6 +41,11 @@ namespace RalroTia.Tests
             Assert.Equal(new[] { "C1", "C2", "C1 - Copy (1)", "C1 - Copy (2)" }, data.RootComponent.List.Select(e => e.Text));
             Assert.Equal(data.RootComponent.List.Select(e => e.Text), explorer.PositionsNode.Items.Select(i => i.Text));
             Assert.NotSame(data.RootComponent.List[0], data.RootComponent.List[2]);
+
+            string changed = null;
+            explorer.PositionsNode.Items[3].PropertyChanged += (s, e) => changed = e.PropertyName;
+            data.RootComponent.List[3].Text = "C3";
+            Assert.Equal("Text", changed);
         }
     }
 }

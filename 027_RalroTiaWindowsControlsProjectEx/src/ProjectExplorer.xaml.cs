@@ -784,6 +784,46 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             }
         }
 
+        private void ItemTextBox_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Edit mode shows the box, which starts from the element's current text, focused.
+            var textBox = (TextBox)sender;
+            if (textBox.IsVisible)
+            {
+                textBox.GetBindingExpression(TextBox.TextProperty).UpdateTarget();
+                textBox.Focus();
+                textBox.SelectAll();
+            }
+        }
+
+        private void ItemTextBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            // Enter writes the text to the element; Escape leaves edit mode without writing.
+            if (e.Key == Key.Return || e.Key == Key.Escape)
+            {
+                this.EndItemEdit((TextBox)sender, e.Key == Key.Return);
+                e.Handled = true;
+            }
+        }
+
+        private void ItemTextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            this.EndItemEdit((TextBox)sender, true);
+        }
+
+        private void EndItemEdit(TextBox textBox, bool write)
+        {
+            var item = (TreeViewItemViewModel)textBox.DataContext;
+            if (item.IsInEditMode)
+            {
+                if (write)
+                {
+                    textBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+                }
+                item.IsInEditMode = false;
+            }
+        }
+
         private void UpdateDragAdornerLocation()
         {
             if (this.adorner != null)

@@ -46,6 +46,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             this.m_itemStateManager = itemStateManager;
             this.m_parent = parent;
             this.m_element = element;
+            this.FollowText(null, element);
             this.m_text = text ?? string.Empty;
             this.ImageIndex = imageIndex;
             this.SelectedImageIndex = selectedImageIndex;
@@ -70,6 +71,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             {
                 if (!ReferenceEquals(this.m_element, value))
                 {
+                    this.FollowText(this.m_element, value);
                     this.m_element = value;
                     this.OnPropertyChanged(nameof(this.Element));
                     this.OnPropertyChanged(nameof(this.Text));
@@ -95,8 +97,9 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
         }
 
         /// <summary>
-        /// The current text of a component's or position's element; the caption given at creation
-        /// for the other nodes (Positions, and Project, whose element is the project header).
+        /// The current text of a component's or position's element (raised as changed on the
+        /// element's TextChanged); the caption given at creation for the other nodes (Positions,
+        /// and Project, whose element is the project header).
         /// </summary>
         public string Text
         {
@@ -220,6 +223,27 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
         public override string ToString()
         {
             return this.Text;
+        }
+
+        /// <summary>
+        /// Moves the TextChanged subscription from the old element to the new one.
+        /// </summary>
+        private void FollowText(DataElement oldElement, DataElement newElement)
+        {
+            if (oldElement is StructureElement oldStructureElement)
+            {
+                oldStructureElement.TextEvent.TextChanged -= this.Element_TextChanged;
+            }
+
+            if (newElement is StructureElement newStructureElement)
+            {
+                newStructureElement.TextEvent.TextChanged += this.Element_TextChanged;
+            }
+        }
+
+        private void Element_TextChanged(object sender, EventArgs e)
+        {
+            this.OnPropertyChanged(nameof(this.Text));
         }
 
         private void OnPropertyChanged(string propertyName)
