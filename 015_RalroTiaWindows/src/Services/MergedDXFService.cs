@@ -3,7 +3,6 @@ using FentaVan.ViewGraphic;
 using RalroTia.Contracts;
 using RalroTia.Windows;
 using SellaVia.Common;
-using SellaVia.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,23 +44,14 @@ namespace RalroTia.Services
 
         /// <summary>
         /// Each position into "Position &lt;name&gt;.dxf" in the folder path, the name the 2D view
-        /// gives its exports. Existing files are overwritten. Each position is first selected as
-        /// the project tree selects it, so that the validation is its own, and calculated (the
-        /// header names the rails of the calculation's results); at the end the current position
-        /// is current again and calculated again if it was calculated before.
+        /// gives its exports. Existing files are overwritten. Each position is made current and
+        /// calculated first (the header names the rails of the calculation's results); at the end
+        /// the position that was current is current again (RunSelection).
         /// </summary>
         internal void Write(IList<IPosition> positions, string path)
         {
-            ICalculationService calculation = m_container.GetService<ICalculationService>();
             IGraphic2DService graphic2D = m_container.GetService<IGraphic2DService>();
-            IViewController viewController = m_container.GetService<IViewController>();
-            StructureData root = m_container.GetService<IDataElementService>().Root;
-            bool calculated = calculation.Results != null;
-            IModel current = viewController.Model;
-            DataElement selected = root.SelectedElement;
-            // The selection calculates nothing, as the run calculates each position itself.
-            bool enabled = calculation.Enabled;
-            calculation.Enabled = false;
+            var run = new RunSelection(m_container);
             foreach (IPosition position in positions)
             {
                 // The viewport of the 2D view's picture.
@@ -71,19 +61,12 @@ namespace RalroTia.Services
                 viewport.TextPortrayal = vp_Viewport.eTextPortrayal.FontSize;
                 viewport.DXFLayer = "RalroTia";
                 var picture = new vp_Picture(viewport);
-                root.SelectedElement = (DataElement)position;
-                calculation.Start(position);
+                run.Select(position);
                 picture.Add(graphic2D.Create2DGraphicForDXF(position, picture.Viewport));
                 picture.DXF(Path.Combine(path, $"Position {position.Name}.dxf"));
             }
 
-            root.SelectedElement = selected;
-            viewController.Model = current;
-            calculation.Enabled = enabled;
-            if (calculated)
-                calculation.Start();
-            else
-                calculation.Clear();
+            run.End();
         }
     }
 

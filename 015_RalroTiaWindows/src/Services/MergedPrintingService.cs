@@ -2,7 +2,6 @@ using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Windows;
 using SellaVia.Common;
-using SellaVia.Data;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -53,19 +52,14 @@ namespace RalroTia.Services
         }
 
         /// <summary>
-        /// The print job of the positions. Each position is selected as the project tree selects
-        /// it, so that the validation (which the calculation and the report read) is its own,
-        /// calculated (the report reads the calculation's results) and set on the helper, whose
-        /// pages follow, numbered from 1, while it has more for the position; then the next
-        /// position. At the end the current position is current again and calculated again if it
-        /// was calculated before, so that the results on show are its own.
+        /// The print job of the positions. Each position is made current and calculated (the
+        /// report reads the calculation's results) and set on the helper, whose pages follow,
+        /// numbered from 1, while it has more for the position; then the next position. At the end
+        /// the position that was current is current again (RunSelection).
         /// </summary>
         internal PrintDocument CreateDocument(IList<IPosition> positions)
         {
             IMergePrintingHelper helper = m_container.GetService<IMergePrintingHelper>();
-            ICalculationService calculation = m_container.GetService<ICalculationService>();
-            IViewController viewController = m_container.GetService<IViewController>();
-            StructureData root = m_container.GetService<IDataElementService>().Root;
             PrintDocument document = new PrintDocument();
             document.DocumentName = "RalroTia";
             // The page frame on the document's paper, with the font the printing item uses.
@@ -74,23 +68,15 @@ namespace RalroTia.Services
 
             int index = 0;
             int page = 1;
-            bool calculated = false, enabled = false;
-            IModel current = null;
-            DataElement selected = null;
+            RunSelection run = null;
             Action<IPosition> select = position =>
             {
-                root.SelectedElement = (DataElement)position;
-                calculation.Start(position);
+                run.Select(position);
                 helper.Position = position;
             };
             document.BeginPrint += (s, e) =>
             {
-                calculated = calculation.Results != null;
-                current = viewController.Model;
-                selected = root.SelectedElement;
-                // The selection calculates nothing, as the run calculates each position itself.
-                enabled = calculation.Enabled;
-                calculation.Enabled = false;
+                run = new RunSelection(m_container);
                 index = 0;
                 page = 1;
                 select(positions[0]);
@@ -111,16 +97,7 @@ namespace RalroTia.Services
                 }
                 e.HasMorePages = index < positions.Count;
             };
-            document.EndPrint += (s, e) =>
-            {
-                root.SelectedElement = selected;
-                viewController.Model = current;
-                calculation.Enabled = enabled;
-                if (calculated)
-                    calculation.Start();
-                else
-                    calculation.Clear();
-            };
+            document.EndPrint += (s, e) => run.End();
             return document;
         }
     }
