@@ -841,7 +841,10 @@ internal sealed class StepFileWriter
                             mulitpleEntityID.Add(faceId);
                         }
 
-                        UnitsReportWriter.WriteListRecord(ref mulitpleEntityID, CHid, block.lengthUnit, block.angleUnit);
+                        representationId = UnitsReportWriter.WriteListRecord(ref mulitpleEntityID, CHid, block.lengthUnit, block.angleUnit);
+
+                        if (!hashtableContainerBreps.Contains(block.NameID))
+                            hashtableContainerBreps.Add(block.NameID, representationId);
                     }
                 }
             }
