@@ -53,7 +53,7 @@ namespace devDept.Eyeshot.Multitouch
                 // has to be registered again for the change to apply.
                 if (DisplayControl.IsHandleCreated)
                 {
-                    NativeTouchMethods.DestroyWindow(DisplayControl.Handle);
+                    UnregisterTouchWindow(ControlHandle);
                     SetHWndTouchInfo();
                 }
             }
@@ -147,6 +147,9 @@ namespace devDept.Eyeshot.Multitouch
 
         [DllImport("user32.dll")]
         private static extern Boolean PostMessage(IntPtr hWnd, UInt32 Msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        private static extern Boolean UnregisterTouchWindow(IntPtr hWnd);
     }
 
 }
