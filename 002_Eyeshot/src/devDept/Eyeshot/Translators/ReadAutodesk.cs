@@ -144,9 +144,9 @@ namespace devDept.Eyeshot.Translators
 			// at the crossing point splits it into the two triangles 0-1-x and 2-3-x.
 			if (Segment2D.Intersection(seg1,seg2, out inter))
 			{
-				// Without rotation the crossing point is given Z = 0. With rotation it is placed
+				// Without rotation the crossing point takes the corners' height. With rotation it is placed
 				// back on the solid's plane.
-				Point3D newVert = rettango ? new Point3D(inter.X,inter.Y,0) : plane.PointAt(inter);
+				Point3D newVert = rettango ? new Point3D(inter.X,inter.Y,vertC[0].Z) : plane.PointAt(inter);
 				mesh.Vertices = new Point3D[]{mesh.Vertices[0], mesh.Vertices[1], mesh.Vertices[2], mesh.Vertices[3], newVert};
 				mesh.Triangles = new IndexTriangle[]{new IndexTriangle(0,1,4),new IndexTriangle(2,3,4)};
 			}
@@ -159,7 +159,7 @@ namespace devDept.Eyeshot.Translators
 				// vertices 0-2-x and 1-3-x.
 				if (Segment2D.Intersection(seg3, seg4, out inter))
 				{
-					Point3D newVert = rettango ? new Point3D(inter.X, inter.Y, 0) : plane.PointAt(inter);
+					Point3D newVert = rettango ? new Point3D(inter.X, inter.Y, vertC[0].Z) : plane.PointAt(inter);
 					mesh.Vertices = new Point3D[] { mesh.Vertices[0], mesh.Vertices[1], mesh.Vertices[2], mesh.Vertices[3], newVert };
 					mesh.Triangles = new IndexTriangle[] { new IndexTriangle(0, 2, 4), new IndexTriangle(1, 3, 4) };
 				}
@@ -356,7 +356,10 @@ namespace devDept.Eyeshot.Translators
 								case 'P': // new paragraph (new line)
 									newLine = false;
 									lineCount++;
-									break;
+									lines.Add(tempLine);
+									tempLine = string.Empty;
+									i++;
+									continue;
 								case 'p':
 									
 									// if the previous character was a backslash, then this code should not be a format code
