@@ -290,7 +290,7 @@ namespace RalroTia.Arrangement
             }
             // The room between the edge offset and sr0 is filled with fixed steps of 0.75 dm,
             // rounded down to a multiple of 10, continuing from the last point placed. If the
-            // first loop did not run, position is still null here.
+            // first loop did not run, the steps start from the rail itself.
             num = (m.EdgeY.r - (0.75 * m.dm)) - m_sr0;
             if (num >= ((0.75 * m.dm) - 0.0001))
             {
@@ -298,7 +298,7 @@ namespace RalroTia.Arrangement
                 double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm), 10);
                 for (int j = 1; j <= num7; j++)
                 {
-                    position = new Vector2D(position);
+                    position = new Vector2D(position ?? item.Position);
                     position.X -= num8;
                     if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
                     {
@@ -384,7 +384,7 @@ namespace RalroTia.Arrangement
                     }
                 }
             }
-            // If the first loop did not run, position is still null here.
+            // If the first loop did not run, the steps start from the rail itself.
             num = (m.EdgeX.r - (0.75 * m.dm)) - m_sr0;
             if (num >= ((0.75 * m.dm) - 0.0001))
             {
@@ -392,7 +392,7 @@ namespace RalroTia.Arrangement
                 double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm),10);
                 for (int j = 1; j <= num7; j++)
                 {
-                    position = new Vector2D(position);
+                    position = new Vector2D(position ?? item.Position);
                     position.Y += num8;
                     if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
                     {   

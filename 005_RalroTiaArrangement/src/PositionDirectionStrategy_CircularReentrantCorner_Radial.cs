@@ -322,8 +322,8 @@ namespace RalroTia.Arrangement
                 for (int i = 1; i <= segmentNum; i++)
                 {
                     // Each third-row rail continues from the last point placed, so it follows on
-                    // from the rails set just above it.
-                    point = new Vector2D(point);
+                    // from the rails set just above it, or from the top primary when none was set.
+                    point = new Vector2D(point ?? bottomSecondaryRailPosition.Position);
                     point.X -= yOfSeg;
                     if (!isHalfY || point.X > halfWidthY / 2 || point.X < -halfWidthY / 2)
                     {
@@ -418,7 +418,7 @@ namespace RalroTia.Arrangement
                 var xOfSeg = MathPlus.RoundDownCommonFactor<double>(0.75 * m.dm, 10);
                 for (int i = 1; i <= segmentNum; i++)
                 {
-                    point = new Vector2D(point);
+                    point = new Vector2D(point ?? leftSecondaryRailPosition.Position);
                     point.Y += xOfSeg;
                     if (!isHalfX || point.Y > halfWidthX / 2 || point.Y < -halfWidthX / 2)
                     {
