@@ -115,16 +115,15 @@ namespace RalroTia.Arrangement
 
 
             //开始创建
-            int pCount = Math.Max(arrangementMatrix[0, 1], arrangementMatrix[2, 1]);
             int pCount_0 = arrangementMatrix[0, 1];
             int pCount_1 = arrangementMatrix[2, 1];
             double sr = ((m_ArrangementModel as IEC2MatrixArrangementModel) as IEC2ArrangementModel).sr;
             double sr0 = ((m_ArrangementModel as IEC2MatrixArrangementModel) as IEC2ArrangementModel).sr0;
             // With a single rail it sits at the middle. Otherwise the rails span from +y to -y.
-            // For example, 3 rails with y = 200 sit at 200, 0 and -200. The pCount == 1 case also
+            // For example, 3 rails with y = 200 sit at 200, 0 and -200. The single-rail case also
             // avoids dividing by zero.
-            double start = pCount == 1 ? 0 : y;
-            double delta2 = pCount == 1 ? 0 : 2 * y / (pCount - 1);
+            double start = pCount_0 == 1 ? 0 : y;
+            double delta2 = pCount_0 == 1 ? 0 : 2 * y / (pCount_0 - 1);
             // dist_0 is the mean of the minimum axial edge distance and half of bL. It is used as
             // the clearance kept to the slab edge.
             double dist_0 = (this.minAxialdistanceOfRailFromEdge + this.bL / 2.0) / 2;
@@ -188,6 +187,8 @@ namespace RalroTia.Arrangement
 
 
             //以下创建⑤↓ ③↙ ⑦↘ ①↗
+            start = pCount_1 == 1 ? 0 : y;
+            delta2 = pCount_1 == 1 ? 0 : 2 * y / (pCount_1 - 1);
             for (int i = 0; i < pCount_1; i++)
             {
                 Vector2D v = new Vector2D(0, -x);
