@@ -175,10 +175,9 @@ namespace RalroTia.Arrangement
 
                 if (maxAnchorAboveHalf > 1)
                 {
-                    // The loop runs arrangeCount_Y times, the maximum of left and right, not
-                    // arrangeCount_Y_Left. So the left side may get more rails than its matrix
-                    // entry asks for.
-                    for (int i = 0; i < arrangeCount_Y; i++)
+                    // The loop runs arrangeCount_Y_Left times, so the left side gets the rail
+                    // count its matrix entry asks for.
+                    for (int i = 0; i < arrangeCount_Y_Left; i++)
                     {
                         position = new Vector2D(-halfX, startValueQ3 + i * changeOfAxialDistanceRail_Y);
 
