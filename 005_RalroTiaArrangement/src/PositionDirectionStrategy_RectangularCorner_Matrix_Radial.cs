@@ -177,8 +177,8 @@ namespace RalroTia.Arrangement
                 }
             }
 
-            // This block is entered on the tr count but loops over railCount_ly, the larger of tr
-            // and br. The spacing newY is based on that same count.
+            // This block is entered on the tr count and loops over it. The spacing newY is based
+            // on railCount_ly, the larger of tr and br.
             if (railCount_tr > 0)
             {
                 var anchorLength = ((m_ArrangementModel as IEC2MatrixArrangementModel) as IEC2ArrangementModel).sr;
@@ -187,7 +187,7 @@ namespace RalroTia.Arrangement
                 if (maxAnchorCount > 1)
                 {
                     // Left-face rails point at 180 degrees, toward the EdgeY slab edge.
-                    for (int i = 0; i < railCount_ly; i++)
+                    for (int i = 0; i < railCount_tr; i++)
                     {
                         position = new Vector2D(-x, newYStart + i * newY);
                         if (AreNotEquals_y)
