@@ -143,8 +143,8 @@ namespace RalroTia.Arrangement
                     // Keeps only points within y1/2 of either end of the face; a is a tolerance so
                     // points exactly on the boundary are kept. The others become optional rails,
                     // and only if further rails are allowed.
-                    if (pos.Y <= 0 + a && pos.Y <= -y + y1 + a
-                        || pos.Y >= 0 - a && pos.Y >= y - y1 - a)
+                    if (pos.Y <= 0 + a && pos.Y <= -model.y / 2 + y1 + a
+                        || pos.Y >= 0 - a && pos.Y >= model.y / 2 - y1 - a)
                     {
                         list.Add(new PositionAndDirection(pos, 0) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
@@ -230,8 +230,8 @@ namespace RalroTia.Arrangement
                 //generating lists by condition for single bearing on sideplane (only for y)
                 if (isSingleBearingSideplane)
                 {
-                    if (pos.Y <= 0 + a && pos.Y <= -y + y1 + a
-                        || pos.Y >= 0 - a && pos.Y >= y - y1 - a)
+                    if (pos.Y <= 0 + a && pos.Y <= -model.y / 2 + y1 + a
+                        || pos.Y >= 0 - a && pos.Y >= model.y / 2 - y1 - a)
                     {
                         list.Add(new PositionAndDirection(pos, 180) { IsTypeOf = EPositionAndDirection.MainRail });
                     }
