@@ -1377,7 +1377,7 @@ namespace RalroTia.Arrangement
                 if (yq)
                 {
                     // This spacing rule for the right face matches the one for the bottom face.
-                    double z = m.y - m_c34_BottomLeft - m_c34_BottomRight;
+                    double z = m.y - m_c34_TopRight - m_c34_BottomRight;
                     int AnzYUnten = (int)Math.Ceiling(z / (1.5 * m.dm) + 1);
                     var dyu = z / (AnzYUnten - 1);
 
