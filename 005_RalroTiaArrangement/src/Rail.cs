@@ -154,6 +154,8 @@ namespace RalroTia.Arrangement
                 SellaVia.Math.Extensions.TransformVector2D(m, item);
             }
 
+            m = Matrix.Identity;
+            m.RotateAt(direction.Angle - this.Direction.Angle, this.Position.X, this.Position.Y);
             m.Translate(position.X-this.Position.X, position.Y - this.Position.Y);
             foreach (var item in this.AnchorPositions)
             {
