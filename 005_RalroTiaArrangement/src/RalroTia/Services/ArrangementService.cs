@@ -759,9 +759,9 @@ namespace RalroTia.Services
 
                 for (int i = 0; i < rail.AnchorPositions.Count; i++)
                 {
-                    // Each anchor head is tested as a circle of radius dA / 2 against the strip
-                    // contour.
-                    if (VectorGeo.CircleContourCollision(rail.AnchorPositions[i], dA / 2, contour)) return true;
+                    // Each anchor head is tested as a circle of radius dA / 2 against the grown
+                    // opening contour.
+                    if (VectorGeo.CircleContourCollision(rail.AnchorPositions[i], dA / 2, openingContour)) return true;
                 }
             }
             else
