@@ -35,7 +35,10 @@ namespace RalroTia.Calculation.ACI
 			// rail height; 0 means none fits.
 			var maxsize = anchorDiameters.Where(n => studProperties[n].MinRailHeight <= railHeight).LastOrDefault();
 			if (maxsize <= 0)
+			{
+				ErrorID = EErrorID.ACI318_NoAnchordiameterAvailable;
 				return;
+			}
 			// If even the largest fitting stud fails with maximum density, no smaller one is
 			// tried.
 			if (!Check_Maximum_Arrangement_sufficient(maxsize))
