@@ -209,6 +209,9 @@ namespace RalroTia.Calculation.ACI
         private void Init(IPosition position)
         {
             Clear();
+            ErrorID = EErrorID.None;
+            anchorDiameters.Clear();
+            studProperties.Clear();
             m_GeometryModel = m_GeometryService?.CreateGeometryModel(position);
             // Rails are never laid out towards a free edge in this calculation, whatever the input
             // position says.
