@@ -158,9 +158,10 @@ namespace RalroTia.Calculation.ACI
                     int stepCount = (int) (arc.Angle / 0.5);
                     var theta = arc.Angle / stepCount;
 
-                    // The start point has already been rotated into main-axis coordinates, but
-                    // arc.CenterVector has not.
-                    NewArcStartPoint.RotateAt(theta, arc.CenterVector);
+                    // The start point has already been rotated into main-axis coordinates, so the
+                    // arc centre is rotated into the same system.
+                    Vector2D MainAxisCenter = new Vector2D(GetXonMainAxis(arc.CenterVector.X, arc.CenterVector.Y, theta_RAD), GetYonMainAxis(arc.CenterVector.X, arc.CenterVector.Y, theta_RAD));
+                    NewArcStartPoint.RotateAt(theta, MainAxisCenter);
                     {
                         for (int i = 0; i < stepCount; i++)
                         {
@@ -170,7 +171,7 @@ namespace RalroTia.Calculation.ACI
                             MaxPint.X = Math.Max(MaxPint.X, NewArcStartPoint.X);
                             MaxPint.Y = Math.Max(MaxPint.Y, NewArcStartPoint.Y);
 
-                            NewArcStartPoint.RotateAt(theta, arc.CenterVector);
+                            NewArcStartPoint.RotateAt(theta, MainAxisCenter);
                         }
                     }
                 }
