@@ -30,9 +30,13 @@ namespace RalroTia.Calculation.AUS
             }
             //not sufficient => choose suitable diameters
             var maxMinStudHeight = anchorDiameters.Where(n => studProperties[n].MinRailHeight <= railHeight).LastOrDefault();
-            // LastOrDefault yields 0 when no stud fits the rail height. The method then returns
-            // without setting an error.
-            if (maxMinStudHeight <= 0) return;
+            // LastOrDefault yields 0 when no stud fits the rail height. The method then sets an
+            // error and returns.
+            if (maxMinStudHeight <= 0)
+            {
+                ErrorID = EErrorID.AS3600_NoAnchordiameterAvailable;
+                return;
+            }
 
             // The largest fitting stud size is tested first. If even its densest layout fails, no
             // size can pass.
