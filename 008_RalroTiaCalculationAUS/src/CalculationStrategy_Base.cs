@@ -94,6 +94,7 @@ namespace RalroTia.Calculation.AUS
         {
             Arrangement = default;
             ArrangementResults = default;
+            ErrorID = EErrorID.None;
             Results = default;
         }
         public abstract void Calculation();
@@ -176,6 +177,8 @@ namespace RalroTia.Calculation.AUS
                 u05 = perimeter.length;
             }
 
+            anchorDiameters.Clear();
+            studProperties.Clear();
             double standardStudDiameter = position.RalroTia.RalrotiaStudDiameter[Linear.mm];
             if (standardStudDiameter < 1.0)
             {
