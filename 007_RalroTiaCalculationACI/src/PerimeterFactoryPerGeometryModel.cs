@@ -68,15 +68,14 @@ namespace RalroTia.Calculation.ACI
             m_PerimeterService = m_ServiceProvider?.GetService<IPerimeterService>();
             // The rails of the minimum arrangement built with argument 2 fix the positions and
             // directions that every outer perimeter from this instance uses.
-            var arrangement = ArrangementFactoryStrategy.CreateMinimumArrangement(2);
+            var arrangement = ArrangementFactoryStrategy?.CreateMinimumArrangement(2);
             // A null arrangement falls back to an empty list, so the field is never null.
             m_PositionAndDirection = arrangement?.Rails.OfType<Contracts.IPositionAndDirection>().ToList()
                 ?? new List<Contracts.IPositionAndDirection>();
 
         }
         /// <summary>
-        /// Stays null for a column shape or location not handled in SetArrangementFactoryStrategy;
-        /// the constructor would then throw when it creates the minimum arrangement.
+        /// Stays null for a column shape or location not handled in SetArrangementFactoryStrategy.
         /// </summary>
         public ArrangementFactoryStrategy_Base ArrangementFactoryStrategy
         {

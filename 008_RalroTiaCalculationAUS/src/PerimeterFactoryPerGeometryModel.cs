@@ -34,7 +34,7 @@ namespace RalroTia.Calculation.AUS
 
             // Rails of a two-stud minimum arrangement supply the positions and directions later
             // used for the outer perimeter; a null arrangement leaves an empty list.
-            var minArrangement = ArrangementFactoryStrategy.CreateMinimumArrangement(2);
+            var minArrangement = ArrangementFactoryStrategy?.CreateMinimumArrangement(2);
             m_PositionAndDirection = minArrangement is null ? new List<IPositionAndDirection>() : minArrangement.Rails.OfType<IPositionAndDirection>().ToList();
             
         }
