@@ -272,9 +272,9 @@ namespace RalroTia.Calculation.EC2
 
                     if (calculateSmallestDistance)
                     {
-                        // anchorNumberOnRail is 1-based and clamped to the rail's anchor count; -1
-                        // or 0 picks the first anchor.
-                        var startindex = Math.Min(Math.Max(1, anchorNumberOnRail), anchorofRailN.AnchorPositions.Count) - 1;
+                        // anchorNumberOnRail is 1-based and clamped to the smaller anchor count of
+                        // both rails; -1 or 0 picks the first anchor.
+                        var startindex = Math.Min(Math.Max(1, anchorNumberOnRail), Math.Min(anchorofRailN.AnchorPositions.Count, anchorofRailK.AnchorPositions.Count)) - 1;
                         var currentDitanceAnchor = VectorGeo.Distance(anchorofRailN.AnchorPositions[startindex], anchorofRailK.AnchorPositions[startindex]);
                         maxDistance = Math.Min(maxDistance, currentDitanceAnchor);
                     }
