@@ -135,9 +135,12 @@ namespace RalroTia.Calculation.EC2
 
                 u_out = m_model.PerimeterService.Get_uOut_Cruciform(m_model.GeometryModel, ls_prov + m_model.GeometryModel.kd, positionAndDirection, sr0, ls_prov);
                 u_out_prov = u_out.length;
-                foreach (var item in m_model.GeometryModel.Openings)
+                if (i == 0)
                 {
-                    OpeningTangentLengths.Add(new OpeningTangentLength() { LengthOutTangent1 = item.LengthOutTangent1, LengthOutTangent2=item.LengthOutTangent2});
+                    foreach (var item in m_model.GeometryModel.Openings)
+                    {
+                        OpeningTangentLengths.Add(new OpeningTangentLength() { LengthOutTangent1 = item.LengthOutTangent1, LengthOutTangent2=item.LengthOutTangent2});
+                    }
                 }
 
                 // u_out does not depend on the diameter, so failing here ends the search for every
