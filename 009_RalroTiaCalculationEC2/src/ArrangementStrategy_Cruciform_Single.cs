@@ -157,10 +157,10 @@ namespace RalroTia.Calculation.EC2
                 u_out_prov = u_out.length;
 
                 // get uOut intersections into tangent 1 and tangent 2 for the openings.
+                if (i == 0)
                 foreach (var opening in m_model.GeometryModel.Openings)
                 {
-                    // One entry is added for each opening on every diameter tried, so a run that
-                    // tries several diameters collects repeated entries.
+                    // One entry is added for each opening, on the first diameter tried only.
                     OpeningTangentLengths.Add(new OpeningTangentLength() { LengthOutTangent1 = opening.LengthOutTangent1, LengthOutTangent2 = opening.LengthOutTangent2 });
                 }
 
