@@ -206,8 +206,9 @@ namespace RalroTia.Calculation.EC2
                 // The outer perimeter is measured at ls_prov plus kd.
                 u_out = m_model.PerimeterService.Get_uOut_Angular(m_model.GeometryModel, ls_prov + m_model.GeometryModel.kd, positionAndDirection);
                 u_out_prov = u_out.length;
-                // Tangent lengths are appended on every pass through the diameter loop, so a run
-                // that tries several diameters adds entries once per try.
+                // Tangent lengths are appended on the first pass through the diameter loop only, so
+                // a run that tries several diameters adds each opening once.
+                if (i_anchorDiameter == 0)
                 foreach (var opening in m_model.GeometryModel.Openings)
                 {
                     OpeningTangentLengths.Add(new OpeningTangentLength()
