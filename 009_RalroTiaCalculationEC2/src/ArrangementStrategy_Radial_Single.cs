@@ -135,7 +135,7 @@ namespace RalroTia.Calculation.EC2
                 u_out_prov = u_out.length;
 
                 // get uOut intersections into tangent 1 and tangent 2 for the openings.
-                foreach (var opening in m_model.GeometryModel.Openings)
+                if (i == 0) foreach (var opening in m_model.GeometryModel.Openings)
                 {
                     OpeningTangentLengths.Add(new OpeningTangentLength() { LengthOutTangent1 = opening.LengthOutTangent1, LengthOutTangent2 = opening.LengthOutTangent2 });
                 }
