@@ -54,6 +54,7 @@ namespace RalroTia.Calculation.EC2
                 if( ErrorID == EErrorID.None && arrangementStrategy != null && arrangementStrategy.ErrorID != EErrorID.None )
                     ErrorID = arrangementStrategy.ErrorID;
 
+                m_markerChar = 65;
                 ApplyResults( currentPosition );
             }
         }
@@ -65,6 +66,7 @@ namespace RalroTia.Calculation.EC2
             // Rail markings restart at 'A' (ASCII 65) for each calculation, and every distinct
             // rail group takes the next letter.
             m_markerChar = 65;
+            ErrorID = EErrorID.None;
             m_ArrangementStrategies.Clear( );
             ArrangementVariants.Clear( );
             arrangementStrategy = null;
