@@ -353,6 +353,7 @@ namespace RalroTia.Calculation.EC2
       }
 
       Vector2D sectionPoint_para = VectorGeo.IntersectionLineLine(v_para_1, v_para_2, m_PointA, m_PointB);
+      if (sectionPoint_para == null) return;
 
       // Calculation position and direction of new rails
       for (int i = 1; i <= count_SecondaryRail; i++)
