@@ -144,7 +144,7 @@ namespace RalroTia.Geometry
         // Here the cap is 2*min rather than 4*min. For max 600, min 200, r1 = -100 and dm = 300,
         // that is min(500, 400, 450) = 400.
         xOrY1 = Math.Max(0,Math.Min(Math.Min(max + r1, 2 * min), 1.5 * model.dm));
-        minMin = Math.Min(min, 1.5 * model.dm);
+        minMin = Math.Max(0, Math.Min(min + Math.Min(r2, 0), 1.5 * model.dm));
       }
 
       if (rectangularModel.x > rectangularModel.y)
