@@ -40,8 +40,8 @@ namespace RalroTia.Graphic2D
                     m_serviceProvider.GetService<SellaVia.Common.IViewController>()?.Detach(this);
 
                 m_serviceProvider = value;
-                // Dereferences the new provider directly, so assigning null throws here.
-                _ViewController = m_serviceProvider.GetService<SellaVia.Common.IViewController>();
+                // Reads the view controller from the new provider, or clears it when the provider is null.
+                _ViewController = m_serviceProvider?.GetService<SellaVia.Common.IViewController>();
 
                 if (m_serviceProvider != null)
                     m_serviceProvider.GetService<SellaVia.Common.IViewController>()?.Attach(this);
