@@ -244,7 +244,7 @@ namespace RalroTia.Graphic2D
         private void RefreshValidationState()
         {
             m_Plan?.RefreshValidationState();
-            m_Picture.Viewport.Refresh();
+            m_Picture?.Viewport.Refresh();
         }
         /// <summary>
         /// Transformations act only on the plan; the section keeps its orientation.
