@@ -135,6 +135,10 @@ namespace RalroTia.Graphic2D
                     // position. Changes below 0.0001 are ignored so that small float noise causes
                     // no redraw drift.
                     var dRotation = rail.Direction.Angle - oldAngle;
+                    var dx = rail.Position.X - oldX;
+                    var dy = rail.Position.Y - oldY;
+
+                    Move(dx, dy);
 
                     if (Math.Abs(dRotation) > 0.0001)
                     {
@@ -196,9 +200,20 @@ namespace RalroTia.Graphic2D
                     polygon.FillColor = RalroTiaColor.ConstructiveRailFillColor;
                     break;
             }
-            // Modify receives newPosition and newDirection, which are set only in IsMouseOver, not
-            // in OnMouseMove.
-            rail.Modify(newPosition, newDirection);
+            // Modify moves the anchors from the rail's pose to the one it is given, but the drag
+            // has already moved the pose: the grab-time pose (newPosition and newDirection, set in
+            // IsMouseOver) is put back for the call and the new pose after it.
+            var position = new Vector2D(rail.Position);
+            var direction = new UnitVector2D(rail.Direction);
+            rail.Position.X = newPosition.X;
+            rail.Position.Y = newPosition.Y;
+            rail.Direction.X = newDirection.X;
+            rail.Direction.Y = newDirection.Y;
+            rail.Modify(position, direction);
+            rail.Position.X = position.X;
+            rail.Position.Y = position.Y;
+            rail.Direction.X = direction.X;
+            rail.Direction.Y = direction.Y;
             Viewport.Refresh();
         }
 
