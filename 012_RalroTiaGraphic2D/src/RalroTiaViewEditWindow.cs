@@ -42,6 +42,8 @@ namespace RalroTia.Graphic2D
                     }
 
                     base.Picture = value;
+                    if (value == null)
+                        return;
                     ((IMouseOverHandler)this.Picture.Viewport).Attach((IMouseOverObserver)this);
                     ((IMouseClickHandler)this.Picture.Viewport).Attach((IMouseClickObserver)this);
                     Picture.ContextMenuProvider.GetFileName = GetFileName;
@@ -178,7 +180,7 @@ namespace RalroTia.Graphic2D
         protected override string GetFileName()
         {
             var viewControllerService = m_serviceProvider.GetService<RalroTia.Services.IViewController>();
-            if (viewControllerService != null)
+            if (viewControllerService?.Model is IPosition)
             {
                 var m_Position = viewControllerService.Model as IPosition;
                 return $"Position {m_Position.Name}";
