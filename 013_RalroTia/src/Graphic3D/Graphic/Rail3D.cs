@@ -53,6 +53,8 @@ namespace RalroTia.Graphic3D.Graphic
 
             // Anchors are appended without clearing, so each Update expects a new Rail3D, as
             // Arrangement3D provides.
+            if (railGeometry3D == null)
+                return;
             foreach (Vector2D positionVec in railGeometry3D.AnchorPositions)
             {
                 Anchor3D anchor3D = new Anchor3D();
