@@ -45,7 +45,7 @@ namespace RalroTia.Windows.Behaviors
                     ((ObservableCollection<Entity>)e.OldValue).CollectionChanged -= new NotifyCollectionChangedEventHandler(OnEntitiesChanged);
                 }
 
-                if (e.NewValue != null)
+                if (e.NewValue != null && AssociatedObject != null)
                 {
                     ((ObservableCollection<Entity>)e.NewValue).CollectionChanged += new NotifyCollectionChangedEventHandler(OnEntitiesChanged);
                     // Subscribing alone would miss the items already in the new collection, so a
@@ -67,6 +67,11 @@ namespace RalroTia.Windows.Behaviors
                 AssociatedObject.AddHandler(View3DViewportLayout.DisposedEvent, new RoutedEventHandler(OnDisposed));
             }
 
+            if (Entities != null)
+            {
+                Entities.CollectionChanged += new NotifyCollectionChangedEventHandler(OnEntitiesChanged);
+            }
+
             // Copies entities that were already bound before the behavior was attached.
             ResetEntitiesChange();
 
@@ -75,6 +80,11 @@ namespace RalroTia.Windows.Behaviors
 
         protected override void OnDetaching()
         {
+            if (Entities != null)
+            {
+                Entities.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnEntitiesChanged);
+            }
+
             // Clears every entity in the viewport, not only the ones that came from this binding.
             AssociatedObject.Entities.Clear();
 
