@@ -40,7 +40,7 @@ namespace RalroTia.Windows.Behaviors
                     ((ObservableCollection<KeyValuePair<string, Material>>)e.OldValue).CollectionChanged -= new NotifyCollectionChangedEventHandler(OnMaterialsChanged);
                 }
 
-                if (e.NewValue != null)
+                if (e.NewValue != null && AssociatedObject != null)
                 {
                     ((ObservableCollection<KeyValuePair<string, Material>>)e.NewValue).CollectionChanged += new NotifyCollectionChangedEventHandler(OnMaterialsChanged);
                     // Rebuilds the viewport table so it holds the pairs already in the new
@@ -60,6 +60,11 @@ namespace RalroTia.Windows.Behaviors
                 AssociatedObject.AddHandler(View3DViewportLayout.DisposedEvent, new RoutedEventHandler(OnDisposed));
             }
 
+            if (Materials != null)
+            {
+                Materials.CollectionChanged += new NotifyCollectionChangedEventHandler(OnMaterialsChanged);
+            }
+
             ResetMaterialChange();
 
             base.OnAttached();
@@ -71,6 +76,7 @@ namespace RalroTia.Windows.Behaviors
             // viewport by other code survive detaching.
             if (Materials != null)
             {
+                Materials.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnMaterialsChanged);
                 foreach (KeyValuePair<string, Material> material in Materials)
                 {
                     if (AssociatedObject.Materials.ContainsKey(material.Key))
