@@ -117,9 +117,9 @@ namespace RalroTia.Windows.ViewModels
             // Needs a "beton" entry in Materials. Without one, FirstOrDefault gives a default pair
             // whose Value is null, and the next line then fails.
             var material = Materials.Where(n => n.Key == "beton").FirstOrDefault().Value;
-            // Integer arithmetic: 50 gives 255*50/100 = 127, 100 gives 255 and 0 gives 0.
+            // Integer arithmetic: 50 gives 255*(100-50)/100 = 127, 100 gives 0 and 0 gives 255.
             // Color.FromArgb accepts only 0..255, so the input is expected to be 0..100.
-            var alpha = 255 * transparency / 100;
+            var alpha = 255 * (100 - transparency) / 100;
             material.Diffuse = Color.FromArgb(alpha, Color.White);
             // Changing a material property raises no collection change, so a redraw is requested
             // explicitly.
