@@ -175,8 +175,9 @@ namespace RalroTia.LoadIncrease
             double k = 0;
             double u1Star_distance = 2 * GeometryModel.dm;
             var u1Star = PerimeterService.Get_u1Star(GeometryModel, u1Star_distance, true); //6.45
-            // A missing u1* gives length 0, so the ratio below divides by zero.
+            // A missing u1* gives length 0; the ratio is then skipped so the plastic result governs.
             double u1Star_length = u1Star?.length ?? 0;
+            if (u1Star_length == 0) { return 0; }
             if (GeometryModel.EdgeX != null)
             {
                 if (GeometryModel.EdgeX.Direction == EMathDirection.Positive)
@@ -232,6 +233,7 @@ namespace RalroTia.LoadIncrease
             double u1Star_distance = 2 * GeometryModel.dm;
             var u1Star = PerimeterService.Get_u1Star(GeometryModel, u1Star_distance, true); //6.45
             double u1Star_length = u1Star?.length ?? 0;
+            if (u1Star_length == 0) { return 0; }
             if (GeometryModel.EdgeX != null)
             {
                 if (GeometryModel.EdgeX.Direction == EMathDirection.Positive)
