@@ -48,6 +48,7 @@ namespace RalroTia.Windows.ViewModels
             // Every node subscribes to the shared list, so one change to it re-evaluates every
             // component in the tree.
             dialogModel.Positions.CollectionChanged += new NotifyCollectionChangedEventHandler(OnPositionCollectionChanged);
+            OnPositionCollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         public StructureComponent Component
