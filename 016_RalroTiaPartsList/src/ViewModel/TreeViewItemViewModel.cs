@@ -62,7 +62,7 @@ namespace RalroTia.PartsList.ViewModel
       // imageIndex and selectedImageIndex must be valid indexes into TreeViewImageSources.
       imageSource = new ImageSourceProvider().TreeViewImageSources[imageIndex];
 
-      if(parent != null && parent.element is StructureElement && element is StructureComponent)
+      if(parent != null && parent.element is StructureComponent && element is StructureElement)
       {
         ((StructureElement)element).Parent = (StructureComponent)parent.element;
       }
