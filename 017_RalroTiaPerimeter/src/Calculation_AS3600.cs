@@ -332,7 +332,7 @@ namespace RalroTia.Perimeter
             model.InnerPerimeterAdditionalProperties.EdgeType = EColumnLocation.ReentrantCorner;
 
             // Ties keep the re-entrant-as-edge result.
-            if (u1_Internal.length < u1_ReentrantAsEdge.length)
+            if (u1_ReentrantAsEdge == null || u1_Internal.length < u1_ReentrantAsEdge.length)
             {
                 return u1_Internal;
             }
