@@ -673,6 +673,7 @@ namespace RalroTia.Perimeter
                 matrix.TransformVector2D((Vector2D)item.Direction);
             }
             positionAndDirectionList.Sort();//TopRigth
+            if (newPerimeter is null) return null;
             // The perimeter was built in mirrored coordinates, so every section is reflected back
             // with the same matrix.
             foreach (var item in newPerimeter.Sections)
@@ -730,6 +731,7 @@ namespace RalroTia.Perimeter
                 matrix.TransformVector2D((Vector2D)item.Direction);
             }
             positionAndDirectionList.Sort();//BottomLeft
+            if (newPerimeter is null) return null;
             foreach (var item in newPerimeter.Sections)
             {
                 if (item is ILineSection)
@@ -778,6 +780,7 @@ namespace RalroTia.Perimeter
                 matrix.TransformVector2D((Vector2D)item.Direction);
             }
             positionAndDirectionList.Sort();//BottomRight
+            if (newPerimeter is null) return null;
             foreach (var item in newPerimeter.Sections)
             {
                 if (item is ILineSection)
