@@ -334,6 +334,8 @@ namespace RalroTia.Perimeter
 
             t_section = new LineSection(t_result_p_R.X, t_result_p_R.Y, t_tef_1_R.X, t_tef_1_R.Y);
             p.Sections.Add(t_section);
+            if (Dy >= 0.0001)
+                p = TrimBladeColumnY(model, ls, p);
             return p;
         }
 
