@@ -284,6 +284,9 @@ namespace RalroTia.Perimeter
             model.EdgeX.Angle *= -1;
             model.EdgeY.Angle *= -1;
 
+            if (p == null)
+                return null;
+
             // Mirrors the result about the Y axis.
             System.Windows.Media.Matrix mx = new System.Windows.Media.Matrix(-1, 0, 0, 1, 0, 0);
 
@@ -334,6 +337,9 @@ namespace RalroTia.Perimeter
             model.EdgeX.Angle *= -1;
             model.EdgeY.Angle *= -1;
 
+            if (p == null)
+                return null;
+
             System.Windows.Media.Matrix mx = new System.Windows.Media.Matrix(1, 0, 0, -1, 0, 0);
 
             var arrangedSections = p.Sections;
@@ -374,6 +380,9 @@ namespace RalroTia.Perimeter
         private IPerimeter CreatePerimeter_CornerBottomRight(IGeometryModel model, double ls)
         {
             IPerimeter p = CreatePerimeter_CornerTopLeft(model, ls);
+
+            if (p == null)
+                return null;
 
             System.Windows.Media.Matrix mx = new System.Windows.Media.Matrix(-1, 0, 0, -1, 0, 0);
 
