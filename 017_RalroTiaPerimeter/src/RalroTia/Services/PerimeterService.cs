@@ -254,6 +254,14 @@ namespace RalroTia.Services
             var peri1 = PerimeterFactory.CreatePerimeter(model, ls, takeOpeningsIntoAccount);
 
 
+            model.VirtualOpenings.ToList().ForEach(n =>
+            {
+                if (!model.Openings.Contains(n))
+                {
+                    model.Openings.Add(n);
+                }
+
+            });
             model.EdgeType = EColumnLocation.Internal;
             var peri2 = PerimeterFactory.CreatePerimeter(model, ls, takeOpeningsIntoAccount);
             model.EdgeType = EColumnLocation.ReentrantCorner;
