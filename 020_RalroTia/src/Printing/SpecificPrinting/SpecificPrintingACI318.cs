@@ -467,6 +467,7 @@ namespace RalroTia.Printing.SpecificPrinting
             {
                 PageFrame.NewPage();
                 rec.Y = (int)_pageFrame.Current.Y + 1;
+                sysRefRec.Y = rec.Y;
             }
             
 

@@ -676,6 +676,7 @@ namespace RalroTia.Printing.SpecificPrinting
             {
                 PageFrame.NewPage();
                 r.Y = (int)(_pageFrame.Current.Y) + 1;
+                systemRefInfo.Y = r.Y;
             }
 
             double y = _pageFrame.Current.Y;
