@@ -210,6 +210,7 @@ namespace RalroTia.Project
             var clone = new Column
             {
                 ColumnReference = this.ColumnReference,
+                FloorLevel = this.FloorLevel,
                 ColumnCount = ColumnCount,
                 Edge = this.Edge.Clone(),
                 Location = this.Location,
