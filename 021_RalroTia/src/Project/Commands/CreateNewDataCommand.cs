@@ -54,11 +54,15 @@ namespace RalroTia.Project.Commands
             // The flag stays set for the whole template load; LoadFileCommand skips starting
             // calculation while it is true.
             root.IsCreatingNewPosition = true;
+            try
             {
                 if (this.LoadTemplate(viewController) == false)
                     root.Clear();
             }
-            root.IsCreatingNewPosition = false;
+            finally
+            {
+                root.IsCreatingNewPosition = false;
+            }
         }
 
         bool LoadTemplate(IViewController viewController)
