@@ -21,9 +21,9 @@ namespace RalroTia.Project
         protected readonly Func <T> m_itemGenerator;
         static ElementCollection()
         {
-            // True only for concrete classes or structs with a public parameterless constructor;
+            // True only for value types or concrete classes with a public parameterless constructor;
             // abstract types and interfaces would make Activator fail.
-            m_allowActivator = typeof (T).GetConstructors ().Any (constructorInfo => constructorInfo.GetParameters().Length == 0) &&
+            m_allowActivator = (typeof (T).IsValueType || typeof (T).GetConstructors ().Any (constructorInfo => constructorInfo.GetParameters().Length == 0)) &&
                                typeof (T).IsAbstract == false &&
                                typeof (T).IsInterface == false;
         }
