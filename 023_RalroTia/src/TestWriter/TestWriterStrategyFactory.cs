@@ -59,9 +59,10 @@ namespace RalroTia.TestWriter
         private void SetStrategy()
 
         {
-            // Assumes the model implements IPosition; any other model type makes model null and
-            // the next line throws.
+            // Assumes the model implements IPosition; any other model type, or no model, clears
+            // the strategy.
             var model = this.m_viewController.Model as IPosition;
+            if (model == null) { CurrentStrategy = null; return; }
             var designCode = model.DesignCode;
             switch (designCode)
             {
