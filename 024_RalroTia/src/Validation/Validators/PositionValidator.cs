@@ -216,7 +216,7 @@ namespace RalroTia.Validation.Validators
             // offsets: once one offset is negative, the other must be at least 0.
             When(p => p.Column.Location == EColumnLocation.Edge, () =>
             {
-                When(p => typeof(IRectangularColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()), () =>
+                When(p => p.Column.Dimensions != null && typeof(IRectangularColumnDimensions).IsAssignableFrom(p.Column.Dimensions.GetType()), () =>
                 {
                     // A negative horizontal offset forces the vertical offset to be 0 or more.
                     When(p => p.Column.Edge.Horizontal.Value < 0, () =>
