@@ -42,9 +42,8 @@ namespace RalroTia.Windows.ViewModels
             this.AddHandler(
                 (s, e) =>
                 {
-                    // Result may be null here when it is cleared; Convert does not guard against
-                    // that.
-                    this.Messages = this.Convert(this.Result);
+                    // A cleared (null) Result gives an empty list.
+                    this.Messages = this.Result == null ? new ObservableCollection<ValidationMessageViewModel>() : this.Convert(this.Result);
                 },
                 m_resultArgs.PropertyName);
         }
