@@ -70,7 +70,7 @@ namespace RalroTia.Windows.Behaviors
             }
 
             // remain focus in previous cell, if we couldn't find next accessible cell (only readonly/disabled remain cells)
-            if (AssociatedObject.CurrentCell == null || !AssociatedObject.CurrentCell.IsEnabled || AssociatedObject.CurrentCell.Column.IsReadOnly)
+            if (prevCell != null && (AssociatedObject.CurrentCell == null || !AssociatedObject.CurrentCell.IsEnabled || AssociatedObject.CurrentCell.Column.IsReadOnly))
             {
                 // Every remaining cell in that direction is locked, so the current cell goes back
                 // to the one that was current before the move.
