@@ -41,9 +41,9 @@ namespace RalroTia.Windows.Behaviors
 
         private static void PropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-            // SelectedItemsChanged is static, so a new delegate compares equal to the one added
-            // earlier, and -= removes it.
-            NotifyCollectionChangedEventHandler handler = new NotifyCollectionChangedEventHandler(SelectedItemsChanged);
+            // The handler is bound to this behavior, so a new delegate compares equal to the one
+            // added earlier, and -= removes it.
+            NotifyCollectionChangedEventHandler handler = new NotifyCollectionChangedEventHandler((sender as MultiSelectionBehavior).OnSelectedItemsCollectionChanged);
 
             if (args.OldValue != null && typeof(ObservableCollection<object>).IsAssignableFrom(args.OldValue.GetType()))
             {
@@ -53,6 +53,12 @@ namespace RalroTia.Windows.Behaviors
             {
                 (args.NewValue as ObservableCollection<object>).CollectionChanged += handler;
             }
+        }
+
+        private void OnSelectedItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (AssociatedObject != null)
+                SelectedItemsChanged(this, e);
         }
 
         private static void SelectedItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
