@@ -580,8 +580,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             RemoveAdorner();
             // A component may not be moved into its own subtree. The drag state is still cleared
             // here so that no insert marker stays visible.
-            if (targetItem.Element is StructureComponent &&
-                IsParentItSelf(targetItem, selectedItem))
+            if (IsParentItSelf(targetItem, selectedItem))
             {
                 SetDragDropEffectsNone();
                 _targetItem = null;
@@ -703,7 +702,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
                             (this.ProjectNodeVisibility != Visibility.Visible || targetItem != this.vm.Items[1]) && // Dropping something on the ProjectNode too                           
                             treeViewItemViewModel != targetItem && // Dropping something on itself is invalid
                             targetItem.Parent != treeViewItemViewModel && // Dropping something on its parent is invalid
-                            (!(targetItem.Element is StructureComponent) || !this.IsParentItSelf(targetItem, treeViewItemViewModel))) // Dropping a parent on one of its childern is invalid
+                            !this.IsParentItSelf(targetItem, treeViewItemViewModel)) // Dropping a parent on one of its childern is invalid
                         {
                             // The 2 extra units widen the band a little past the hit element's
                             // height, so a pointer on the row's lower edge still maps to a ratio
@@ -915,9 +914,18 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             var projectExplorer = d as ProjectExplorer;
             if (projectExplorer != null)
             {
-                // Changes made through SetValue or a binding are routed through the property
-                // setter so that the Executed subscription follows the new value.
-                projectExplorer.LanguageChangeCommand = e.NewValue as ILanguageChangeCommand;
+                // Changes made through the setter, SetValue or a binding all arrive here, so the
+                // Executed subscription follows the new value.
+                var oldCommand = e.OldValue as ILanguageChangeCommand;
+                if (oldCommand != null)
+                {
+                    oldCommand.Executed -= projectExplorer.m_languageChangedEventHandler;
+                }
+                var newCommand = e.NewValue as ILanguageChangeCommand;
+                if (newCommand != null)
+                {
+                    newCommand.Executed += projectExplorer.m_languageChangedEventHandler;
+                }
             }
         }
 
@@ -926,21 +934,11 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             get => (this.GetValue(LanguageChangeCommandProperty) as ILanguageChangeCommand);
             set
             {
-                // The old command's event is unsubscribed before the new one is stored, so the
-                // control never listens to two commands and does not keep a replaced one attached.
+                // The property changed callback moves the Executed subscription from the old
+                // command to the new one, so the control never listens to two commands.
                 if (value != this.LanguageChangeCommand)
                 {
-                    if (this.LanguageChangeCommand != null)
-                    {
-                        this.LanguageChangeCommand.Executed -= this.m_languageChangedEventHandler;
-                    }
-
                     this.SetValue(LanguageChangeCommandProperty, value);
-
-                    if (value != null)
-                    {
-                        value.Executed += this.m_languageChangedEventHandler;
-                    }
                 }
             }
         }
@@ -977,6 +975,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
         private void ProjectTreeView_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             TreeView treeView = this.ProjectTreeView;
+            this.lastMouseDown = e.GetPosition(treeView);
             UIElement ele = treeView.InputHitTest(e.GetPosition(treeView)) as UIElement;
             if (ele is TextBlock || ele is Image)
             {
