@@ -431,9 +431,10 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
             FillCheckedItemsList();
 
             // With nothing checked, data makes its own copy for the classic paste path.
-            // CloneCheckedItems is left unchanged, and Insert prefers it whenever it is non-empty.
+            // CloneCheckedItems is emptied, so Insert takes the classic path.
             if (CheckedItems.Count == 0)
             {
+                CloneCheckedItems?.Clear();
                 data.Refresh();
                 data.CreateClone();
             }
@@ -599,7 +600,7 @@ namespace RalroTia.Windows.Controls.ProjectExplorer
                     // streams each element through Select right after Where accepts it, so match
                     // still belongs to that element. Materializing or sorting the Where result
                     // before Select would pair every count with the last match.
-                    match = Regex.Match(n.Text, itemModel.Element.Text.Replace("(", @"\(").Replace(")", @"\)") + ComparePattern);
+                    match = Regex.Match(n.Text, Regex.Escape(itemModel.Element.Text) + ComparePattern);
                     return match.Success;
                 }).Select(m => match.Groups["Count"].Length == 0 ? 0 : Convert.ToInt32(match.Groups["Count"].Value)).OrderBy(k => k).ToList();
 
