@@ -27,8 +27,8 @@ namespace RalroTia.Windows.ViewModels
         }
 
         /// <summary>
-        /// Converts a value in the given unit to SI; rounding applies after conversion, so very
-        /// small SI results can round to 0.
+        /// Converts a value in the given unit to SI; the SI result is not rounded, so very
+        /// small SI results keep their precision.
         /// </summary>
         public double ToValueSI<MeasurementType>(double value, MeasurementUnit<MeasurementType> unit)
             where MeasurementType : MeasurementBase<MeasurementType, MeasurementUnit<MeasurementType>>, new()
@@ -36,7 +36,7 @@ namespace RalroTia.Windows.ViewModels
             MeasurementType mBase = new MeasurementType();
             mBase.Value(unit, value);
 
-            return Math.Round(mBase.ValueSI, RoundDigit);
+            return mBase.ValueSI;
         }
     }
 }
