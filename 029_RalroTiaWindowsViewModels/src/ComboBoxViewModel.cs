@@ -192,12 +192,15 @@ namespace RalroTia.Windows.ViewModels
                 }
                 else if (IsAutoSelectFirstOnInvalid)
                 {
-                    // On an empty view there is no current item, and the cast on the next line
-                    // then yields null, so Content throws.
+                    // On an empty view there is no current item, so the selection is kept as is.
                     View.MoveCurrentToFirst();
+                    var firstItem = (ComboBoxItemViewModel<T>) View.CurrentItem;
                     // This setter calls back into this method, which now finds a match and raises
                     // the notification once more.
-                    SelectedItem= ((ComboBoxItemViewModel<T>) View.CurrentItem).Content;
+                    if (firstItem != null)
+                    {
+                        SelectedItem= firstItem.Content;
+                    }
                 }
             }
 
