@@ -61,6 +61,7 @@ namespace RalroTia.Windows.ViewModels
                     // Goes through the forced path so assignment and notification stay in one
                     // place.
                     forceTextUpdate(value);
+                    CheckForTextUpdate();
                 }
             }
         }
