@@ -113,7 +113,9 @@ namespace RalroTia.Windows.ViewModels
         [Obsolete("Schönere Möglichkeit schaffen")]
         public void DetachSource()
         {
-            ((INotifyCollectionChanged)m_source).RemoveHandler(OnSourceChanged);
+            INotifyCollectionChanged notifyingSource = m_source as INotifyCollectionChanged;
+            if (notifyingSource != null)
+                notifyingSource.RemoveHandler(OnSourceChanged);
         }
 
         #region event handling
