@@ -6,6 +6,7 @@ using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Project;
 using RalroTia.Services;
+using SellaVia.Math;
 using SellaVia.Measurement;
 using Xunit;
 
@@ -118,6 +119,30 @@ namespace RalroTia.Tests
             opening.Height[Linear.mm] = 100;
 
             Assert.Equal(1400 + TwoPiTwoD - 200, U1(services, Model(services, position)).length, 6);
+        }
+
+        /// <summary>
+        /// A 140 × 145 opening centred at (550, −27.5), grown by the larger cover 30 to x 450..650,
+        /// y −130..75, beside a rail along +x from (150, 100) with studs every 150 from 250 to 1150:
+        /// its 37 wide strip (y ≥ 81.5) and the Ø20 stud heads (y ≥ 90) clear the opening, only the
+        /// stud zone (1.5·20 = 30 beside the studs) reaches it. The last stud lies between the
+        /// tangents from the centre to (480, −100) and (480, 45), so the rail stays, as a secondary rail.
+        /// </summary>
+        [Fact]
+        public void RailBesideAnOpeningStaysWhenItsStripAndStudsClearIt()
+        {
+            (ServiceContainer services, Position position) = Column(EColumnLocation.Internal);
+            RectangularOpening opening = position.Openings.RectangularOpenings.AddNew();
+            opening.Center.X[Linear.mm] = 550;
+            opening.Center.Y[Linear.mm] = -27.5;
+            opening.Width[Linear.mm] = 140;
+            opening.Height[Linear.mm] = 145;
+            IArrangementService service = services.GetService<IArrangementService>();
+            IPositionAndDirection rail = service.Get_PositionAndDirection(new Vector2D(150, 100), new Vector2D(1, 0), EPositionAndDirection.MainRail, 0);
+
+            IArrangement arrangement = service.Get_Arrangement(Model(services, position), new[] { rail }, new List<double> { 0, 100, 150, 150, 150, 150, 150, 150 }, null, 20);
+
+            Assert.Equal(EPositionAndDirection.SecondaryRail, Assert.Single(arrangement.Rails).IsTypeOf);
         }
 
         /// <summary>
