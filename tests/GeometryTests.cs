@@ -192,6 +192,26 @@ namespace RalroTia.Tests
         }
 
         /// <summary>
+        /// A 200 × 940 column under a 320 slab: d = ((320 − 36) + (320 − 48)) / 2 = 278, sr0 = 139,
+        /// and of each long face only y1 = min(4·200, 3d) = 800 counts, 400 from either end.
+        /// Cruciform: y + 2sr0 = 1218 takes ⌊1217.9 / 417⌋ = 2 rails on each long face, 406 apart at
+        /// y = ±203, both within 400 of an end (|y| ≥ 470 − 400 = 70): main rails.
+        /// </summary>
+        [Fact]
+        public void LongColumnFaceKeepsItsCruciformMainRailsNearItsEnds()
+        {
+            (ServiceContainer services, Position position) = Column(EColumnLocation.Internal);
+            var dimensions = (RectangularColumnDimensions)position.Column.Dimensions;
+            dimensions.Width[Linear.mm] = 200;
+            dimensions.Height[Linear.mm] = 940;
+            position.Slab.Thickness.Constant[Linear.mm] = 320;
+
+            IList<IPositionAndDirection> cruciform = Rails(services, position, EArrangementType.Cruciform);
+
+            Assert.Equal(new double[] { -203, -203, 203, 203 }, cruciform.Where(r => r.IsTypeOf == EPositionAndDirection.MainRail && Math.Round(r.Direction.AngleMod360) % 180 == 0).Select(r => Math.Round(r.Position.Y)).OrderBy(y => y));
+        }
+
+        /// <summary>
         /// Corner with the slab edges above (Up, 100 mm away) and left (Left, 6 mm away). u1 (EC2
         /// fig. 6.20) runs from the left edge along the bottom, round the bottom right corner and up
         /// to the top edge: (300 + 6) + (400 + 100) + π/2·416 = 1459.45. Radial 30° rails, with the
