@@ -186,6 +186,42 @@ namespace RalroTia.Tests
             Assert.Null(((IPosition)position).Results.Arrangement);
         }
 
+        /// <summary>
+        /// h = 140, d = 100: the rail height 140 - 25 - 25 = 90 is below the 100 that Ø12 and Ø16
+        /// need (Ø20 and Ø24 need h >= 180). vu = 450 kN/(2000·100) = 2.25 lies between φvc = 1.40
+        /// and φvmax = 2.84, and the minimum layout does not suffice.
+        /// </summary>
+        [Fact]
+        public void Aci318FailsWhenNoStudFitsTheRailHeight()
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.Australia);
+            Position position = NewPosition(services, EColumnLocation.Internal, "32", 450);
+            position.DesignCode = EDesignCode.ACI318;
+            position.Slab.Thickness.Constant[Linear.mm] = 140;
+            ((IReinforcementInputRatioHeight)((IPosition)position).Reinforcement.Input).EffectiveHeight[Linear.mm] = 100;
+
+            var results = Calculate<IACI318Results>(services, position);
+
+            Assert.False(results.IsSuccessful);
+            Assert.Equal(EErrorID.ACI318_NoAnchordiameterAvailable, results.ErrorID);
+        }
+
+        /// <summary>
+        /// AS 3600 and ACI 318 calculate no oval column: the run ends without results.
+        /// </summary>
+        [Theory]
+        [InlineData(EDesignCode.AS3600)]
+        [InlineData(EDesignCode.ACI318)]
+        public void OvalColumnEndsWithoutResults(EDesignCode code)
+        {
+            ServiceContainer services = ProjectTests.StartNewProject(ERegion.Australia);
+            Position position = NewPosition(services, EColumnLocation.Internal, "32", 800);
+            position.DesignCode = code;
+            ((IPosition)position).Column.Shape = EColumnShape.Oval;
+
+            Assert.Null(Calculate<IResults>(services, position));
+        }
+
         [Fact]
         public void Ec2LoadIncreaseFactorOfAnEdgeColumnByFormula644()
         {
