@@ -115,6 +115,7 @@ namespace RalroTia.Tests
             original.RalroTia.DistanceToFirstStud = 0.35;
             original.RalroTia.StudYieldCapacity = 420;
             original.RalroTia.RailPlacing = ERailPlacing.Bottom;
+            original.Column.FloorLevel = "L2";
 
             services.GetService<IDataElementService>().CopyDataElement();
             services.GetService<IDataElementService>().CopyDataElement();
@@ -126,6 +127,7 @@ namespace RalroTia.Tests
             Assert.Equal(0.35, copy.RalroTia.DistanceToFirstStud);
             Assert.Equal(420, copy.RalroTia.StudYieldCapacity);
             Assert.Equal(ERailPlacing.Bottom, copy.RalroTia.RailPlacing);
+            Assert.Equal("L2", copy.Column.FloorLevel);
             copy.Loading.ShearLoad[Pointload.kN] = 100;
             Assert.Equal(700, original.Loading.ShearLoad[Pointload.kN], 6);
         }
