@@ -47,5 +47,29 @@ namespace RalroTia.Tests
             data.RootComponent.List[3].Text = "C3";
             Assert.Equal("Text", changed);
         }
+
+        /// <summary>
+        /// Copies of a name holding "[" are numbered on; a copy with nothing checked pastes the
+        /// selected position, not the clones of an earlier checked copy.
+        /// </summary>
+        [Fact]
+        public void NamesWithPatternCharactersAreNumberedAndAnUncheckedCopyPastesTheSelection()
+        {
+            var data = new StructureData(null, string.Empty);
+            data.RootComponent.Add(new Item { Text = "C[1]" });
+            data.RootComponent.Add(new Item { Text = "C2" });
+            var explorer = new ProjectExplorerViewModel(data);
+
+            explorer.PositionsNode.Items[0].IsChecked = true;
+            explorer.Copy();
+            explorer.Insert(null);
+            explorer.Insert(null);
+            explorer.PositionsNode.Items[0].IsChecked = false;
+            data.SelectedElement = data.RootComponent.List[1];
+            explorer.Copy();
+            explorer.Insert(null);
+
+            Assert.Equal(new[] { "C[1]", "C2", "C[1] - Copy (1)", "C[1] - Copy (2)", "C2 - Copy (1)" }, data.RootComponent.List.Select(e => e.Text));
+        }
     }
 }
