@@ -51,6 +51,12 @@ namespace RalroTia.Tests
             page.EffectiveDepthManual.IsChecked = true;
             page.EffectiveDepth.Content.Text = "180";
             Assert.Equal(180, ((IReinforcementInputRatioHeight)position.Reinforcement.Input).EffectiveHeight[Linear.mm], 9);
+
+            // A strength that is no whole number gives way to the first one offered.
+            page.ConcreteStrength.Content.Text = "40";
+            Assert.Equal("40", position.Slab.ConcreteGrade);
+            page.ConcreteStrength.Content.Text = "forty";
+            Assert.Equal("15", position.Slab.ConcreteGrade);
         }
 
         [Fact]
