@@ -6,6 +6,7 @@ using FentaVan.Extensions;
 using RalroTia.Contracts;
 using RalroTia.Project;
 using RalroTia.Services;
+using SellaVia.Math;
 using SellaVia.Measurement;
 using Xunit;
 
@@ -121,6 +122,30 @@ namespace RalroTia.Tests
         }
 
         /// <summary>
+        /// A 140 × 145 opening centred at (550, −27.5), grown by the larger cover 30 to x 450..650,
+        /// y −130..75, beside a rail along +x from (150, 100) with studs every 150 from 250 to 1150:
+        /// its 37 wide strip (y ≥ 81.5) and the Ø20 stud heads (y ≥ 90) clear the opening, only the
+        /// stud zone (1.5·20 = 30 beside the studs) reaches it. The last stud lies between the
+        /// tangents from the centre to (480, −100) and (480, 45), so the rail stays, as a secondary rail.
+        /// </summary>
+        [Fact]
+        public void RailBesideAnOpeningStaysWhenItsStripAndStudsClearIt()
+        {
+            (ServiceContainer services, Position position) = Column(EColumnLocation.Internal);
+            RectangularOpening opening = position.Openings.RectangularOpenings.AddNew();
+            opening.Center.X[Linear.mm] = 550;
+            opening.Center.Y[Linear.mm] = -27.5;
+            opening.Width[Linear.mm] = 140;
+            opening.Height[Linear.mm] = 145;
+            IArrangementService service = services.GetService<IArrangementService>();
+            IPositionAndDirection rail = service.Get_PositionAndDirection(new Vector2D(150, 100), new Vector2D(1, 0), EPositionAndDirection.MainRail, 0);
+
+            IArrangement arrangement = service.Get_Arrangement(Model(services, position), new[] { rail }, new List<double> { 0, 100, 150, 150, 150, 150, 150, 150 }, null, 20);
+
+            Assert.Equal(EPositionAndDirection.SecondaryRail, Assert.Single(arrangement.Rails).IsTypeOf);
+        }
+
+        /// <summary>
         /// The rail model of ArrangementStrategy_Radial/_Cruciform: sr0 = ⌊0.5 d⌋ = 104, sr = ⌊0.75 d⌋ = 156.
         /// </summary>
         private class RailModel : IEC2ArrangementModel
@@ -164,6 +189,26 @@ namespace RalroTia.Tests
             IList<IPositionAndDirection> cruciform = Rails(services, position, EArrangementType.Cruciform);
             Assert.Equal(new Dictionary<int, int> { [0] = 1, [90] = 3, [180] = 1, [270] = 3 }, Directions(cruciform, EPositionAndDirection.MainRail));
             Assert.Equal(new Dictionary<int, int> { [0] = 4, [180] = 4 }, Directions(cruciform, EPositionAndDirection.SecondaryRail));
+        }
+
+        /// <summary>
+        /// A 200 × 940 column under a 320 slab: d = ((320 − 36) + (320 − 48)) / 2 = 278, sr0 = 139,
+        /// and of each long face only y1 = min(4·200, 3d) = 800 counts, 400 from either end.
+        /// Cruciform: y + 2sr0 = 1218 takes ⌊1217.9 / 417⌋ = 2 rails on each long face, 406 apart at
+        /// y = ±203, both within 400 of an end (|y| ≥ 470 − 400 = 70): main rails.
+        /// </summary>
+        [Fact]
+        public void LongColumnFaceKeepsItsCruciformMainRailsNearItsEnds()
+        {
+            (ServiceContainer services, Position position) = Column(EColumnLocation.Internal);
+            var dimensions = (RectangularColumnDimensions)position.Column.Dimensions;
+            dimensions.Width[Linear.mm] = 200;
+            dimensions.Height[Linear.mm] = 940;
+            position.Slab.Thickness.Constant[Linear.mm] = 320;
+
+            IList<IPositionAndDirection> cruciform = Rails(services, position, EArrangementType.Cruciform);
+
+            Assert.Equal(new double[] { -203, -203, 203, 203 }, cruciform.Where(r => r.IsTypeOf == EPositionAndDirection.MainRail && Math.Round(r.Direction.AngleMod360) % 180 == 0).Select(r => Math.Round(r.Position.Y)).OrderBy(y => y));
         }
 
         /// <summary>
