@@ -134,30 +134,30 @@ namespace RalroTia.LoadIncrease
                     // one midpoint distance.
                     if (VectorGeo.LineTrimRight(temp.StartVector, temp.EndVector, Vector_Line_s_cy1, Vector_Line_d_cy1, out newlines))
                     {
-                        W1x += lineModulus(newlines, true);
+                        W1y += lineModulus(newlines, true);
                         // The result of the left trim is not checked, because the right trim
                         // already showed that the segment crosses the line.
                         VectorGeo.LineTrimLeft(temp.StartVector, temp.EndVector, Vector_Line_s_cy1, Vector_Line_d_cy1, out newlines);
-                        W1x += lineModulus(newlines, true);
+                        W1y += lineModulus(newlines, true);
                     }
                     else
                     {
                         var tempmit = temp.StartVector + ((temp.EndVector - temp.StartVector) / 2);
                         tempmit.Translate(-results.xs, -results.ys);
-                        W1x += temp.length * Math.Abs(tempmit.X);
+                        W1y += temp.length * Math.Abs(tempmit.X);
                     }
 
                     if (VectorGeo.LineTrimRight(temp.StartVector, temp.EndVector, Vector_Line_s_cx1, Vector_Line_d_cx1, out newlines))
                     {
-                        W1y += lineModulus(newlines, false);
+                        W1x += lineModulus(newlines, false);
                         VectorGeo.LineTrimLeft(temp.StartVector, temp.EndVector, Vector_Line_s_cx1, Vector_Line_d_cx1, out newlines);
-                        W1y += lineModulus(newlines, false);
+                        W1x += lineModulus(newlines, false);
                     }
                     else
                     {
                         var tempmit = temp.StartVector + ((temp.EndVector - temp.StartVector) / 2);
                         tempmit.Translate(-results.xs, -results.ys);
-                        W1y += temp.length * Math.Abs(tempmit.Y);
+                        W1x += temp.length * Math.Abs(tempmit.Y);
                     }
                 }
                 else
@@ -165,36 +165,33 @@ namespace RalroTia.LoadIncrease
                     var temp = section as IArcSection;
                     if (VectorGeo.ArcTrimRight(temp.CenterVector, temp.StartVector, temp.EndVector, Vector_Line_s_cy1, Vector_Line_d_cy1, out newarcs))
                     {
-                        W1x += arcModulus(temp.CenterVector, temp.Radius, newarcs, true);
+                        W1y += arcModulus(temp.CenterVector, temp.Radius, newarcs, true);
                         VectorGeo.ArcTrimLeft(temp.CenterVector, temp.StartVector, temp.EndVector, Vector_Line_s_cy1, Vector_Line_d_cy1, out newarcs);
-                        W1x += arcModulus(temp.CenterVector, temp.Radius, newarcs, true);
+                        W1y += arcModulus(temp.CenterVector, temp.Radius, newarcs, true);
                     }
                     else
                     {
                         var tempmit = Arc_Centroid(temp);
                         tempmit.Translate(-results.xs, -results.ys);
-                        W1x += temp.length * Math.Abs(tempmit.X);
+                        W1y += temp.length * Math.Abs(tempmit.X);
                     }
 
                     if (VectorGeo.ArcTrimRight(temp.CenterVector, temp.StartVector, temp.EndVector, Vector_Line_s_cx1, Vector_Line_d_cx1, out newarcs))
                     {
-                        W1y += arcModulus(temp.CenterVector, temp.Radius, newarcs, false);
+                        W1x += arcModulus(temp.CenterVector, temp.Radius, newarcs, false);
                         VectorGeo.ArcTrimLeft(temp.CenterVector, temp.StartVector, temp.EndVector, Vector_Line_s_cx1, Vector_Line_d_cx1, out newarcs);
-                        W1y += arcModulus(temp.CenterVector, temp.Radius, newarcs, false);
+                        W1x += arcModulus(temp.CenterVector, temp.Radius, newarcs, false);
                     }
                     else
                     {
                         var tempmit = Arc_Centroid(temp);
                         tempmit.Translate(-results.xs, -results.ys);
-                        W1y += temp.length * Math.Abs(tempmit.Y);
+                        W1x += temp.length * Math.Abs(tempmit.Y);
                     }
                 }
             }
-            // The sum named W1x is split at the vertical line through the centre and adds up |X|
-            // distances, so it is the modulus about the y axis and is stored in W1y. W1y is
-            // likewise stored in W1x.
-            results.W1x = W1y;
-            results.W1y = W1x;
+            results.W1x = W1x;
+            results.W1y = W1y;
         }
 
         /// <summary>
