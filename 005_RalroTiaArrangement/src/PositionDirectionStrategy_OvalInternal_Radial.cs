@@ -185,10 +185,8 @@ namespace RalroTia.Arrangement
                 var ptsAraBuklePositive = VectorGeo.EvenDistributionBetWeenVectors(ptPosBukleNegative, ptPosBuklePozitive, m_secondaryRailCount);
                 var addangleBukle = m_angle / (m_secondaryRailCount + 1);
 
-                // Despite their names, these matrices are reflections: the first flips Y, the
-                // second flips X.
-                var matrixTranslationin_X = new Matrix(1, 0, 0, -1, 0, 0);
-                var matrixTranslationin_Y = new Matrix(-1, 0, 0, 1, 0, 0);
+                var mirrorAcrossX = new Matrix(1, 0, 0, -1, 0, 0);
+                var mirrorAcrossY = new Matrix(-1, 0, 0, 1, 0, 0);
 
                 for (var i = 0; i < m_secondaryRailCount; i++)
                 {
@@ -218,24 +216,24 @@ namespace RalroTia.Arrangement
 
                     // Mirrored across the Y axis for the left top quadrant. Direction is
                     // transformed too, so the rail still points outwards.
-                    pos.Position.TransformVector2D(matrixTranslationin_Y);
-                    ((Vector2D)pos.Direction).TransformVector2D(matrixTranslationin_Y);
+                    pos.Position.TransformVector2D(mirrorAcrossY);
+                    ((Vector2D)pos.Direction).TransformVector2D(mirrorAcrossY);
                     result.Add(pos);
 
 
                     //Y ekseni dönüş
                     pos = new PositionAndDirection(intersecitonPositive, BukleNewAngle) { IsTypeOf = EPositionAndDirection.SecondaryRail };
                     // Flipping both X and Y gives a point reflection for the left bottom quadrant.
-                    pos.Position.TransformVector2D(matrixTranslationin_Y);
-                    ((Vector2D)pos.Direction).TransformVector2D(matrixTranslationin_Y);
-                    pos.Position.TransformVector2D(matrixTranslationin_X);
-                    ((Vector2D)pos.Direction).TransformVector2D(matrixTranslationin_X);
+                    pos.Position.TransformVector2D(mirrorAcrossY);
+                    ((Vector2D)pos.Direction).TransformVector2D(mirrorAcrossY);
+                    pos.Position.TransformVector2D(mirrorAcrossX);
+                    ((Vector2D)pos.Direction).TransformVector2D(mirrorAcrossX);
                     result.Add(pos);
 
                     //X eksenini dönüş
                     pos = new PositionAndDirection(intersecitonPositive, BukleNewAngle) { IsTypeOf = EPositionAndDirection.SecondaryRail };
-                    pos.Position.TransformVector2D(matrixTranslationin_X);
-                    ((Vector2D)pos.Direction).TransformVector2D(matrixTranslationin_X);
+                    pos.Position.TransformVector2D(mirrorAcrossX);
+                    ((Vector2D)pos.Direction).TransformVector2D(mirrorAcrossX);
                     result.Add(pos);
 
                 }
