@@ -23,13 +23,11 @@ namespace RalroTia.Perimeter
             var mP = new Perimeter();
             var mXPos = mRfgm.x / 2;
             var mYPos = mRfgm.y / 2;
-            // Despite its name, the flag is true when x1_u0 equals x within 0.0001, and in that
-            // case each face in x is one full line.
-            var mOpening = Math.Abs(mRfgm.x - mRfgm.x1_u0) < 0.0001;
-            var mOpeningY = Math.Abs(mRfgm.y - mRfgm.y1_u0) < 0.0001;
+            var mWholeFaceX = Math.Abs(mRfgm.x - mRfgm.x1_u0) < 0.0001;
+            var mWholeFaceY = Math.Abs(mRfgm.y - mRfgm.y1_u0) < 0.0001;
 
             LineSection mLs;
-            if (mOpening)
+            if (mWholeFaceX)
             {
                 var mYPos_ls = mYPos + ls;
                 mLs = new LineSection(-mXPos, mYPos_ls, mXPos, mYPos_ls);
@@ -54,7 +52,7 @@ namespace RalroTia.Perimeter
                 mLs = new LineSection(mXPos - mDummy, mY, mXPos, mY);
                 mP.Sections.Add(mLs);
             }
-            if (mOpeningY)
+            if (mWholeFaceY)
             {
                 var mXPos_ls = -mXPos - ls;
                 mLs = new LineSection(mXPos_ls, -mYPos, mXPos_ls, mYPos);
