@@ -65,26 +65,26 @@ namespace RalroTia.Arrangement
             IColumnCircleModel m = this.m_model as IColumnCircleModel;
             // Tolerance of 0.00001, so an edge that touches the column surface exactly still
             // passes the check.
-            double num2 = 0.00001;
-            if ((m_model.EdgeX.r + m.Radius) + num2 < 0.0 || (m_model.EdgeY.r + m.Radius) + num2 < 0.0)
+            double tolerance = 0.00001;
+            if ((m_model.EdgeX.r + m.Radius) + tolerance < 0.0 || (m_model.EdgeY.r + m.Radius) + tolerance < 0.0)
             {
                 return null;
             }
             // sr0 is sr0_Factor times dm, rounded down to a multiple of 10. For example, 0.5 * 230
             // = 115 becomes 110.
             this.m_sr0 = SellaVia.Math.MathPlus.RoundDownCommonFactor(m_model.sr0_Factor * m_model.dm, 10);
-            double num3 = m.d / 2.0;
-            int num4 = this.arrangementMatrix[1, 1];
-            // The 270 degrees are split into num4 - 1 gaps so that the first and last rails land
-            // on both ends. With num4 = 4 the step is 90, giving rails at 180, 270, 360 and 450
-            // (which is 90). A matrix entry of 1 makes the divisor zero.
-            double num5 = 270.0 / ((double)(num4 - 1));
-            for (int i = 0; i < num4; i++)
+            double radius = m.d / 2.0;
+            int mainRailCount = this.arrangementMatrix[1, 1];
+            // The 270 degrees are split into mainRailCount - 1 gaps so that the first and last
+            // rails land on both ends. With mainRailCount = 4 the step is 90, giving rails at 180,
+            // 270, 360 and 450 (which is 90). A matrix entry of 1 makes the divisor zero.
+            double angleStep = 270.0 / (mainRailCount - 1);
+            for (int i = 0; i < mainRailCount; i++)
             {
-                double num7 = 180.0 + (num5 * i);
-                Vector2D vectord = new Vector2D(num3, 0.0);
-                vectord.Rotate(num7);
-                list.Add(new PositionAndDirection(vectord, num7) { IsTypeOf = EPositionAndDirection.MainRail }
+                double angle = 180.0 + (angleStep * i);
+                Vector2D mainRailStart = new Vector2D(radius, 0.0);
+                mainRailStart.Rotate(angle);
+                list.Add(new PositionAndDirection(mainRailStart, angle) { IsTypeOf = EPositionAndDirection.MainRail }
                     );
             }
             IPositionAndDirection item = new PositionAndDirection(new Vector2D((-m.Radius / Math.Sqrt(2)), m.Radius / Math.Sqrt(2)), 135) { IsTypeOf = EPositionAndDirection.GapPoint };
@@ -94,33 +94,33 @@ namespace RalroTia.Arrangement
             list.Sort();
             List<IPositionAndDirection> collection = new List<IPositionAndDirection>();
             Vector2D zero = new Vector2D(0.0, 0.0);
-            Vector2D position;
-            Vector2D direction;
+            Vector2D previousEnd;
+            Vector2D currentEnd;
             for (int j = 0; j < list.Count; j++)
             {
                 // Pairs each point with the one before it, wrapping around, so the gap between the
                 // last and first point is covered too.
-                IPositionAndDirection direction2 = list[(j - 1 + list.Count) % list.Count];
-                IPositionAndDirection direction3 = list[j];
+                IPositionAndDirection previous = list[(j - 1 + list.Count) % list.Count];
+                IPositionAndDirection current = list[j];
                 // Points with the same direction have no gap between them, so no secondary rails
                 // are added there.
-                if (Math.Abs((double)(((Vector2D)direction2.Direction).AngleMod360 - ((Vector2D)direction3.Direction).AngleMod360)) >= 0.001)
+                if (Math.Abs(previous.Direction.AngleMod360 - current.Direction.AngleMod360) >= 0.001)
                 {
-                    int connectionCount = PositionDirectionStrategy_Utility_Matrix.SecondaryRailsCount(this.matrixArrangementModel, direction2, direction3);
+                    int connectionCount = PositionDirectionStrategy_Utility_Matrix.SecondaryRailsCount(this.matrixArrangementModel, previous, current);
                     if (connectionCount > 0)
                     {
                         // The ends of the secondary rails are spread between the two neighbours'
                         // anchors at the first anchor distance that carries secondary rails. Their
                         // starts are spread along the neighbours' own positions.
-                        position = (Vector2D)((Vector2D)direction2.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]) + direction2.Position;
-                        direction = (Vector2D)((Vector2D)direction3.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]);
-                        direction += (Vector2D)direction3.Position;
-                        List<Vector2D> list3 = VectorGeo.EvenDistributionBetWeenVectors(position, direction, connectionCount);
-                        List<Vector2D> list4 = VectorGeo.EvenDistributionBetWeenVectors(direction2.Position, direction3.Position, connectionCount);
-                        for (int k = 0; k < list3.Count; k++)
+                        previousEnd = (previous.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]) + previous.Position;
+                        currentEnd = (current.Direction * this.matrixArrangementModel.AnchorDistancesToColumn[this.matrixArrangementModel.firstAnchorWithSecondaryRail]);
+                        currentEnd += current.Position;
+                        List<Vector2D> ends = VectorGeo.EvenDistributionBetWeenVectors(previousEnd, currentEnd, connectionCount);
+                        List<Vector2D> starts = VectorGeo.EvenDistributionBetWeenVectors(previous.Position, current.Position, connectionCount);
+                        for (int k = 0; k < ends.Count; k++)
                         {
-                            Vector2D p = list3[k];
-                            double angleMod = (p - list4[k]).AngleMod360;
+                            Vector2D p = ends[k];
+                            double angleMod = (p - starts[k]).AngleMod360;
                             // Rails pointing between 91 and 179 degrees would aim into the corner,
                             // so they are dropped.
                             if (!(angleMod > 91.0) || !(angleMod < 179.0))
@@ -128,17 +128,17 @@ namespace RalroTia.Arrangement
                                 // The rail line is first intersected with the half of the circle
                                 // from -90 to 90 degrees, then with the other half if that fails.
                                 // Rails that hit neither are dropped.
-                                Vector2D item2 = VectorGeo.IntersectionLineCircle(zero, num3, list4[k], p, -90.0, 90.0, true);
-                                if (item2 != null)
+                                Vector2D secondaryRailStart = VectorGeo.IntersectionLineCircle(zero, radius, starts[k], p, -90.0, 90.0, true);
+                                if (secondaryRailStart != null)
                                 {
-                                    collection.Add(new PositionAndDirection(item2, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail });
+                                    collection.Add(new PositionAndDirection(secondaryRailStart, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail });
                                 }
                                 else
                                 {
-                                    item2 = VectorGeo.IntersectionLineCircle(zero, num3, list4[k], p, 90.0, 270.0, true);
-                                    if (item2 != null)
+                                    secondaryRailStart = VectorGeo.IntersectionLineCircle(zero, radius, starts[k], p, 90.0, 270.0, true);
+                                    if (secondaryRailStart != null)
                                     {
-                                        collection.Add(new PositionAndDirection(item2, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail }
+                                        collection.Add(new PositionAndDirection(secondaryRailStart, angleMod) { IsTypeOf = EPositionAndDirection.SecondaryRail }
                                         );
                                     }
                                 }
@@ -246,11 +246,11 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailY_SecondaryRailX(IColumnCircleModel m, List<IPositionAndDirection> list)
         {
        
-            IPositionAndDirection item = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < ((-m.Radius) + 1)).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+            IPositionAndDirection item = list.Where(n => n.IsTypeOf == EPositionAndDirection.MainRail && n.Position.X < ((-m.Radius) + 1)).OrderByDescending(n => n.Position.Y).FirstOrDefault();
              // An extra GapPoint sits 10 units above that left rail.
              item = new PositionAndDirection(new Vector2D(item.Position.X, item.Position.Y + (10)) , 180) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(item);
-            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            item = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy(n => n.Position.X).FirstOrDefault();
             // Falls back to a rail at the top of the column when no main rail lies above y =
             // Radius - 1.
             if (item == null)
@@ -263,44 +263,44 @@ namespace RalroTia.Arrangement
 
             // The distance runs leftward from that rail to whichever stop is nearer the column:
             // the column face minus sr0, or the Y edge plus 0.75 dm.
-            double num = item.Position.X - Math.Max((double)(-m.Radius - m_sr0), (double)((-m.Radius - m.EdgeY.r) + (((0.75 * m.dm)))));
-            // Both widths are zero, so flag and flag2 are always false and every position passes
-            // the filters below.
-            double num2 = 0.0;
-            double num3 = 0.0;
+            double distance = item.Position.X - Math.Max(-m.Radius - m_sr0, (-m.Radius - m.EdgeY.r) + (0.75 * m.dm));
+            // Both widths are zero, so excludeX and excludeY are always false and every position
+            // passes the filters below.
+            double excludedWidthX = 0.0;
+            double excludedWidthY = 0.0;
 
-            bool flag = num2 > 0.0001;
-            bool flag2 = num3 > 0.0001;
+            bool excludeX = excludedWidthX > 0.0001;
+            bool excludeY = excludedWidthY > 0.0001;
             Vector2D position = null;
             // The distance is split into equal steps of at most 1.5 dm. For example, 500 with dm =
             // 200 gives ceil(500 / 300) = 2 steps of 250.
-            if (num > (0.75 * m.dm))
+            if (distance > (0.75 * m.dm))
             {
-                int a = MathPlus.RoundUp<int>(num / (1.5 * m.dm));
-                double num5 = num / ((double)a);
-                for (int i = 1; i <= a; i++)
+                int stepCount = MathPlus.RoundUp<int>(distance / (1.5 * m.dm));
+                double step = distance / stepCount;
+                for (int i = 1; i <= stepCount; i++)
                 {
                     position = new Vector2D( item.Position);
-                    position.X -= (num5 * i);
-                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    position.X -= (step * i);
+                    if ((!excludeX || (position.X > (excludedWidthX / 2.0))) || (position.X < (-excludedWidthX / 2.0)))
                     {
-                        list.Add(new PositionAndDirection(position, 90.0){});
+                        list.Add(new PositionAndDirection(position, 90.0));
                     }
                 }
             }
             // The room between the edge offset and sr0 is filled with fixed steps of 0.75 dm,
             // rounded down to a multiple of 10, continuing from the last point placed. If the
             // first loop did not run, the steps start from the rail itself.
-            num = (m.EdgeY.r - (0.75 * m.dm)) - m_sr0;
-            if (num >= ((0.75 * m.dm) - 0.0001))
+            distance = (m.EdgeY.r - (0.75 * m.dm)) - m_sr0;
+            if (distance >= ((0.75 * m.dm) - 0.0001))
             {
-                int num7 = MathPlus.RoundDown<int>((num / (0.75 * m.dm)));
-                double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm), 10);
-                for (int j = 1; j <= num7; j++)
+                int fixedStepCount = MathPlus.RoundDown<int>((distance / (0.75 * m.dm)));
+                double fixedStep = MathPlus.RoundDownCommonFactor((0.75 * m.dm), 10);
+                for (int j = 1; j <= fixedStepCount; j++)
                 {
                     position = new Vector2D(position ?? item.Position);
-                    position.X -= num8;
-                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    position.X -= fixedStep;
+                    if ((!excludeX || (position.X > (excludedWidthX / 2.0))) || (position.X < (-excludedWidthX / 2.0)))
                     {
                         list.Add(new PositionAndDirection(position, 90.0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
@@ -310,21 +310,21 @@ namespace RalroTia.Arrangement
 
             // Takes the highest main rail on the left side that lies below the top band. It is
             // assumed to exist.
-            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X < ((-m.Radius) + 1)) && (n.Position.Y < (m.Radius - 1)))))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
-            IPositionAndDirection direction2 = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X <= ((-m.Radius) + 1)) && (n.Position.Y > (m.Radius - 1)))))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            item = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X < ((-m.Radius) + 1)) && (n.Position.Y < (m.Radius - 1)))))).OrderByDescending(n => n.Position.Y).FirstOrDefault();
+            IPositionAndDirection upperLeftMainRail = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.X <= ((-m.Radius) + 1)) && (n.Position.Y > (m.Radius - 1)))))).OrderBy(n => n.Position.X).FirstOrDefault();
           
             // Extends upward to the nearer of two stops: the column top plus sr0, or the X edge
             // minus 0.75 dm.
-            num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeX.r) - (0.75 * m.dm))) - item.Position.Y;
-            if (num > (0.75 * m.dm))
+            distance = Math.Min(m.Radius + m_sr0, (m.Radius + m.EdgeX.r) - (0.75 * m.dm)) - item.Position.Y;
+            if (distance > (0.75 * m.dm))
             {
-                int num9 = MathPlus.RoundUp<int>((num / (1.5 * m.dm)));
-                double num10 = num / ((double)num9);
-                for (int i = 1; i <= num9; i++)
+                int stepCount = MathPlus.RoundUp<int>((distance / (1.5 * m.dm)));
+                double step = distance / stepCount;
+                for (int i = 1; i <= stepCount; i++)
                 {
                     position = new Vector2D( item.Position);
-                    position.Y += (i * num10);
-                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    position.Y += (i * step);
+                    if ((!excludeY || (position.Y > (excludedWidthY / 2.0))) || (position.Y < (-excludedWidthY / 2.0)))
                     {   
                         // Points up to the column's top bound are main rails. Points beyond it
                         // become secondary when a main rail already stands in the upper-left band,
@@ -333,7 +333,7 @@ namespace RalroTia.Arrangement
                         EPositionAndDirection positionAndDirectionType = (position.Y <= m.ColumnBounds.Y + m.ColumnBounds.Height) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
                         if (position.Y >= m.ColumnBounds.Y + m.ColumnBounds.Height)
                         {
-                            positionAndDirectionType = (direction2 != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
+                            positionAndDirectionType = (upperLeftMainRail != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                         }
                         list.Add(new PositionAndDirection(position, 180.0) { IsTypeOf = positionAndDirectionType, SubCategory = 1 });
                     }
@@ -349,72 +349,72 @@ namespace RalroTia.Arrangement
         private void CreatePositionAndDirection_MainRailX_SecondaryRailY(IColumnCircleModel m, List<IPositionAndDirection> list)
         {
  
-            IPositionAndDirection item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
+            IPositionAndDirection item = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.Y > (m.Radius - 1)))).OrderBy(n => n.Position.X).FirstOrDefault();
             
             // An extra GapPoint sits 10 units to the left of that top rail.
             item = new PositionAndDirection(new Vector2D(item.Position.X - 10, item.Position.Y), 90) { IsTypeOf = EPositionAndDirection.GapPoint };
             list.Add(item);
-            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.X < ((-m.Radius) + 1)))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+            item = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (n.Position.X < ((-m.Radius) + 1)))).OrderByDescending(n => n.Position.Y).FirstOrDefault();
             if (item == null)
             {
-                item = new PositionAndDirection(new Vector2D(-m.Radius, 0), (double)180)
+                item = new PositionAndDirection(new Vector2D(-m.Radius, 0), 180)
                 {
                     IsTypeOf = EPositionAndDirection.MainRail
                 };
             }
            
-            double num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeX.r) - (0.75 * m.dm))) - item.Position.Y;
-            double num2 = 0.0;
-            double num3 = 0.0;
+            double distance = Math.Min(m.Radius + m_sr0, (m.Radius + m.EdgeX.r) - (0.75 * m.dm)) - item.Position.Y;
+            double excludedWidthX = 0.0;
+            double excludedWidthY = 0.0;
 
-            bool flag = num2 > 0.0001;
-            bool flag2 = num3 > 0.0001;
+            bool excludeX = excludedWidthX > 0.0001;
+            bool excludeY = excludedWidthY > 0.0001;
             Vector2D position = null;
-            if (num > (0.75 * m.dm))
+            if (distance > (0.75 * m.dm))
             {
-                int count = MathPlus.RoundUp<int>(num / (1.5 * m.dm));
-                double num5 = num / ((double)count);
+                int count = MathPlus.RoundUp<int>(distance / (1.5 * m.dm));
+                double step = distance / count;
                 for (int i = 1; i <= count; i++)
                 {
                     position = new Vector2D(item.Position);
-                    position.Y += (i * num5);
-                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    position.Y += (i * step);
+                    if ((!excludeY || (position.Y > (excludedWidthY / 2.0))) || (position.Y < (-excludedWidthY / 2.0)))
                     {
-                        list.Add(new PositionAndDirection(position, 180.0){});
+                        list.Add(new PositionAndDirection(position, 180.0));
                     }
                 }
             }
             // If the first loop did not run, the steps start from the rail itself.
-            num = (m.EdgeX.r - (0.75 * m.dm)) - m_sr0;
-            if (num >= ((0.75 * m.dm) - 0.0001))
+            distance = (m.EdgeX.r - (0.75 * m.dm)) - m_sr0;
+            if (distance >= ((0.75 * m.dm) - 0.0001))
             {
-                int num7 = MathPlus.RoundDown<int>((num / (0.75 * m.dm)));
-                double num8 = MathPlus.RoundDownCommonFactor((0.75 * m.dm),10);
-                for (int j = 1; j <= num7; j++)
+                int fixedStepCount = MathPlus.RoundDown<int>((distance / (0.75 * m.dm)));
+                double fixedStep = MathPlus.RoundDownCommonFactor((0.75 * m.dm),10);
+                for (int j = 1; j <= fixedStepCount; j++)
                 {
                     position = new Vector2D(position ?? item.Position);
-                    position.Y += num8;
-                    if ((!flag2 || (position.Y > (num3 / 2.0))) || (position.Y < (-num3 / 2.0)))
+                    position.Y += fixedStep;
+                    if ((!excludeY || (position.Y > (excludedWidthY / 2.0))) || (position.Y < (-excludedWidthY / 2.0)))
                     {   
                         list.Add(new PositionAndDirection(position, 180.0) { IsTypeOf = EPositionAndDirection.SecondaryRail, SubCategory = 1 });
                     }
                 }
             }
-            item = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y > (m.Radius - 1)) && (n.Position.X > ((-m.Radius) + 1)))))).OrderBy<IPositionAndDirection, double>(n => n.Position.X).FirstOrDefault<IPositionAndDirection>();
-            IPositionAndDirection direction2 = list.Where<IPositionAndDirection>(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y >= (m.Radius - 1)) && (n.Position.X < ((-m.Radius) + 1)))))).OrderByDescending<IPositionAndDirection, double>(n => n.Position.Y).FirstOrDefault<IPositionAndDirection>();
+            item = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y > (m.Radius - 1)) && (n.Position.X > ((-m.Radius) + 1)))))).OrderBy(n => n.Position.X).FirstOrDefault();
+            IPositionAndDirection upperLeftMainRail = list.Where(n => ((n.IsTypeOf == EPositionAndDirection.MainRail) && (((n.Position.Y >= (m.Radius - 1)) && (n.Position.X < ((-m.Radius) + 1)))))).OrderByDescending(n => n.Position.Y).FirstOrDefault();
            
             // Adding X works because item lies at x > -Radius + 1 and the rails go in the -X
             // direction.
-            num = Math.Min((double)(m.Radius + m_sr0), (double)((m.Radius + m.EdgeY.r) - (0.75 * m.dm))) + item.Position.X;
-            if (num > (0.75 * m.dm))
+            distance = Math.Min(m.Radius + m_sr0, (m.Radius + m.EdgeY.r) - (0.75 * m.dm)) + item.Position.X;
+            if (distance > (0.75 * m.dm))
             {
-                int num9 = MathPlus.RoundUp<int>((num / (1.5 * m.dm)));
-                double num10 = num / ((double)num9);
-                for (int j = 1; j <= num9; j++)
+                int stepCount = MathPlus.RoundUp<int>((distance / (1.5 * m.dm)));
+                double step = distance / stepCount;
+                for (int j = 1; j <= stepCount; j++)
                 {
                     position = new Vector2D(item.Position);
-                    position.X -= (num10 * j);
-                    if ((!flag || (position.X > (num2 / 2.0))) || (position.X < (-num2 / 2.0)))
+                    position.X -= (step * j);
+                    if ((!excludeX || (position.X > (excludedWidthX / 2.0))) || (position.X < (-excludedWidthX / 2.0)))
                     {
                        
                         // Points at or right of the column's left bound are main rails. Points
@@ -423,9 +423,9 @@ namespace RalroTia.Arrangement
                         EPositionAndDirection positionAndDirectionType = (m.ColumnBounds.X <= position.X) ? EPositionAndDirection.MainRail : EPositionAndDirection.SecondaryRail;
                         if (position.X <= m.ColumnBounds.X)
                         {
-                            positionAndDirectionType = (direction2 != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
+                            positionAndDirectionType = (upperLeftMainRail != null) ? EPositionAndDirection.SecondaryRail : EPositionAndDirection.MainRail;
                         }
-                        list.Add(new PositionAndDirection(position, (double)90) { IsTypeOf = positionAndDirectionType, SubCategory = 1 });
+                        list.Add(new PositionAndDirection(position, 90) { IsTypeOf = positionAndDirectionType, SubCategory = 1 });
                     }
                 }
             }
