@@ -186,24 +186,24 @@ namespace RalroTia.Arrangement
             {
                 // Number of extra side rows between the corner and the edge, spaced at most 1.5
                 // dm. The tolerance stops an exact multiple from adding one more row.
-                int num2 = MathPlus.RoundDown<int>((ynk + columnRectangleModel.EdgeX.r - tempY - tolerance) / (coff * columnRectangleModel.dm)) + 1;
-                double rowSpacingTemp = (ynk + columnRectangleModel.EdgeX.r - tempY) / num2;
-                // If the spacing drops below 0.75 dm, the rows reduce to only the corner row (num2
-                // = 0). With num2 = -1, the loops below add nothing.
+                int extraRows = MathPlus.RoundDown<int>((ynk + columnRectangleModel.EdgeX.r - tempY - tolerance) / (coff * columnRectangleModel.dm)) + 1;
+                double rowSpacingTemp = (ynk + columnRectangleModel.EdgeX.r - tempY) / extraRows;
+                // If the spacing drops below 0.75 dm, the rows reduce to only the corner row
+                // (extraRows = 0). With extraRows = -1, the loops below add nothing.
                 if ((rowSpacingTemp + tolerance < tempY))
                 {
                     if (ynk + columnRectangleModel.EdgeX.r + tolerance > tempY)
                     {
-                        num2 = 0;
+                        extraRows = 0;
                     }
                     else
                     {
-                        num2 = -1;
+                        extraRows = -1;
                     }
                 }
-                // Rails pointing left (180) along the left face; the loop at 192 mirrors it on the
+                // Rails pointing left (180) along the left face; the next loop mirrors it on the
                 // right face with direction 0.
-                for (int row = 0; row <= num2; row++)
+                for (int row = 0; row <= extraRows; row++)
                 {
                     directionPos = new Vector2D(-m_c4, 0);
                     directionPos = position + directionPos;
@@ -226,7 +226,7 @@ namespace RalroTia.Arrangement
                     }
                 }
                 position = new Vector2D(columnRectangleModel.x / 2 - m_c4, -columnRectangleModel.y / 2 + m_c3);
-                for (int row = 0; row <= num2; row++)
+                for (int row = 0; row <= extraRows; row++)
                 {
                     directionPos = new Vector2D(m_c4, 0);
                     directionPos = position + directionPos;
