@@ -256,33 +256,33 @@ namespace RalroTia.Printing.Common
 			Pen pen = new Pen(Color.Black, 0.25f);
 			float height = m_pageFrame.Header_Height;
 			float width = 40f;
-			float num = e.Graphics.MeasureString(PrintingRessource.WeltetorBuildingProducts, m_pageFrame.Font).Height;
+			float lineHeight = e.Graphics.MeasureString(PrintingRessource.WeltetorBuildingProducts, m_pageFrame.Font).Height;
 			string regionName = m_position != null && m_position.Region == ERegion.Australia ? "Meldator Ltd" : "Meldator Ltd in the UK";
 			e.Graphics.DrawString(regionName, m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top));
 
             string destination = m_position != null && m_position.Region == ERegion.Australia ? "www.au.vendor.example" : "www.uk.vendor.example";
-			e.Graphics.DrawString(destination, m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 0.65f * num));
-			e.Graphics.DrawString("www.group.vendor.example", m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 1.325f * num));
+			e.Graphics.DrawString(destination, m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 0.65f * lineHeight));
+			e.Graphics.DrawString("www.group.vendor.example", m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 1.325f * lineHeight));
             
 			string email = m_position != null && m_position.Region == ERegion.Australia ? "technical.au@vendor.example" : "info.uk@vendor.example";
-			e.Graphics.DrawString(email, m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 2f * num));
+			e.Graphics.DrawString(email, m_pageFrame.Font, Brushes.Black, new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + 2f * lineHeight));
 
 			Bitmap meldatorLogo = PrintingRessource.MeldatorLogo;
 			// Pixel size divided by DPI gives inches, times 25.4 gives millimetres; a 300 px wide
 			// logo at 96 DPI is about 79.4 mm.
-			float num2 = Convert.ToSingle((double)meldatorLogo.Width / (double)meldatorLogo.HorizontalResolution * 25.4);
-			float num3 = Convert.ToSingle((double)meldatorLogo.Height / (double)meldatorLogo.VerticalResolution * 25.4);
+			float logoWidth = Convert.ToSingle((double)meldatorLogo.Width / (double)meldatorLogo.HorizontalResolution * 25.4);
+			float logoHeight = Convert.ToSingle((double)meldatorLogo.Height / (double)meldatorLogo.VerticalResolution * 25.4);
 			// Fits the logo in a 40 by 15 box less 1 on each side, then shrinks by a further 10
 			// percent; a 79.4 by 20 logo scales by min(0.491, 0.7) times 0.9, about 0.442.
-			float num4 = Math.Min((width - 1f) / num2, (height - 1f) / num3) * 0.9f;
-			num2 *= num4;
-			num3 *= num4;
+			float logoScale = Math.Min((width - 1f) / logoWidth, (height - 1f) / logoHeight) * 0.9f;
+			logoWidth *= logoScale;
+			logoHeight *= logoScale;
 			// Right-aligned to the margin edge, top-aligned with the address text.
-			Rectangle rectangle = new Rectangle(Convert.ToInt32(m_printer.MarginBounds.Right - num2), Convert.ToInt32(m_printer.MarginBounds.Top), Convert.ToInt32(num2), Convert.ToInt32(num3));
+			Rectangle rectangle = new Rectangle(Convert.ToInt32(m_printer.MarginBounds.Right - logoWidth), Convert.ToInt32(m_printer.MarginBounds.Top), Convert.ToInt32(logoWidth), Convert.ToInt32(logoHeight));
 			e.Graphics.DrawImage(meldatorLogo, rectangle, 0, 0, Convert.ToInt32(meldatorLogo.Width), Convert.ToInt32(meldatorLogo.Height), GraphicsUnit.Pixel);
-			PointF pointF = new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + height);
-			PointF pointF2 = new PointF(pointF.X + (float)m_printer.MarginBounds.Width, pointF.Y);
-			e.Graphics.DrawLine(pen, pointF, pointF2);
+			PointF lineStart = new PointF(m_printer.MarginBounds.Left, m_printer.MarginBounds.Top + height);
+			PointF lineEnd = new PointF(lineStart.X + (float)m_printer.MarginBounds.Width, lineStart.Y);
+			e.Graphics.DrawLine(pen, lineStart, lineEnd);
 			string s = $"Page {page}";
 			// Centres the label horizontally and places it 1 unit below the bottom margin.
 			e.Graphics.DrawString(s, m_pageFrame.Font, Brushes.Black, new PointF((float)m_printer.MarginBounds.Left + ((float)m_printer.MarginBounds.Right - (float)m_printer.MarginBounds.Left - e.Graphics.MeasureString(s, m_pageFrame.Font).Width) / 2f, m_printer.MarginBounds.Bottom + 1));
