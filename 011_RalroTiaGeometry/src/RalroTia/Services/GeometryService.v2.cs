@@ -431,7 +431,7 @@ namespace RalroTia.Services
                     case ESlabThicknessSplitDirection.Horizontal:
                         // The step line lies DistanceCeiling below the column's bottom edge, and
                         // the box spans the full slab width plus 100 on each side.
-                        var position2 = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
+                        var stepLineY = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel2 = new Polygon();
                         subFlatSteel.Contour = contourSteel2;
@@ -440,24 +440,24 @@ namespace RalroTia.Services
                         // thicknesses is smaller.
                         if (position.Slab.Thickness.Thickness1[Linear.mm] < position.Slab.Thickness.Thickness2[Linear.mm])
                         {
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, position2));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, position2));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, stepLineY));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, stepLineY));
                             contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, bottomRight.Y + minStep));
                             contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, bottomRight.Y + minStep));
                         }
                         else
                         {
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, position2));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, stepLineY));
                             contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, topLeft.Y - minStep));
                             contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, topLeft.Y - minStep));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, position2));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, stepLineY));
                         }
 
                         break;
                     case ESlabThicknessSplitDirection.Vertical:
                         // For a Right split, the step line lies DistanceCeiling to the right of
                         // the column's left edge.
-                        var position3 = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
+                        var stepLineX = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel3 = new Polygon();
                         subFlatSteel.Contour = contourSteel3;
@@ -465,16 +465,16 @@ namespace RalroTia.Services
                         if (position.Slab.Thickness.Thickness1[Linear.mm] < position.Slab.Thickness.Thickness2[Linear.mm])
                         {
                             contourSteel3.Points.Add(new Vector2D(topLeft.X - minStep, topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, bottomRight.Y + minStep));
                             contourSteel3.Points.Add(new Vector2D(topLeft.X - minStep, bottomRight.Y + minStep));
                         }
                         else
                         {
-                            contourSteel3.Points.Add(new Vector2D(position3, topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, topLeft.Y - minStep));
                             contourSteel3.Points.Add(new Vector2D(bottomRight.X + minStep, topLeft.Y - minStep));
                             contourSteel3.Points.Add(new Vector2D(bottomRight.X + minStep, bottomRight.Y + minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, bottomRight.Y + minStep));
                         }
 
                         break;
@@ -518,48 +518,48 @@ namespace RalroTia.Services
                 switch (position.Slab.Thickness.Direction)
                 {
                     case ESlabThicknessSplitDirection.Horizontal:
-                        var position2 = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
+                        var stepLineY = this.m_GeometryModel.ColumnBounds.Bottom - position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel2 = new Polygon();
                         subRest.Contour = contourSteel2;
 
                         if (position.Slab.Thickness.Thickness1[Linear.mm] < position.Slab.Thickness.Thickness2[Linear.mm])
                         {
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, position2));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, stepLineY));
                             // Min and Max keep the trim box at least 100 past the step line even
                             // when that line lies outside the column.
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, Math.Min(topLeft.Y - minStep, position2 - minStep)));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, Math.Min(topLeft.Y - minStep, position2 - minStep)));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, position2));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, Math.Min(topLeft.Y - minStep, stepLineY - minStep)));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, Math.Min(topLeft.Y - minStep, stepLineY - minStep)));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, stepLineY));
                         }
                         else
                         {
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, position2));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, position2));
-                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, Math.Max(bottomRight.Y + minStep, position2 + minStep)));
-                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, Math.Max(bottomRight.Y + minStep, position2 + minStep)));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, stepLineY));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, stepLineY));
+                            contourSteel2.Points.Add(new Vector2D(bottomRight.X + minStep, Math.Max(bottomRight.Y + minStep, stepLineY + minStep)));
+                            contourSteel2.Points.Add(new Vector2D(topLeft.X - minStep, Math.Max(bottomRight.Y + minStep, stepLineY + minStep)));
                         }
 
                         break;
                     case ESlabThicknessSplitDirection.Vertical:
-                        var position3 = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
+                        var stepLineX = this.m_GeometryModel.ColumnBounds.Left + position.Slab.Thickness.DistanceCeiling[Linear.mm];
 
                         var contourSteel3 = new Polygon();
                         subRest.Contour = contourSteel3;
 
                         if (position.Slab.Thickness.Thickness1[Linear.mm] < position.Slab.Thickness.Thickness2[Linear.mm])
                         {
-                            contourSteel3.Points.Add(new Vector2D(position3, topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(Math.Max(bottomRight.X + minStep, position3 + minStep), topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(Math.Max(bottomRight.X + minStep, position3 + minStep), bottomRight.Y + minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(Math.Max(bottomRight.X + minStep, stepLineX + minStep), topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(Math.Max(bottomRight.X + minStep, stepLineX + minStep), bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, bottomRight.Y + minStep));
                         }
                         else
                         {
-                            contourSteel3.Points.Add(new Vector2D(Math.Min(topLeft.X - minStep, position3 - minStep), topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, topLeft.Y - minStep));
-                            contourSteel3.Points.Add(new Vector2D(position3, bottomRight.Y + minStep));
-                            contourSteel3.Points.Add(new Vector2D(Math.Min(topLeft.X - minStep, position3 - minStep), bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(Math.Min(topLeft.X - minStep, stepLineX - minStep), topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, topLeft.Y - minStep));
+                            contourSteel3.Points.Add(new Vector2D(stepLineX, bottomRight.Y + minStep));
+                            contourSteel3.Points.Add(new Vector2D(Math.Min(topLeft.X - minStep, stepLineX - minStep), bottomRight.Y + minStep));
                         }
 
                         break;
