@@ -17,7 +17,7 @@ namespace RalroTia.Arrangement
 
         protected double minAxialdistanceOfRailFromEdge = 50;
 
-        protected double bL = 20;
+        protected double bL = ArrangementElementsThickOfHexLinesInMM;
 
         public PositionDirectionStrategy_Circular_Base_Matrix(IArrangementModel model, double angle, int secondaryRailCount) : base(model, angle, secondaryRailCount)
         {

@@ -16,7 +16,7 @@ namespace RalroTia.Arrangement
         }
 
         protected double minAxialdistanceOfRailFromEdge = 50.0D;
-        protected double bL = 20.0D;
+        protected double bL = ArrangementElementsThickOfHexLinesInMM;
 
         /// <summary>
         /// Finds where a tangent line meets the outline. The round case is handled first, because x

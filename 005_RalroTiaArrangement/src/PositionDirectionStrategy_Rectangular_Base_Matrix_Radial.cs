@@ -21,7 +21,7 @@ namespace RalroTia.Arrangement
         protected IEC2MatrixArrangementModel matrixArrangementModel;
 
         protected double minAxialdistanceOfRailFromEdge = 50;
-        protected double bL = 20;
+        protected double bL = ArrangementElementsThickOfHexLinesInMM;
         
         /// <inheritdoc />
         /// <summary>
