@@ -59,9 +59,7 @@ namespace RalroTia.Project
 
 	    string IXmlProvider.GetXml()
         {
-	        var result = this.GetXML();
-            
-            return result;
+            return this.GetXML();
         }
 
         internal void OnAddNewElement(StructureElement element, bool doSelect)
