@@ -40,27 +40,25 @@ namespace RalroTia.Geometry
             // Longitudinal lines are created Height
             RasterPlanGeometry geo = new RasterPlanGeometry();
             #region Create raster geometry:
-            // Width and height are swapped on purpose: the names follow the line directions, not
-            // the bounds.
-            double height = m_GeometryModel.ColumnBounds.Width;
-            double width = m_GeometryModel.ColumnBounds.Height;
+            double width = m_GeometryModel.ColumnBounds.Width;
+            double height = m_GeometryModel.ColumnBounds.Height;
             double dExtension = m_GeometryModel.dm / 2.0;   // Extension
             double dm = m_GeometryModel.dm * d25_Factor;   // d25 dimension
             // transversal line at top
             Polyline item = new Polyline();
-            item.Points.Add(new Vector2D(-height / 2, -width / 2 - dExtension));
-            item.Points.Add(new Vector2D(height / 2 + dm, item.Points[0].Y));
+            item.Points.Add(new Vector2D(-width / 2, -height / 2 - dExtension));
+            item.Points.Add(new Vector2D(width / 2 + dm, item.Points[0].Y));
             geo.RasterLines.Add(item);            
             // longitudinal line at right
             item = new Polyline();
-            item.Points.Add(new Vector2D(height / 2 + dExtension, -width / 2 - dm));
-            item.Points.Add(new Vector2D(item.Points[0].X, width / 2));
+            item.Points.Add(new Vector2D(width / 2 + dExtension, -height / 2 - dm));
+            item.Points.Add(new Vector2D(item.Points[0].X, height / 2));
             geo.RasterLines.Add(item);            
             // vertical dimension line:
             DimensionLine dim = new DimensionLine(EIdentifier.ax);
             // The dimension starts at the left column face and measures across to the right raster
             // line.
-            dim.Start = new Vector2D(-height / 2, geo.RasterLines[1].Points[0].Y);
+            dim.Start = new Vector2D(-width / 2, geo.RasterLines[1].Points[0].Y);
             dim.End = new Vector2D(geo.RasterLines[1].Points[0]);
             dim.Distance = 100;
             dim.IsEditable = false;
@@ -68,7 +66,7 @@ namespace RalroTia.Geometry
             // horizontal dimension line
             dim = new DimensionLine(EIdentifier.ay);
             dim.Start = new Vector2D(geo.RasterLines[0].Points[1]);
-            dim.End = new Vector2D(geo.RasterLines[0].Points[1].X, width / 2);
+            dim.End = new Vector2D(geo.RasterLines[0].Points[1].X, height / 2);
             dim.Distance = 100;
             dim.IsEditable = false;
             geo.DimensionLines.Add(dim);
