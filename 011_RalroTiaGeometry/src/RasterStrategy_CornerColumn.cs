@@ -106,12 +106,12 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeY.Angle *= -1;
 			// (-1,0,0,1) mirrors about the Y axis; only raster line points are transformed,
 			// dimension lines keep their top-left coordinates.
-			var rotateMatrix = new Matrix(-1, 0, 0, 1, 0, 0);
+			var mirrorMatrix = new Matrix(-1, 0, 0, 1, 0, 0);
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item1 in polyline.Points)
-					rotateMatrix.TransformVector2D(item1);
+				foreach (var point in polyline.Points)
+					mirrorMatrix.TransformVector2D(point);
 			}
 			return rasterPlanGeometry;
 		}
@@ -125,12 +125,12 @@ namespace RalroTia.Geometry
 			geometryModel.EdgeX.Angle *= -1;
 			geometryModel.EdgeY.Angle *= -1;
 			// (1,0,0,-1) mirrors about the X axis.
-			var rotateMatrix = new Matrix(1, 0, 0, -1, 0, 0);
+			var mirrorMatrix = new Matrix(1, 0, 0, -1, 0, 0);
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item1 in polyline.Points)
-					rotateMatrix.TransformVector2D(item1);
+				foreach (var point in polyline.Points)
+					mirrorMatrix.TransformVector2D(point);
 			}
 			return rasterPlanGeometry;
 		}
@@ -143,8 +143,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item1 in polyline.Points)
-					rotateMatrix.TransformVector2D(item1);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 			return rasterPlanGeometry;
 		}

@@ -120,8 +120,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item1 in polyline.Points)
-					rotateMatrix.TransformVector2D(item1);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 			foreach (var item in rasterPlanGeometry.DimensionLines)
 			{
@@ -158,8 +158,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item2 in polyline.Points)
-					rotateMatrix.TransformVector2D(item2);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 
 			foreach (var item in rasterPlanGeometry.DimensionLines)
@@ -200,8 +200,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item2 in polyline.Points)
-					rotateMatrix.TransformVector2D(item2);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 
 			foreach (var item in rasterPlanGeometry.DimensionLines)

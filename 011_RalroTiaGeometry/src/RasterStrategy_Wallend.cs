@@ -134,8 +134,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item1 in polyline.Points)
-					rotateMatrix.TransformVector2D(item1);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 			foreach (var item in rasterPlanGeometry.DimensionLines)
 			{
@@ -173,8 +173,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item2 in polyline.Points)
-					rotateMatrix.TransformVector2D(item2);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 
 			foreach (var item in rasterPlanGeometry.DimensionLines)
@@ -214,8 +214,8 @@ namespace RalroTia.Geometry
 			foreach (var item in rasterPlanGeometry.RasterLines)
 			{
 				var polyline = item as Polyline;
-				foreach (var item2 in polyline.Points)
-					rotateMatrix.TransformVector2D(item2);
+				foreach (var point in polyline.Points)
+					rotateMatrix.TransformVector2D(point);
 			}
 
 			foreach (var item in rasterPlanGeometry.DimensionLines)
