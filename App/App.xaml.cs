@@ -33,8 +33,8 @@ namespace RalroTia
             }
             Setting.SetValue("SplashScreen", "Region", region.ToString());
 
-            // The 2D view (012), the printing (020), the print and DXF runs (015) and the parts list open WPF and WinForms windows,
-            // and the 3D view (013) builds a WPF pane, so the program, not the composition, brings
+            // The 2D view (RalroTia.Graphic2D), the printing (RalroTia.Printing), the print and DXF runs (RalroTia.MergedPrinting) and the parts list open WPF and WinForms windows,
+            // and the 3D view (RalroTia.Graphic3D) builds a WPF pane, so the program, not the composition, brings
             // their factories; the 2D graphics come before the printing, which draws its sketches
             // through them. The validation, 2D and 3D services add their panes to the docking
             // service (a view factory too, as it would show WPF views in the tests) as they finish loading.

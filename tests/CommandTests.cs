@@ -9,7 +9,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The wrapper through which WPF bindings run the framework's commands (025); WPF's ICommand
+    /// The wrapper through which WPF bindings run the framework's commands (RalroTia.Windows.Commands); WPF's ICommand
     /// lives in System.dll, so the wrapper runs without WPF.
     /// </summary>
     public class CommandTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The 2D graphics of 012 (the report's sketches, the DXF drawing of a position) built from a
+    /// The 2D graphics of RalroTia.Graphic2D (the report's sketches, the DXF drawing of a position) built from a
     /// calculated EC2 position by the program's own Graphic2DService.
     /// </summary>
     public class Graphic2DTests

@@ -14,7 +14,7 @@ namespace RalroTia.Tests
     /// <summary>
     /// The meshes of the 3D view built from the 3D geometry that the geometry service keeps for
     /// the calculated EC2 internal column of the calculation tests (400 × 400 column, slab h = 250,
-    /// 16 rails of four Ø10 studs at sr0 = 100, sr = 120). The Eyeshot stand-in keeps what 013
+    /// 16 rails of four Ø10 studs at sr0 = 100, sr = 120). The Eyeshot stand-in keeps what RalroTia.Graphic3D
     /// hands a mesh, its material and how far it is moved, and draws nothing.
     /// </summary>
     public class Graphic3DTests

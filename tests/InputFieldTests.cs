@@ -8,7 +8,7 @@ using Xunit;
 namespace RalroTia.Tests
 {
     /// <summary>
-    /// The input field of the position's numbers (029 TwoWayTextViewModel): its text and value
+    /// The input field of the position's numbers (RalroTia.Windows.ViewModels.Base TwoWayTextViewModel): its text and value
     /// follow each other, and the validation marks it through IValidationViewModel.
     /// </summary>
     public class InputFieldTests

@@ -26,7 +26,7 @@ namespace RalroTia.Tests
     public class MergedRunTests
     {
         /// <summary>
-        /// The merge printing helper (020), each page it draws recorded as "position page".
+        /// The merge printing helper (RalroTia.Printing), each page it draws recorded as "position page".
         /// </summary>
         private class RecordingHelper : IMergePrintingHelper
         {

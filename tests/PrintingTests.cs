@@ -22,7 +22,7 @@ namespace RalroTia.Tests
     public class PrintingTests
     {
         /// <summary>
-        /// The program's 2D graphics (012), each sketch wrapped so that the test counts how often
+        /// The program's 2D graphics (RalroTia.Graphic2D), each sketch wrapped so that the test counts how often
         /// it is drawn.
         /// </summary>
         private class CountingGraphic2D : IGraphic2DService

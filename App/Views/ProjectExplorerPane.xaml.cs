@@ -8,7 +8,7 @@ using System.Windows.Controls;
 namespace RalroTia.Views
 {
     /// <summary>
-    /// The Project Explorer pane: 027's ProjectExplorer over the project data of the data element
+    /// The Project Explorer pane: RalroTia.Windows.Controls.ProjectExplorer's ProjectExplorer over the project data of the data element
     /// service, and the "new calculation" button of the view model. Its first Loaded runs the
     /// first load (ProjektExplorerViewModel.LoadedCommand, which then sets itself to null).
     /// </summary>

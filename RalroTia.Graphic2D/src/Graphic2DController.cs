@@ -31,7 +31,7 @@ namespace RalroTia.Graphic2D
             m_serviceProvider = container;
             m_geometryService = m_serviceProvider.GetService<IGeometryService>();
 
-            // Without a validation service (024) the openings keep the colours they were drawn with.
+            // Without a validation service (RalroTia.Validation) the openings keep the colours they were drawn with.
             var validationService = m_serviceProvider.GetService<RalroTia.Services.IValidationService>();
             if (validationService != null)
                 ((INotifyPropertyChanged)validationService).PropertyChanged += (s, e) =>

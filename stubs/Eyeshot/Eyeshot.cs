@@ -1,5 +1,5 @@
 // Stand-in for devDept Eyeshot (devDept.Eyeshot and devDept.Eyeshot.Entities), third party that can't
-// be had, written from 013's callers: only what they use. Nothing here renders: the 3D viewport shows
+// be had, written from RalroTia.Graphic3D's callers: only what they use. Nothing here renders: the 3D viewport shows
 // nothing. The viewport keeps the entities and materials it is given; the entities hold no geometry
 // and do no boolean operations.
 using System;
@@ -22,7 +22,7 @@ namespace devDept.Eyeshot
     }
 
     /// <summary>
-    /// When silhouettes are drawn; 013 switches them off.
+    /// When silhouettes are drawn; RalroTia.Graphic3D switches them off.
     /// </summary>
     public enum silhouettesDrawingType
     {
@@ -30,7 +30,7 @@ namespace devDept.Eyeshot
     }
 
     /// <summary>
-    /// The entities of a viewport. A null entity is kept like any other (013 adds the meshes of parts
+    /// The entities of a viewport. A null entity is kept like any other (RalroTia.Graphic3D adds the meshes of parts
     /// that have none).
     /// </summary>
     public class EntityList : Collection<Entity>
@@ -203,7 +203,7 @@ namespace devDept.Eyeshot.Entities
     }
 
     /// <summary>
-    /// A mesh. It keeps what 013 hands it: the name of its material and how far it is moved.
+    /// A mesh. It keeps what RalroTia.Graphic3D hands it: the name of its material and how far it is moved.
     /// </summary>
     public class Mesh : Entity
     {
@@ -256,7 +256,7 @@ namespace devDept.Eyeshot.Entities
     {
         /// <summary>
         /// The real product subtracts b from a. This stand-in does no boolean operations and returns
-        /// null, which 013 takes as a failed cut: the body stays uncut.
+        /// null, which RalroTia.Graphic3D takes as a failed cut: the body stays uncut.
         /// </summary>
         public static Solid[] Difference(Solid a, Solid b)
         {

@@ -1,4 +1,4 @@
-// Stand-in for devDept Eyeshot (devDept.Geometry), third party that can't be had, written from 013's
+// Stand-in for devDept Eyeshot (devDept.Geometry), third party that can't be had, written from RalroTia.Graphic3D's
 // callers: only what they use. The 3D viewport of this stand-in shows nothing.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace devDept.Geometry
     }
 
     /// <summary>
-    /// A plane; 013 uses only the XY plane, the plane its outlines lie in.
+    /// A plane; RalroTia.Graphic3D uses only the XY plane, the plane its outlines lie in.
     /// </summary>
     public class Plane
     {

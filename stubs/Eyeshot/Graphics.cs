@@ -1,11 +1,11 @@
-// Stand-in for devDept Eyeshot (devDept.Graphics), third party that can't be had, written from 013's
+// Stand-in for devDept Eyeshot (devDept.Graphics), third party that can't be had, written from RalroTia.Graphic3D's
 // callers: only what they use. The 3D viewport of this stand-in shows nothing.
 using System.Drawing;
 
 namespace devDept.Graphics
 {
     /// <summary>
-    /// How shadows are drawn; 013 switches them off.
+    /// How shadows are drawn; RalroTia.Graphic3D switches them off.
     /// </summary>
     public enum shadowType
     {
@@ -14,7 +14,7 @@ namespace devDept.Graphics
 
     /// <summary>
     /// A material, referenced by the name under which it is kept in the viewport's table. Keeps only
-    /// what 013 sets; nothing draws it.
+    /// what RalroTia.Graphic3D sets; nothing draws it.
     /// </summary>
     public class Material
     {

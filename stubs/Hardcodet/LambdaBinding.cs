@@ -1,5 +1,5 @@
 // Stand-in for hardcodet.net Lambda Dependencies (Hardcodet.Util.Dependencies, third party that can't
-// be had), written from RalroTia's callers (024): only LambdaBinding.BindOneWay.
+// be had), written from RalroTia's callers (RalroTia.Validation): only LambdaBinding.BindOneWay.
 using System;
 using System.Linq.Expressions;
 using FentaVan.Bindings;

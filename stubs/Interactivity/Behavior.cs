@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity (Blend SDK behaviours), written from 013's and 026's callers:
+// Stand-in for System.Windows.Interactivity (Blend SDK behaviours), written from RalroTia.Graphic3D's and RalroTia.Windows's callers:
 // only what they use.
 using System;
 

@@ -1,6 +1,6 @@
 // Stand-in for System.Windows.Interactivity (Blend SDK behaviours): Interaction.GetBehaviors and the
-// BehaviorCollection it returns, which 026's TextBoxValueTypeOfStyleBehavior adds to and removes from and
-// 013's viewport XAML fills.
+// BehaviorCollection it returns, which RalroTia.Windows's TextBoxValueTypeOfStyleBehavior adds to and removes from and
+// RalroTia.Graphic3D's viewport XAML fills.
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF (third party that can't be had): DataControl, the base of the
-// data-bound controls, and its SelectionChangeEventArgs, which 026's MultiSelectionBehavior uses.
+// data-bound controls, and its SelectionChangeEventArgs, which RalroTia.Windows's MultiSelectionBehavior uses.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF (third party that can't be had): RadGridView, its cells, columns and
-// commands, as far as 026's GridViewNavigationBehavior calls them.
+// commands, as far as RalroTia.Windows's GridViewNavigationBehavior calls them.
 using System;
 using System.Windows;
 using System.Windows.Controls;

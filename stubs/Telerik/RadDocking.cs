@@ -1,5 +1,5 @@
 // Stand-in for Telerik UI for WPF (third party that can't be had): RadDocking, the docking host of the
-// main window, which 026's RadDockingDistributionBehavior hands to IDockingService.DockSource.
+// main window, which RalroTia.Windows's RadDockingDistributionBehavior hands to IDockingService.DockSource.
 using System.Windows.Controls;
 
 namespace Telerik.Windows.Controls

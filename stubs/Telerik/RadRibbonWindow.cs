@@ -5,7 +5,7 @@ using System.Windows;
 namespace Telerik.Windows.Controls
 {
     /// <summary>
-    /// The main window class of a ribbon application. 025 registers the application commands as
+    /// The main window class of a ribbon application. RalroTia.Windows.Commands registers the application commands as
     /// class bindings on this type (<c>CommandManager.RegisterClassCommandBinding</c>), so it has to be
     /// a UIElement; a plain <see cref="Window"/> is all the program needs of it.
     /// </summary>

@@ -12,7 +12,7 @@ namespace RalroTia.Services
 {
     /// <summary>
     /// The DXF run (ribbon "DXF run"): the wizard picks the positions, and the DXF drawing of each
-    /// (012's Create2DGraphicForDXF: header, plan, section) is written, one file per position.
+    /// (RalroTia.Graphic2D's Create2DGraphicForDXF: header, plan, section) is written, one file per position.
     /// </summary>
     internal class MergedDXFService : IMergedDXFService, IService, IDelayLoadService
     {

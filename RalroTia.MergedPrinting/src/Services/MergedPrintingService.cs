@@ -12,7 +12,7 @@ namespace RalroTia.Services
     /// <summary>
     /// The merged print run (ribbon "Print run"): the wizard picks the positions, and their results
     /// reports are printed in one print job, position after position, through the merge printing
-    /// helper (020).
+    /// helper (RalroTia.Printing).
     /// </summary>
     internal class MergedPrintingService : IMergedPrintingService, IService, IDelayLoadService
     {

@@ -131,7 +131,7 @@ namespace RalroTia.Printing.Common
         {
             PageFrame pf = PageFrame;
 
-            // Without a validation service (024 is not in the build yet) there are no messages.
+            // Without a validation service there are no messages.
             ValidationResult result = this.m_ValidationService?.Result as ValidationResult;
 
             // With no failures nothing is printed, not even the blank rows.
