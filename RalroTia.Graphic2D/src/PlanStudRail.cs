@@ -23,8 +23,8 @@ namespace RalroTia.Graphic2D
         private readonly IArrangement arrangement;
         private double dx;
         private double dy;
-        private UnitVector2D newDirection;
-        private Vector2D newPosition = new Vector2D();
+        private UnitVector2D grabDirection;
+        private Vector2D grabPosition = new Vector2D();
 
         private vp_Point _instertPoint = new vp_Point();
 
@@ -95,17 +95,17 @@ namespace RalroTia.Graphic2D
         {
             if (MouseOver(e))
             {
-                // The grab offset from the rail position is kept in dx and dy. newPosition and
-                // newDirection start at the current pose, so a release with no move writes the
+                // The grab offset from the rail position is kept in dx and dy. grabPosition and
+                // grabDirection start at the current pose, so a release with no move writes the
                 // pose back unchanged.
                 dx = Viewport.get_X_phys(e.X);
                 dy = Viewport.get_Y_phys(e.Y);
 
                 dx -= rail.Position.X;
                 dy -= rail.Position.Y;
-                newPosition.X = rail.Position.X;
-                newPosition.Y = rail.Position.Y;
-                newDirection = new UnitVector2D(rail.Direction);
+                grabPosition.X = rail.Position.X;
+                grabPosition.Y = rail.Position.Y;
+                grabDirection = new UnitVector2D(rail.Direction);
 
                 ((vp_Polygon)Collection.OfType<vp_Polygon>().FirstOrDefault()).FillColor = Color.LightBlue;
                 return true;
@@ -201,14 +201,14 @@ namespace RalroTia.Graphic2D
                     break;
             }
             // Modify moves the anchors from the rail's pose to the one it is given, but the drag
-            // has already moved the pose: the grab-time pose (newPosition and newDirection, set in
+            // has already moved the pose: the grab-time pose (grabPosition and grabDirection, set in
             // IsMouseOver) is put back for the call and the new pose after it.
             var position = new Vector2D(rail.Position);
             var direction = new UnitVector2D(rail.Direction);
-            rail.Position.X = newPosition.X;
-            rail.Position.Y = newPosition.Y;
-            rail.Direction.X = newDirection.X;
-            rail.Direction.Y = newDirection.Y;
+            rail.Position.X = grabPosition.X;
+            rail.Position.Y = grabPosition.Y;
+            rail.Direction.X = grabDirection.X;
+            rail.Direction.Y = grabDirection.Y;
             rail.Modify(position, direction);
             rail.Position.X = position.X;
             rail.Position.Y = position.Y;
