@@ -175,6 +175,7 @@ namespace RalroTia.Calculation.ACI
         public void Clear()
         {
             Arrangement = null;
+            ErrorID = EErrorID.None;
             Results = null;
         }
 
@@ -209,7 +210,6 @@ namespace RalroTia.Calculation.ACI
         private void Init(IPosition position)
         {
             Clear();
-            ErrorID = EErrorID.None;
             anchorDiameters.Clear();
             studProperties.Clear();
             m_GeometryModel = m_GeometryService?.CreateGeometryModel(position);
