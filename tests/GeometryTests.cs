@@ -232,5 +232,21 @@ namespace RalroTia.Tests
                 .Select(r => FormattableString.Invariant($"{r.Position.X:F1} {r.Position.Y:F1} {Math.Round(r.Direction.AngleMod360) % 360}"));
             Assert.Equal(new[] { "0.0 -200.0 270", "150.0 -136.6 330", "150.0 -50.0 0", "150.0 144.0 0", "86.6 -200.0 300" }, rails.OrderBy(r => r, StringComparer.Ordinal));
         }
+
+        /// <summary>
+        /// A 300 × 100 corner column 20 mm below the upper edge and 300 mm right of the left one:
+        /// above, 20 + 100 + sr0 − 0.75d = 68 leaves no second row, so the cruciform rails all
+        /// run down from the bottom face, along which 300 + 104 + 300 − 156 = 548 takes ⌊547.9 / 312⌋ + 2 = 3.
+        /// </summary>
+        [Fact]
+        public void CornerColumnNearOneEdgeHasItsCruciformRailsAlongTheFaceThatHasRoom()
+        {
+            (ServiceContainer services, Position position) = Column(EColumnLocation.Corner, EColumnEdge.UpLeft, 300, 20);
+            ((RectangularColumnDimensions)position.Column.Dimensions).Height[Linear.mm] = 100;
+
+            IList<IPositionAndDirection> cruciform = Rails(services, position, EArrangementType.Cruciform);
+
+            Assert.Equal(new Dictionary<int, int> { [270] = 3 }, Directions(cruciform, EPositionAndDirection.MainRail));
+        }
     }
 }

@@ -95,9 +95,9 @@ namespace RalroTia.Arrangement
             // When one edge leaves less than s after taking off the first offset s1, only the
             // other edge gets a row of rails. Otherwise both edges are used.
             if (model.EdgeX.r + model.y + m_sr0 - s1 < s - R)
-                list = CreatePositionAndDirection_OnlyRailsPerpendicularToRightEdge();
-            else if (model.EdgeY.r + model.x + m_sr0 - s1 < s - R)
                 list = CreatePositionAndDirection_OnlyRailsPerpendicularToBottomEdge();
+            else if (model.EdgeY.r + model.x + m_sr0 - s1 < s - R)
+                list = CreatePositionAndDirection_OnlyRailsPerpendicularToRightEdge();
             else
                 list = CreatePositionAndDirection_Default();
 
