@@ -342,7 +342,7 @@ namespace RalroTia.Arrangement
                     {
                         end = new Vector2D(m_c4, 0);
                         end += start;
-                        end.Y = end.Y + dYidv * i;
+                        end.Y = end.Y - dYidv * i;
 
                         resultList.Add(new PositionAndDirection(end, 0));
                     }
