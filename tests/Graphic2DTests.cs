@@ -188,6 +188,12 @@ namespace RalroTia.Tests
             }
             Assert.True(edit.SetValue("250"));
             Assert.Equal(new[] { 100, 250.0 }, rectangles.Select(n => Math.Round(n.Width[Linear.mm], 6)));
+
+            // The circle (centre (900, 500)) grabbed and let go without a move stays where it is;
+            // the viewport, not yet drawn, takes pixel (x, y) to (x − 50, 50 − y).
+            IDragable grabbed = Parts(plan).OfType<PlanOpening>().Single(n => n.IsMouseOver(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 950, -450, 0)));
+            grabbed.release();
+            Assert.Equal(new[] { 900, 500.0 }, new[] { circle.Center.X[Linear.mm], circle.Center.Y[Linear.mm] });
         }
 
         private static System.Collections.Generic.IEnumerable<vp_Object> Parts(vp_PartPicture group)

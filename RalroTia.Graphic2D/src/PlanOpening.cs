@@ -78,6 +78,9 @@ namespace RalroTia.Graphic2D
                 SetBounds();
                 dx = dx - Bounds.X;
                 dy = dy - Bounds.Y;
+                // A release without a move writes the opening's own centre back.
+                newCenter.X = opening.Center.X[Linear.mm];
+                newCenter.Y = opening.Center.Y[Linear.mm];
                 // The first polygon is the outer contour. It is highlighted while grabbed.
                 this.Collection.OfType<vp_Polygon>().FirstOrDefault().FillColor = Color.LightBlue;
             }
