@@ -75,6 +75,9 @@ namespace RalroTia.Tests
             // u0 = 2(300 + 400) = 1400; u1 = 1400 + 2π·416 = 4013.805.
             Assert.Equal(1400, services.GetService<IPerimeterService>().Get_u0(model).length, 6);
             Assert.Equal(1400 + TwoPiTwoD, U1(services, model).length, 6);
+            // Rails of which none is a main rail give no outer perimeter.
+            IPositionAndDirection secondary = services.GetService<IArrangementService>().Get_PositionAndDirection(new Vector2D(150, 0), new Vector2D(1, 0), EPositionAndDirection.SecondaryRail, 0);
+            Assert.Null(services.GetService<IPerimeterService>().Get_uOut_Angular(model, 416, new[] { secondary }));
         }
 
         /// <summary>

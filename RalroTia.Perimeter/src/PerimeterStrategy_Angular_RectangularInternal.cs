@@ -20,7 +20,6 @@ namespace RalroTia.Perimeter
             , IList<IPositionAndDirection> positionAndDirection)
         {
             var cModel = model as IColumnRectangleModel;
-            // A list that is not empty but holds no Rail entries fails at index 0 below.
             if (cModel == null || positionAndDirection.Count == 0)
                 return null;
             var result = new Perimeter();
@@ -31,6 +30,8 @@ namespace RalroTia.Perimeter
             var trimY = Math.Abs(cModel.y - cModel.y1) >= 0.0001;
             var positionAndDirections = positionAndDirection.Where(n
                 => n.IsTypeOf == EPositionAndDirection.MainRail).ToList();
+            if (positionAndDirections.Count == 0)
+                return null;
 
             // Anfangs Wert holen, damit letzter einen Anhaltspunkt hat
             var orientation = (Vector2D)positionAndDirections[0].Direction * ls;
