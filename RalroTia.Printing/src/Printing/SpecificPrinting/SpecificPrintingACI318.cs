@@ -712,8 +712,7 @@ namespace RalroTia.Printing.SpecificPrinting
             CheckPaginationAndAddBlanklines(2, 1);
             _pageFrame.Formulas.OutTextRow(g, $"v_{{u,out}}=\\frac{{V_u}}{{b_{{out}}d}}-\\frac{{\\gamma_{{vx}} M_{{ux}} y_{{vu,max}}}}{{J_x}}+\\frac{{\\gamma_{{vy}} M_{{uy}} x_{{vu,max}}}}{{J_y}}=\\text{{{DistributedloadExtensions.ToFormatString(m_results.vu_out, Distributedload.MPa, true)}}}");
             _pageFrame.OutTextRow(false);
-            // The value printed for v_c,out is the same m_results.vc as for the inner perimeter.
-            _pageFrame.Formulas.OutTextRow(g, $"v_{{c,out}}=0.17\\lambda_s\\lambda\\sqrt {{f'_c}}=\\text{{{DistributedloadExtensions.ToFormatString(m_results.vc, Distributedload.MPa, true)}}}");
+            _pageFrame.Formulas.OutTextRow(g, $"v_{{c,out}}=0.17\\lambda_s\\lambda\\sqrt {{f'_c}}=\\text{{{DistributedloadExtensions.ToFormatString(m_results.vc_out, Distributedload.MPa, true)}}}");
             _pageFrame.OutTextRow(false);
             // The comparison uses the outer stress and the outer reduced strength, both in MPa.
             _pageFrame.Formulas.OutTextRow(g, $"v_{{u,out}}=\\text{{{DistributedloadExtensions.ToFormatString(m_results.vu_out, Distributedload.MPa, true)}}} \\text{{ {GetRelationalOperator(m_results.vu_out.get_Value(Distributedload.MPa), m_results.phi_x_vc_out.get_Value(Distributedload.MPa))} }} \\text{{{DistributedloadExtensions.ToFormatString(m_results.phi_x_vc_out, Distributedload.MPa, true)}}}=\\phi v_{{c,out}}");
