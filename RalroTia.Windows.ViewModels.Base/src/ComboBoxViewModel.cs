@@ -72,8 +72,6 @@ namespace RalroTia.Windows.ViewModels
                     }
                     
                     
-                    // Requires non-null Items, because createView enumerates m_items without a
-                    // null check.
                     createView();
                     firePropertyChangedEvent(m_itemsArgs);
                 }
@@ -156,7 +154,7 @@ namespace RalroTia.Windows.ViewModels
         /// </summary>
         protected void createView()
         {
-            var items = m_items.ToList().ConvertAll(createComboBoxItem);
+            var items = (m_items ?? Enumerable.Empty<T>()).ToList().ConvertAll(createComboBoxItem);
 
             // The current SelectedItem is passed in so the new view opens on the same value, when
             // that value is still present.
